@@ -1,0 +1,60 @@
+using UnityEngine;
+
+/// <summary>
+/// button is read in Update without a null check, so the UIButton is required.
+/// </summary>
+[RequireComponent(typeof(UIButton))]
+public class ButtonLongTap : MonoBehaviour {
+	//長押し判定時間(秒)
+	private const float tapTime = 0.01f;
+	//ボタン
+	private UIButton button;
+	//独自拡張ボタンオブジェクト
+	private ButtonObject buttonObj;
+	//経過時間
+	private float elapsedTime;
+
+	/// <summary>
+	/// Start this instance.
+	/// </summary>
+	void Start ()
+	{
+		// ButtonObject is optional and stays null when absent.
+		button = GetComponent<UIButton>();
+		buttonObj = GetComponent<ButtonObject>();
+	}
+    /// <summary>
+    /// Update this instance.
+    /// </summary>
+    void Update()
+    {
+        // タッチしたとき
+        if (Input.touchCount > 0)
+        {
+			// 経過時間
+			elapsedTime += Time.deltaTime;
+        }
+        // タッチしていないとき
+        else
+        {
+            // 経過時間リセット
+			elapsedTime = 0;
+        }
+        // タッチ判定時間を経過していたら強制タッチ
+        if (elapsedTime >= tapTime)
+        {
+			// Counts any touch on screen, not one on this button; with a threshold of 0.01 s this
+			// fires on nearly every frame while touched.
+			foreach(var onClick in button.onClick){
+				onClick.Execute();
+			}
+			//ボタンオブジェクトが付加されているとき
+			if(buttonObj != null){
+				//拡張ボタンオブジェクトのタップメソッドを呼ぶ
+				buttonObj.onButton();
+			}
+			//時間をリセットする
+			elapsedTime = 0;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+/// <summary>
+/// Boss waves, blue only.
+/// </summary>
+public class DiverDamageUp_WaveTypeBoss_Blue : DiverDamageUp_WaveType_Base
+{
+	public override ELEMENT element
+	{
+		get
+		{
+			return ELEMENT.BLUE;
+		}
+	}
+
+	public override EnemiesData.CATEGORY waveType
+	{
+		get
+		{
+			return EnemiesData.CATEGORY.BOSS;
+		}
+	}
+}

@@ -1,0 +1,21 @@
+/// <summary>
+/// Boss waves, red only.
+/// </summary>
+public class DiverDamageUp_WaveTypeBoss_Red : DiverDamageUp_WaveType_Base
+{
+	public override ELEMENT element
+	{
+		get
+		{
+			return ELEMENT.RED;
+		}
+	}
+
+	public override EnemiesData.CATEGORY waveType
+	{
+		get
+		{
+			return EnemiesData.CATEGORY.BOSS;
+		}
+	}
+}

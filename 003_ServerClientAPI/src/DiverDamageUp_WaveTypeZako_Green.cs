@@ -1,0 +1,21 @@
+/// <summary>
+/// Non-boss waves, green only.
+/// </summary>
+public class DiverDamageUp_WaveTypeZako_Green : DiverDamageUp_WaveType_Base
+{
+	public override ELEMENT element
+	{
+		get
+		{
+			return ELEMENT.GREEN;
+		}
+	}
+
+	public override EnemiesData.CATEGORY waveType
+	{
+		get
+		{
+			return EnemiesData.CATEGORY.ZAKO;
+		}
+	}
+}

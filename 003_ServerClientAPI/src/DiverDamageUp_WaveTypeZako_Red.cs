@@ -1,0 +1,21 @@
+/// <summary>
+/// Non-boss waves, red only.
+/// </summary>
+public class DiverDamageUp_WaveTypeZako_Red : DiverDamageUp_WaveType_Base
+{
+	public override ELEMENT element
+	{
+		get
+		{
+			return ELEMENT.RED;
+		}
+	}
+
+	public override EnemiesData.CATEGORY waveType
+	{
+		get
+		{
+			return EnemiesData.CATEGORY.ZAKO;
+		}
+	}
+}

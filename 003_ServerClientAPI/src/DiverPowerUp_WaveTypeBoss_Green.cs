@@ -1,0 +1,21 @@
+/// <summary>
+/// Boss waves, green only.
+/// </summary>
+public class DiverPowerUp_WaveTypeBoss_Green : DiverPowerUp_WaveType_Base
+{
+	public override ELEMENT element
+	{
+		get
+		{
+			return ELEMENT.GREEN;
+		}
+	}
+
+	public override EnemiesData.CATEGORY waveType
+	{
+		get
+		{
+			return EnemiesData.CATEGORY.BOSS;
+		}
+	}
+}

@@ -1,0 +1,21 @@
+/// <summary>
+/// Non-boss waves, every element.
+/// </summary>
+public class DiverPowerUp_WaveTypeZako_All : DiverPowerUp_WaveType_Base
+{
+	public override ELEMENT element
+	{
+		get
+		{
+			return ELEMENT.ANY;
+		}
+	}
+
+	public override EnemiesData.CATEGORY waveType
+	{
+		get
+		{
+			return EnemiesData.CATEGORY.ZAKO;
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// All behaviour comes from EnemyAttack.
+/// </summary>
+public class EnemyAttackDirectAttack : EnemyAttack
+{
+}

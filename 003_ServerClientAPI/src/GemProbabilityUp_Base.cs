@@ -1,0 +1,37 @@
+using UnityEngine;
+using User;
+using T_DiversData = DiversData;
+using T_MapData = MapData;
+using T_EnemiesData = EnemiesData;
+
+/// <summary>
+/// Raises one gem colour's appearance rate by skill_parameter when invoked.
+/// </summary>
+public abstract class GemProbabilityUp_Base : OverDiveSkillData
+{
+	protected GemProbabilityUp_Base()
+	{
+	}
+
+	public virtual ELEMENT element
+	{
+		get
+		{
+			return ELEMENT.NONE;
+		}
+	}
+
+	public override void Overlap(OverDiveSkillData overlap)
+	{
+		// Stacked copies add their rate increases.
+		this.skill_parameter += overlap.skill_parameter;
+	}
+
+	public override void Invoke()
+	{
+		GameFieldGemManager gemManager = SingletonMonoBehaviour<GameFieldGemManager>.Instance;
+		// Recomputes the rates and passes Gems by reference, so CalcAddRates may replace the gem
+		// array.
+		gemManager.GemAppearRates = GameFieldGemManager.CalcAddRates(element, skill_parameter, gemManager.GemAppearRates, ref gemManager.Gems);
+	}
+}

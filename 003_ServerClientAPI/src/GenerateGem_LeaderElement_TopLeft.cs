@@ -1,0 +1,21 @@
+using UnityEngine;
+using User;
+using T_DiversData = DiversData;
+using T_MapData = MapData;
+using T_EnemiesData = EnemiesData;
+
+/// <summary>
+/// Offset (-1, 1), diagonal up-left.
+/// </summary>
+public class GenerateGem_LeaderElement_TopLeft : GenerateGem_LeaderElement_Base
+{
+	public GenerateGem_LeaderElement_TopLeft()
+	{
+	}
+
+	protected override void Load()
+	{
+		Vector2 v = new Vector2(-1, 1);
+		targetPositionList.Add(v);
+	}
+}

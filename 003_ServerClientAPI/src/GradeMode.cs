@@ -1,0 +1,5 @@
+public enum GradeMode
+{
+    NORMAL = 0,
+    HARD,
+}

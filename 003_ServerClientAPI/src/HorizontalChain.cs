@@ -1,0 +1,34 @@
+using UnityEngine;
+using System.Linq;
+using System;
+
+/// <summary>
+/// Fires when 7 selected blocks share a row y from 0 to 7.
+/// </summary>
+public class HorizontalChain : ComboRate
+{
+
+	protected override void CallOnLoad(int index){
+		
+	}
+
+	#region implemented abstract members of ComboRate
+	public override void Combo ()
+	{
+
+		FieldCombo(skillData,
+		(selectedBlocks) => 
+		{
+			for (int y = 0; y <= 7; y++) {
+				if (selectedBlocks.Count(block => block.position.y == y) == 7) { // 横列にブロックが7つ消されていたら
+					return true;
+				}
+			}
+			return false;
+		});
+	}
+	public override void ComboCheck ()
+	{
+	}
+	#endregion
+}

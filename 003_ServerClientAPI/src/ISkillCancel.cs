@@ -1,0 +1,7 @@
+public interface ISkillCancel
+{
+    /// <summary>
+    /// Stops a skill that has already started.
+    /// </summary>
+    void Cancel();
+}

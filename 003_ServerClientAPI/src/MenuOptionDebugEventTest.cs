@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Debug screen for event triggers; only the back button does anything.
+/// </summary>
+public class MenuOptionDebugEventTest : MonoBehaviour
+{
+    [SerializeField]
+    private UILabel eventTriggerLabel;
+    
+    [SerializeField]
+    private UILabel eventParam1Label;
+    
+    [SerializeField]
+    private UILabel eventParam2Label;
+    
+    [SerializeField]
+    private UILabel eventParam3Label;
+
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+
+    public void OnOkButton()
+    {
+    }
+
+	public void OnBackButton()
+	{
+        // Returns to the debug menu; order 20 is passed as a named argument to ChangeMenu.
+        Menu.MenuSubRoot.ChangeMenu(SceneDefine.eMenuType.DebugMenu, false, order: 20);
+	}
+}

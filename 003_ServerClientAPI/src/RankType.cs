@@ -1,0 +1,17 @@
+public enum RankingCategory
+{
+	MASTERS = 0,
+	MINOR
+}
+
+public enum RankingType
+{
+	/// <summary>
+	/// NONE is 0, so an unset ranking type is the default value.
+	/// </summary>
+	NONE = 0,
+	EIGHTEEN,
+	ELEMENT,
+	SPEED,
+	TREASURE,
+}

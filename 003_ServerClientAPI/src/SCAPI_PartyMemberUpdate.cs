@@ -1,0 +1,45 @@
+using UnityEngine;
+public class SCAPI_PartyMemberUpdate : SCAPI_Base
+{
+	[System.Serializable]
+	public class PartyMemberUpdate
+	{
+		public int RESULT;
+		public string ACCESS_TOKEN_REGEN;
+		public System.Int64 CURRENT_TIME;
+	}
+	
+	public static PartyMemberUpdate Data;
+	
+	public SCAPI_PartyMemberUpdate() : base()
+	{
+	}
+	
+	public override void Open()
+	{
+		sc = SingletonMonoBehaviour<ServerClient>.Instance;
+		// Same path as SCAPI_PartyAllUpdate. The party data travels in currentStringParam.
+		sc.createConnectPost_SID(
+			"/user/party/member/update/" + sc.SESSION_ID + "@" + sc.ACCESS_TOKEN + "/" + sc.currentStringParam, null );
+	}
+	
+	public override bool Done( string res )
+	{
+		Data = LitJson.JsonMapper.ToObject<PartyMemberUpdate>( res );
+		
+		UpdateTime( Data.CURRENT_TIME );
+		UpdateToken( Data.ACCESS_TOKEN_REGEN );
+		ResultCode( Data.RESULT );
+		
+		// On success nothing in save data changes. The call only refreshes time and token.
+		if( Data.RESULT == (int)EResult.SUCCESS )
+		{
+			if( SingletonMonoBehaviour<ServerClient>.Instance.ConnectActive )
+			{
+				// 現在は何もしない
+			}
+			return true;
+		}
+		return false;
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Orientation of the webview.
+/// </summary>
+public enum UniWebViewOrientation {
+	Portrait,
+	LandScape,
+}
