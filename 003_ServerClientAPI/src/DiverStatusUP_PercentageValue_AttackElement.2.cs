@@ -5,18 +5,6 @@ using T_MapData = MapData;
 using T_EnemiesData = EnemiesData;
 
 /// <summary>
-/// Percentage skill keyed to one element; unlike the ForDiver family it has no Load override, so it
-/// keeps the base's null prefab and plays no effect.
-/// </summary>
-public abstract class DiverStatusUP_PercentageValue_AttackElement : DiverStatusUp_PercentageValue_Base
-{
-	public abstract ELEMENT Element
-	{
-		get;
-	}
-}
-
-/// <summary>
 /// Green variant; there are only four here, with no Blue class.
 /// </summary>
 public class DiverStatusUP_PercentageValue_AttackElement_Green : DiverStatusUP_PercentageValue_AttackElement

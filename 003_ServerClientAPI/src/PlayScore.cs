@@ -14,7 +14,7 @@ public class PlayScore
 	public SCORE_INFO	ScoreInfo		= new SCORE_INFO();
 	// スコア情報サーバー
 	[System.NonSerialized]
-	public GameResult.RES_STAGE_SCORE	SRV_SCORE		= new GameResult.RES_STAGE_SCORE();
+	public ServerClientAPI.ResponseData.GameResult.RES_STAGE_SCORE	SRV_SCORE		= new ServerClientAPI.ResponseData.GameResult.RES_STAGE_SCORE();
 	// スコア用リスト
 	private List<ScoreBase.ScorePointData> scorePointDataList;
 	private List<ScoreBase.ScorePointData> damageLogDataList;
@@ -576,7 +576,7 @@ public class PlayScore
 		{
 			score = 0;
 		}
-		SRV_SCORE = new GameResult.RES_STAGE_SCORE();
+		SRV_SCORE = new ServerClientAPI.ResponseData.GameResult.RES_STAGE_SCORE();
 		SRV_SCORE.a = score;
 		SRV_SCORE.b = 0;
 		SRV_SCORE.c = ScoreInfo.WAVE_INFO.Count;

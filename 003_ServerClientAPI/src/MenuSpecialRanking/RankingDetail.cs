@@ -6,7 +6,6 @@ using DranovelWebAPI;
 using SpecialRanking;
 using UnityEngine;
 using MENU = Constant.SUB_MENU;
-using MASTERs = Menu.MenuSubRoot;
 using GameStage;
 
 public class RankingDetail : MenuSpecialRankingBase
@@ -445,7 +444,7 @@ public class RankingDetail : MenuSpecialRankingBase
         /// </summary>
         public void OnClick_Start()
         {
-            if (MASTERs.IsMoveMenu()) {
+            if (Menu.MenuSubRoot.IsMoveMenu()) {
                 return;
             }
 
@@ -571,7 +570,7 @@ public class RankingDetail : MenuSpecialRankingBase
         {
             buttonReward.callBack = (int _, int __) => 
             {
-                if (MASTERs.IsMoveMenu()) {
+                if (Menu.MenuSubRoot.IsMoveMenu()) {
                     return;
                 }
 
@@ -599,7 +598,7 @@ public class RankingDetail : MenuSpecialRankingBase
         {
             this.buttonBack.callBack = (int _, int __) =>
             {
-                if (MASTERs.IsMoveMenu()) {
+                if (Menu.MenuSubRoot.IsMoveMenu()) {
                     return;
                 }
 
@@ -1243,7 +1242,7 @@ public class RankingDetail : MenuSpecialRankingBase
 
         public void OnClickInfoButton()
         {
-            MASTERs.OpenPopup(15, GetRankingData().RANKING_STAGE_DATA.banner_info_link_url, true);
+            Menu.MenuSubRoot.OpenPopup(15, GetRankingData().RANKING_STAGE_DATA.banner_info_link_url, true);
             SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
         }
     }
