@@ -199,7 +199,10 @@ namespace UnityEngine
 			bounds = b;
 		}
 		public void RecalculateNormals() { }
+		public void SetIndices(int[] indices, MeshTopology topology, int submesh) { triangles = indices; }
 	}
+
+	public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
 
 	public class MeshFilter : Component
 	{

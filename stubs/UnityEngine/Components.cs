@@ -4,45 +4,57 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	// No controller runs here: parameters are kept, Play starts a state, and a state's
-	// normalizedTime counts up over EngineHost.AnimationStateLength seconds.
+	// No controller runs here: parameters are kept, and Play starts a state whose normalizedTime
+	// counts up over EngineHost.AnimationStateLength seconds. A host standing in for a controller
+	// listens to EngineHost.AnimatorParameterSet and calls Play.
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-		int stateHash;
+		int fullHash, shortHash;
 		float stateStart;
 		public float speed { get; set; } = 1f;
 
-		public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
-		public void SetBool(string name, bool value) { parameters[name] = value; }
+		// FNV-1a over the UTF-8 bytes: the same name gives the same hash in every run.
+		public static int StringToHash(string name)
+		{
+			uint h = 2166136261;
+			foreach (byte b in System.Text.Encoding.UTF8.GetBytes(name ?? "")) { h ^= b; h *= 16777619; }
+			return (int)h;
+		}
+		void Set(string name, object value) { parameters[name] = value; EngineHost.AnimatorSet(this, name); }
+		public void SetBool(string name, bool value) { Set(name, value); }
 		public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && v is bool b && b; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
+		public void SetInteger(string name, int value) { Set(name, value); }
 		public int GetInteger(string name) { return parameters.TryGetValue(name, out var v) && v is int i ? i : 0; }
-		public void SetFloat(string name, float value) { parameters[name] = value; }
+		public void SetFloat(string name, float value) { Set(name, value); }
 		public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) && v is float f ? f : 0f; }
-		public void SetTrigger(string name) { parameters[name] = true; }
+		public void SetTrigger(string name) { Set(name, true); }
 		public void ResetTrigger(string name) { parameters.Remove(name); }
+		// A name without a layer is taken in "Base Layer".
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
-			stateHash = StringToHash(stateName);
+			int dot = stateName.LastIndexOf('.');
+			fullHash = StringToHash(dot < 0 ? "Base Layer." + stateName : stateName);
+			shortHash = StringToHash(dot < 0 ? stateName : stateName.Substring(dot + 1));
 			stateStart = Time.time - normalizedTime * EngineHost.AnimationStateLength;
 		}
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			float len = EngineHost.AnimationStateLength;
-			return new AnimatorStateInfo { fullPathHash = stateHash, length = len, normalizedTime = len <= 0f ? 1f : (Time.time - stateStart) * speed / len };
+			return new AnimatorStateInfo { fullPathHash = fullHash, shortNameHash = shortHash, length = len, normalizedTime = len <= 0f ? 1f : (Time.time - stateStart) * speed / len };
 		}
 	}
 
 	public struct AnimatorStateInfo
 	{
 		public int fullPathHash { get; internal set; }
-		public int shortNameHash { get { return fullPathHash; } }
+		public int nameHash { get { return fullPathHash; } }
+		public int shortNameHash { get; internal set; }
 		public float normalizedTime { get; internal set; }
 		public float length { get; internal set; }
-		public bool IsName(string name) { return Animator.StringToHash(name) == fullPathHash; }
+		public bool IsName(string name) { int h = Animator.StringToHash(name); return h == fullPathHash || h == shortNameHash; }
 	}
 
 	public struct Keyframe

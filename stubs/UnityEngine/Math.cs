@@ -389,6 +389,7 @@ namespace UnityEngine
 		public Rect(float x, float y, float width, float height) { xMinV = x; yMinV = y; widthV = width; heightV = height; }
 		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 		public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
+		public void Set(float x, float y, float width, float height) { xMinV = x; yMinV = y; widthV = width; heightV = height; }
 		public float x { get { return xMinV; } set { xMinV = value; } }
 		public float y { get { return yMinV; } set { yMinV = value; } }
 		public float width { get { return widthV; } set { widthV = value; } }

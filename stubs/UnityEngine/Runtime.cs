@@ -27,6 +27,10 @@ namespace UnityEngine
 		// Raised at the end of the frame in which the game asked for a scene, after the old scene's
 		// objects are destroyed: the host creates the new scene's objects in its handler.
 		public static event Action<string> SceneLoadRequested;
+		// An Animator parameter was set (animator, parameter name): a host standing in for the
+		// animation controllers can answer with animator.Play(state).
+		public static event Action<Animator, string> AnimatorParameterSet;
+		internal static void AnimatorSet(Animator a, string name) { AnimatorParameterSet?.Invoke(a, name); }
 		// Every Debug line: (level, message).
 		public static event Action<string, string> Logged;
 
@@ -126,7 +130,7 @@ namespace UnityEngine
 			foreach (var g in objects.ToList()) if (!g.destroyed && g.transform.parentTr == null) Safe(() => DestroyNow(g));
 			objects.Clear(); behaviours.Clear(); running.Clear(); destroyQueue.Clear(); delayedDestroy.Clear();
 			pendingScene = null; pendingSceneOps.Clear(); LoadedScene = ""; SceneNames.Clear();
-			SceneLoadRequested = null; Logged = null;
+			SceneLoadRequested = null; Logged = null; AnimatorParameterSet = null;
 			QuitRequested = false; quitSent = false;
 			Platform = RuntimePlatform.LinuxPlayer;
 			persistentDataPath = null; temporaryCachePath = null;
