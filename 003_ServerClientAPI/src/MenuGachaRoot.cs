@@ -34,7 +34,7 @@ public class MenuGachaRoot : MonoBehaviour
     /// </summary>
     public class GachaInfo
     {
-        public SCAPI_GachaList._GACHA_DATA data = null;
+        public ServerClientAPI.ResponseData.GachaData data = null;
 
         public GachaInfo() {}
 
@@ -234,7 +234,7 @@ public class MenuGachaRoot : MonoBehaviour
         if( diff > request_check_time ) {
         	//チェック
         	foreach( var item in gachaList ) {
-	        	SCAPI_GachaList._GACHA_DATA data = item.data;
+	        	ServerClientAPI.ResponseData.GachaData data = item.data;
 		        if( serverClient.IsTimeOver(data.gacha_end_at) ) {
 		        	//終わっていたら更新
 		        	bGachaListUpdate = true;

@@ -718,7 +718,7 @@ public class MenuHomeRoot : MonoBehaviour
                 m_isExcuteGradeUpEvent = false;
 
                 var eventManager = SingletonMonoBehaviour<EventManager>.Instance;
-                string evenType = SCAPI_Constant.TriggerType.RANKING_GRADE_UP;
+                string evenType = EventManager.TRIGGER_RANKING_GRADE_UP;
                 int eventValue = SCAPI_Login.Data.CURRENT_SEASON_GRADE_CHANGE_DATA.gradeLevelAfter;
                 
                 if (eventManager.Start(evenType, eventValue, 0, 0))

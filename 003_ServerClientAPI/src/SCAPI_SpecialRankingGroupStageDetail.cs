@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class SCAPI_SpecialRankingGroupStageDetail : SCAPI_SpecialRankingStageDetail
 {
-	static public SpecialRankingStageDetail.RankingList GroupData;
+	static public SCAPI_SpecialRankingStageDetail.RankingList GroupData;
 
 	public SCAPI_SpecialRankingGroupStageDetail()
 	{
