@@ -51,9 +51,16 @@ public class SCAPI_Base : SCAPI_Result
 
 	public enum SCAPIError
 	{
-		SUCCESS = 0,
-		NEED_APPLICATION_UPDATE = 1,
-		SERVER_ERROR_OTHER = 2,
+		SUCCESS = 1,
+		NEED_APPLICATION_UPDATE = -9001,
+		SERVER_ERROR_OTHER = -9999,
+	}
+
+	public enum RESULT_TYPE
+	{
+		SUCCESS = 1,
+		// 試合中
+		WARNING_EXIST = 2,
 	}
 
 	public enum enumCurrencyId
@@ -68,6 +75,11 @@ public class SCAPI_Base : SCAPI_Result
 	/// </summary>
 	public Action OnSuccess;
 	public Action OnError;
+
+	/// <summary>
+	/// ServerTime of the last successful reply; 0 has the next check ask the server again.
+	/// </summary>
+	public long last_access_at = 0;
 
 	public SCAPI_Base() {}
 

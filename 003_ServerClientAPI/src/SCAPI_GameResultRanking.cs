@@ -41,7 +41,7 @@ public class SCAPI_GameResultRanking : SCAPI_GameResult
 			score.c = SCAPI_GameResult.encryptVaule(sid, "c", score.c);
 			if(score.d != null)
 			{
-				for(int i = 0; i < score.d.Length; i ++ )
+				for(int i = 0; i < score.d.Count; i ++ )
 				{
 					score.d[i].d1 = SCAPI_GameResult.encryptVaule(sid, "d1", score.d[i].d1); 
 					score.d[i].d2 = SCAPI_GameResult.encryptVaule(sid, "d2", score.d[i].d2); 

@@ -171,12 +171,6 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 	/// </summary>
 	public static string ServerURL = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? string.Empty;
 
-	/// <summary>
-	/// The Gallerex platform's base address for the _Zero calls; GALLEREX_SERVER_URL gives it,
-	/// else ServerURL.
-	/// </summary>
-	public static string ZeroServerURL = Environment.GetEnvironmentVariable("GALLEREX_SERVER_URL");
-
 	public static Constant.ServerEnvironment serverEnvironment = Constant.ServerEnvironment.Localhost;
 
 	private static int _appVersion = 1;
@@ -360,10 +354,9 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 	private RequestEntry current;
 	private WWW www;
 	private bool isError = false;
-	private Dictionary<SEQ, long> requestedTimes = new Dictionary<SEQ, long>();
 	private int requestTotalCount = 0;
 
-	// サーバー時刻 = 端末時刻 + serverTimeOffset
+	// サーバー時刻(ms) = 端末時刻 + serverTimeOffset
 	private long serverTimeOffset = 0;
 
 	// 通信中ポップアップ
@@ -372,6 +365,9 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 	private bool connectPopupShown = false;
 	private bool connectPopupUntilIdle = false;
 
+	/// <summary>
+	/// The server's clock in milliseconds since 1970, as the replies' CURRENT_TIME and times give it.
+	/// </summary>
 	public long ServerTime
 	{
 		get { return LocalUnixTime() + serverTimeOffset; }
@@ -574,15 +570,17 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		return isError;
 	}
 
+	/// <summary>
+	/// The server time (ms) of the API's last successful reply; 0 before it.
+	/// </summary>
 	public long RequestedTime(SEQ seq)
 	{
-		long time;
-		return requestedTimes.TryGetValue(seq, out time) ? time : 0;
+		return APIs[seq].last_access_at;
 	}
 
 	public void ResetRequestedTime(SEQ seq)
 	{
-		requestedTimes.Remove(seq);
+		APIs[seq].last_access_at = 0;
 	}
 
 	public int GetRequestTotalCount()
@@ -642,6 +640,7 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 			return;
 		}
 		AppConnectError = false;
+		api.last_access_at = ServerTime;
 		SEQ next = api.Next();
 		if (next != SEQ.NONE) {
 			RequestEntry entry = new RequestEntry();
@@ -657,7 +656,6 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 	{
 		currentStringParam = entry.stringParam;
 		currentDictionaryParam = entry.dictionaryParam;
-		requestedTimes[entry.seq] = ServerTime;
 		requestTotalCount++;
 		www = null;
 		try {
@@ -692,7 +690,8 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 
 	string ZeroUrl(string api)
 	{
-		string zero = string.IsNullOrEmpty(ZeroServerURL) ? ServerURL : ZeroServerURL;
+		// The _Zero calls go to the Gallerex platform, at the SDK's address when one is set.
+		string zero = string.IsNullOrEmpty(Settings.ServerURL) ? ServerURL : Settings.ServerURL;
 		return zero.TrimEnd('/') + api;
 	}
 
@@ -831,12 +830,12 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 
 	static long LocalUnixTime()
 	{
-		return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 	}
 
 	public DateTime GetDateTime(long time)
 	{
-		return DateTimeOffset.FromUnixTimeSeconds(time).LocalDateTime;
+		return DateTimeOffset.FromUnixTimeMilliseconds(time).LocalDateTime;
 	}
 
 	public DateTime GetTimeLocalTime(long time)
@@ -869,7 +868,7 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 	/// </summary>
 	public TimeSpan GetRemainTime(long time)
 	{
-		return TimeSpan.FromSeconds(time - ServerTime);
+		return TimeSpan.FromMilliseconds(time - ServerTime);
 	}
 
 	/// <summary>
@@ -877,7 +876,7 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 	/// </summary>
 	public TimeSpan GetTimeSpan(long time)
 	{
-		return TimeSpan.FromSeconds(ServerTime - time);
+		return TimeSpan.FromMilliseconds(ServerTime - time);
 	}
 
 	public int GetRemainingDays(long time)

@@ -203,7 +203,7 @@ namespace GameServer
 				obj["RESULT"] = 1;
 			}
 			if (!obj.ContainsKey("CURRENT_TIME")) {
-				obj["CURRENT_TIME"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				obj["CURRENT_TIME"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 			}
 			if (!obj.ContainsKey("ACCESS_TOKEN_REGEN")) {
 				obj["ACCESS_TOKEN_REGEN"] = "token" + Interlocked.Increment(ref tokenCount);
