@@ -1,0 +1,28 @@
+// 属性
+// 数値はサーバーの attribution と同じ並び(白 0、赤 1、青 2、緑 3、紫 4)で、配列の添え字にも使う
+public enum ELEMENT
+{
+	WHITE,
+	RED,
+	BLUE,
+	GREEN,
+	PURPLE,
+	LIFE,
+	MULTI,
+	MULTI2,
+	MIZUGI,
+	ANY,
+	GEM,
+	LOCK,
+	NONE,
+	ENEMY_SP,		// ENEMY_SP 以降は敵の特殊ブロック
+	E_HEAVY,
+	E_METEO,
+	RANDOM_BOX,
+
+	NUM,
+
+	HART = LIFE,
+	HEART = PURPLE,
+	DARK = PURPLE,
+}
