@@ -1,0 +1,6 @@
+// DCショップの呼び出し元(MenuDCShopRoot.callBackParam)
+public enum DCSHOP_CALL
+{
+	MENU,
+	CONTINUE,	// バトルのコンティニュー
+}
