@@ -10,7 +10,7 @@ using UnityEngine;
 /// Holds one battle's resume snapshot in memory and saves or loads it as a checksummed, encrypted
 /// file at PlayDataPath.
 /// </summary>
-public class PlayData {
+public partial class PlayData {
 
 	/// <summary>
 	/// Number of leading characters of the MD5 text used as the checksum prefix.
