@@ -259,7 +259,7 @@ public class PopupInGamePause : PopupInGame2Btn
 		{
 			// Any grade mode other than NORMAL gives the hard format. For example, stage 3 reads
 			// "STAGE 3" or "HARD STAGE 3".
-			var format = SaveData.Data.showGradeMode == SaveData.GradeType.NORMAL ? "STAGE {0}" : "HARD STAGE {0}";
+			var format = SaveData.Data.showGradeMode == GradeMode.NORMAL ? "STAGE {0}" : "HARD STAGE {0}";
 
 			return string.Format(format, SaveData.SelectStageNo);
 		}
