@@ -69,7 +69,7 @@ public class SCAPI_DiverEvolveMulti : SCAPI_Base
 
 		public int custom_od_skill_release_count;
 		public List <DiversData.JSON_OverDiveSkill> overdiveSkill = new List <DiversData.JSON_OverDiveSkill>();
-		public DiversData.JSON_CustomOverDiveSkill customOverdiveSkill = new DiversData.JSON_CustomOverDiveSkill();
+		public List <DiversData.JSON_CustomOverDiveSkill> customOverdiveSkill = new List <DiversData.JSON_CustomOverDiveSkill>();
 	}
 	
 	public override void Open()

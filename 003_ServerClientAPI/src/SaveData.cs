@@ -56,7 +56,7 @@ public static partial class SaveData
 	private static string SaveDataPath
 	{
 		get {
-			return ApplicationPath.PersistentPathPreferInternal(SAVE_FILE_NAME);
+			return ApplicationPath.persistentDataPath + SAVE_FILE_NAME;
 		}
 	}
 
@@ -110,7 +110,7 @@ public static partial class SaveData
 			return;
 		}
 		string name = BACKUP_FILE_NAME + DateTime.Now.ToString("yyyyMMdd") + ".dat." + ServerClient.serverEnvironment.ToString();
-		File.Copy(SaveDataPath, ApplicationPath.PersistentPathPreferInternal("/") + name, true);
+		File.Copy(SaveDataPath, ApplicationPath.persistentDataPath + "/" + name, true);
 	}
 
 	/// <summary>
@@ -118,8 +118,7 @@ public static partial class SaveData
 	/// </summary>
 	public static void RemoveDisuseBackupFile()
 	{
-		string dir = ApplicationPath.PersistentPathPreferInternal("/");
-		string[] files = Directory.GetFiles(dir, BACKUP_FILE_NAME + "*.dat." + ServerClient.serverEnvironment.ToString());
+		string[] files = Directory.GetFiles(ApplicationPath.persistentDataPath, BACKUP_FILE_NAME + "*.dat." + ServerClient.serverEnvironment.ToString());
 		foreach (string file in files.OrderByDescending(x => x).Skip(BACKUP_KEEP_NUM)) {
 			File.Delete(file);
 		}
