@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Opencoding.CommandHandlerSystem;
 using com.adjust.sdk;
 
 /// <summary>

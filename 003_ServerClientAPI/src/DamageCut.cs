@@ -1,4 +1,3 @@
-using Opencoding.CommandHandlerSystem;
 using UnityEngine;
 
 /// <summary>

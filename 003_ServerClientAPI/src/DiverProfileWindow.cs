@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using Gallerex.Sdk.Util;
 using Gallerex.Sdk.Manager;
-using DebugEx = UnityEngine.Debug;
 
 public class DiverProfileWindow : MonoBehaviour
 {

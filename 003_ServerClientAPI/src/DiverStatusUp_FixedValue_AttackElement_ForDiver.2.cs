@@ -1,8 +1,4 @@
 using UnityEngine;
-using User;
-using T_DiversData = DiversData;
-using T_MapData = MapData;
-using T_EnemiesData = EnemiesData;
 
 /// <summary>
 /// Fixed-value attack skill for blue; the fixed-value base class supplies the behaviour.

@@ -1,9 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using User;
-using T_DiversData = DiversData;
-using T_MapData = MapData;
-using T_EnemiesData = EnemiesData;
 
 /// <summary>
 /// Skill that adds a flat skill_parameter to a stat. Invoke() rolls once for activation and

@@ -1,9 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using User;
-using T_DiversData = DiversData;
-using T_MapData = MapData;
-using T_EnemiesData = EnemiesData;
 
 /// <summary>
 /// Skill that scales a stat by skill_parameter percent, e.g. a parameter of 20 turns 150 into 180.

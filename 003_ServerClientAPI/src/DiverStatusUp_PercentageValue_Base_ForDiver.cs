@@ -1,8 +1,4 @@
 using UnityEngine;
-using User;
-using T_DiversData = DiversData;
-using T_MapData = MapData;
-using T_EnemiesData = EnemiesData;
 
 /// <summary>
 /// Redeclares targetDiverIndex, which hides the base property of the same name; the hash below

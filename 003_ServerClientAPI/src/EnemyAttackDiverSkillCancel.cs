@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Linq;
-using Gallerex.Coffee.Race;
 
 public class EnemyAttackDiverSkillCancel : EnemyAttack
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gallerex.Sdk.Manager;
 using Gallerex.Sdk.Util;
 using System.Collections;
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Gallerex.Coffee.Extensions;
 using Object = UnityEngine.Object;
 
 public class EnemyAttackHealRateChange : EnemyAttack

@@ -7,7 +7,6 @@ using System;
 using System.Linq;
 
 using Gallerex.Sdk.Manager;
-using Gallerex.Sdk.Util;
 
 public partial class EventManager : SingletonMonoBehaviour<EventManager>
 {

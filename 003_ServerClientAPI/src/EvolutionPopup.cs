@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Gallerex.Sdk.Util;
-using Gallerex.Sdk.Manager;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Gallerex.Sdk.Util;
-using Gallerex.Sdk.Manager;
 using Gallerex.GALLANO;
 
 /// <summary>

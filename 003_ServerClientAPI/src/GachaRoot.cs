@@ -4,8 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using ServerDataDefine;
-using ServerDataDefine.Extention;
 
 public class GachaRoot : MonoBehaviour
 {

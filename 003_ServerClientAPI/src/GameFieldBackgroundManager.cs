@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Gallerex.Sdk.Util;
-using Miscellaneous;
-using Gallerex.Sdk.Manager;
 
 /// <summary>
 /// フィールド背景マネージャー

@@ -1,8 +1,4 @@
 using UnityEngine;
-using Gallerex.Sdk.Util;
-using Miscellaneous;
-using Gallerex.Sdk.Manager;
-using DeviceKit;
 
 public class GameFieldBattleTextManager : GameFieldManager<GameFieldBattleTextManager>
 {

@@ -1,8 +1,4 @@
 using UnityEngine;
-using Gallerex.Sdk.Util;
-using Miscellaneous;
-using Gallerex.Sdk.Manager;
-using DeviceKit;
 
 /// <summary>
 /// フィールドカットイン管理者

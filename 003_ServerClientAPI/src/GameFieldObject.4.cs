@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
-using Opencoding.CommandHandlerSystem;
-using Opencoding.Console;
 using CodeStage.AntiCheat.ObscuredTypes;
 using TapjoyUnity;
 

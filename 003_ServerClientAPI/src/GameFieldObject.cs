@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using MPUtils.CalcParcent;
 using UnityEngine.SceneManagement;
 using Gallerex.Sdk.Util;
 using UnityEngine.Events;
-using MPDataStore.Util;
 
 //---------------------------------------------------------------
 // マッチした数などに応じて、コンボゲージからアビリティ解放

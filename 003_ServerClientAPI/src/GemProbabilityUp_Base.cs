@@ -1,8 +1,4 @@
 using UnityEngine;
-using User;
-using T_DiversData = DiversData;
-using T_MapData = MapData;
-using T_EnemiesData = EnemiesData;
 
 /// <summary>
 /// Raises one gem colour's appearance rate by skill_parameter when invoked.

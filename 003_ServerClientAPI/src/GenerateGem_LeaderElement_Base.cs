@@ -1,9 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using User;
-using T_DiversData = DiversData;
-using T_MapData = MapData;
-using T_EnemiesData = EnemiesData;
 
 /// <summary>
 /// When it fires, recolours the gems at set offsets from a given gem to the leader's element;

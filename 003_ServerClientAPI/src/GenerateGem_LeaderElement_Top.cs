@@ -1,8 +1,4 @@
 using UnityEngine;
-using User;
-using T_DiversData = DiversData;
-using T_MapData = MapData;
-using T_EnemiesData = EnemiesData;
 
 /// <summary>
 /// Offset (0, 1), one step up.

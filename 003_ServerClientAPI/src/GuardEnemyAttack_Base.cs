@@ -1,8 +1,4 @@
 using UnityEngine;
-using User;
-using T_DiversData = DiversData;
-using T_MapData = MapData;
-using T_EnemiesData = EnemiesData;
 
 /// <summary>
 /// Reports whether an enemy attack type is one this skill guards against; subclasses set the type.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using FarmStringUtil;
 
 /// <summary>
 /// Drives the after-sign-in flow one state per frame: Seq picks the screen and SubSeq the step

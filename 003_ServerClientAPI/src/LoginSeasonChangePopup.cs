@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Gallerex.Coffee.Tweens;
 
 /// <summary>
 /// シーズン切り替え時のユーザー情報変更があった時にログイン時に表示される切り替えポップアップの制御クラス

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SYVERIOLib;
 
 /// <summary>
 /// Gallery screen run by Seq from Update. SubSeq steps through list setup (0), per-frame scrollbar

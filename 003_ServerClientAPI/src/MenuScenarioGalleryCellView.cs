@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using SimpleJSON;
 using LitJson;
-using Opencoding;
-using Opencoding.CommandHandlerSystem;
 using System.Collections.Generic;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Gallerex.Sdk.Manager;
-using Gallerex.Sdk.Util;
 using UnityEngine;
 
 /// <summary>

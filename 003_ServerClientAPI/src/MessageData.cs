@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ValraLix;
 using System.Xml;
 
 public class MessageData : SingletonMonoBehaviour<MessageData> {

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using LitJson;
 using CodeStage.AntiCheat.ObscuredTypes;
-using ServerDataDefine;
 using ServerClientAPI.ResponseData;
 
 public class PlayScore

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Constant;
-using Manager;
-using UI;
 using UnityEngine;
 
 public class PopUserInfo : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SMS.Mini;
 using System.Collections.Generic;
 using System.Linq;
 

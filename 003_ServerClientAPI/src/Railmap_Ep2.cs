@@ -1,5 +1,4 @@
 using Gallerex.Sdk.Util;
-using Gallerex.Sdk.Manager;
 using ServerClientAPI;
 using System;
 using System.Collections.Generic;

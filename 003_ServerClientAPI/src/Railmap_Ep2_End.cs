@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gallerex.Sdk.Util;
 using ServerClientAPI;
 
 public class Railmap_Ep2_End : Railmap_Ep2

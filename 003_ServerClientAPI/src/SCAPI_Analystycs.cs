@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using TapjoyUnity;
-using MiniJSON;
 
 public class SCAPI_Analystycs : SCAPI_Base
 {

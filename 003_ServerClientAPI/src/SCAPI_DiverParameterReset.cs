@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using TitleData;
 
 // ダイバー昇格リセットAPI
 public class SCAPI_DiverParameterReset : SCAPI_Base

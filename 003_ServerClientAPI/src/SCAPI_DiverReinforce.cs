@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using TitleData;
 
 // ダイバー強化API
 public class SCAPI_DiverReinforce : SCAPI_Base

@@ -1,6 +1,5 @@
 using System;
 
-using TitleData;
 
 // ダイバー強化API
 public class SCAPI_DiverReinforcePrameter : SCAPI_Base

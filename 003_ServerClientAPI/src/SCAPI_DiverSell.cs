@@ -1,6 +1,5 @@
 using System;
 
-using TitleData;
 
 // ダイバー売却API
 public class SCAPI_DiverSell : SCAPI_Base

@@ -1,6 +1,5 @@
 using UnityEngine;
 using LitJson;
-using Objects.Ranking;
 
 public class SCAPI_GamePullout : SCAPI_Base
 {

@@ -1,8 +1,6 @@
 using LitJson;
 
-using ItemConspiracy;
 
-using Err = ItemConspiracyError;
 
 
 using ServerClientAPI;

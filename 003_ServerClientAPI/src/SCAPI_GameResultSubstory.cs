@@ -2,9 +2,7 @@ using LitJson;
 
 
 
-using ItemConspiracy;
 
-using Err = ItemConspiracyError;
 
 
 using ServerClientAPI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gallerex.Coffee.Ext;
 public class ShopHeaderTab : MonoBehaviour {
 	[SerializeField]
 	UICompositeToggle	toggleExchangeType = null;

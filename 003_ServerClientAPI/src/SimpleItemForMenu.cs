@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Constant;
 using ServerClientAPI;
-using Gallerex.Sdk.Util;
 
 /// <summary>
 /// アイコン構築クラス

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Xml;
-using ValraLix;
 using LitJson;
 using System.IO;
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using Gallerex.Sdk.Util;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Gallerex.Coffee.FX;
 
 /// <summary>
 /// Title scene controller. Update drives the seq state machine each frame, and button callbacks

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using TitleData;
 
 // ユーザダイバー履歴取得API
 public class SCAPI_DiverHistory : SCAPI_Base

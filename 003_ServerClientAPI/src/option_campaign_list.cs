@@ -1,7 +1,6 @@
 using System;
 
 using UnityEngine;
-using Gallerex.Coffee.Tweens;
 
 /// <summary>
 /// One serial-code campaign entry; Initialize must run before OnClickOkButton or the focus

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gallerex.Coffee.Tweens;
 
 /// <summary>
 /// Shows a fixed title and notice text; nothing here is reused or cleared.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gallerex.Sdk.Manager;
 using Gallerex.Sdk.Util;
 
 public class prd_Skill_CutIn : MonoBehaviour {

@@ -2,12 +2,9 @@ namespace MenuSpecialRanking {
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using DranovelWebAPI;
-using SpecialRanking;
 using UnityEngine;
 using MENU = Constant.SUB_MENU;
 using MASTERs = Menu.MenuSubRoot;
-using GameStage;
 
 public class RankingDetail : MenuSpecialRankingBase
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using MenuUtil = Menu.MenuUtil;
 
 namespace MenuSpecialRanking
 {
