@@ -17,17 +17,6 @@ public static class NGUIMath
 	}
 
 	/// <summary>
-	/// Takes a point from the space of <paramref name="t"/> into the space of its ancestor
-	/// <paramref name="ancestor"/> (or the world when the ancestor is null).
-	/// </summary>
-	public static Vector3 ToAncestor(Transform t, Transform ancestor, Vector3 p)
-	{
-		for (; t != null && t != ancestor; t = t.parent)
-			p = t.localRotation * Vector3.Scale(p, t.localScale) + t.localPosition;
-		return p;
-	}
-
-	/// <summary>
 	/// The box round every widget under <paramref name="trans"/>, in its own space.
 	/// </summary>
 	public static Bounds CalculateRelativeWidgetBounds(Transform trans, bool considerInactive)
@@ -37,7 +26,7 @@ public static class NGUIMath
 
 	/// <summary>
 	/// The box round every widget under <paramref name="content"/>, in the space of
-	/// <paramref name="relativeTo"/>, an ancestor of it or itself. Hidden widgets count only when
+	/// <paramref name="relativeTo"/>. Hidden widgets count only when
 	/// <paramref name="considerInactive"/> says so; with none the box is empty at the origin.
 	/// </summary>
 	public static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content, bool considerInactive)
@@ -50,7 +39,7 @@ public static class NGUIMath
 			if (!considerInactive && !w.enabled) continue;
 			foreach (Vector3 corner in w.localCorners)
 			{
-				Vector3 p = ToAncestor(w.transform, relativeTo, corner);
+				Vector3 p = relativeTo.InverseTransformPoint(w.transform.TransformPoint(corner));
 				if (!any) { b = new Bounds(p, Vector3.zero); any = true; }
 				else b.Encapsulate(p);
 			}

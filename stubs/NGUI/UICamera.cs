@@ -37,8 +37,7 @@ public class UICamera : MonoBehaviour
 	public static void Notify(GameObject go, string funcName, object obj)
 	{
 		if (go == null || !go.activeInHierarchy) return;
-		if (obj == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
-		else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
 	}
 
 	void OnEnable() { list.Add(this); }

@@ -58,7 +58,7 @@ public class UICenterOnChild : MonoBehaviour
 		{
 			Transform t = transform.GetChild(i);
 			if (!t.gameObject.activeInHierarchy) continue;
-			Vector3 pos = NGUIMath.ToAncestor(t, sv.transform, Vector3.zero);
+			Vector3 pos = sv.transform.InverseTransformPoint(t.position);
 			pos.z = 0f;
 			float d = (pos - centre).sqrMagnitude;
 			if (d < min)
@@ -78,7 +78,7 @@ public class UICenterOnChild : MonoBehaviour
 		UIScrollView sv = FindScrollView();
 		if (sv == null || sv.panel == null || target == null) return;
 		Vector4 clip = sv.panel.finalClipRegion;
-		Vector3 offset = NGUIMath.ToAncestor(target, sv.transform, Vector3.zero) - new Vector3(clip.x, clip.y, 0f);
+		Vector3 offset = sv.transform.InverseTransformPoint(target.position) - new Vector3(clip.x, clip.y, 0f);
 		if (!sv.canMoveHorizontally) offset.x = 0f;
 		if (!sv.canMoveVertically) offset.y = 0f;
 		offset.z = 0f;

@@ -92,10 +92,10 @@ public class UIPanel : MonoBehaviour
 			float x1 = x0 + cr.z, y1 = y0 + cr.w;
 			return new Vector3[]
 			{
-				NGUIMath.ToAncestor(transform, null, new Vector3(x0, y0, 0f)),
-				NGUIMath.ToAncestor(transform, null, new Vector3(x0, y1, 0f)),
-				NGUIMath.ToAncestor(transform, null, new Vector3(x1, y1, 0f)),
-				NGUIMath.ToAncestor(transform, null, new Vector3(x1, y0, 0f)),
+				transform.TransformPoint(new Vector3(x0, y0, 0f)),
+				transform.TransformPoint(new Vector3(x0, y1, 0f)),
+				transform.TransformPoint(new Vector3(x1, y1, 0f)),
+				transform.TransformPoint(new Vector3(x1, y0, 0f)),
 			};
 		}
 	}
@@ -141,16 +141,11 @@ public class UIPanel : MonoBehaviour
 		Bounds b = NGUIMath.CalculateRelativeWidgetBounds(transform, target, false);
 		Vector3 offset = CalculateConstrainOffset(b.min, b.max);
 		if (offset.sqrMagnitude == 0f) return false;
-		Vector3 move = offset;
-		if (target.parent != null && target.parent != transform)
-		{
-			// The offset is in the panel's space; take it into the target's parent's.
-			Vector3 a = NGUIMath.ToAncestor(target.parent, transform, Vector3.zero);
-			Vector3 c = NGUIMath.ToAncestor(target.parent, transform, Vector3.right);
-			float scale = (c - a).magnitude;
-			if (scale != 0f) move /= scale;
-		}
-		target.localPosition += move;
+		// The offset is in the panel's space; the target moves in its parent's.
+		Vector3 from = transform.TransformPoint(Vector3.zero);
+		Vector3 to = transform.TransformPoint(offset);
+		if (target.parent != null) target.localPosition += target.parent.InverseTransformPoint(to) - target.parent.InverseTransformPoint(from);
+		else target.localPosition += to - from;
 		return true;
 	}
 

@@ -114,6 +114,16 @@ public class UIScrollView : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Scrolls to where the scroll bars say, after the content changed.
+	/// </summary>
+	public void UpdatePosition()
+	{
+		float x = horizontalScrollBar != null ? horizontalScrollBar.value : 0f;
+		float y = verticalScrollBar != null ? verticalScrollBar.value : 0f;
+		SetDragAmount(x, y, true);
+	}
+
+	/// <summary>
 	/// Moves the content by the offset, in the panel's parent's space.
 	/// </summary>
 	public void MoveRelative(Vector3 relative)

@@ -22,6 +22,30 @@ public class UIWidget : MonoBehaviour
 	public delegate void OnRenderCallback(Material mat);
 
 	/// <summary>
+	/// Ties one edge of the widget to a target: to the point <see cref="relative"/> of the way
+	/// across the target's rectangle (0 its left or bottom edge, 1 its right or top), plus
+	/// <see cref="absolute"/> pixels. An edge with no target is free.
+	/// </summary>
+	public struct AnchorPoint
+	{
+		public Transform target;
+		public float relative;
+		public int absolute;
+
+		public AnchorPoint(float relative)
+		{
+			target = null;
+			this.relative = relative;
+			absolute = 0;
+		}
+	}
+
+	public AnchorPoint leftAnchor = new AnchorPoint(0f);
+	public AnchorPoint rightAnchor = new AnchorPoint(1f);
+	public AnchorPoint bottomAnchor = new AnchorPoint(0f);
+	public AnchorPoint topAnchor = new AnchorPoint(1f);
+
+	/// <summary>
 	/// Called with the draw call's material when the widget is drawn; nothing is drawn here.
 	/// </summary>
 	public OnRenderCallback onRender;
@@ -133,6 +157,109 @@ public class UIWidget : MonoBehaviour
 			if (mDrawCall == null) mDrawCall = new UIDrawCall(material, mainTexture);
 			return mDrawCall;
 		}
+	}
+
+	/// <summary>
+	/// Bottom left, top left, top right and bottom right corners in the world.
+	/// </summary>
+	public Vector3[] worldCorners
+	{
+		get
+		{
+			Vector3[] corners = localCorners;
+			for (int i = 0; i < corners.Length; ++i) corners[i] = transform.TransformPoint(corners[i]);
+			return corners;
+		}
+	}
+
+	/// <summary>
+	/// The panel that holds the widget: the nearest one at or above it.
+	/// </summary>
+	public UIPanel panel
+	{
+		get
+		{
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				UIPanel p = t.GetComponent<UIPanel>();
+				if (p != null) return p;
+			}
+			return null;
+		}
+	}
+
+	void Update()
+	{
+		if (leftAnchor.target != null || rightAnchor.target != null || bottomAnchor.target != null || topAnchor.target != null)
+			UpdateAnchors();
+	}
+
+	/// <summary>
+	/// Puts the anchored edges where their targets say now.
+	/// </summary>
+	public void ResetAndUpdateAnchors() { UpdateAnchors(); }
+
+	void UpdateAnchors()
+	{
+		Transform parent = transform.parent;
+		Vector3 pos = transform.localPosition;
+		Vector3 scale = transform.localScale;
+		if (scale.x == 0f || scale.y == 0f) return;
+		Vector4 d = drawingDimensions;
+		float left = pos.x + d.x * scale.x;
+		float bottom = pos.y + d.y * scale.y;
+		float right = pos.x + d.z * scale.x;
+		float top = pos.y + d.w * scale.y;
+		if (leftAnchor.target != null) left = AnchorEdge(leftAnchor, parent, true);
+		if (rightAnchor.target != null) right = AnchorEdge(rightAnchor, parent, true);
+		if (bottomAnchor.target != null) bottom = AnchorEdge(bottomAnchor, parent, false);
+		if (topAnchor.target != null) top = AnchorEdge(topAnchor, parent, false);
+
+		Vector2 offset = pivotOffset;
+		mWidth = Mathf.RoundToInt((right - left) / scale.x);
+		mHeight = Mathf.RoundToInt((top - bottom) / scale.y);
+		pos.x = Mathf.Lerp(left, right, offset.x);
+		pos.y = Mathf.Lerp(bottom, top, offset.y);
+		transform.localPosition = pos;
+	}
+
+	/// <summary>
+	/// Where an anchored edge falls, in the space of the widget's parent. A target with no widget
+	/// or panel is a point.
+	/// </summary>
+	static float AnchorEdge(AnchorPoint anchor, Transform parent, bool horizontal)
+	{
+		Transform t = anchor.target;
+		UIWidget w = t.GetComponent<UIWidget>();
+		UIPanel p = w == null ? t.GetComponent<UIPanel>() : null;
+		Vector3 min = t.position;
+		Vector3 max = min;
+		if (w != null || p != null)
+		{
+			Vector3[] corners = w != null ? w.worldCorners : p.worldCorners;
+			min = corners[0];
+			max = corners[2];
+		}
+		if (parent != null)
+		{
+			min = parent.InverseTransformPoint(min);
+			max = parent.InverseTransformPoint(max);
+		}
+		float lo = horizontal ? min.x : min.y;
+		float hi = horizontal ? max.x : max.y;
+		return Mathf.Lerp(lo, hi, anchor.relative) + anchor.absolute;
+	}
+
+	/// <summary>
+	/// Fits the object's box collider to the widget.
+	/// </summary>
+	public void ResizeCollider()
+	{
+		BoxCollider box = GetComponent<BoxCollider>();
+		if (box == null) return;
+		Vector4 d = drawingDimensions;
+		box.center = new Vector3((d.x + d.z) * 0.5f, (d.y + d.w) * 0.5f, box.center.z);
+		box.size = new Vector3(d.z - d.x, d.w - d.y, box.size.z);
 	}
 
 	public void SetDimensions(int w, int h)
