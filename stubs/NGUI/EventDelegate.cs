@@ -11,8 +11,6 @@ public class EventDelegate
 {
 	public delegate void Callback();
 
-	public bool oneShot;
-
 	Callback mCallback;
 	MonoBehaviour mTarget;
 	string mMethodName;
@@ -75,17 +73,15 @@ public class EventDelegate
 	public override int GetHashCode() { return 0; }
 
 	/// <summary>
-	/// Runs the delegates the list holds when called, in order; a one-shot one leaves the list
-	/// after it runs. Delegates that the callbacks add run on the next call.
+	/// Runs the delegates the list holds when called, in order. Delegates that the callbacks add
+	/// run on the next call.
 	/// </summary>
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
 		foreach (EventDelegate del in list.ToArray())
 		{
-			if (del == null) continue;
-			del.Execute();
-			if (del.oneShot) list.Remove(del);
+			if (del != null) del.Execute();
 		}
 	}
 
@@ -101,18 +97,15 @@ public class EventDelegate
 		return del;
 	}
 
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
-
 	/// <summary>
 	/// Adds the callback unless the list already holds it.
 	/// </summary>
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
 	{
 		if (list == null) return null;
 		foreach (EventDelegate d in list)
 			if (d != null && d.Equals(callback)) return d;
 		EventDelegate del = new EventDelegate(callback);
-		del.oneShot = oneShot;
 		list.Add(del);
 		return del;
 	}

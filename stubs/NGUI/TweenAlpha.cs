@@ -58,8 +58,4 @@ public class TweenAlpha : UITweener
 		}
 		return comp;
 	}
-
-	public override void SetStartToCurrentValue() { from = value; }
-
-	public override void SetEndToCurrentValue() { to = value; }
 }

@@ -8,9 +8,9 @@ public class UIDrawCall
 {
 	public Material dynamicMaterial;
 
-	public UIDrawCall(Material baseMaterial, Texture texture)
+	public UIDrawCall(Texture texture)
 	{
-		dynamicMaterial = baseMaterial != null ? new Material(baseMaterial) : new Material(Shader.Find("Unlit/Transparent Colored"));
-		if (texture != null) dynamicMaterial.mainTexture = texture;
+		dynamicMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
+		dynamicMaterial.mainTexture = texture;
 	}
 }

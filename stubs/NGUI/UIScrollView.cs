@@ -34,20 +34,10 @@ public class UIScrollView : MonoBehaviour
 	bool mPressed;
 	bool mDragging;
 	bool mIgnoreCallbacks;
-	Vector3 mMomentum = Vector3.zero;
 
 	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
 
 	public bool isDragging { get { return mPressed && mDragging; } }
-
-	/// <summary>
-	/// The last drag's move.
-	/// </summary>
-	public Vector3 currentMomentum
-	{
-		get { return mMomentum; }
-		set { mMomentum = value; }
-	}
 
 	/// <summary>
 	/// The box round the content's widgets, in the panel's space.
@@ -57,11 +47,6 @@ public class UIScrollView : MonoBehaviour
 	public bool canMoveHorizontally { get { return movement == Movement.Horizontal || movement == Movement.Unrestricted; } }
 
 	public bool canMoveVertically { get { return movement == Movement.Vertical || movement == Movement.Unrestricted; } }
-
-	public bool shouldMoveHorizontally
-	{
-		get { return canMoveHorizontally && panel != null && bounds.size.x > panel.finalClipRegion.z; }
-	}
 
 	public bool shouldMoveVertically
 	{
@@ -198,7 +183,6 @@ public class UIScrollView : MonoBehaviour
 		{
 			mPressed = true;
 			mDragging = false;
-			mMomentum = Vector3.zero;
 			SpringPanel sp = GetComponent<SpringPanel>();
 			if (sp != null) sp.enabled = false;
 			return;
@@ -223,7 +207,6 @@ public class UIScrollView : MonoBehaviour
 			if (onDragStarted != null) onDragStarted();
 		}
 		Vector3 offset = new Vector3(canMoveHorizontally ? delta.x : 0f, canMoveVertically ? delta.y : 0f, 0f);
-		mMomentum = offset;
 		MoveRelative(offset);
 		UpdateScrollbars(false);
 	}

@@ -11,7 +11,7 @@ public class UITexture : UIWidget
 
 	public override Texture mainTexture
 	{
-		get { return mTexture != null ? mTexture : base.mainTexture; }
+		get { return mTexture; }
 		set { mTexture = value; }
 	}
 

@@ -55,7 +55,6 @@ public class UIWidget : MonoBehaviour
 	[SerializeField] protected int mWidth = 100;
 	[SerializeField] protected int mHeight = 100;
 	[SerializeField] protected int mDepth = 0;
-	[SerializeField] protected Material mMat;
 
 	UIDrawCall mDrawCall;
 
@@ -105,7 +104,7 @@ public class UIWidget : MonoBehaviour
 	/// <summary>
 	/// The rectangle's left, bottom, right and top edges in the widget's own space.
 	/// </summary>
-	public virtual Vector4 drawingDimensions
+	public Vector4 drawingDimensions
 	{
 		get
 		{
@@ -134,27 +133,21 @@ public class UIWidget : MonoBehaviour
 		}
 	}
 
-	public virtual Material material
-	{
-		get { return mMat; }
-		set { mMat = value; }
-	}
-
 	public virtual Texture mainTexture
 	{
-		get { return mMat != null ? mMat.mainTexture : null; }
+		get { return null; }
 		set { }
 	}
 
 	/// <summary>
-	/// The draw call holding the widget while it is shown, with its own copy of the material.
+	/// The draw call holding the widget while it is shown, with a material of its own.
 	/// </summary>
 	public UIDrawCall drawCall
 	{
 		get
 		{
 			if (!enabled || !gameObject.activeInHierarchy) return null;
-			if (mDrawCall == null) mDrawCall = new UIDrawCall(material, mainTexture);
+			if (mDrawCall == null) mDrawCall = new UIDrawCall(mainTexture);
 			return mDrawCall;
 		}
 	}
