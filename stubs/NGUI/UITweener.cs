@@ -1,6 +1,7 @@
 // Stands in for NGUI.
 using System.Collections.Generic;
 using UnityEngine;
+using AnimationOrTween;
 
 /// <summary>
 /// Runs a value from its start to its end over <see cref="duration"/> seconds of frames, after
@@ -31,6 +32,7 @@ public abstract class UITweener : MonoBehaviour
 	float mStartTime;
 	float mFactor;
 	bool mForward = true;
+	public Direction direction { get { return mForward ? Direction.Forward : Direction.Reverse; } }
 
 	/// <summary>
 	/// How far the tween has run, 0 to 1.
