@@ -30,4 +30,8 @@ public class JsonMapper {
 	public static string ToJson(object obj) {
 		return LitJson.JsonMapper.ToJson(obj);
 	}
+	
+	public static JsonData ToObject(string json) { return LitJson.JsonMapper.ToObject(json); }
+	public static void RegisterExporter<T>(ExporterFunc<T> exporter) { LitJson.JsonMapper.RegisterExporter(exporter); }
+	public static void RegisterImporter<TJson, TValue>(ImporterFunc<TJson, TValue> importer) { LitJson.JsonMapper.RegisterImporter(importer); }
 }
