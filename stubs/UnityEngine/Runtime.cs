@@ -17,7 +17,7 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> running = new List<Coroutine>();
 		static readonly List<Object> destroyQueue = new List<Object>();
-		static readonly List<KeyValuePair<Object, float>> delayedDestroy = new List<KeyValuePair<Object, float>>();
+		static readonly List<KeyValuePair<Object, double>> delayedDestroy = new List<KeyValuePair<Object, double>>();
 		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
 		internal static readonly HashSet<Task> pendingRequests = new HashSet<Task>();
 		static string pendingScene;
@@ -96,7 +96,7 @@ namespace UnityEngine
 			foreach (var mb in Active()) if (mb.started) Call(mb, "LateUpdate");
 			Resume(true);
 			for (int i = delayedDestroy.Count - 1; i >= 0; i--)
-				if (delayedDestroy[i].Value <= Time.time) { destroyQueue.Add(delayedDestroy[i].Key); delayedDestroy.RemoveAt(i); }
+				if (Time.Reached(delayedDestroy[i].Value)) { destroyQueue.Add(delayedDestroy[i].Key); delayedDestroy.RemoveAt(i); }
 			while (destroyQueue.Count > 0)
 			{
 				var o = destroyQueue[0]; destroyQueue.RemoveAt(0);
@@ -130,7 +130,7 @@ namespace UnityEngine
 			foreach (var g in objects.ToList()) if (!g.destroyed && g.transform.parentTr == null) Safe(() => DestroyNow(g));
 			objects.Clear(); behaviours.Clear(); running.Clear(); destroyQueue.Clear(); delayedDestroy.Clear();
 			pendingScene = null; pendingSceneOps.Clear(); LoadedScene = ""; SceneNames.Clear();
-			SceneLoadRequested = null; Logged = null; AnimatorParameterSet = null;
+			SceneLoadRequested = null; Logged = null; AnimatorParameterSet = null; FindMissing = null;
 			QuitRequested = false; quitSent = false;
 			Platform = RuntimePlatform.LinuxPlayer;
 			persistentDataPath = null; temporaryCachePath = null;
@@ -168,7 +168,17 @@ namespace UnityEngine
 			return LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.ToList()).Where(c => !c.destroyed && type.IsInstanceOfType(c));
 		}
 
+		// Asked by GameObject.Find when no active object answers: the host may return what the
+		// scene would hold (e.g. a Placeholder), or null.
+		public static Func<string, GameObject> FindMissing { get; set; }
+
 		internal static GameObject FindByPath(string path)
+		{
+			var g = FindLive(path);
+			return g == null && FindMissing != null && !string.IsNullOrEmpty(path) ? FindMissing(path) : g;
+		}
+
+		static GameObject FindLive(string path)
 		{
 			if (string.IsNullOrEmpty(path)) return null;
 			bool fromRoot = path.StartsWith("/");
@@ -250,7 +260,7 @@ namespace UnityEngine
 		}
 
 		internal static void QueueDestroy(Object o) { if (!o.destroyPending) { o.destroyPending = true; destroyQueue.Add(o); } }
-		internal static void ScheduleDestroy(Object o, float at) { delayedDestroy.Add(new KeyValuePair<Object, float>(o, at)); }
+		internal static void ScheduleDestroy(Object o, float delay) { delayedDestroy.Add(new KeyValuePair<Object, double>(o, Time.timeD + delay)); }
 
 		internal static void DestroyNow(Object o)
 		{
@@ -403,11 +413,11 @@ namespace UnityEngine
 			}
 		}
 
-		internal sealed class Timer { public MonoBehaviour owner; public string method; public float due, repeat; }
+		internal sealed class Timer { public MonoBehaviour owner; public string method; public double due; public float repeat; }
 
 		internal static void AddTimer(MonoBehaviour mb, string method, float time, float repeat)
 		{
-			mb.timers.Add(new Timer { owner = mb, method = method, due = Time.time + time, repeat = repeat });
+			mb.timers.Add(new Timer { owner = mb, method = method, due = Time.timeD + time, repeat = repeat });
 		}
 
 		static void RunTimers()
@@ -417,7 +427,7 @@ namespace UnityEngine
 				if (mb.destroyed || mb.timers.Count == 0) continue;
 				foreach (var t in mb.timers.ToList())
 				{
-					if (t.due > Time.time || !mb.timers.Contains(t)) continue;
+					if (!Time.Reached(t.due) || !mb.timers.Contains(t)) continue;
 					if (t.repeat > 0f) t.due += t.repeat; else mb.timers.Remove(t);
 					if (!Call(mb, t.method)) Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + t.method + " couldn't be called.");
 				}
@@ -442,9 +452,12 @@ namespace UnityEngine
 
 		internal static void StopCoroutine(Coroutine co)
 		{
+			if (co.done) return;
 			co.done = true;
 			co.owner?.coroutines.Remove(co);
 			running.Remove(co);
+			// A coroutine yielding this one goes on in the same frame.
+			foreach (var w in running.ToList()) if (!w.done && w.waitFor == co) Step(w);
 		}
 
 		static void Resume(bool endOfFrame)
@@ -461,8 +474,7 @@ namespace UnityEngine
 			switch (w)
 			{
 				case null: return Time.frameCount > co.waitFrame;
-				case WaitForSeconds s: return Time.time >= co.waitUntil;
-				case WaitForSecondsRealtime r: return Time.realtimeSinceStartup >= co.waitUntil;
+				case WaitForSeconds s: return Time.Reached(co.waitUntil);
 				case Coroutine c: return c.done;
 				case CustomYieldInstruction y: return !y.keepWaiting;
 				case AsyncOperation a: return a.isDone;
@@ -490,8 +502,7 @@ namespace UnityEngine
 				co.waitFrame = Time.frameCount;
 				switch (cur)
 				{
-					case WaitForSeconds s: co.waitFor = s; co.waitUntil = Time.time + s.seconds; return;
-					case WaitForSecondsRealtime r: co.waitFor = r; co.waitUntil = Time.realtimeSinceStartup + r.waitTime; return;
+					case WaitForSeconds s: co.waitFor = s; co.waitUntil = Time.timeD + s.seconds; return;
 					case WaitForEndOfFrame e: co.waitFor = e; return;
 					case Coroutine c: if (!c.done) { co.waitFor = c; return; } continue;
 					case CustomYieldInstruction y: co.waitFor = y; return;
@@ -694,27 +705,28 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
+		internal static double timeD, unscaledD;
+		public static float time { get { return (float)timeD; } }
+		public static float unscaledTime { get { return (float)unscaledD; } }
 		public static float timeScale { get; set; } = 1f;
 		public static float deltaTime { get { return EngineHost.FrameLength * timeScale; } }
 		public static float unscaledDeltaTime { get { return EngineHost.FrameLength; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
+		public static float realtimeSinceStartup { get { return (float)unscaledD; } }
+		public static float timeSinceLevelLoad { get { return (float)(timeD - levelLoadTime); } }
 		public static int frameCount { get; private set; }
-		static float levelLoadTime;
+		static double levelLoadTime;
 
+		// A moment is reached once the clock is within a millionth of a second of it.
+		internal static bool Reached(double at) { return timeD + 1e-6 >= at; }
+		internal static bool ReachedUnscaled(double at) { return unscaledD + 1e-6 >= at; }
 		internal static void Advance()
 		{
 			frameCount++;
-			time += deltaTime;
-			unscaledTime += EngineHost.FrameLength;
-			realtimeSinceStartup += EngineHost.FrameLength;
+			timeD += (double)EngineHost.FrameLength * timeScale;
+			unscaledD = frameCount * (double)EngineHost.FrameLength;
 		}
-		internal static void SceneLoaded() { levelLoadTime = time; }
-		internal static void Reset() { time = unscaledTime = realtimeSinceStartup = levelLoadTime = 0f; frameCount = 0; timeScale = 1f; }
+		internal static void SceneLoaded() { levelLoadTime = timeD; }
+		internal static void Reset() { timeD = unscaledD = levelLoadTime = 0; frameCount = 0; timeScale = 1f; }
 	}
 
 	public class YieldInstruction { }
@@ -727,7 +739,7 @@ namespace UnityEngine
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitFor;
 		internal int waitFrame;
-		internal float waitUntil;
+		internal double waitUntil;
 		internal bool done;
 		internal void Stop() { EngineHost.StopCoroutine(this); }
 	}
@@ -749,16 +761,16 @@ namespace UnityEngine
 	}
 	public class WaitForSecondsRealtime : CustomYieldInstruction
 	{
-		internal float waitTime;
-		float until = -1f;
+		readonly float waitTime;
+		double until = -1;
 		public WaitForSecondsRealtime(float time) { waitTime = time; }
 		public override bool keepWaiting
 		{
 			get
 			{
-				if (until < 0f) until = Time.realtimeSinceStartup + waitTime;
-				if (Time.realtimeSinceStartup < until) return true;
-				until = -1f; return false;
+				if (until < 0) until = Time.unscaledD + waitTime;
+				if (!Time.ReachedUnscaled(until)) return true;
+				until = -1; return false;
 			}
 		}
 	}
