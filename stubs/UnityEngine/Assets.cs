@@ -43,7 +43,7 @@ namespace UnityEngine
 			}
 			var o = (Object)Activator.CreateInstance(type, true);
 			o.name = name;
-			return o;
+			return EngineHost.FillAsset(o);
 		}
 	}
 
@@ -69,26 +69,124 @@ namespace UnityEngine
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 	}
 
+	// Unity's serializer rules: public and [SerializeField] fields (no properties, no
+	// dictionaries), nested [Serializable] classes, arrays and List<T>, enums as numbers.
 	public static class JsonUtility
 	{
-		static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
-		public static string ToJson(object obj) { return obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), options); }
+		public static string ToJson(object obj) { return ToJson(obj, false); }
 		public static string ToJson(object obj, bool prettyPrint)
 		{
-			return obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), new JsonSerializerOptions(options) { WriteIndented = prettyPrint });
+			if (obj == null) return "";
+			using (var ms = new MemoryStream())
+			{
+				using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Indented = prettyPrint, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
+					WriteObject(w, obj, 0);
+				return Encoding.UTF8.GetString(ms.ToArray());
+			}
 		}
 		public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-		public static object FromJson(string json, Type type) { return string.IsNullOrEmpty(json) ? null : JsonSerializer.Deserialize(json, type, options); }
+		public static object FromJson(string json, Type type)
+		{
+			if (string.IsNullOrEmpty(json)) return null;
+			var o = Activator.CreateInstance(type, true);
+			using (var doc = JsonDocument.Parse(json)) ReadInto(doc.RootElement, o, 0);
+			return o;
+		}
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)
 		{
-			var read = FromJson(json, objectToOverwrite.GetType());
-			if (read == null) return;
-			using (var doc = JsonDocument.Parse(json))
-				foreach (var p in doc.RootElement.EnumerateObject())
+			if (string.IsNullOrEmpty(json)) return;
+			using (var doc = JsonDocument.Parse(json)) ReadInto(doc.RootElement, objectToOverwrite, 0);
+		}
+
+		static IEnumerable<System.Reflection.FieldInfo> Fields(Type t) { return EngineHost.SerializedFields(t); }
+		static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
+		static bool IsNested(Type t) { return !t.IsPrimitive && !t.IsEnum && t.Namespace?.StartsWith("System") != true && t != typeof(string) && t != typeof(decimal) && (t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false)) && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t); }
+		static bool Serializable(Type t)
+		{
+			if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType()) && !t.GetElementType().IsArray;
+			if (IsList(t)) return Serializable(t.GetGenericArguments()[0]);
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || IsNested(t);
+		}
+
+		static void WriteObject(Utf8JsonWriter w, object o, int depth)
+		{
+			w.WriteStartObject();
+			foreach (var f in Fields(o.GetType()))
+			{
+				if (!Serializable(f.FieldType)) continue;
+				w.WritePropertyName(f.Name);
+				WriteValue(w, f.GetValue(o), f.FieldType, depth);
+			}
+			w.WriteEndObject();
+		}
+
+		static void WriteValue(Utf8JsonWriter w, object v, Type t, int depth)
+		{
+			if (t == typeof(string)) w.WriteStringValue((string)v ?? "");
+			else if (t == typeof(bool)) w.WriteBooleanValue((bool)v);
+			else if (t.IsEnum) w.WriteNumberValue(Convert.ToInt64(v));
+			else if (t == typeof(float)) w.WriteNumberValue((float)v);
+			else if (t == typeof(double)) w.WriteNumberValue((double)v);
+			else if (t == typeof(ulong)) w.WriteNumberValue((ulong)v);
+			else if (t == typeof(char)) w.WriteNumberValue((char)v);
+			else if (t.IsPrimitive) w.WriteNumberValue(Convert.ToInt64(v));
+			else if (typeof(Object).IsAssignableFrom(t)) { w.WriteStartObject(); w.WriteNumber("instanceID", v is Object u && u ? u.GetInstanceID() : 0); w.WriteEndObject(); }
+			else if (t.IsArray || IsList(t))
+			{
+				var et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+				w.WriteStartArray();
+				if (v != null) foreach (var x in (System.Collections.IEnumerable)v) WriteValue(w, x, et, depth + 1);
+				w.WriteEndArray();
+			}
+			else if (depth > 10) { w.WriteStartObject(); w.WriteEndObject(); }
+			else WriteObject(w, v ?? Activator.CreateInstance(t, true), depth + 1);
+		}
+
+		static void ReadInto(JsonElement e, object o, int depth)
+		{
+			if (e.ValueKind != JsonValueKind.Object) throw new ArgumentException("JSON must represent an object type.");
+			foreach (var f in Fields(o.GetType()))
+			{
+				if (!Serializable(f.FieldType) || typeof(Object).IsAssignableFrom(f.FieldType) || !e.TryGetProperty(f.Name, out var v)) continue;
+				f.SetValue(o, Read(v, f.FieldType, f.GetValue(o), depth));
+			}
+		}
+
+		static object Read(JsonElement v, Type t, object current, int depth)
+		{
+			if (t == typeof(string))
+				return v.ValueKind == JsonValueKind.String ? v.GetString() : v.ValueKind == JsonValueKind.Null ? "" : v.GetRawText();
+			if (t == typeof(bool)) return v.ValueKind == JsonValueKind.True || (v.ValueKind == JsonValueKind.Number && v.GetDouble() != 0);
+			if (t.IsPrimitive || t.IsEnum)
+			{
+				double d = 0;
+				if (v.ValueKind == JsonValueKind.Number) d = v.GetDouble();
+				else if (v.ValueKind == JsonValueKind.String) double.TryParse(v.GetString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d);
+				if (t.IsEnum) return Enum.ToObject(t, (long)d);
+				if (t == typeof(long) && v.ValueKind == JsonValueKind.Number && v.TryGetInt64(out long l)) return l;
+				if (t == typeof(ulong) && v.ValueKind == JsonValueKind.Number && v.TryGetUInt64(out ulong ul)) return ul;
+				if (t == typeof(float) || t == typeof(double)) return Convert.ChangeType(d, t);
+				return Convert.ChangeType(Math.Truncate(d), t);
+			}
+			if (t.IsArray || IsList(t))
+			{
+				var et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+				var items = new List<object>();
+				if (v.ValueKind == JsonValueKind.Array)
+					foreach (var x in v.EnumerateArray()) items.Add(Read(x, et, null, depth + 1));
+				if (t.IsArray)
 				{
-					var f = objectToOverwrite.GetType().GetField(p.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-					if (f != null) f.SetValue(objectToOverwrite, f.GetValue(read));
+					var a = Array.CreateInstance(et, items.Count);
+					for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
+					return a;
 				}
+				var list = (System.Collections.IList)Activator.CreateInstance(t);
+				foreach (var x in items) list.Add(x);
+				return list;
+			}
+			var o = current ?? Activator.CreateInstance(t, true);
+			if (v.ValueKind == JsonValueKind.Object && depth <= 10) ReadInto(v, o, depth + 1);
+			return o;
 		}
 	}
 
@@ -169,6 +267,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> props = new Dictionary<string, object>();
+		internal Material() : this((Shader)null) { }
 		public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
 		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; renderQueue = source.renderQueue; foreach (var p in source.props) props[p.Key] = p.Value; }
 		public Shader shader { get; set; }

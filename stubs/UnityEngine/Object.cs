@@ -84,7 +84,6 @@ namespace UnityEngine
 		internal bool activeSelfValue = true;
 		internal bool keepOnLoad;
 		internal bool placeholder, asset;
-		internal int fillDepth;
 		Transform tr;
 
 		public GameObject() : this("New Game Object") { }

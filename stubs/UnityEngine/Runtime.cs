@@ -198,20 +198,20 @@ namespace UnityEngine
 			return typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters && t != typeof(Transform);
 		}
 
-		internal static Component AddComponent(GameObject go, Type type, bool fill)
+		internal static Component AddComponent(GameObject go, Type type, bool fill, int depth = 0)
 		{
 			if (go.destroyed) return null;
 			if (type == typeof(Transform)) return go.transform;
 			if (!CanAdd(type)) { Debug.LogError("AddComponent: " + type + " cannot be added"); return null; }
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && go.GetComponent(req) == null && CanAdd(req)) AddComponent(go, req, fill);
+					if (req != null && go.GetComponent(req) == null && CanAdd(req)) AddComponent(go, req, fill, depth);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.go = go;
 			go.components.Add(c);
 			var mb = c as MonoBehaviour;
 			if (mb != null) behaviours.Add(mb);
-			if (fill || go.placeholder) Fill(c, go.fillDepth);
+			if (fill || go.placeholder) Fill(c, depth);
 			if (mb != null && go.activeInHierarchy) Awaken(mb);
 			return c;
 		}
@@ -519,11 +519,7 @@ namespace UnityEngine
 		public static GameObject Placeholder(string name, Transform parent = null)
 		{
 			var g = new GameObject(name) { placeholder = true };
-			if (parent != null)
-			{
-				g.fillDepth = parent.go.fillDepth + 1;
-				g.transform.SetParent(parent, false);
-			}
+			if (parent != null) g.transform.SetParent(parent, false);
 			return g;
 		}
 
@@ -533,7 +529,7 @@ namespace UnityEngine
 		public static Component AddSceneComponent(GameObject go, Type type) { return AddComponent(go, type, true); }
 
 		// Fills the empty serialized fields of a component with blank placeholders.
-		public static void FillPlaceholders(Component c) { Fill(c, c.go.fillDepth); }
+		public static void FillPlaceholders(Component c) { Fill(c, 0); }
 
 		static bool IsStandIn(Type t) { return t.Assembly == typeof(EngineHost).Assembly; }
 
@@ -550,6 +546,15 @@ namespace UnityEngine
 			if (c.placeholderFilled || IsStandIn(c.GetType())) return;
 			c.placeholderFilled = true;
 			FillFields(c, c.transform, depth);
+			(c as ISerializationCallbackReceiver)?.OnAfterDeserialize();
+		}
+
+		// A blank asset: serialized fields blank, then told it was loaded.
+		internal static Object FillAsset(Object o)
+		{
+			if (o is ScriptableObject && !IsStandIn(o.GetType())) FillFields(o, null, 0);
+			(o as ISerializationCallbackReceiver)?.OnAfterDeserialize();
+			return o;
 		}
 
 		static void FillFields(object target, Transform owner, int depth)
@@ -562,6 +567,9 @@ namespace UnityEngine
 			}
 		}
 
+		// Under a scene object a placeholder is its child; held by an asset, it is an asset too.
+		static GameObject Ph(string name, Transform owner) { return owner == null ? AssetPlaceholder(name) : Placeholder(name, owner); }
+
 		static object Blank(Type t, string name, Transform owner, int depth)
 		{
 			if (t == typeof(string)) return "";
@@ -570,9 +578,9 @@ namespace UnityEngine
 			if (typeof(Object).IsAssignableFrom(t))
 			{
 				if (depth >= PlaceholderDepth) return null;
-				if (t == typeof(GameObject)) return Placeholder(name, owner);
-				if (t == typeof(Transform)) return Placeholder(name, owner).transform;
-				if (typeof(Component).IsAssignableFrom(t)) return CanAdd(t) ? AddComponent(Placeholder(name, owner), t, true) : null;
+				if (t == typeof(GameObject)) return Ph(name, owner);
+				if (t == typeof(Transform)) return Ph(name, owner).transform;
+				if (typeof(Component).IsAssignableFrom(t)) return CanAdd(t) ? AddComponent(Ph(name, owner), t, true, depth + 1) : null;
 				return Resources.BlankAsset(t, name);
 			}
 			if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !IsStandIn(t) && t.Namespace?.StartsWith("System") != true
@@ -641,7 +649,12 @@ namespace UnityEngine
 			if (position != null) root.transform.position = position.Value;
 			if (rotation != null) root.transform.rotation = rotation.Value;
 			foreach (var pair in map.ToList())
-				if (pair.Key is Component sc && !(sc is Transform)) CopyFields(sc, (Component)pair.Value, map);
+				if (pair.Key is Component sc && !(sc is Transform))
+				{
+					(sc as ISerializationCallbackReceiver)?.OnBeforeSerialize();
+					CopyFields(sc, (Component)pair.Value, map);
+					(pair.Value as ISerializationCallbackReceiver)?.OnAfterDeserialize();
+				}
 			foreach (var g in WholeTree(root).ToList())
 				foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
 					if (!mb.destroyed && !mb.awoken && g.activeInHierarchy) Awaken(mb);
@@ -650,7 +663,7 @@ namespace UnityEngine
 
 		static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
 		{
-			var g = new GameObject(src.name) { layer = src.layer, tag = src.tag, placeholder = src.placeholder, fillDepth = src.fillDepth };
+			var g = new GameObject(src.name) { layer = src.layer, tag = src.tag, placeholder = src.placeholder };
 			g.activeSelfValue = src.activeSelfValue;
 			map[src] = g;
 			map[src.transform] = g.transform;
@@ -698,6 +711,10 @@ namespace UnityEngine
 					var list = (IList)Activator.CreateInstance(v.GetType());
 					foreach (var x in l) list.Add(Remap(x, map, depth + 1));
 					return list;
+				case IDictionary d when depth < 4 && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(Dictionary<,>):
+					var dict = (IDictionary)Activator.CreateInstance(v.GetType());
+					foreach (DictionaryEntry x in d) dict[x.Key] = Remap(x.Value, map, depth + 1);
+					return dict;
 			}
 			return v;
 		}
