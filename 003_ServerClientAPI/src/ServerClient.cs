@@ -71,6 +71,7 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		// ステージ
 		STAGE_INFO,
 		STAGE_INFO_RANKING,
+		GODDESS_PIECE,
 		GAME_START,
 		GAME_RESULT,
 		GAME_PULLOUT,
@@ -265,6 +266,7 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		{ SEQ.ITEM_USE,							new SCAPI_ItemUse() },
 		{ SEQ.STAGE_INFO,						new SCAPI_StageInfo() },
 		{ SEQ.STAGE_INFO_RANKING,				new SCAPI_StageInfoRanking() },
+		{ SEQ.GODDESS_PIECE,					new SCAPI_GoddessPiece() },
 		{ SEQ.GAME_START,						new SCAPI_GameStart() },
 		{ SEQ.GAME_RESULT,						new SCAPI_GameResult() },
 		{ SEQ.GAME_PULLOUT,						new SCAPI_GamePullout() },
@@ -484,7 +486,7 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 
 	public void Request_GODDESS_PIECE(int episodeId, GradeMode mode)
 	{
-		Request(SEQ.STAGE_INFO, episodeId, (int)mode);
+		Request(SEQ.GODDESS_PIECE, episodeId, (int)mode);
 	}
 
 	/// <summary>
@@ -704,8 +706,6 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 	WWWForm Form(Dictionary<string, string> fields)
 	{
 		WWWForm form = new WWWForm();
-		// An empty form still makes the request a POST.
-		form.AddField("dummy", "0");
 		if (fields != null) {
 			foreach (KeyValuePair<string, string> field in fields) {
 				form.AddField(field.Key, field.Value ?? string.Empty);
@@ -724,16 +724,23 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		Connect(Url(api), null);
 	}
 
-	public void createConnectPost(string api, string body, string time, Dictionary<string, string> header, Dictionary<string, string> fields)
+	/// <summary>
+	/// Posts json as the body when given, else the form fields.
+	/// </summary>
+	public void createConnectPost(string api, Dictionary<string, string> header, string json, string time, Dictionary<string, string> fields)
 	{
-		WWWForm form = Form(fields);
-		if (body != null) {
-			form.AddField("body", body);
+		if (json == null) {
+			WWWForm form = Form(fields);
+			if (time != null) {
+				form.AddField("time", time);
+			}
+			Connect(Url(api), form);
+			return;
 		}
-		if (time != null) {
-			form.AddField("time", time);
-		}
-		Connect(Url(api), form);
+		Dictionary<string, string> headers = header != null ? new Dictionary<string, string>(header) : new Dictionary<string, string>();
+		headers["Content-Type"] = "application/json";
+		Debug.Log("ServerClient: POST " + Url(api));
+		www = new WWW(Url(api), Encoding.UTF8.GetBytes(json), headers);
 	}
 
 	public void createConnectGet_SID(string api)
@@ -766,7 +773,14 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 	/// </summary>
 	public void createConnectPost_SID_EBP(string api, string ebp, string time, Dictionary<string, string> fields)
 	{
-		createConnectPost(api, ebp, time, null, fields);
+		WWWForm form = Form(fields);
+		if (ebp != null) {
+			form.AddField("EBP", ebp);
+		}
+		if (time != null) {
+			form.AddField("time", time);
+		}
+		Connect(Url(api), form);
 	}
 
 	public void createConnectGet_Zero(string api)

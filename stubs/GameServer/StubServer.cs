@@ -37,11 +37,18 @@ namespace GameServer
 		int tokenCount;
 
 		/// <param name="port">0 picks a free port.</param>
-		/// <param name="repliesDir">null: the replies/ folder beside this assembly.</param>
+		/// <param name="repliesDir">null: the replies folder that the build copies beside this assembly.</param>
 		public StubServer(int port = 0, string repliesDir = null)
 		{
 			this.port = port;
-			this.repliesDir = repliesDir ?? Path.Combine(AppContext.BaseDirectory, "replies");
+			if (repliesDir == null) {
+				// The build copies the folder beside the assembly, as replies/ or GameServer/replies/.
+				repliesDir = Path.Combine(AppContext.BaseDirectory, "replies");
+				if (!Directory.Exists(repliesDir)) {
+					repliesDir = Path.Combine(AppContext.BaseDirectory, "GameServer", "replies");
+				}
+			}
+			this.repliesDir = repliesDir;
 		}
 
 		public int Port { get; private set; }
@@ -129,7 +136,7 @@ namespace GameServer
 				Body = body,
 			};
 			lock (requests) { requests.Add(entry); }
-			Console.WriteLine("GameServer: " + entry.Method + " " + entry.Path + entry.Query + (body.Length > 0 ? " [" + body.Length + " bytes]" : string.Empty));
+			Console.WriteLine("GameServer: " + entry.Method + " " + entry.Path + entry.Query + (body.Length > 0 ? " " + (body.Length > 200 ? body.Substring(0, 200) + "..." : body) : string.Empty));
 
 			string path = Uri.UnescapeDataString(entry.Path).Trim('/');
 			HttpListenerResponse res = context.Response;
