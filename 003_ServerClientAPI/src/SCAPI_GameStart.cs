@@ -140,6 +140,28 @@ public class SCAPI_GameStart : SCAPI_Base
 		UpdateTime(data.CURRENT_TIME);
 		UpdateToken(data.ACCESS_TOKEN_REGEN);
 		ResultCode(data.RESULT);
-		return data.RESULT == RESULT_OK;
+		if (data.RESULT != RESULT_OK) {
+			return false;
+		}
+		if (SingletonMonoBehaviour<ServerClient>.Instance.ConnectActive) {
+			// The server decides the drops: indices 0-3 stand for boxes 1-4, as in the roll the
+			// stage makes when offline.
+			GlobalParamObject gp = SingletonMonoBehaviour<GlobalParamObject>.Instance;
+			gp.dropBoxs.Clear();
+			if (data.TREASURE_BOX1_DROP) {
+				gp.dropBoxs.Add(0);
+			}
+			if (data.TREASURE_BOX2_DROP) {
+				gp.dropBoxs.Add(1);
+			}
+			if (data.TREASURE_BOX3_DROP) {
+				gp.dropBoxs.Add(2);
+			}
+			if (data.TREASURE_BOX4_DROP) {
+				gp.dropBoxs.Add(3);
+			}
+			gp.ExtraDropInfo = data.DROP_GODDESS_PIECE_TYPE;
+		}
+		return true;
 	}
 }
