@@ -378,7 +378,8 @@ public static partial class SaveData
 	}
 
 	/// <summary>
-	/// A friend's lent diver as a DiverInfo, its stats filled from the diver data.
+	/// A friend's lent diver as a DiverInfo: the stats of its level from the diver data, plus its
+	/// promote values.
 	/// </summary>
 	public static DiverInfo GetFriendInfoToDiverInfo(FriendInfo friend)
 	{
@@ -392,6 +393,9 @@ public static partial class SaveData
 		diver.diver_life_promote = friend.LifePromote;
 		diver.diver_attack_promote = friend.AttackPromote;
 		diver.diver_heal_promote = friend.HealPromote;
+		diver.hp += friend.LifePromote;
+		diver.atk += friend.AttackPromote;
+		diver.heal += friend.HealPromote;
 		diver.custom_od_skill_release_count = friend.custom_od_skill_release_count;
 		diver.overDiveSkill = friend.overDiveSkill;
 		diver.customOverDiveSkill = friend.customOverDiveSkill;
@@ -710,8 +714,8 @@ public static partial class SaveData
 	}
 
 	/// <summary>
-	/// Records the group ranking just fetched (list order is rank order); the one before becomes
-	/// the previous ranking.
+	/// Records the group ranking just fetched (list order is rank order). When it differs from
+	/// the recorded one, that one becomes the previous ranking; the first record has none.
 	/// </summary>
 	public static void UpdateCompetitionHistory(int masterId, List<SCAPI_SpecialRankingStageDetail.GroupRanking> groupRankingList)
 	{
@@ -721,8 +725,12 @@ public static partial class SaveData
 			Data.competitionHistory.Add(history);
 		}
 		List<GroupRankingData> current = groupRankingList.Select((x, i) => new GroupRankingData { groupCategory = x.group_category, rank = i + 1 }).ToList();
-		history.previousRankingData = (history.currentRankingData.Count > 0) ? history.currentRankingData : current;
-		history.currentRankingData = current;
+		bool changed = current.Count != history.currentRankingData.Count
+			|| current.Where((x, i) => x.groupCategory != history.currentRankingData[i].groupCategory).Any();
+		if (changed) {
+			history.previousRankingData = history.currentRankingData;
+			history.currentRankingData = current;
+		}
 	}
 
 	public static void RemoveUnusedCompetitionHistory(List<int> masterIds)
