@@ -515,12 +515,12 @@ public static partial class SaveData
 	}
 
 	/// <summary>
-	/// Whether the diver box is full; with isPresent, whether taking num more cards would pass
-	/// the limit.
+	/// Whether the diver box is full; with isPresent, also whether taking num more cards would
+	/// pass the box size.
 	/// </summary>
 	public static bool IsCardMax(bool isPresent = false, int num = 0)
 	{
-		return isPresent ? Data.CardMax < CardNum() + num : Data.CardMax <= CardNum();
+		return Data.CardMax <= CardNum() || (isPresent && Data.CardMax < CardNum() + num);
 	}
 
 	/// <summary>
