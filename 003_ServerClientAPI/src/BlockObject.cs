@@ -425,6 +425,14 @@ public class BlockObject
 		}
 	}
 
+	// 上にアイテムが載る間は宝石を隠す
+	public void Show(bool show)
+	{
+		if (gem_effect != null) {
+			gem_effect.SetActive(show);
+		}
+	}
+
 	// 隠れ段(y=8)にある間は表示しない
 	public void ActiveEffect(bool active)
 	{

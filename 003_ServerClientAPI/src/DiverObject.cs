@@ -1119,7 +1119,7 @@ public class DiverObject : MonoBehaviour
     /// a newly created one keeps its prefab animator state. Every call rewrites the count label and
     /// sets "count".
     /// </summary>
-    public void SetAtkBuffEffect(int num, bool first)
+    public void SetAtkBuffEffect(int num, bool first = false)
     {
         if (null == buffAtkObj)
         {
@@ -1145,7 +1145,7 @@ public class DiverObject : MonoBehaviour
     /// <summary>
     /// Follows the same lifecycle as SetAtkBuffEffect.
     /// </summary>
-    public void SetAtkAllBuffEffect(int num, bool first)
+    public void SetAtkAllBuffEffect(int num, bool first = false)
     {
         if (null == buffAtkAllObj)
         {
@@ -1171,7 +1171,7 @@ public class DiverObject : MonoBehaviour
     /// <summary>
     /// Follows the same lifecycle as SetAtkBuffEffect.
     /// </summary>
-    public void SetHealBuffEffect(int num, bool first)
+    public void SetHealBuffEffect(int num, bool first = false)
     {
         if (null == buffHealObj)
         {

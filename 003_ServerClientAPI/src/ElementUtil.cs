@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class ElementUtil {
+public static class ElementUtil {
 
     public static bool IsNormal(ELEMENT elem)
     {
-        // Range checks rely on ELEMENT declaration order. Here that means RED through LIFE
+        // Range checks rely on ELEMENT declaration order. Here that means WHITE through LIFE
         // inclusive.
-        if (ELEMENT.RED <= elem && elem <= ELEMENT.LIFE) return true;
+        if (ELEMENT.WHITE <= elem && elem <= ELEMENT.LIFE) return true;
 
         return false;
     }
@@ -16,7 +16,7 @@ public class ElementUtil {
     public static bool IsGem(ELEMENT elem)
     {
         // Same order, extended up to GEM.
-        if (ELEMENT.RED <= elem && elem <= ELEMENT.GEM) return true;
+        if (ELEMENT.WHITE <= elem && elem <= ELEMENT.GEM) return true;
 
         return false;
     }
@@ -75,7 +75,7 @@ public class ElementUtil {
 
 	public static bool IsLessMulti(ELEMENT elem) {
         
-        if (ELEMENT.RED <= elem && elem <= ELEMENT.MULTI)
+        if (ELEMENT.WHITE <= elem && elem <= ELEMENT.MULTI)
         {
             return true;
         }
@@ -85,13 +85,13 @@ public class ElementUtil {
 
     public static bool IsLessThanPurple(ELEMENT elem) {
         // PURPLE itself is excluded here and included by IsLessThanPurpleSub.
-        if (ELEMENT.RED <= elem && elem < ELEMENT.PURPLE) return true;
+        if (ELEMENT.WHITE <= elem && elem < ELEMENT.PURPLE) return true;
 
         return false;
     }
 
-    public static bool IsLessThanPurpleSub(ELEMENT elem) {
-        if (ELEMENT.RED <= elem && elem <= ELEMENT.PURPLE) return true;
+    public static bool IsLessThanPurpleSub(this ELEMENT elem) {
+        if (ELEMENT.WHITE <= elem && elem <= ELEMENT.PURPLE) return true;
 
         return false;
     }
@@ -264,7 +264,7 @@ public class ElementUtil {
         return ELEMENT.ANY;
     }
 
-    public static string Suffix(ELEMENT elem) {
+    public static string Suffix(this ELEMENT elem) {
 		switch (elem) {
 		case ELEMENT.WHITE:
 			return "w";
@@ -345,8 +345,8 @@ public class ElementUtil {
 
     public static ELEMENT GetRandom() {
         // The int overload of Random.Range excludes its max, so PURPLE is never returned, only
-        // values from RED up to the one declared before it.
-        return (ELEMENT)UnityEngine.Random.Range((int)ELEMENT.RED, (int)ELEMENT.PURPLE);
+        // values from WHITE up to the one declared before it.
+        return (ELEMENT)UnityEngine.Random.Range((int)ELEMENT.WHITE, (int)ELEMENT.PURPLE);
     }
 
     // (指定された)要素配列(1以上)からランダムで要素を取る、指定された要素は除外する(同じ要素しか配列に無い場合は未除外)
@@ -385,9 +385,9 @@ public class ElementUtil {
         // 以下は旧仕様(変更予定なし)
         rand.Clear();
 
-        // The pool is indexed by element value up to (int)LIFE, so it relies on RED being declared
+        // The pool is indexed by element value up to (int)LIFE, so it relies on WHITE being declared
         // as 0.
-        for (int i = (int)ELEMENT.RED; i <= (int)ELEMENT.LIFE; ++i)
+        for (int i = (int)ELEMENT.WHITE; i <= (int)ELEMENT.LIFE; ++i)
         {
             rand.Add(i);
         }

@@ -52,7 +52,7 @@ public static class FieldAction
 			// The old gem is broken and replaced by a fresh MULTI2 object, which carries multiRate
 			// in specialPow.
 			GemBreak(block);
-			BlockObject newObject = SingletonMonoBehaviour<GameFieldGemManager>.Instance.CreateBlockObject(block.GetX(),block.GetY(),BlockObject.BLOCK_STATUS.BLOCK_MULTI2,Vector2.zero,true);
+			BlockObject newObject = SingletonMonoBehaviour<GameFieldGemManager>.Instance.CreateBlockObject(block.GetX(),block.GetY(),(int)ELEMENT.MULTI2,Vector2.zero,true);
 			newObject.InitStat();
 			newObject.specialPow = multiRate;
 		}

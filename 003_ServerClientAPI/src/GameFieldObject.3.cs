@@ -941,7 +941,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject> {
 								}
 								ELEMENT goddessEle = goddessManager.IsGoddessExist() ? GetNowSetGoddessElement() : ELEMENT.NONE;
 
-								for( var tp = DiverObject.ELEMENT_TYPE.MAIN ; tp < DiverObject.ELEMENT_TYPE.NUM ; tp++ ) {
+								for( var tp = DiverObject.ELEMENT_TYPE.MAIN ; tp < DiverObject.ELEMENT_TYPE.MAX ; tp++ ) {
 									if( tp == DiverObject.ELEMENT_TYPE.MAIN ) {
 										tmp = diver_index_main;
 									}

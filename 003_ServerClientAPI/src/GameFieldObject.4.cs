@@ -84,7 +84,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		anim.SetTrigger( "start" );
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE( "InGame", (int)InGameSE.SE_SHUFFLE);
 		
-		SetNextState( after_status, c_shuffle_total_count, (!defaultRate ? GAME_STATUS.SHUFFLE : GAME_STATUS.SHUFFLE_DEFAULTRATE) );
+		SetNextState( after_status, c_shuffle_total_count, (!defaultRate ? GAME_STATUS.SHUFFLE : GAME_STATUS.SHUFFLE_DEFAULT_RATE) );
 		// Reset after SetNextState so that ShuffleSeq starts again from row 0.
 		shuffle_row_index = 0;
 		b_skill_shuffle = is_skill;
@@ -315,8 +315,8 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 					elem = ELEMENT.NONE;
 					// マルチ倍率表示　最小倍率は表示をOFF // インスペクターで入れて楽をしましょう (1以上)
 					if( bo.combo_number == null && bo.specialPow - ComboCtx.ComboDefaultPow > 0 ){
-						GameObject go = NGUITools.AddChild( SingletonMonoBehaviour<GameSystem>.Instance.Panel_BottomLeft, EffectManager.PfEffect[(int)GameFieldEffectManager.EFFECT_ID.COMBO_NUMBER] );
-						MenuUtil.SetLayer( go, EffectManager.PfEffect[(int)GameFieldEffectManager.EFFECT_ID.COMBO_NUMBER].layer );
+						GameObject go = NGUITools.AddChild( SingletonMonoBehaviour<GameSystem>.Instance.Panel_BottomLeft, EffectManager.PfEffect[(int)GameFieldEffectManager.EFFECT_ID.COMBO] );
+						MenuUtil.SetLayer( go, EffectManager.PfEffect[(int)GameFieldEffectManager.EFFECT_ID.COMBO].layer );
 						MenuUtil.SetTrigger( go, null, "start" );
 						MenuUtil.LabelText( go, "combo_num", string.Empty, false );
 						go.transform.localPosition = (Vector3)gp.getLocalPosition( bo.GetX(), bo.GetY() );
@@ -590,7 +590,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 	}
 	
 	// ----------------------------------------
-	public void SetEvent( callbackEvent cbe, int param, int delayCount, bool seqStop, GAME_STATUS state = GAME_STATUS.NONE )
+	public void SetEvent( callbackEvent cbe, int param, int delayCount, bool seqStop = true, GAME_STATUS state = GAME_STATUS.NONE )
 	{
 		// A delay of 0 or less runs the callback at once. seqStop and state are kept only for
 		// delayed events.
@@ -834,7 +834,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		
 		// The maneuver gear effect plays once per diver, on a MAIN attack by a submarine-type
 		// diver not listed under IgnoreManeuverGearEffect.
-		if( atttackType == ATTACK_TYPE.MAIN && maneuverGearEffectUsedDiver.Contains(diver) == false &&
+		if( atttackType == ATTACK_TYPE.NORMAL && maneuverGearEffectUsedDiver.Contains(diver) == false &&
 		 	diver.raceType == (int)RACETYPE.SUBMARINE && SingletonMonoBehaviour<RootController>.Instance.gameSystemData.GetSpecificDivers("IgnoreManeuverGearEffect").Contains(diver.DiverID) == false )
 		{
 			maneuverGearEffectUsedDiver.Add( diver );

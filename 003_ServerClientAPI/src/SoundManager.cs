@@ -693,7 +693,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
     /// <param name="index">BGMインデックス</param>
     /// <param name="fade">フェードするかどうか</param>
     /// <param name="fadeFrame">フェードフレーム数</param>
-    public bool PlayBGM(int index, BGM_CONNECT con, callbackPlay cb, int cbParam, System.Action onPlayEnd=null)
+    public bool PlayBGM(int index, BGM_CONNECT con, callbackPlay cb = null, int cbParam = 0, System.Action onPlayEnd=null)
     {
         if (!srcList.ContainsKey("bgm"))
         {
