@@ -41,7 +41,10 @@ public class SCAPI_GoddessPiece : SCAPI_Base
 		if (Data.RESULT == RESULT_OK) {
 			if (SingletonMonoBehaviour<ServerClient>.Instance.ConnectActive) {
 				foreach (_GODDESS_PIECE piece in Data.GODDESS_PIECE_LIST) {
-					SaveData.SetGoddessPiece(piece.area_id, piece.piece_type, piece.piece_count);
+					SaveData.AreaInfo area = SaveData.Data.areaList.Find(x => x.AreaId == piece.area_id);
+					if (area != null) {
+						area.GoddessPiece[piece.piece_type] = piece.piece_count;
+					}
 				}
 			}
 			return true;

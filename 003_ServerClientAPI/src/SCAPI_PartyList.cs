@@ -70,7 +70,7 @@ public class SCAPI_PartyList : SCAPI_Base
 		data.partySets[pid].partys[1] = SaveData.DiverInventoryIDToIndex(up.diver_inven_id_1);
 		data.partySets[pid].partys[2] = SaveData.DiverInventoryIDToIndex(up.diver_inven_id_2);
 		data.partySets[pid].partys[3] = SaveData.DiverInventoryIDToIndex(up.diver_inven_id_3);
-		data.partySets[pid].goddess_inventory_id = up.goddess_inventory_id;
+		data.partySets[pid].goddess_inventory_id = (int)up.goddess_inventory_id;
 		// A goddess ID of 0 is stored as 1.
 		data.partySets[pid].goddess_id = (up.goddess_id==0) ? 1 : up.goddess_id;
 		
