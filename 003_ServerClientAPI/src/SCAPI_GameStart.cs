@@ -121,9 +121,6 @@ public class SCAPI_GameStart : SCAPI_Base
 
 	protected virtual DoneWrapper DoneWrapping(string res)
 	{
-		// The coefficients are floats, which LitJson fills from JSON doubles only through this
-		// importer.
-		JsonMapper.RegisterImporter<double, float>((input) => { return Convert.ToSingle(input); });
 		Data = JsonMapper.ToObject<GameStart>(res);
 		return new DoneWrapper()
 		{
