@@ -88,20 +88,6 @@ public static partial class SaveData
 	}
 
 	/// <summary>
-	/// Starts a fresh save with the story map's stages, the first stage open, and writes it.
-	/// </summary>
-	public static void CreateSaveFile()
-	{
-		Data = new GameData();
-		UpdateStageInfo();
-		StageInfo first = Stage(1, GradeMode.NORMAL, 1);
-		if (first != null) {
-			SetStageFlag(first, FLAG.OPEN);
-		}
-		Save();
-	}
-
-	/// <summary>
 	/// Copies the save file to SaveDataBackup{yyyyMMdd}.dat.{environment}, one per day.
 	/// </summary>
 	public static void SaveBackupFile()
@@ -601,22 +587,6 @@ public static partial class SaveData
 			}
 		}
 		return false;
-	}
-
-	/// <summary>
-	/// Sends every party to the server: party_id, the four slots' inventory ids and the goddess
-	/// inventory id, joined by ':', one party after another joined by ','.
-	/// </summary>
-	public static void RequestPartyAllUpdate()
-	{
-		List<string> parties = new List<string>();
-		foreach (PartyInfo party in Data.partySets) {
-			List<int> values = new List<int>() { party.party_id };
-			values.AddRange(party.partys.Select(x => DiverIndexToInventoryID(x)));
-			values.Add(party.goddess_inventory_id);
-			parties.Add(string.Join(":", values));
-		}
-		SingletonMonoBehaviour<ServerClient>.Instance.Request(ServerClient.SEQ.PARTY_ALL_UPDATE, string.Join(",", parties));
 	}
 
 	/// <summary>
