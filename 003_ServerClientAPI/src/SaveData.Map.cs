@@ -47,7 +47,6 @@ public static partial class SaveData
 		List<StageInfo> oldStages = area.Stage;
 		area.AreaId = areaId;
 		area.EpisodeId = episodeId;
-		area.GradeMode = mode;
 		area.Stage = new List<StageInfo>();
 
 		int stageNo = GetStageMax(episodeId, mode);

@@ -275,7 +275,6 @@ public static partial class SaveData
 	{
 		public int				AreaId;
 		public int				EpisodeId;
-		public GradeMode		GradeMode;
 		public List<StageInfo>	Stage = new List<StageInfo>();
 		public int[]			GoddessPiece = new int[7];
 	}
