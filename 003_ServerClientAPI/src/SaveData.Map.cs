@@ -7,6 +7,11 @@ using System.Linq;
 public static partial class SaveData
 {
 	/// <summary>
+	/// Last area id of episode 1's normal map (the same as MenuStageSelect's); later ids are hard.
+	/// </summary>
+	private const int LAST_AREA_ID_NORMAL = 13;
+
+	/// <summary>
 	/// Starts a fresh save with the story map's stages, the first stage open, and writes it.
 	/// </summary>
 	public static void CreateSaveFile()
@@ -22,7 +27,7 @@ public static partial class SaveData
 
 	/// <summary>
 	/// Rebuilds the area list from the map data: episode 1 from AreaSets (areas up to
-	/// MenuStageSelect.LAST_AREA_ID_NORMAL are normal, the rest hard), later episodes from
+	/// LAST_AREA_ID_NORMAL are normal, the rest hard), later episodes from
 	/// AreaDataList. Stage numbers count from 1 in map order per episode and grade mode. The
 	/// state of stages and areas already saved is kept.
 	/// </summary>
@@ -33,7 +38,7 @@ public static partial class SaveData
 		Data.areaList = new List<AreaInfo>();
 
 		foreach (var area in mapData.AreaSets.OrderBy(x => x.Key)) {
-			GradeMode mode = (area.Value.id <= MenuStageSelect.LAST_AREA_ID_NORMAL) ? GradeMode.NORMAL : GradeMode.HARD;
+			GradeMode mode = (area.Value.id <= LAST_AREA_ID_NORMAL) ? GradeMode.NORMAL : GradeMode.HARD;
 			AddArea(oldList, area.Value.id, 1, mode, area.Value.stageList.Select(x => x.stageId));
 		}
 		foreach (var area in mapData.AreaDataList.OrderBy(x => x.Key)) {
