@@ -6,7 +6,7 @@ using System;
 
 public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 {
-	public const int FIELD_X = 7, FIELD_Y = 8, TOP_HIDDEN_Y = 1;	// 盤面の横、見える段、隠れ段
+	public readonly int FIELD_X = 7, FIELD_Y = 8, TOP_HIDDEN_Y = 1;	// 盤面の横、見える段、隠れ段
 	public GameObject gem2D;
 	public BlockObject[,] fieldBlocks;
 	[HideInInspector] public int blockUID;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// パズルバトル(MpStage)の共通窓口。GameFieldObject.Initialize が盤面・データ・敵の管理を結び付け、
-/// GameFieldObject.Start がパネルを探して入れる。
+/// GameFieldObject.Start がパネルを探して入れる。プレイ記録(playData, playScore)はシーンをまたいで持つ。
 /// </summary>
 public class GameSystem : SingletonMonoBehaviour<GameSystem>
 {
@@ -50,6 +50,16 @@ public class GameSystem : SingletonMonoBehaviour<GameSystem>
 	// スキルチャージチケットの残り使用回数
 	public int		skill_charge_ticket_limit_count;
 	public int		skill_all_charge_ticket_limit_count;
+
+	// タイトルやデバッグ画面もプレイ記録を使うので、シーンをまたいで残す
+	void Awake()
+	{
+		if (this != Instance) {
+			Destroy(this.gameObject);
+			return;
+		}
+		DontDestroyOnLoad(this.gameObject);
+	}
 
 	public void Reset()
 	{

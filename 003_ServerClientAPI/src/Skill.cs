@@ -8,6 +8,7 @@ using System.Collections.Generic;
 /// </summary>
 public class Skill
 {
+	protected const int FIELD_W = global.FIELD_W, FIELD_H1 = global.FIELD_H1, FIELD_H2 = global.FIELD_H2;
 	public enum RESULT
 	{
 		IDLE,
