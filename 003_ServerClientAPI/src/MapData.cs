@@ -140,6 +140,9 @@ public class MapData : MonoBehaviour
 	{
 		public int enemyID;
 		public int level;
+		public int hp;
+		public int attack;
+		public ELEMENT element = ELEMENT.NONE;
 		public int actionTID;		// 行動テーブル
 	}
 
@@ -385,7 +388,7 @@ public class MapData : MonoBehaviour
 	///     &lt;row&gt;0000000&lt;/row&gt;×9(上の段から、1 は穴)&lt;/field&gt;
 	///   &lt;gems&gt;0,1,2,3,4,5&lt;/gems&gt;(出る属性)
 	///   &lt;init x="" y="" status=""/&gt;
-	///   &lt;wave type="" bgm="" extra="" bg_top=""&gt;&lt;enemy id="" level="" action=""/&gt;
+	///   &lt;wave type="" bgm="" extra="" bg_top=""&gt;&lt;enemy id="" level="" hp="" attack="" element="" action=""/&gt;
 	///     &lt;cannon x="" y="" type="" change=""&gt;&lt;block turn="" rotate="" change="" loop_start="" loop_end=""/&gt;&lt;/cannon&gt;&lt;black_hole x="" y=""/&gt;&lt;/wave&gt;
 	///   &lt;move_floor x="" y="" dx="" dy=""/&gt;
 	///   &lt;action_table id=""&gt;&lt;block total_turn="" loop=""&gt;&lt;turn id="" action="" name="" param="" param_str="" color=""
@@ -489,6 +492,9 @@ public class MapData : MonoBehaviour
 				Enemy enemy = new Enemy();
 				enemy.enemyID = Int(it, "id");
 				enemy.level = Int(it, "level");
+				enemy.hp = Int(it, "hp");
+				enemy.attack = Int(it, "attack");
+				enemy.element = StringParser.String2Element(Str(it, "element"), ELEMENT.NONE);
 				enemy.actionTID = Int(it, "action");
 				wave.enemies.Add(enemy);
 			} else if (it.Name == "cannon") {
