@@ -43,7 +43,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		// The target is chosen from the element and damage before the hit is applied.
 		var target = enemy_manager.GetTargetEnemyEstimate(elem, dmg);
 		enemy_manager.SetHitDamageStart(target, dmg, EnemyManager.DamageInfo.EFFECT_KIND.NORMAL, elem);
-		this.CreateEffectToEnemy(3, -1, target, dmg, GameFieldEffectManager.EFFECT_ID.PTCL_A);
+		this.CreateEffectToEnemy(3, -1, target, dmg, GameFieldEffectManager.EFFECT_ID.PTCL_A, elem);
         SoundManager.Instance.PlaySE("dvrskl_counter", true);
 		isDiverSkillCounter = true;
 	}

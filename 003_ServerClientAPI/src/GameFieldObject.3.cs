@@ -906,7 +906,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject> {
 										// A life-element field skill heals into the shared
 										// ChargePoint. Other field skills charge the skill diver,
 										// scaled by AttackPowerSkillRate.
-										pzyos_life = damageManager.CalcGemComboHeal( trgNum , diverManager.skillBlockDeleteDiver.Healpoint * diverManager.skillBlockDeleteDiver.skill.SkillElementPower() );
+										pzyos_life = damageManager.CalcGemComboHeal( trgNum , (long)( diverManager.skillBlockDeleteDiver.Healpoint * diverManager.skillBlockDeleteDiver.skill.SkillElementPower() ) );
 										diverManager.diver_manager.ChargePoint += pzyos_life;
 										CreateEffectToLife( bx , by , pzyos_life , ELEMENT.LIFE , GameFieldEffectManager.EFFECT_ID.PTCL_A );
 									}

@@ -487,7 +487,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		// and the pause button move by -lx, so the two sides spread apart together.
 		if (RootViewController.aspect5x8)
 		{
-			MenuUtil.Scale(frame_gauge, null, 1.06f * RootViewController.fr);
+			MenuUtil.Scale(frame_gauge, null, 1.06f * RootViewController.fr, 1.06f * RootViewController.fr);
 			MenuUtil.Position(waveRoot, null, RootViewController.lx, 0);
 			MenuUtil.Position(waveTurnRoot, null, -RootViewController.lx, 0);
 			MenuUtil.WidgetSize(GameObject.Find("Stage_Mask"), null, RootViewController.fw, 40);

@@ -556,7 +556,7 @@ public partial class PlayData {
 			div.currentTurnInSkillUsed = diver.currentTurnInSkillUsed;
 			div.autoExecGameStartSkillUsed = diver.autoExecGameStartSkillUsed;
 			// Paralysis is the only diver status that gets re-applied.
-			if(diver.DiverStatus == (int)DiverObject.STATUS.PARALYZE) {
+			if(diver.DiverStatus == (int)DiverObject.STATUS.EXCLUDE) {
 				div.SetStatusExclude(true);
 			}
 		}
