@@ -1,5 +1,6 @@
 // 属性
 // 数値はサーバーの attribution と同じ並び(白 0、赤 1、青 2、緑 3、紫 4)で、配列の添え字にも使う
+// 別名は元の名前の直後に置く(ToString が元の名前を返すように)
 public enum ELEMENT
 {
 	WHITE,
@@ -7,7 +8,10 @@ public enum ELEMENT
 	BLUE,
 	GREEN,
 	PURPLE,
+	HEART = PURPLE,
+	DARK = PURPLE,
 	LIFE,
+	HART = LIFE,
 	MULTI,
 	MULTI2,
 	MIZUGI,
@@ -21,8 +25,4 @@ public enum ELEMENT
 	RANDOM_BOX,
 
 	NUM,
-
-	HART = LIFE,
-	HEART = PURPLE,
-	DARK = PURPLE,
 }
