@@ -338,7 +338,7 @@ public class MenuHomeRoot : MonoBehaviour
         case 10:
             if (Menu.MenuSubRoot.IsPopupActive() == false)
             {
-                SCAPI_PreloadPlacement.ShowPlacement(kTapjoyPlacement.open_home);
+                SCAPI_PreloadPlacement.ShowPlacement(SCAPI_PreloadPlacement.open_home);
                 SCSeq++;
             }
             break;
@@ -1170,7 +1170,7 @@ public class MenuHomeRoot : MonoBehaviour
         Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_RECEIVEITEM_ROOT, false, 20);
 
         // Tapjoy
-        SCAPI_PreloadPlacement.ShowPlacement(kTapjoyPlacement.open_presentbox);
+        SCAPI_PreloadPlacement.ShowPlacement(SCAPI_PreloadPlacement.open_presentbox);
     }
 
     #endregion // 各種ボタンのリスナー
