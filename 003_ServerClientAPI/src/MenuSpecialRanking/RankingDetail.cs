@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using MENU = Constant.SUB_MENU;
-using MASTERs = Menu.MenuSubRoot;
+using GameStage;
 
 public class RankingDetail : MenuSpecialRankingBase
 {
@@ -442,7 +442,7 @@ public class RankingDetail : MenuSpecialRankingBase
         /// </summary>
         public void OnClick_Start()
         {
-            if (MASTERs.IsMoveMenu()) {
+            if (Menu.MenuSubRoot.IsMoveMenu()) {
                 return;
             }
 
@@ -568,7 +568,7 @@ public class RankingDetail : MenuSpecialRankingBase
         {
             buttonReward.callBack = (int _, int __) => 
             {
-                if (MASTERs.IsMoveMenu()) {
+                if (Menu.MenuSubRoot.IsMoveMenu()) {
                     return;
                 }
 
@@ -596,7 +596,7 @@ public class RankingDetail : MenuSpecialRankingBase
         {
             this.buttonBack.callBack = (int _, int __) =>
             {
-                if (MASTERs.IsMoveMenu()) {
+                if (Menu.MenuSubRoot.IsMoveMenu()) {
                     return;
                 }
 
@@ -1240,7 +1240,7 @@ public class RankingDetail : MenuSpecialRankingBase
 
         public void OnClickInfoButton()
         {
-            MASTERs.OpenPopup(15, GetRankingData().RANKING_STAGE_DATA.banner_info_link_url, true);
+            Menu.MenuSubRoot.OpenPopup(15, GetRankingData().RANKING_STAGE_DATA.banner_info_link_url, true);
             SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
         }
     }
