@@ -364,7 +364,13 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		public SEQ seq;
 		public string stringParam;
 		public Dictionary<string, string> dictionaryParam;
+		public int retry;
 	}
+
+	/// <summary>
+	/// Times a request is sent again after an HTTP error (its OnHttpError may mend it first).
+	/// </summary>
+	const int HTTP_RETRY = 1;
 
 	private List<RequestEntry> queue = new List<RequestEntry>();
 	private RequestEntry current;
@@ -630,6 +636,11 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 				WWW failed = www;
 				www = null;
 				api.OnHttpError(failed);
+				if (current.retry < HTTP_RETRY) {
+					current.retry++;
+					Send(current);
+					return;
+				}
 				Fail();
 				AppConnectError = true;
 				return;
