@@ -49,6 +49,7 @@ namespace GameServer
 				}
 			}
 			this.repliesDir = repliesDir;
+			GallerexPlatform.RepliesPath = repliesDir;
 		}
 
 		public int Port { get; private set; }
@@ -148,7 +149,7 @@ namespace GameServer
 			}
 			string json;
 			if (!Find(replyOverrides, path, out json)) {
-				json = ReplyFile(path);
+				json = GallerexPlatform.Reply(entry) ?? ReplyFile(path);
 			}
 			if (json == null) {
 				res.StatusCode = 404;
