@@ -348,14 +348,13 @@ public class GallerexBridge : MonoBehaviour
         int index = 0;
         List<string> groupList = new List<string>(); //取得した商品群のProductGroup
 
-        foreach(Product product in _productList)
+        foreach(Product product in _productList.ToArray())
         {
 
             if(inventory != null)
             {
-                // Product is assigned by value here, and the result is written back into
-                // _productList at the same index, so the loop keeps the list order and index stays
-                // in step with the foreach.
+                // The loop runs over a copy, so the result can be written back into _productList at
+                // the same index; the list keeps its order and index stays in step with the foreach.
                 Product newProduct = product;
 
                 SkuDetails details = inventory.GetSkuDetails(product.ProductID);

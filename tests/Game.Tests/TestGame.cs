@@ -1,0 +1,64 @@
+// The tests' shared host. The engine stand-in is static, so the tests run one at a time; one
+// stand-in server serves the whole run. Each test calls Reset first, for a fresh engine, a fresh
+// data folder and the server settings pointed at the stand-in server, then runs frames with
+// EngineHost.RunUntil.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+public static class TestGame
+{
+	static readonly Lazy<GameServer.StubServer> server = new Lazy<GameServer.StubServer>(() => {
+		GameServer.StubServer s = new GameServer.StubServer(0);
+		s.Start();
+		return s;
+	});
+	static readonly HashSet<string> overridden = new HashSet<string>();
+	static string dataPath;
+
+	public static GameServer.StubServer Server { get { return server.Value; } }
+
+	public static void Reset()
+	{
+		EngineHost.Reset();
+		if (dataPath != null && Directory.Exists(dataPath)) {
+			Directory.Delete(dataPath, true);
+		}
+		dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		EngineHost.PersistentDataPath = Path.Combine(dataPath, "data");
+		EngineHost.TemporaryCachePath = Path.Combine(dataPath, "cache");
+		Gallerex.GALLANO.Settings.ServerURL = Server.Url;
+		// The server cannot drop an override, so the test's overrides are set back to the reply files.
+		foreach (string path in overridden) {
+			Server.SetReply(path, File.ReadAllText(ReplyFile(path)));
+		}
+		overridden.Clear();
+	}
+
+	/// <summary>
+	/// Answers the path (e.g. "version/check") with json until the next Reset. Only a path answered
+	/// by a reply file can be given.
+	/// </summary>
+	public static void SetReply(string path, string json)
+	{
+		if (ReplyFile(path) == null) {
+			throw new ArgumentException("no reply file for " + path);
+		}
+		overridden.Add(path);
+		Server.SetReply(path, json);
+	}
+
+	static string ReplyFile(string path)
+	{
+		foreach (string dir in new[] { "", "gallerex" }) {
+			string file = Path.Combine(GameServer.GallerexPlatform.RepliesPath, dir, path.Trim('/') + ".json");
+			if (File.Exists(file)) {
+				return file;
+			}
+		}
+		return null;
+	}
+}
