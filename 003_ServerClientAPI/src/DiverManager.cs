@@ -279,9 +279,15 @@ public class DiverManager
 	}
 
 	/// <summary>
-	/// The party takes point damage of elem.
+	/// The party takes point damage of elem, and the life gauge shakes.
 	/// </summary>
 	public void SetDamagePoint(int point, ELEMENT elem)
+	{
+		SetDamageWithoutEffect(point, elem);
+		MenuUtil.SetTrigger(SingletonMonoBehaviour<GameSystem>.Instance.Panel_Bottom, "life_guage", "damage");
+	}
+
+	public void SetDamageWithoutEffect(int point, ELEMENT elem)
 	{
 		Hitpoint = Mathf.Clamp(Hitpoint - point, 0, MaxHitpoint);
 	}

@@ -41,6 +41,20 @@ public class EnemyAttack
 	}
 
 	/// <summary>
+	/// The block with the uid wherever it has moved, or null when it is gone.
+	/// </summary>
+	protected BlockObject getBlock(int uid)
+	{
+		int x = 0;
+		int y = 0;
+		if(!SingletonMonoBehaviour<GameSystem>.Instance.field.GemManager.FindBlock(ref x, ref y, uid))
+		{
+			return null;
+		}
+		return getBlock(x, y);
+	}
+
+	/// <summary>
 	/// The older form without the parameter string and enemy; the full form passes on to it.
 	/// </summary>
 	public virtual void SetEnemyAttackParam(int param, ELEMENT elem)

@@ -187,7 +187,7 @@ public class EnemyAttackBlockLock : EnemyAttack
 			ReleaseAttackBlock(x - 1, y);
 		}
 		// 右.
-		if (x + 1 < GameFieldParam.FIELD_SIZE_X)
+		if (x + 1 < GameFieldParam.PUZZLE_GRID_MAX_X)
 		{
 			ReleaseAttackBlock(x + 1, y);
 		}
@@ -197,7 +197,7 @@ public class EnemyAttackBlockLock : EnemyAttack
 			ReleaseAttackBlock(x, y - 1);
 		}
 		// 下.
-		if (y + 1 < GameFieldParam.FIELD_SIZE_Y)
+		if (y + 1 < GameFieldParam.PUZZLE_GRID_MAX_Y)
 		{
 			ReleaseAttackBlock(x, y + 1);
 		}
@@ -297,9 +297,9 @@ public class EnemyAttackBlockLock : EnemyAttack
 	//-----------------------
 	public override void EndField()
 	{
-		for (int y = 0; y < GameFieldParam.FIELD_SIZE_Y; ++y)
+		for (int y = 0; y < GameFieldParam.PUZZLE_GRID_MAX_Y; ++y)
 		{
-			for (int x = 0; x < GameFieldParam.FIELD_SIZE_X; ++x)
+			for (int x = 0; x < GameFieldParam.PUZZLE_GRID_MAX_X; ++x)
 			{
 				// Resets the once-per-field guard in ReleaseAttackBlock for every gem.
 				GameSystem.Instance.field.GemManager.fieldBlocks[x, y].hit_turn = -1;

@@ -195,7 +195,7 @@ public class EnemyManager : SingletonMonoBehaviour<EnemyManager>
 
 			eo.GUID = ++enemyGUID;
 			eo.EnemyID = e.enemyID;
-			eo.ImageID = e.enemyID;
+			eo.ImageID = (ed != null) ? ed.image_id : e.enemyID;
 			eo.Category = (ed != null) ? ed.category : EnemiesData.CATEGORY.ZAKO;
 			eo.ActionTID = e.actionTID;
 			eo.MaxHitpoint = eo.Hitpoint = Mathf.Max(1, e.hp);
@@ -623,6 +623,24 @@ public class EnemyManager : SingletonMonoBehaviour<EnemyManager>
 	public void RemoveShield(int index)
 	{
 		shields[index] = null;
+	}
+
+	/// <summary>
+	/// Takes off the counter attack the enemy at index holds; bEffect shows the break.
+	/// </summary>
+	public void RemoveCounter(int index, bool bEffect)
+	{
+		EnemyObject eo = GetEnemyObjectByIndex(index);
+		EnemyAttackCounterAttack counter = SingletonMonoBehaviour<GameSystem>.Instance.enemy_atk_manager.eatkLists[(int)EnemyAttackManager.EAID.EA_COUNTER_ATTACK] as EnemyAttackCounterAttack;
+		if(eo == null || !counter.counterList.Exists(c => c.EnemyGUID == eo.GUID))
+		{
+			return;
+		}
+		counter.DeleteIcon(eo.GUID);
+		if(bEffect)
+		{
+			SingletonMonoBehaviour<GameFieldEffectManager>.Instance.CreateEffect(GameFieldEffectManager.EFFECT_ID.ENEMY_GUARD_BREAK, GetEnemyDispPos(index), ELEMENT.WHITE);
+		}
 	}
 
 	public void AddInvalidShieldTurn(ELEMENT elem, int turn)
