@@ -62,10 +62,14 @@ public class DiverManager
 		List<DiverObject.TYPE> types = new List<DiverObject.TYPE>();
 		foreach(int index in gp.divers)
 		{
-			infos.Add(SaveData.GetDiverInfoIndex(index));
-			types.Add(infos.Count == 1 ? DiverObject.TYPE.LEADER : DiverObject.TYPE.MEMBER);
+			SaveData.DiverInfo info = SaveData.GetDiverInfoIndex(index);
+			if(info != null)
+			{
+				types.Add(infos.Count == 0 ? DiverObject.TYPE.LEADER : DiverObject.TYPE.MEMBER);
+				infos.Add(info);
+			}
 		}
-		if(0 <= gp.friendIndex)
+		if(0 <= gp.friendIndex && gp.friendIndex < SaveData.Data.friendList.Count)
 		{
 			infos.Add(SaveData.GetFriendInfoToDiverInfo(SaveData.GetFriendIndex(gp.friendIndex)));
 			types.Add(DiverObject.TYPE.FRIEND);

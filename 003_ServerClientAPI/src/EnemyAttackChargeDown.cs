@@ -144,7 +144,7 @@ public class EnemyAttackChargeDown : EnemyAttack
 			int d_index = this.index[i];
 			DiverObject diver = diver_manager.Diver(d_index);
 
-			if (diver.Status != DiverObject.DIVER_STATUS.NORMAL)
+			if (diver.Status != DiverObject.STATUS.ACTIVE)
 			{
 				continue;
 			}

@@ -118,7 +118,32 @@ public class EnemyAttackManager : MonoBehaviour
 		new KeyValuePair<string, Func<EnemyAttack>>("defence_up", () => new EnemyAttackDefenceUp()),			// 45
 	};
 
-	public Dictionary<int, EnemyAttack> eatkLists = new Dictionary<int, EnemyAttack>();
+	private Dictionary<int, EnemyAttack> attacks = null;
+
+	/// <summary>
+	/// The attacks by id, made on first use, once the field is set up (some attacks hook into it).
+	/// </summary>
+	public Dictionary<int, EnemyAttack> eatkLists
+	{
+		get
+		{
+			if(attacks == null)
+			{
+				attacks = new Dictionary<int, EnemyAttack>();
+				for(int id = 0; id < attackTable.Count; id++)
+				{
+					if(attackTable[id].Value == null)
+					{
+						continue;
+					}
+					EnemyAttack attack = attackTable[id].Value();
+					attack.Init();
+					attacks.Add(id, attack);
+				}
+			}
+			return attacks;
+		}
+	}
 
 	/// <summary>
 	/// Enemy phases still owed to ExtraTurnEnemyGUID's enemy before the player's turn.
@@ -132,23 +157,13 @@ public class EnemyAttackManager : MonoBehaviour
 	/// </summary>
 	private bool changeField = false;
 
-	void Awake()
-	{
-		for(int id = 0; id < attackTable.Count; id++)
-		{
-			if(attackTable[id].Value == null)
-			{
-				continue;
-			}
-			EnemyAttack attack = attackTable[id].Value();
-			attack.Init();
-			eatkLists.Add(id, attack);
-		}
-	}
-
 	void Update()
 	{
-		foreach(EnemyAttack attack in eatkLists.Values)
+		if(attacks == null)
+		{
+			return;
+		}
+		foreach(EnemyAttack attack in attacks.Values)
 		{
 			attack.update();
 		}
@@ -173,6 +188,8 @@ public class EnemyAttackManager : MonoBehaviour
 	{
 		switch(status)
 		{
+		case BlockObject.BLOCK_STATUS.BLOCK_LOCK:
+			return (int)EAID.EA_BLOCK_LOCK;
 		case BlockObject.BLOCK_STATUS.BLOCK_BOMB:
 			return (int)EAID.EA_BOMB;
 		case BlockObject.BLOCK_STATUS.BLOCK_MULTI2:
