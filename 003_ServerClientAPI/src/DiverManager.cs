@@ -271,7 +271,7 @@ public class DiverManager
 	/// </summary>
 	public void SetHealPoint(CheckedLong point, bool bEffect = true)
 	{
-		if(point <= 0L || Hitpoint <= 0)
+		if(point <= 0L)
 		{
 			return;
 		}
@@ -288,7 +288,11 @@ public class DiverManager
 	public void SetDamagePoint(int point, ELEMENT elem)
 	{
 		SetDamageWithoutEffect(point, elem);
-		MenuUtil.SetTrigger(SingletonMonoBehaviour<GameSystem>.Instance.Panel_Bottom, "life_guage", "damage");
+		GameObject gauge = lifeGauge();
+		if(gauge != null && gauge.GetComponent<Animator>() != null)
+		{
+			MenuUtil.SetTrigger(gauge, null, "damage");
+		}
 	}
 
 	public void SetDamageWithoutEffect(int point, ELEMENT elem)
@@ -461,7 +465,7 @@ public class DiverManager
 	// 更新
 	//---------------------
 	/// <summary>
-	/// Moves the shown life a step toward the real one.
+	/// Moves the shown life a step toward the real one, on the life gauge.
 	/// </summary>
 	public void update()
 	{
@@ -476,5 +480,13 @@ public class DiverManager
 			step = (diff > 0) ? 1 : -1;
 		}
 		DispHitpoint += step;
+		MenuUtil.LabelText(lifeGauge(), "hp_value", string.Format("{0}/{1}", DispHitpoint, MaxHitpoint));
+	}
+
+	private GameObject lifeGauge()
+	{
+		GameObject panel = SingletonMonoBehaviour<GameSystem>.Instance.Panel_Bottom;
+		Transform gauge = (panel != null) ? panel.transform.Find("life_guage") : null;
+		return (gauge != null) ? gauge.gameObject : null;
 	}
 }

@@ -151,7 +151,7 @@ public class EnemyDisp : MonoBehaviour
 	public void ShowElementChangeAnimation(ELEMENT src, ELEMENT dst)
 	{
 		SetElementChangeSprite(src, dst);
-		MenuUtil.SetTrigger(enemy_object, "element_change", "start");
+		trigger(part("element_change"), "start");
 	}
 
 	//---------------------
@@ -163,7 +163,7 @@ public class EnemyDisp : MonoBehaviour
 		{
 			attackEffect = NGUITools.AddChild(enemy_object, Resources.Load("chara/enemy_attack") as GameObject);
 		}
-		MenuUtil.SetTrigger(attackEffect, null, "start");
+		trigger(attackEffect, "start");
 	}
 
 	public void StartPoisonEffect()
@@ -208,6 +208,15 @@ public class EnemyDisp : MonoBehaviour
 			parent = child;
 		}
 		return parent.gameObject;
+	}
+
+	private void trigger(GameObject obj, string name)
+	{
+		Animator animator = (obj != null) ? obj.GetComponent<Animator>() : null;
+		if(animator != null)
+		{
+			animator.SetTrigger(name);
+		}
 	}
 
 	private UILabel label(string path)

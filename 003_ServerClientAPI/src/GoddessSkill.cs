@@ -76,16 +76,13 @@ public class GoddessSkill
 	/// </summary>
 	public static GoddessSkill Create()
 	{
-		Dictionary<int, GoddessesData.GoddessData> sets = SingletonMonoBehaviour<RootController>.Instance.goddessData.GoddessDataSets;
-		GoddessesData.GoddessData goddess = sets[(SaveData.Data.setGoddess == 0) ? 99 : (int)SaveData.Data.setGoddess];
-		GoddessSkill skill = Create(goddess.skill_id, true);
-		skill.goddessData = goddess;
-		return skill;
+		return Create(currentGoddess().skill_id, true);
 	}
 
 	/// <summary>
-	/// The skill with the id in the goddess skill data; bOwner marks the goddess's own skill
-	/// rather than one another skill holds. An unknown id or name gives a skill that does nothing.
+	/// The skill with the id in the goddess skill data. bOwner marks the set goddess's own skill,
+	/// which shows her cut-in and speaks with her voice, rather than one another skill holds. An
+	/// unknown id or name gives a skill that does nothing.
 	/// </summary>
 	public static GoddessSkill Create(int skillId, bool bOwner)
 	{
@@ -94,12 +91,22 @@ public class GoddessSkill
 		System.Func<GoddessSkill> make = null;
 		GoddessSkill skill = (data != null && data.prog_id != null && skillTable.TryGetValue(data.prog_id, out make)) ? make() : new GoddessSkill();
 		skill.skillData = data;
+		if(bOwner)
+		{
+			skill.goddessData = currentGoddess();
+		}
 		if(data != null)
 		{
 			skill.Start();
 			skill.SetupData();
 		}
 		return skill;
+	}
+
+	private static GoddessesData.GoddessData currentGoddess()
+	{
+		Dictionary<int, GoddessesData.GoddessData> sets = SingletonMonoBehaviour<RootController>.Instance.goddessData.GoddessDataSets;
+		return sets[(SaveData.Data.setGoddess == 0) ? 99 : (int)SaveData.Data.setGoddess];
 	}
 
 	//---------------------
