@@ -418,7 +418,7 @@ public class GameFieldDamageManager : GameFieldManager<GameFieldDamageManager>
 		int bonus = diverManager.ExplosiveHealPoint();
 		if (0 < bonus)
 		{
-			point += bonus;
+			point += (long)bonus;
 		}
 		
 		return point;

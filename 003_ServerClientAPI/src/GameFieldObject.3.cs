@@ -1100,7 +1100,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject> {
 			if(!SingletonMonoBehaviour<GameSystem>.Instance.NoHeal) {
 				// Heals from the total charge. NoHeal stages skip this.
 				CheckedLong point = diverManager.diver_manager.ChargePoint + diverManager.diver_manager.ChargePointCombo;
-				if( 0 < point ) {
+				if( 0L < point ) {
 					diverManager.diver_manager.SetHealPoint( point );
 				}
 			}
