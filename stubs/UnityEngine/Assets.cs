@@ -130,7 +130,7 @@ namespace UnityEngine
 			else if (t == typeof(ulong)) w.WriteNumberValue((ulong)v);
 			else if (t == typeof(char)) w.WriteNumberValue((char)v);
 			else if (t.IsPrimitive) w.WriteNumberValue(Convert.ToInt64(v));
-			else if (typeof(Object).IsAssignableFrom(t)) { w.WriteStartObject(); w.WriteNumber("instanceID", v is Object u && u ? u.GetInstanceID() : 0); w.WriteEndObject(); }
+			else if (typeof(Object).IsAssignableFrom(t)) { w.WriteStartObject(); w.WriteNumber("instanceID", v is Object u && u ? u.instanceId : 0); w.WriteEndObject(); }
 			else if (t.IsArray || IsList(t))
 			{
 				var et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
@@ -190,77 +190,46 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
+	public enum TextureFormat { ARGB32 = 5 }
 
 	public class Texture : Object
 	{
 		protected int w, h;
 		public virtual int width { get { return w; } set { w = value; } }
 		public virtual int height { get { return h; } set { h = value; } }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public class Texture2D : Texture
 	{
-		byte[] encoded;
-		Color32[] pixels;
-		public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
-		public Texture2D() : this(2, 2) { }
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
-		{
-			w = width; h = height; this.format = format;
-			pixels = new Color32[Math.Max(0, width * height)];
-		}
-		// Keeps the bytes and reads the size from a PNG header; other data leaves the size as it was.
+		internal Texture2D() : this(2, 2) { }
+		public Texture2D(int width, int height) { w = width; h = height; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+		// Reads the size from a PNG header; other data leaves the size as it was.
 		public bool LoadImage(byte[] data)
 		{
 			if (data == null || data.Length == 0) return false;
-			encoded = data;
 			if (data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
 			{
 				w = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
 				h = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-				pixels = new Color32[w * h];
 			}
 			return true;
 		}
-		public byte[] EncodeToPNG() { return encoded ?? new byte[0]; }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public Color GetPixel(int x, int y) { return pixels.Length == 0 ? Color.clear : (Color)pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)]; }
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = c; }
-		public Color[] GetPixels() { var r = new Color[pixels.Length]; for (int i = 0; i < r.Length; i++) r[i] = pixels[i]; return r; }
-		public void SetPixels(Color[] colors) { for (int i = 0; i < colors.Length && i < pixels.Length; i++) pixels[i] = colors[i]; }
-		public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
-		public void SetPixels32(Color32[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
-		public bool Resize(int width, int height) { w = width; h = height; pixels = new Color32[width * height]; return true; }
 	}
 
-	public class Sprite : Object
-	{
-		public Texture2D texture { get; internal set; }
-		public Rect rect { get; internal set; }
-	}
+	public class Sprite : Object { }
 
 	public class AudioClip : Object
 	{
 		public float length { get; internal set; }
-		public int samples { get; internal set; }
-		public int channels { get; internal set; } = 1;
-		public int frequency { get; internal set; } = 44100;
 	}
 
 	public class Shader : Object
 	{
-		static readonly HashSet<string> keywords = new HashSet<string>();
 		public static Shader Find(string name) { return new Shader { name = name }; }
-		public static void EnableKeyword(string keyword) { keywords.Add(keyword); }
-		public static void DisableKeyword(string keyword) { keywords.Remove(keyword); }
-		public static bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
+		public static void EnableKeyword(string keyword) { }
+		public static void DisableKeyword(string keyword) { }
 		public static void WarmupAllShaders() { }
 	}
 
@@ -268,61 +237,42 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> props = new Dictionary<string, object>();
 		internal Material() : this((Shader)null) { }
-		public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
-		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; renderQueue = source.renderQueue; foreach (var p in source.props) props[p.Key] = p.Value; }
-		public Shader shader { get; set; }
-		public Color color { get; set; } = Color.white;
-		public Texture mainTexture { get; set; }
+		public Material(Shader shader) { name = shader?.name ?? ""; }
+		public Material(Material source)
+		{
+			name = source.name; renderQueue = source.renderQueue; mainTexture = source.mainTexture;
+			foreach (var p in source.props) props[p.Key] = p.Value;
+		}
 		public int renderQueue { get; set; } = 3000;
-		public void SetColor(string name, Color value) { props[name] = value; if (name == "_Color") color = value; }
-		public Color GetColor(string name) { return props.TryGetValue(name, out var v) ? (Color)v : name == "_Color" ? color : Color.clear; }
+		public Texture mainTexture { get; set; }
 		public void SetFloat(string name, float value) { props[name] = value; }
-		public float GetFloat(string name) { return props.TryGetValue(name, out var v) ? (float)v : 0f; }
 		public void SetTexture(string name, Texture value) { props[name] = value; if (name == "_MainTex") mainTexture = value; }
-		public Texture GetTexture(string name) { return props.TryGetValue(name, out var v) ? (Texture)v : name == "_MainTex" ? mainTexture : null; }
 	}
+
+	public enum MeshTopology { Triangles = 0 }
 
 	public class Mesh : Object
 	{
 		public Vector3[] vertices { get; set; } = new Vector3[0];
-		public int[] triangles { get; set; } = new int[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Color[] colors { get; set; } = new Color[0];
-		public Bounds bounds { get; private set; }
-		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; colors = new Color[0]; bounds = new Bounds(); }
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { bounds = new Bounds(); return; }
-			var b = new Bounds(vertices[0], Vector3.zero);
-			foreach (var v in vertices) b.Encapsulate(v);
-			bounds = b;
-		}
-		public void RecalculateNormals() { }
-		public void SetIndices(int[] indices, MeshTopology topology, int submesh) { triangles = indices; }
+		internal int[] indices = new int[0];
+		public void SetIndices(int[] indices, MeshTopology topology, int submesh) { this.indices = indices; }
+		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; indices = new int[0]; }
 	}
-
-	public enum MeshTopology { Triangles = 0, Quads = 2, Lines = 3, LineStrip = 4, Points = 5 }
 
 	public class MeshFilter : Component
 	{
-		public Mesh mesh { get; set; }
-		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
+		public Mesh sharedMesh { get; set; }
 	}
 
 	public class Renderer : Component
 	{
 		Material mat;
-		public bool enabled { get; set; } = true;
 		public Material material { get { return mat ?? (mat = new Material(Shader.Find("Standard"))); } set { mat = value; } }
-		public Material sharedMaterial { get { return material; } set { mat = value; } }
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
 	}
-	public class MeshRenderer : Renderer { }
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
 	}
 
 	public class Collider : Component
@@ -331,7 +281,6 @@ namespace UnityEngine
 	}
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
 	}
 }

@@ -10,15 +10,13 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 	}
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
 	public sealed class ContextMenu : Attribute
 	{
-		public readonly string menuItem;
-		public ContextMenu(string itemName) { menuItem = itemName; }
+		public ContextMenu(string itemName) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
@@ -26,24 +24,19 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
 	public class HeaderAttribute : PropertyAttribute
 	{
-		public readonly string header;
-		public HeaderAttribute(string header) { this.header = header; }
+		public HeaderAttribute(string header) { }
 	}
 	public class TooltipAttribute : PropertyAttribute
 	{
-		public readonly string tooltip;
-		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+		public TooltipAttribute(string tooltip) { }
 	}
 	public sealed class RangeAttribute : PropertyAttribute
 	{
-		public readonly float min, max;
-		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+		public RangeAttribute(float min, float max) { }
 	}
 	public sealed class MultilineAttribute : PropertyAttribute
 	{
-		public readonly int lines;
-		public MultilineAttribute() { lines = 3; }
-		public MultilineAttribute(int lines) { this.lines = lines; }
+		public MultilineAttribute() { }
 	}
 
 	public interface ISerializationCallbackReceiver
@@ -58,8 +51,6 @@ namespace UnityEngine.Serialization
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class FormerlySerializedAsAttribute : Attribute
 	{
-		readonly string name;
-		public FormerlySerializedAsAttribute(string oldName) { name = oldName; }
-		public string oldName { get { return name; } }
+		public FormerlySerializedAsAttribute(string oldName) { }
 	}
 }

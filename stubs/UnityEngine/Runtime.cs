@@ -68,21 +68,22 @@ namespace UnityEngine
 			return field;
 		}
 
-		// Input the host or a test sets; Down/Up answer for the next frame only.
+		// Input the host or a test sets.
 		public static Vector3 MousePosition { get; set; }
 		public static Vector3 Acceleration { get; set; }
 		public static int TouchCount { get; set; }
 		static readonly HashSet<int> buttonsHeld = new HashSet<int>(), buttonsDown = new HashSet<int>(), buttonsUp = new HashSet<int>();
-		static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
-		public static void SetMouseButton(int button, bool pressed) { Press(buttonsHeld, buttonsDown, buttonsUp, button, pressed); }
-		public static void SetKey(KeyCode key, bool pressed) { Press(keysHeld, keysDown, keysUp, key, pressed); }
-		static void Press<T>(HashSet<T> held, HashSet<T> down, HashSet<T> up, T k, bool pressed)
+		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+		// Down/Up read true in the next frame after the button changes.
+		public static void SetMouseButton(int button, bool pressed)
 		{
-			if (pressed && held.Add(k)) down.Add(k);
-			if (!pressed && held.Remove(k)) up.Add(k);
+			if (pressed && buttonsHeld.Add(button)) buttonsDown.Add(button);
+			if (!pressed && buttonsHeld.Remove(button)) buttonsUp.Add(button);
 		}
+		// The key reads as pressed down (Input.GetKeyDown) in the next frame.
+		public static void PressKey(KeyCode key) { keysDown.Add(key); }
 		internal static bool MouseButton(int b, int state) { return (state == 0 ? buttonsHeld : state == 1 ? buttonsDown : buttonsUp).Contains(b); }
-		internal static bool Key(KeyCode k, int state) { return (state == 0 ? keysHeld : state == 1 ? keysDown : keysUp).Contains(k); }
+		internal static bool KeyDown(KeyCode k) { return keysDown.Contains(k); }
 
 		// One frame: Start, Update, coroutines and Invokes, LateUpdate, end-of-frame coroutines,
 		// destruction, a requested scene load, then the clock moves on by 1/60 s.
@@ -104,7 +105,7 @@ namespace UnityEngine
 			}
 			if (pendingScene != null) LoadScene();
 			if (QuitRequested && !quitSent) { quitSent = true; foreach (var mb in behaviours.ToList()) if (mb.awoken && !mb.destroyed) Call(mb, "OnApplicationQuit"); }
-			buttonsDown.Clear(); buttonsUp.Clear(); keysDown.Clear(); keysUp.Clear();
+			buttonsDown.Clear(); buttonsUp.Clear(); keysDown.Clear();
 			Time.Advance();
 		}
 		static bool quitSent;
@@ -135,8 +136,8 @@ namespace UnityEngine
 			Platform = RuntimePlatform.LinuxPlayer;
 			persistentDataPath = null; temporaryCachePath = null;
 			MousePosition = Vector3.zero; Acceleration = Vector3.zero; TouchCount = 0;
-			buttonsHeld.Clear(); buttonsDown.Clear(); buttonsUp.Clear(); keysHeld.Clear(); keysDown.Clear(); keysUp.Clear();
-			Time.Reset(); PlayerPrefs.ResetCache(); Screen.Reset(); Application.ResetSettings(); Random.Reset();
+			buttonsHeld.Clear(); buttonsDown.Clear(); buttonsUp.Clear(); keysDown.Clear();
+			Time.Reset(); PlayerPrefs.ResetCache(); Screen.Reset(); Application.targetFrameRate = -1; Random.Reset();
 			Resources.Reset(); Layers.Clear(); OpenedUrls.Clear(); AnimationStateLength = 1f;
 		}
 
@@ -204,8 +205,7 @@ namespace UnityEngine
 			if (type == typeof(Transform)) return go.transform;
 			if (!CanAdd(type)) { Debug.LogError("AddComponent: " + type + " cannot be added"); return null; }
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && go.GetComponent(req) == null && CanAdd(req)) AddComponent(go, req, fill, depth);
+				if (rc.m_Type0 != null && go.GetComponent(rc.m_Type0) == null && CanAdd(rc.m_Type0)) AddComponent(go, rc.m_Type0, fill, depth);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.go = go;
 			go.components.Add(c);
@@ -329,7 +329,6 @@ namespace UnityEngine
 			foreach (var g in objects.ToList())
 				if (!g.destroyed && g.transform.parentTr == null && !g.keepOnLoad) DestroyNow(g);
 			LoadedScene = name;
-			Time.SceneLoaded();
 			Log("Log", "Scene: " + name);
 			SceneLoadRequested?.Invoke(name);
 			int index = SceneIndex(name);
@@ -728,10 +727,7 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1f;
 		public static float deltaTime { get { return EngineHost.FrameLength * timeScale; } }
 		public static float unscaledDeltaTime { get { return EngineHost.FrameLength; } }
-		public static float realtimeSinceStartup { get { return (float)unscaledD; } }
-		public static float timeSinceLevelLoad { get { return (float)(timeD - levelLoadTime); } }
 		public static int frameCount { get; private set; }
-		static double levelLoadTime;
 
 		// A moment is reached once the clock is within a millionth of a second of it.
 		internal static bool Reached(double at) { return timeD + 1e-6 >= at; }
@@ -742,8 +738,7 @@ namespace UnityEngine
 			timeD += (double)EngineHost.FrameLength * timeScale;
 			unscaledD = frameCount * (double)EngineHost.FrameLength;
 		}
-		internal static void SceneLoaded() { levelLoadTime = timeD; }
-		internal static void Reset() { timeD = unscaledD = levelLoadTime = 0; frameCount = 0; timeScale = 1f; }
+		internal static void Reset() { timeD = unscaledD = 0; frameCount = 0; timeScale = 1f; }
 	}
 
 	public class YieldInstruction { }
@@ -807,8 +802,5 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 }
