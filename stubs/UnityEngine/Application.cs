@@ -7,7 +7,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
 	public static class Application
 	{
@@ -22,7 +22,6 @@ namespace UnityEngine
 		public static void OpenURL(string url) { EngineHost.OpenedUrls.Add(url); EngineHost.Log("Log", "OpenURL: " + url); }
 		public static void Quit() { EngineHost.Log("Log", "Application.Quit"); EngineHost.Quit(); }
 		public static void LoadLevel(string name) { EngineHost.RequestScene(name); }
-		public static void LoadLevel(int index) { EngineHost.RequestScene(EngineHost.SceneName(index)); }
 	}
 
 	public static class PlayerPrefs

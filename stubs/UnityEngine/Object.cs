@@ -40,7 +40,7 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t)
 		{
 			if (IsNull(obj)) return;
-			if (t > 0f) { EngineHost.ScheduleDestroy(obj, Time.time + t); return; }
+			if (t > 0f) { EngineHost.ScheduleDestroy(obj, t); return; }
 			EngineHost.QueueDestroy(obj);
 		}
 		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
@@ -79,15 +79,13 @@ namespace UnityEngine
 		Transform tr;
 
 		public GameObject() : this("New Game Object") { }
-		public GameObject(string name) : this(name, null) { }
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			tr = new Transform();
 			tr.go = this;
-			this.components.Add(tr);
+			components.Add(tr);
 			EngineHost.Register(this);
-			if (components != null) foreach (var t in components) AddComponent(t);
 		}
 
 		public Transform transform { get { return tr; } }
@@ -199,7 +197,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal bool awoken, started, enableCalled;
+		internal bool awoken, started;
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal readonly List<EngineHost.Timer> timers = new List<EngineHost.Timer>();
 

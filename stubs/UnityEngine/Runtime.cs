@@ -21,7 +21,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
 		internal static readonly HashSet<Task> pendingRequests = new HashSet<Task>();
 		static string pendingScene;
-		static readonly List<AsyncOperation> pendingSceneOps = new List<AsyncOperation>();
 		static string persistentDataPath, temporaryCachePath;
 
 		// Raised at the end of the frame in which the game asked for a scene, after the old scene's
@@ -34,7 +33,6 @@ namespace UnityEngine
 		// Every Debug line: (level, message).
 		public static event Action<string, string> Logged;
 
-		public static List<string> SceneNames { get; } = new List<string>();
 		public static string LoadedScene { get; set; } = "";
 		public static RuntimePlatform Platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static bool QuitRequested { get; private set; }
@@ -130,7 +128,7 @@ namespace UnityEngine
 		{
 			foreach (var g in objects.ToList()) if (!g.destroyed && g.transform.parentTr == null) Safe(() => DestroyNow(g));
 			objects.Clear(); behaviours.Clear(); running.Clear(); destroyQueue.Clear(); delayedDestroy.Clear();
-			pendingScene = null; pendingSceneOps.Clear(); LoadedScene = ""; SceneNames.Clear();
+			pendingScene = null; LoadedScene = "";
 			SceneLoadRequested = null; Logged = null; AnimatorParameterSet = null; FindMissing = null;
 			QuitRequested = false; quitSent = false;
 			Platform = RuntimePlatform.LinuxPlayer;
@@ -312,15 +310,7 @@ namespace UnityEngine
 		}
 
 		// ---- scenes ----
-		internal static AsyncOperation RequestScene(string name)
-		{
-			pendingScene = name;
-			var op = new AsyncOperation();
-			pendingSceneOps.Add(op);
-			return op;
-		}
-		internal static string SceneName(int index) { return index >= 0 && index < SceneNames.Count ? SceneNames[index] : index.ToString(); }
-		public static int SceneIndex(string name) { return SceneNames.IndexOf(name); }
+		internal static void RequestScene(string name) { pendingScene = name; }
 
 		static void LoadScene()
 		{
@@ -331,10 +321,7 @@ namespace UnityEngine
 			LoadedScene = name;
 			Log("Log", "Scene: " + name);
 			SceneLoadRequested?.Invoke(name);
-			int index = SceneIndex(name);
-			foreach (var mb in Active().ToList()) Call(mb, "OnLevelWasLoaded", index);
-			foreach (var op in pendingSceneOps) op.isDone = true;
-			pendingSceneOps.Clear();
+			foreach (var mb in Active().ToList()) Call(mb, "OnLevelWasLoaded");
 		}
 
 		internal static void Quit() { QuitRequested = true; }
@@ -644,7 +631,7 @@ namespace UnityEngine
 			root.asset = false;
 			root.keepOnLoad = false;
 			root.name = src.name + "(Clone)";
-			if (parent != null) root.transform.SetParent(parent, position == null);
+			if (parent != null) root.transform.SetParent(parent, false);
 			if (position != null) root.transform.position = position.Value;
 			if (rotation != null) root.transform.rotation = rotation.Value;
 			foreach (var pair in map.ToList())
