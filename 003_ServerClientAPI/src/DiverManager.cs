@@ -60,7 +60,7 @@ public class DiverManager
 		GlobalParamObject gp = SingletonMonoBehaviour<GlobalParamObject>.Instance;
 		List<SaveData.DiverInfo> infos = new List<SaveData.DiverInfo>();
 		List<DiverObject.TYPE> types = new List<DiverObject.TYPE>();
-		foreach(int index in gp.divers)
+		foreach(int index in (gp.divers ?? new List<int>()))
 		{
 			SaveData.DiverInfo info = SaveData.GetDiverInfoIndex(index);
 			if(info != null)

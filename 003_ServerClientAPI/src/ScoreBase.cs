@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
@@ -83,9 +84,13 @@ public class ScoreBase
 		GlobalParamObject gp = SingletonMonoBehaviour<GlobalParamObject>.Instance;
 		double rarity = 0.0;
 		int count = 0;
-		foreach(int index in gp.divers)
+		foreach(int index in (gp.divers ?? new List<int>()))
 		{
 			SaveData.DiverInfo diver = SaveData.GetDiverInfoIndex(index);
+			if(diver == null)
+			{
+				continue;
+			}
 			rarity += SingletonMonoBehaviour<RootController>.Instance.diverData.DiverSets[diver.DiverID].rarity;
 			count++;
 		}
