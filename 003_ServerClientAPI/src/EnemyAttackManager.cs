@@ -30,7 +30,7 @@ public class EnemyAttackManager : MonoBehaviour
 		WEAK = 12,
 		CHARGE_DOWN = 14,
 		COUNTER_ATTACK = 15,
-		FIELD = 19,
+		FIELD = 21,
 		METEO = 29,
 	}
 
