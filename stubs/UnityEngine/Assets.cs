@@ -275,12 +275,9 @@ namespace UnityEngine
 		public Sprite sprite { get; set; }
 	}
 
-	public class Collider : Component
+	public class BoxCollider : Component
 	{
 		public bool enabled { get; set; } = true;
-	}
-	public class BoxCollider : Collider
-	{
 		public Vector3 size { get; set; } = Vector3.one;
 	}
 }

@@ -158,10 +158,12 @@ namespace UnityEngine
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
+	[Serializable]
 	public class GUIStyleState
 	{
 		public Color textColor { get; set; } = Color.black;
 	}
+	[Serializable]
 	public class GUIStyle
 	{
 		public TextAnchor alignment { get; set; }

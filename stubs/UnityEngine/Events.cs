@@ -7,16 +7,12 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 
-	public abstract class UnityEventBase
-	{
-		protected readonly List<Delegate> listeners = new List<Delegate>();
-		public void RemoveAllListeners() { listeners.Clear(); }
-	}
-
 	[Serializable]
-	public abstract class UnityEvent<T0> : UnityEventBase
+	public abstract class UnityEvent<T0>
 	{
+		readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+		public void RemoveAllListeners() { listeners.Clear(); }
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
+		public void Invoke(T0 arg0) { foreach (var a in listeners.ToArray()) a(arg0); }
 	}
 }

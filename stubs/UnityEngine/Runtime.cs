@@ -18,7 +18,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> running = new List<Coroutine>();
 		static readonly List<Object> destroyQueue = new List<Object>();
 		static readonly List<KeyValuePair<Object, double>> delayedDestroy = new List<KeyValuePair<Object, double>>();
-		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, Type), MethodInfo> methodCache = new Dictionary<(Type, string, Type), MethodInfo>();
 		internal static readonly HashSet<Task> pendingRequests = new HashSet<Task>();
 		static string pendingScene;
 		static string persistentDataPath, temporaryCachePath;
@@ -128,6 +128,7 @@ namespace UnityEngine
 		{
 			foreach (var g in objects.ToList()) if (!g.destroyed && g.transform.parentTr == null) Safe(() => DestroyNow(g));
 			objects.Clear(); behaviours.Clear(); running.Clear(); destroyQueue.Clear(); delayedDestroy.Clear();
+			lock (pendingRequests) pendingRequests.Clear();
 			pendingScene = null; LoadedScene = "";
 			SceneLoadRequested = null; Logged = null; AnimatorParameterSet = null; FindMissing = null;
 			QuitRequested = false; quitSent = false;
@@ -329,7 +330,7 @@ namespace UnityEngine
 		// ---- messages ----
 		internal static MethodInfo FindMethod(Type type, string name, object arg)
 		{
-			string key = type.FullName + ":" + name + ":" + (arg == null ? "-" : arg.GetType().FullName);
+			var key = (type, name, arg?.GetType());
 			lock (methodCache)
 			{
 				if (methodCache.TryGetValue(key, out var m)) return m;
@@ -491,7 +492,7 @@ namespace UnityEngine
 					case WaitForSeconds s: co.waitFor = s; co.waitUntil = Time.timeD + s.seconds; return;
 					case WaitForEndOfFrame e: co.waitFor = e; return;
 					case Coroutine c: if (!c.done) { co.waitFor = c; return; } continue;
-					case CustomYieldInstruction y: co.waitFor = y; return;
+					case CustomYieldInstruction y: if (y.keepWaiting) { co.waitFor = y; return; } continue;
 					case AsyncOperation a: co.waitFor = a; return;
 					case IEnumerator nested: co.stack.Push(nested); continue;
 					default: return;
@@ -718,7 +719,6 @@ namespace UnityEngine
 
 		// A moment is reached once the clock is within a millionth of a second of it.
 		internal static bool Reached(double at) { return timeD + 1e-6 >= at; }
-		internal static bool ReachedUnscaled(double at) { return unscaledD + 1e-6 >= at; }
 		internal static void Advance()
 		{
 			frameCount++;
@@ -749,7 +749,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -757,21 +756,6 @@ namespace UnityEngine
 		public object Current { get { return null; } }
 		public bool MoveNext() { return keepWaiting; }
 		public void Reset() { }
-	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float waitTime;
-		double until = -1;
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
-		public override bool keepWaiting
-		{
-			get
-			{
-				if (until < 0) until = Time.unscaledD + waitTime;
-				if (!Time.ReachedUnscaled(until)) return true;
-				until = -1; return false;
-			}
-		}
 	}
 	public sealed class WaitWhile : CustomYieldInstruction
 	{
