@@ -65,7 +65,7 @@ namespace UnityEngine
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
 	}
 
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+	public enum ScreenOrientation { Portrait = 1 }
 	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	public static class Screen
@@ -120,7 +120,7 @@ namespace UnityEngine
 		public static int vSyncCount { get; set; } = 1;
 	}
 
-	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+	public enum TouchScreenKeyboardType { ASCIICapable = 1, NumbersAndPunctuation = 2 }
 
 	// Java calls do nothing on this machine and answer the type's default.
 	public class AndroidJavaObject : IDisposable

@@ -14,16 +14,15 @@ namespace UnityEngine
 
 		public static Object Load(string path) { return Load(path, null); }
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-		public static Object Load(string path, Type systemTypeInstance)
+		static Object Load(string path, Type type)
 		{
-			string key = path + "|" + systemTypeInstance;
+			string key = path + "|" + type;
 			if (loaded.TryGetValue(key, out var o) && !Object.IsNull(o)) return o;
-			o = EngineHost.LoadResource(path, systemTypeInstance) ?? Blank(systemTypeInstance ?? typeof(GameObject), Path.GetFileName(path));
+			o = EngineHost.LoadResource(path, type) ?? Blank(type ?? typeof(GameObject), Path.GetFileName(path));
 			loaded[key] = o;
 			return o;
 		}
 		public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { asset = Load(path), isDone = true }; }
-		public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { asset = Load(path, type), isDone = true }; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 
 		static Object Blank(Type type, string name)
@@ -55,19 +54,14 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset() : this("") { }
+		internal TextAsset() : this("") { }
 		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes) { data = bytes; }
 		public string text { get { return Encoding.UTF8.GetString(data); } }
-		public byte[] bytes { get { return data; } }
 		public override string ToString() { return text; }
 	}
 
-	public class ScriptableObject : Object
-	{
-		public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-	}
+	public class ScriptableObject : Object { }
 
 	// Unity's serializer rules: public and [SerializeField] fields (no properties, no
 	// dictionaries), nested [Serializable] classes, arrays and List<T>, enums as numbers.
