@@ -355,7 +355,7 @@ public class BlockObject
 		return bind != null ? bind.effect : null;
 	}
 
-	public void RemoveEffect(object owner, bool destroy)
+	public void RemoveEffect(object owner, bool destroy = true)
 	{
 		RemoveEffect(b => b.owner == owner, destroy);
 	}

@@ -90,7 +90,7 @@ public class EnemyDisp : MonoBehaviour
 	{
 		string name = "chB_" + imageID;
 		UnitySingleton<GameResourceManager>.Instance.LoadTexture(name, delegate() {
-			Texture.mainTexture = UnitySingleton<GameResourceManager>.Instance.Texture(name);
+			Texture.mainTexture = Gallerex.Sdk.Util.UnitySingleton<GameResourceManager>.Instance.Texture(name);
 		});
 	}
 

@@ -278,7 +278,7 @@ public class GoddessSkill
 	//---------------------
 	public void CutIn_Attack()
 	{
-		Texture face = (goddessData != null) ? UnitySingleton<GameResourceManager>.Instance.Texture("god_" + goddessData.image_id) : null;
+		Texture face = (goddessData != null) ? Gallerex.Sdk.Util.UnitySingleton<GameResourceManager>.Instance.Texture("god_" + goddessData.image_id) : null;
 		SingletonMonoBehaviour<GameFieldCutInManager>.Instance.StartGoddessSkillCutIn(face, skillName);
 	}
 

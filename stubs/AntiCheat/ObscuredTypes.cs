@@ -33,6 +33,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat { value = value }; }
 		public static implicit operator float(ObscuredFloat obscured) { return obscured.value; }
 		public override string ToString() { return value.ToString(); }
+		public string ToString(string format) { return value.ToString(format); }
 		public override bool Equals(object obj) { return obj is ObscuredFloat other && other.value.Equals(value); }
 		public override int GetHashCode() { return value.GetHashCode(); }
 	}
