@@ -89,7 +89,7 @@ public class EnemyDisp : MonoBehaviour
 	public void Load(int imageID)
 	{
 		string name = "chB_" + imageID;
-		UnitySingleton<GameResourceManager>.Instance.LoadTexture(name, delegate() {
+		Gallerex.Sdk.Util.UnitySingleton<GameResourceManager>.Instance.LoadTexture(name, delegate() {
 			Texture.mainTexture = Gallerex.Sdk.Util.UnitySingleton<GameResourceManager>.Instance.Texture(name);
 		});
 	}
