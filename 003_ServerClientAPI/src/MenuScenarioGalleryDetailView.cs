@@ -39,7 +39,7 @@ public class MenuScenarioGalleryDetailView : MonoBehaviour {
 		{
 			// Only grades for which EventManager.Start returns true get a button. Because num
 			// counts only those, skipped grades leave no gaps in the column.
-			if(SingletonMonoBehaviour<EventManager>.Instance.Start("dive_special", gradeList[i].stage_id))
+			if(SingletonMonoBehaviour<EventManager>.Instance.Start("dive_special", gradeList[i].stage_id, 0, 0, false))
 			{
 				// The slot (num) and the grade index (i) differ once a grade is skipped, so both
 				// are passed. The index picks the text and the slot picks the position.

@@ -596,7 +596,7 @@ public class MenuSubRoot : MonoBehaviour
 	{
 		if (!SaveData.Data.isShownRankingTutorial)
 		{
-			SingletonMonoBehaviour<EventManager>.Instance.Start("ranking");
+			SingletonMonoBehaviour<EventManager>.Instance.Start("ranking", EventManager.TRIGGER_RANKING_ID);
 			SaveData.Data.isShownRankingTutorial = true;
 
 			yield return new WaitForSeconds(0.5f);
