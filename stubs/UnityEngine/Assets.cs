@@ -272,6 +272,7 @@ namespace UnityEngine
 	public class BoxCollider : Component
 	{
 		public bool enabled { get; set; } = true;
+		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
 	}
 }

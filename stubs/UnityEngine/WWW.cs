@@ -15,13 +15,27 @@ namespace UnityEngine
 		byte[] data = new byte[0];
 		string err;
 
-		public WWW(string url) : this(url, HttpMethod.Get, null) { }
-		public WWW(string url, WWWForm form) : this(url, HttpMethod.Post, form.Content()) { }
+		public WWW(string url) : this(url, HttpMethod.Get, null, null) { }
+		public WWW(string url, WWWForm form) : this(url, HttpMethod.Post, form.Content(), null) { }
+		// A POST of raw bytes; without a Content-Type header it goes as a form, as Unity sends it.
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+			: this(url, HttpMethod.Post, new ByteArrayContent(postData ?? new byte[0]), headers) { }
 
-		WWW(string url, HttpMethod method, HttpContent content)
+		WWW(string url, HttpMethod method, HttpContent content, Dictionary<string, string> headers)
 		{
 			this.url = url;
-			var task = Send(new HttpRequestMessage(method, url) { Content = content });
+			var req = new HttpRequestMessage(method, url) { Content = content };
+			if (headers != null)
+				foreach (var h in headers)
+					if (content != null && h.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+					{
+						content.Headers.Remove(h.Key);
+						content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+					}
+					else req.Headers.TryAddWithoutValidation(h.Key, h.Value);
+			if (content != null && content.Headers.ContentType == null)
+				content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+			var task = Send(req);
 			lock (EngineHost.pendingRequests) EngineHost.pendingRequests.Add(task);
 		}
 
@@ -86,9 +100,7 @@ namespace UnityEngine
 		{
 			var sb = new StringBuilder();
 			foreach (var f in fields) sb.Append(sb.Length > 0 ? "&" : "").Append(WWW.EscapeURL(f.Key)).Append('=').Append(WWW.EscapeURL(f.Value));
-			var c = new ByteArrayContent(Encoding.UTF8.GetBytes(sb.ToString()));
-			c.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
-			return c;
+			return new ByteArrayContent(Encoding.UTF8.GetBytes(sb.ToString()));
 		}
 	}
 }
