@@ -387,8 +387,9 @@ namespace UnityEngine
 		// ---- Start, Invoke and coroutines ----
 		static void RunStarts()
 		{
+			// Components added by a Start start in the same frame, up to a few rounds.
 			bool again = true;
-			while (again)
+			for (int round = 0; again && round < 8; round++)
 			{
 				again = false;
 				foreach (var mb in Active())
