@@ -137,7 +137,8 @@ namespace UnityEngine
 			MousePosition = Vector3.zero; Acceleration = Vector3.zero; TouchCount = 0;
 			buttonsHeld.Clear(); buttonsDown.Clear(); buttonsUp.Clear(); keysDown.Clear();
 			Time.Reset(); PlayerPrefs.ResetCache(); Screen.Reset(); Application.targetFrameRate = -1; Random.Reset();
-			Resources.Reset(); Layers.Clear(); OpenedUrls.Clear(); AnimationStateLength = 1f;
+			Resources.Reset(); Layers.Clear(); OpenedUrls.Clear(); AnimationStateLength = 1f; PlaceholderDepth = 3;
+			ResourcesPath = Environment.GetEnvironmentVariable("GAME_RESOURCES_PATH");
 		}
 
 		internal static void Log(string level, string message)
