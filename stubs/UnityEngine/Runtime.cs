@@ -137,6 +137,7 @@ namespace UnityEngine
 			MousePosition = Vector3.zero; Acceleration = Vector3.zero; TouchCount = 0;
 			buttonsHeld.Clear(); buttonsDown.Clear(); buttonsUp.Clear(); keysDown.Clear();
 			Time.Reset(); PlayerPrefs.ResetCache(); Screen.Reset(); Application.targetFrameRate = -1; Random.Reset();
+			Input.multiTouchEnabled = true; QualitySettings.vSyncCount = 1;
 			Resources.Reset(); Layers.Clear(); OpenedUrls.Clear(); AnimationStateLength = 1f; PlaceholderDepth = 3;
 			ResourcesPath = Environment.GetEnvironmentVariable("GAME_RESOURCES_PATH");
 		}
