@@ -137,7 +137,9 @@ namespace UnityEngine
 			MousePosition = Vector3.zero; Acceleration = Vector3.zero; TouchCount = 0;
 			buttonsHeld.Clear(); buttonsDown.Clear(); buttonsUp.Clear(); keysDown.Clear();
 			Time.Reset(); PlayerPrefs.ResetCache(); Screen.Reset(); Application.targetFrameRate = -1; Random.Reset();
-			Resources.Reset(); Layers.Clear(); OpenedUrls.Clear(); AnimationStateLength = 1f;
+			Input.multiTouchEnabled = true; QualitySettings.vSyncCount = 1;
+			Resources.Reset(); Layers.Clear(); OpenedUrls.Clear(); AnimationStateLength = 1f; PlaceholderDepth = 3;
+			ResourcesPath = Environment.GetEnvironmentVariable("GAME_RESOURCES_PATH");
 		}
 
 		internal static void Log(string level, string message)
@@ -387,8 +389,9 @@ namespace UnityEngine
 		// ---- Start, Invoke and coroutines ----
 		static void RunStarts()
 		{
+			// Components added by a Start start in the same frame, up to a few rounds.
 			bool again = true;
-			while (again)
+			for (int round = 0; again && round < 8; round++)
 			{
 				again = false;
 				foreach (var mb in Active())
