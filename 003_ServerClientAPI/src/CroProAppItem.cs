@@ -64,7 +64,7 @@ public class CroProAppItem : MonoBehaviour
         }
 
         SingletonMonoBehaviour<WebFileManager>.Instance
-            .Texture(banner.gameObject, url: info.banner_url, type: WebFileManager.TYPE.BANNER);
+            .Texture(banner.gameObject, null, url: info.banner_url, type: WebFileManager.TYPE.BANNER);
     }
 
     /// <summary>アプリボタンが押された</summary>

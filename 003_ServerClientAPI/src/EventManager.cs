@@ -1724,7 +1724,7 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 
 		return false;
 	}
-	public bool Start ( string trigger, int param0, int param1, int param2, bool isEventExecution = true, Action _endCallback = null) {
+	public bool Start ( string trigger, int param0 = 0, int param1 = 0, int param2 = 0, bool isEventExecution = true, Action _endCallback = null) {
 		// endCallback is replaced before any check, so a callback from an earlier call that has
 		// not yet fired is dropped. The early returns below leave the new callback stored without
 		// calling it.
@@ -1857,7 +1857,7 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 	/// <summary>
 	/// リクエスト.
 	/// </summary>
-	public void Request(string trigger, int param0, int param1) {
+	public void Request(string trigger, int param0, int param1 = 0) {
 		if (!EventActive){
 			return;
 		}

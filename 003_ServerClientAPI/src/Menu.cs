@@ -40,6 +40,74 @@ public class Menu : MonoBehaviour {
 		FRIEND_INVITE,	// 追加学生達(招待状受け取り)
 		SHOP,			// ショップ
 		MENU,			// その他
+
+		// 以下は MenuSubRoot.ChangeMenu へ渡すサブメニュー番号(Constant.SUB_MENU)
+		LOBY			= 41,	// ホーム(戻り)
+		SHOP_ROOT1		= 38,	// ショップ
+		SPECIAL			= 53,	// 特別ステージ
+		RANKING_REWARD	= 58,	// マスターステージ報酬ランキング
+		CRO_PRO_MISSION	= 105,	// コラボミッション
+	}
+
+	// 画面の番号(Constant.SUB_MENU)
+	public static class Display
+	{
+		public const int MY_MYPAGE		= 41;	// ホーム
+		public const int DIVER_LIST		= 100;	// ダイバー一覧
+		public const int DIVERSELL		= 100;	// ダイバー一覧(売却は bDiversViewSellMode)
+		public const int SHOP_DC		= 38;	// ショップ(割引は bShopDCMode)
+	}
+
+	public static class MENU
+	{
+		public const int MAGIC_STONE_EVOLUTION_MENU = 101;	// カスタムスキル一覧(売却は bCustomSkillViewSellMode)
+	}
+
+	public enum MENU_SUB_ID
+	{
+		GACHA_LIST_SUB				= 18,	// ガチャ
+		SHOP_SUB					= 39,	// ショップ選択
+		MENU_HOME					= 41,	// ホーム
+		MENU_COMMUNITY_ROOM_MASTER	= 56,	// ドリームマスターズ
+		MENU_CROPROAPP_URL			= 104,	// コラボアプリ
+	}
+
+	public enum MENU_TYPE
+	{
+		SHOP_SELECT			= 39,
+		SHOP_DCSHOP_SELECT	= 39,
+	}
+
+	// ダイバー一覧を出す画面
+	public enum WINDOW_TAB
+	{
+		REINFORCE_CHECK		= 4,	// 強化確認
+		PARAMETER_INSPECT	= 69,	// パラメータ強化確認
+	}
+
+	public enum GAME_MENU
+	{
+		TEAMEDIT		= 11,	// 編成のダイバー選択
+		DIVER_LIST_BASE	= 100,
+		DIVER_LIST_SELL	= 100,
+		CUSTOM_SKILL	= 101,
+		CSLIST_BASE		= 101,
+		CSLIST_SELL		= 101,
+	}
+
+	// ポップアップの番号(MenuScript.ANCHOR)
+	public enum POPUP
+	{
+		SORT_DIVER = (int)MenuScript.ANCHOR.POPUP_DIVER_SORT,
+	}
+
+	public static class POPUP_ID
+	{
+		public const int CONFIRM			= (int)MenuScript.ANCHOR.POPUP_NORMAL_1BTN;
+		public const int SMALL_MISSION		= (int)MenuScript.ANCHOR.MISSION_DETAIL;
+		public const int NORMAL				= (int)MenuScript.ANCHOR.POPUP_WEBVIEW;
+		public const int WEBVIEW			= (int)MenuScript.ANCHOR.POPUP_WEBVIEW;
+		public const int WEBVIEW_NO_HEADER	= (int)MenuScript.ANCHOR.POPUP_WEBVIEW_IOS;
 	}
 
 	// シーン切替情報
@@ -204,6 +272,10 @@ public class Menu : MonoBehaviour {
 	public void ActiveHeader(bool flag)
 	{
 		m_HeaderRoot.ActiveParts(flag);
+	}
+	public void ActiveHeader()
+	{
+		ActiveHeader(true);
 	}
 
 	// ステージ選択画面用コールバック設定

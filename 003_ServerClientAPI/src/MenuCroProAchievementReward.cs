@@ -80,7 +80,7 @@ public class MenuCroProAchievementReward : MonoBehaviour
 
 
 		SingletonMonoBehaviour<WebFileManager>.Instance
-			.Texture(banner.gameObject, url: SCAPI_CroProRewardList.Data.CROPRO_REWARD_INFO.banner_url, type: WebFileManager.TYPE.BANNER);
+			.Texture(banner.gameObject, null, url: SCAPI_CroProRewardList.Data.CROPRO_REWARD_INFO.banner_url, type: WebFileManager.TYPE.BANNER);
 
 		// A reference to the shared response is kept so a later claim can change status values in
 		// place and rebuild from them.

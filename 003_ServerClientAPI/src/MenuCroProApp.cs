@@ -91,7 +91,7 @@ public class MenuCroProApp : MonoBehaviour
         }
 
         SingletonMonoBehaviour<WebFileManager>.Instance
-            .Texture(banner.gameObject, url: data.banner_url, type: WebFileManager.TYPE.BANNER);
+            .Texture(banner.gameObject, null, url: data.banner_url, type: WebFileManager.TYPE.BANNER);
 
         title.text = data.title;
 

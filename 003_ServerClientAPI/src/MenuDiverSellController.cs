@@ -73,7 +73,7 @@ public class MenuDiverSellController : MonoBehaviour
 	/// </summary>
 	public void SetSellItem(int iid)
 	{
-		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("Menu", 2, false, false);
+		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("Menu", 2);
 		if (0 < this._sellDiverList.Count && this._sellDiverList.Contains(iid))
 		{
 			PresetDiverData itemWithInventoryID = Menu.MenuSubRoot.DiverScrollView.GetItemWithInventoryID(iid);

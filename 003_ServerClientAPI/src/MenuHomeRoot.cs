@@ -185,7 +185,7 @@ public class MenuHomeRoot : MonoBehaviour
 
             var root = gameObject;
 
-            MenuUtil.Active(root, "information");
+            MenuUtil.Active(root, "information", true);
             var label_1 = root.transform.Find("information/clipview/txt_1").GetComponent<LabelScrollController>();
             var label_2 = root.transform.Find("information/clipview/txt_2").GetComponent<LabelScrollController>();
             if (label_1 && label_2)

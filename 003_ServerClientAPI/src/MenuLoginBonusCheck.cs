@@ -170,7 +170,7 @@ public class MenuLoginBonusCheck
 		if(this.Seq == Sequence.WAIT)
 		{
 			SingletonMonoBehaviour<RootViewController>.Instance.ChangeScene("MpLogin", false);
-			this.globalParamObject.toMenuScreen = Constant.SUB_MENU.MENU_ROOT;
+			this.globalParamObject.toMenuScreen = (int)Constant.SUB_MENU.MENU_ROOT;
 			this.Seq = Sequence.END;
 		}
 	}

@@ -121,7 +121,7 @@ public class MenuMenuSelect : MonoBehaviour {
 	static private void ChangeMenu(Constant.SUB_MENU _menu)
 	{
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
-		Menu.MenuSubRoot.ChangeMenu(_menu, false, 20, null);
+		Menu.MenuSubRoot.ChangeMenu((int)_menu, false, 20, null);
 	}
 	/// <summary>
 	/// An empty URL is ignored without playing a sound.
@@ -418,7 +418,7 @@ public class MenuMenuSelect : MonoBehaviour {
 			}
 			else
 			{
-				Menu.MenuSubRoot.ChangeMenu(Constant.SUB_MENU.MENU_ROOT, true, 20, null);
+				Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_ROOT, true, 20, null);
 			}
 		};
 		backObject.enableBack();

@@ -80,7 +80,7 @@ public class MenuMission : MonoBehaviour
             if (!MenuSubRoot.MPopup.Object)
             {
                 SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysNG();
-                Menu.MenuSubRoot.ChangeMenu(Menu.MENU_ID.LOBY, true);
+                Menu.MenuSubRoot.ChangeMenu((int)Menu.MENU_ID.LOBY, true);
             }
 		};
 		this.buttonBack.enableBack();
@@ -299,7 +299,7 @@ public class MenuMission : MonoBehaviour
 		case MissionInfo.StageType.RANKING:
 			if ( SaveData.Data.isUnlockMasters )
 			{
-				Menu.MenuSubRoot.ChangeMenu(Menu.MENU_ID.RANKING_REWARD, false);
+				Menu.MenuSubRoot.ChangeMenu((int)Menu.MENU_ID.RANKING_REWARD, false);
 			}
 			break;
 			
@@ -511,7 +511,7 @@ public class MenuMission : MonoBehaviour
 
 
 		// 特別ステージ画面へ遷移
-		Menu.MenuSubRoot.ChangeMenu( Menu.MENU_ID.SPECIAL , false , 0 );
+		Menu.MenuSubRoot.ChangeMenu( (int)Menu.MENU_ID.SPECIAL , false , 0 );
 
 		// UnityEngine.Object.FindObjectOfTypeの処理には何フレームか必要だったので先に処理しておく
 		yield return new WaitForEndOfFrame();
@@ -709,7 +709,7 @@ public class MenuMission : MonoBehaviour
         {
 			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
 			// コラボ専用メニューに遷移
-			Menu.MenuSubRoot.ChangeMenu(Menu.MENU_ID.CRO_PRO_MISSION, false);			
+			Menu.MenuSubRoot.ChangeMenu((int)Menu.MENU_ID.CRO_PRO_MISSION, false);			
         }
 	}
 }

@@ -13,6 +13,34 @@ using UnityEngine;
 public class MenuSubRoot : MonoBehaviour
 {
 	/// <summary>
+	/// The screens the header and footer test for, by their Constant.SUB_MENU number. -2 stands
+	/// for a screen this version does not have, so no Tab equals it.
+	/// </summary>
+	public enum TAB
+	{
+		QUEST_TOP				= (int)Constant.SUB_MENU.MAP_SELECT,
+		DIVER_LIST				= (int)Constant.SUB_MENU.PARTY_SELECT,
+		GACHA_DIVER_LIST		= (int)Constant.SUB_MENU.GACHA_ROOT,
+		GACHA_GROUPTOP			= (int)Constant.SUB_MENU.GACHA_RESULT_ROOT,
+		SHOP_TOP				= (int)Constant.SUB_MENU.SHOP_ROOT,
+		SHOP_SELECT				= (int)Constant.SUB_MENU.SHOP_SELECT,
+		PRESENT					= (int)Constant.SUB_MENU.PRESENTBOX_ROOT,
+		MENU_SELECT				= (int)Constant.SUB_MENU.MENU_SELECT,
+		MENU_TROPHY_SELECT		= (int)Constant.SUB_MENU.MENU_MISSION,
+		POPUP_STAR_CROWN		= (int)MenuScript.ANCHOR.POPUP_WEBVIEW_IOS,
+		GACHA_EXT_DIVER_LIST	= -2,
+		GACHA_EXT_DIVER_SELECT	= -2,
+		GACHA_SPAWN_DIVER_LIST	= -2,
+		GACHA_SPAWN_DIVER_SELECT = -2,
+		GACHA_STEPUP_TOP		= -2,
+		GACHA_STEPUP_RESULT		= -2,
+		GACHA_EXT_SUB1			= -2,
+		GACHA_EXT_SUB2			= -2,
+		PRESENT_DETAIL			= -2,
+		MENU_PLAYER_INFO		= -2,
+	}
+
+	/// <summary>
 	/// Static, so every MenuSubRoot shares one MenuPopup. Start replaces it each time an instance
 	/// starts.
 	/// </summary>

@@ -193,7 +193,7 @@ public class MenuUtil
     }
 
     ///////////////////////////////////////////////////////////////////
-    public static void DestroyObject(GameObject obj, int delayCount)
+    public static void DestroyObject(GameObject obj, int delayCount = 0)
     {
         // Destruction waits on MenuSystem's instance Update, not this object.
         deleteObject c = new deleteObject();

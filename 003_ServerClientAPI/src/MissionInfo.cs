@@ -109,6 +109,8 @@ public class MissionInfo
 		None = 0,           // 未クリア
 		Cleared = 1,        // 未回収
 		Recieved = 2,       // 回収済み
+		UnRecieved = Cleared,
+		New = 3,            // 新着(表示のみ)
 	}
 
 	/// <summary>

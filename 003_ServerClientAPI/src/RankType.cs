@@ -14,4 +14,6 @@ public enum RankingType
 	ELEMENT,
 	SPEED,
 	TREASURE,
+	SCORE,
+	POINT,
 }

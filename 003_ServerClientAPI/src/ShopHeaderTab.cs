@@ -8,7 +8,7 @@ public class ShopHeaderTab : MonoBehaviour {
 		
 		// Switch to the shop root menu first, then set the tab index and store it in the global
 		// param object.
-		Menu.MenuSubRoot.ChangeMenu(MENU_ID.SHOP_ROOT1, false, 20, null);
+		Menu.MenuSubRoot.ChangeMenu((int)Menu.MENU_ID.SHOP_ROOT1, false, 20, null);
 		toggleExchangeType.indexValue = toggleExchangeType.toggleList.FindIndex(t=>t.toggle.gameObject == tapObject);
 
 		SingletonMonoBehaviour<GlobalParamObject>.Instance.shopHeaderTab = toggleExchangeType.indexValue;

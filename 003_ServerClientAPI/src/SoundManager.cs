@@ -12,6 +12,18 @@ using Debug = UnityEngine.Debug;
 /// </summary>
 public class SoundManager : SingletonMonoBehaviour<SoundManager>
 {
+    /// <summary>
+    /// The ids under which LoadVoice(int, …) keeps a character's voices.
+    /// </summary>
+    public enum VOICE
+    {
+        HOME = 0,
+    }
+    public static class VOICE_TYPE
+    {
+        public const int SELECT = 0;
+    }
+
     // All Volume
     public float Volume_BGM = 1.00f;
     public float Volume_SE = 1.00f;

@@ -6,7 +6,7 @@ public class WaitForAnimation : CustomYieldInstruction
 	private Animator m_animator;
 	private int m_lastStateHash;
 
-	public WaitForAnimation(Animator animator, int layerNo)
+	public WaitForAnimation(Animator animator, int layerNo = 0)
 	{
 		Init(animator, layerNo, animator.GetCurrentAnimatorStateInfo(layerNo).fullPathHash);
 	}

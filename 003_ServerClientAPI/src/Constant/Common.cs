@@ -15,6 +15,8 @@ namespace Constant
         public static readonly int DC_POINT_TYPE = 7;
         /// <summary> グレード上限値 </summary>
         public static readonly int MAX_GRADE = 18;        
+        /// <summary> サーバーのフラグ値 ON </summary>
+        public const int FLAG_ON = 1;
     }
 
 

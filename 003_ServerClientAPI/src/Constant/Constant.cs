@@ -107,6 +107,41 @@ namespace Constant
         CRO_PRO_LIST,
         CRO_PRO_APP,
         CRO_PRO_ACHIEVE_REWARD,
+
+        /// <summary>
+        /// The shop's diamond and pack views and the tutorial's loading screen have no prefab in
+        /// this version; they take the unused 30, 31 and 78, so no switch case or range meets them.
+        /// </summary>
+        DC_DIAMOND_VIEW = 30,
+        DC_PACK_VIEW = 31,
+        TUTORIAL_LOADING = 78,
+
+        /// <summary>
+        /// Names the callers use for screens above.
+        /// </summary>
+        MENU_ROOT = HOME_ROOT,
+        MENU_FRONT = HOME_ROOT,
+        MENU_HOME_ROOT = HOME_ROOT,
+        MENU_RECEIVEITEM_ROOT = PRESENTBOX_ROOT,
+        MENU_SHOP = SHOP_ROOT,
+        SHOP_LIST = SHOP_SELECT,
+        MENU_POWER = POWERUP_ROOT,
+        MENU_DIVER = MENU_NEW_DIVERLIST,
+        MENU_BRIEFING = BRIEFING_ROOT,
+        MENU_SPECIAL_MASTER = MENU_SPECIAL_SELECT,
+        MENU_SPECIAL_RECOLLECTION = MENU_SPECIAL_LEVEL_RECOLLECTION,
+        MENU_SUBSTORY_MASTER = MENU_SUBSTORY_ROOT,
+        MENU_DREAM_MASTERS_LIST = MENU_SPECIAL_RANKING_ROOT,
+        MENU_SPECIAL_INDIVIDUAL = MENU_POINT_RANKING,
+        MENU_CHALLENGE_INDIVIDUAL = MENU_POINT_RANKING,
+        MENU_REWARD = MENU_POINT_REWARD,
+
+        /// <summary>
+        /// Popups opened by these names take MenuScript.ANCHOR's numbers.
+        /// </summary>
+        MENU_HOME_GRADEUP = 16,
+        MENU_HOME_SEASON_CHANGE = 17,
+        MENU_NOTICE_ROOT = 15,
     }
 
     public enum MENU_DIVER_SCROLL
@@ -114,6 +149,8 @@ namespace Constant
         DEFAULT = 0,
         TEAM_LEADER_SELECT,
         TEAM_MEMBER_SELECT,
+        TEAM_LEADER = TEAM_LEADER_SELECT,
+        TEAM_SELECT = TEAM_MEMBER_SELECT,
         ELEMENT_LEADER_SELECT,
         REINFORCE_BASE_SELECT,
         REINFORCE_MATERIAL_SELECT,

@@ -708,7 +708,7 @@ public class RankingDetail : MenuSpecialRankingBase
                     this.PushChache( myData );
 		            // When group competition exists, the group list is recorded in the player's
 		            // participation history on every successful fetch.
-		            if(myData.RANKING_STAGE_DATA.gvg_flag==Constant.FLAG_ON){//ギルド対抗があるなら
+		            if(myData.RANKING_STAGE_DATA.gvg_flag==Constant.Common.FLAG_ON){//ギルド対抗があるなら
                         //自分の参加履歴に追加
                         SaveData.UpdateCompetitionHistory(myData.RANKING_STAGE_DATA.ranking_master_id, myData.GROUP_RANKING_LIST);
 		            }
@@ -817,7 +817,7 @@ public class RankingDetail : MenuSpecialRankingBase
 
 				if (listItem != null)
 				{
-					this.banner.SetKeyLock(listItem.unlock_key_flag == Constant.FLAG_ON, listItem.unlock_key_id);
+					this.banner.SetKeyLock(listItem.unlock_key_flag == Constant.Common.FLAG_ON, listItem.unlock_key_id);
 				}
 				else
 				{
@@ -899,7 +899,7 @@ public class RankingDetail : MenuSpecialRankingBase
                 //団ランキングコンテンツを削除
                 rankingPanel.GroupRankingOff();
 
-            } else if (rankingType == GROUP_RANKING && data.gvg_flag==Constant.FLAG_ON)
+            } else if (rankingType == GROUP_RANKING && data.gvg_flag==Constant.Common.FLAG_ON)
             {
                 // 団対抗ランキングにする - 自分の順位は団対抗リストから取る
                 rankingPanel.SetRightPanelGroupCompetitionRanking();
@@ -946,7 +946,7 @@ public class RankingDetail : MenuSpecialRankingBase
             if(IsGroupEntry()) {
                 // In overall view the group name only shows under group competition; a missing or
                 // empty name hides it.
-                rankingPanel.SetGroupNameEnable(!m_isOverall || GetRankingData().RANKING_STAGE_DATA.gvg_flag==Constant.FLAG_ON);//総合なら 団名未加入ならIsOpenをオフ
+                rankingPanel.SetGroupNameEnable(!m_isOverall || GetRankingData().RANKING_STAGE_DATA.gvg_flag==Constant.Common.FLAG_ON);//総合なら 団名未加入ならIsOpenをオフ
                 if (m_isOverall)
                 {
                     if (myData.GROUP_INFO == null || string.IsNullOrEmpty(myData.GROUP_INFO.groupName))
@@ -1058,7 +1058,7 @@ public class RankingDetail : MenuSpecialRankingBase
             bool useGroupRankingLayout = rankingType == GROUP_RANKING;  // 団ランキング切り替え
             // The competition list is only used when the right panel is active on a group screen
             // with the competition flag on.
-            if (useGroupRankingLayout && rankingPanel.IsPanelActiveRight && GetRankingData().RANKING_STAGE_DATA.gvg_flag == Constant.FLAG_ON)
+            if (useGroupRankingLayout && rankingPanel.IsPanelActiveRight && GetRankingData().RANKING_STAGE_DATA.gvg_flag == Constant.Common.FLAG_ON)
             {
                 //団対抗　右パネルに団対抗ランキングを作成
                 if (GetRankingData().GROUP_RANKING_LIST.Count > 0) {

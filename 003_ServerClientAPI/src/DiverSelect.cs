@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// The briefing's party choice. PATHS are the element suffixes of its goddess buttons' sprites, by
+/// ELEMENT value.
+/// </summary>
+public class DiverSelect : MonoBehaviour
+{
+	public static readonly string[] PATHS = { "w", "r", "b", "g", "p" };
+
+	/// <summary>
+	/// Plays the party choice's closing, when the party select under it is left.
+	/// </summary>
+	public void EndStart()
+	{
+		MenuUtil.SetTrigger(gameObject, null, "end");
+	}
+}
