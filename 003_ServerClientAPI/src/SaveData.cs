@@ -88,20 +88,6 @@ public static partial class SaveData
 	}
 
 	/// <summary>
-	/// Starts a fresh save with the story map's stages, the first stage open, and writes it.
-	/// </summary>
-	public static void CreateSaveFile()
-	{
-		Data = new GameData();
-		UpdateStageInfo();
-		StageInfo first = Stage(1, GradeMode.NORMAL, 1);
-		if (first != null) {
-			SetStageFlag(first, FLAG.OPEN);
-		}
-		Save();
-	}
-
-	/// <summary>
 	/// Copies the save file to SaveDataBackup{yyyyMMdd}.dat.{environment}, one per day.
 	/// </summary>
 	public static void SaveBackupFile()
@@ -378,7 +364,8 @@ public static partial class SaveData
 	}
 
 	/// <summary>
-	/// A friend's lent diver as a DiverInfo, its stats filled from the diver data.
+	/// A friend's lent diver as a DiverInfo: the stats of its level from the diver data, plus its
+	/// promote values.
 	/// </summary>
 	public static DiverInfo GetFriendInfoToDiverInfo(FriendInfo friend)
 	{
@@ -392,6 +379,9 @@ public static partial class SaveData
 		diver.diver_life_promote = friend.LifePromote;
 		diver.diver_attack_promote = friend.AttackPromote;
 		diver.diver_heal_promote = friend.HealPromote;
+		diver.hp += friend.LifePromote;
+		diver.atk += friend.AttackPromote;
+		diver.heal += friend.HealPromote;
 		diver.custom_od_skill_release_count = friend.custom_od_skill_release_count;
 		diver.overDiveSkill = friend.overDiveSkill;
 		diver.customOverDiveSkill = friend.customOverDiveSkill;
@@ -511,12 +501,12 @@ public static partial class SaveData
 	}
 
 	/// <summary>
-	/// Whether the diver box is full; with isPresent, whether taking num more cards would pass
-	/// the limit.
+	/// Whether the diver box is full; with isPresent, also whether taking num more cards would
+	/// pass the box size.
 	/// </summary>
 	public static bool IsCardMax(bool isPresent = false, int num = 0)
 	{
-		return isPresent ? Data.CardMax < CardNum() + num : Data.CardMax <= CardNum();
+		return Data.CardMax <= CardNum() || (isPresent && Data.CardMax < CardNum() + num);
 	}
 
 	/// <summary>
@@ -597,22 +587,6 @@ public static partial class SaveData
 			}
 		}
 		return false;
-	}
-
-	/// <summary>
-	/// Sends every party to the server: party_id, the four slots' inventory ids and the goddess
-	/// inventory id, joined by ':', one party after another joined by ','.
-	/// </summary>
-	public static void RequestPartyAllUpdate()
-	{
-		List<string> parties = new List<string>();
-		foreach (PartyInfo party in Data.partySets) {
-			List<int> values = new List<int>() { party.party_id };
-			values.AddRange(party.partys.Select(x => DiverIndexToInventoryID(x)));
-			values.Add(party.goddess_inventory_id);
-			parties.Add(string.Join(":", values));
-		}
-		SingletonMonoBehaviour<ServerClient>.Instance.Request(ServerClient.SEQ.PARTY_ALL_UPDATE, string.Join(",", parties));
 	}
 
 	/// <summary>
@@ -710,8 +684,8 @@ public static partial class SaveData
 	}
 
 	/// <summary>
-	/// Records the group ranking just fetched (list order is rank order); the one before becomes
-	/// the previous ranking.
+	/// Records the group ranking just fetched (list order is rank order). When it differs from
+	/// the recorded one, that one becomes the previous ranking; the first record has none.
 	/// </summary>
 	public static void UpdateCompetitionHistory(int masterId, List<SCAPI_SpecialRankingStageDetail.GroupRanking> groupRankingList)
 	{
@@ -721,8 +695,12 @@ public static partial class SaveData
 			Data.competitionHistory.Add(history);
 		}
 		List<GroupRankingData> current = groupRankingList.Select((x, i) => new GroupRankingData { groupCategory = x.group_category, rank = i + 1 }).ToList();
-		history.previousRankingData = (history.currentRankingData.Count > 0) ? history.currentRankingData : current;
-		history.currentRankingData = current;
+		bool changed = current.Count != history.currentRankingData.Count
+			|| current.Where((x, i) => x.groupCategory != history.currentRankingData[i].groupCategory).Any();
+		if (changed) {
+			history.previousRankingData = history.currentRankingData;
+			history.currentRankingData = current;
+		}
 	}
 
 	public static void RemoveUnusedCompetitionHistory(List<int> masterIds)

@@ -66,13 +66,21 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		CUSTOM_SKILL_REINFORCE,
 		SET_CUSTOM_SKILL,
 		PARTY_LIST,
+		PARTY_ALL_UPDATE,
 		GODDESS_SET,
 		ITEM_USE,
 		// ステージ
 		STAGE_INFO,
 		STAGE_INFO_RANKING,
+		GODDESS_PIECE,
 		GAME_START,
+		GAME_START_RANKING,
+		GAME_START_SUBSTORY,
 		GAME_RESULT,
+		GAME_RESULT_WEEK,
+		GAME_RESULT_TERM,
+		GAME_RESULT_RANKING,
+		GAME_RESULT_SUBSTORY,
 		GAME_PULLOUT,
 		GAME_PULLOUT_WEEK,
 		GAME_PULLOUT_TERM,
@@ -261,12 +269,20 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		{ SEQ.CUSTOM_SKILL_REINFORCE,			new SCAPI_CustomSkillReinforce() },
 		{ SEQ.SET_CUSTOM_SKILL,					new SCAPI_SetCustomSkill() },
 		{ SEQ.PARTY_LIST,						new SCAPI_PartyList() },
+		{ SEQ.PARTY_ALL_UPDATE,					new SCAPI_PartyAllUpdate() },
 		{ SEQ.GODDESS_SET,						new SCAPI_GoddessSet() },
 		{ SEQ.ITEM_USE,							new SCAPI_ItemUse() },
 		{ SEQ.STAGE_INFO,						new SCAPI_StageInfo() },
 		{ SEQ.STAGE_INFO_RANKING,				new SCAPI_StageInfoRanking() },
+		{ SEQ.GODDESS_PIECE,					new SCAPI_GoddessPiece() },
 		{ SEQ.GAME_START,						new SCAPI_GameStart() },
+		{ SEQ.GAME_START_RANKING,				new SCAPI_GameStartRanking() },
+		{ SEQ.GAME_START_SUBSTORY,				new SCAPI_GameStartSubstory() },
 		{ SEQ.GAME_RESULT,						new SCAPI_GameResult() },
+		{ SEQ.GAME_RESULT_WEEK,					new SCAPI_GameResultWeek() },
+		{ SEQ.GAME_RESULT_TERM,					new SCAPI_GameResultTerm() },
+		{ SEQ.GAME_RESULT_RANKING,				new SCAPI_GameResultRanking() },
+		{ SEQ.GAME_RESULT_SUBSTORY,				new SCAPI_GameResultSubstory() },
 		{ SEQ.GAME_PULLOUT,						new SCAPI_GamePullout() },
 		{ SEQ.GAME_PULLOUT_WEEK,				new SCAPI_GamePulloutWeek() },
 		{ SEQ.GAME_PULLOUT_TERM,				new SCAPI_GamePulloutTerm() },
@@ -348,7 +364,13 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		public SEQ seq;
 		public string stringParam;
 		public Dictionary<string, string> dictionaryParam;
+		public int retry;
 	}
+
+	/// <summary>
+	/// Times a request is sent again after an HTTP error (its OnHttpError may mend it first).
+	/// </summary>
+	const int HTTP_RETRY = 1;
 
 	private List<RequestEntry> queue = new List<RequestEntry>();
 	private RequestEntry current;
@@ -484,7 +506,7 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 
 	public void Request_GODDESS_PIECE(int episodeId, GradeMode mode)
 	{
-		Request(SEQ.STAGE_INFO, episodeId, (int)mode);
+		Request(SEQ.GODDESS_PIECE, episodeId, (int)mode);
 	}
 
 	/// <summary>
@@ -614,6 +636,11 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 				WWW failed = www;
 				www = null;
 				api.OnHttpError(failed);
+				if (current.retry < HTTP_RETRY) {
+					current.retry++;
+					Send(current);
+					return;
+				}
 				Fail();
 				AppConnectError = true;
 				return;
@@ -704,8 +731,6 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 	WWWForm Form(Dictionary<string, string> fields)
 	{
 		WWWForm form = new WWWForm();
-		// An empty form still makes the request a POST.
-		form.AddField("dummy", "0");
 		if (fields != null) {
 			foreach (KeyValuePair<string, string> field in fields) {
 				form.AddField(field.Key, field.Value ?? string.Empty);
@@ -724,16 +749,23 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		Connect(Url(api), null);
 	}
 
-	public void createConnectPost(string api, string body, string time, Dictionary<string, string> header, Dictionary<string, string> fields)
+	/// <summary>
+	/// Posts json as the body when given, else the form fields.
+	/// </summary>
+	public void createConnectPost(string api, Dictionary<string, string> header, string json, string time, Dictionary<string, string> fields)
 	{
-		WWWForm form = Form(fields);
-		if (body != null) {
-			form.AddField("body", body);
+		if (json == null) {
+			WWWForm form = Form(fields);
+			if (time != null) {
+				form.AddField("time", time);
+			}
+			Connect(Url(api), form);
+			return;
 		}
-		if (time != null) {
-			form.AddField("time", time);
-		}
-		Connect(Url(api), form);
+		Dictionary<string, string> headers = header != null ? new Dictionary<string, string>(header) : new Dictionary<string, string>();
+		headers["Content-Type"] = "application/json";
+		Debug.Log("ServerClient: POST " + Url(api));
+		www = new WWW(Url(api), Encoding.UTF8.GetBytes(json), headers);
 	}
 
 	public void createConnectGet_SID(string api)
@@ -766,7 +798,14 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 	/// </summary>
 	public void createConnectPost_SID_EBP(string api, string ebp, string time, Dictionary<string, string> fields)
 	{
-		createConnectPost(api, ebp, time, null, fields);
+		WWWForm form = Form(fields);
+		if (ebp != null) {
+			form.AddField("EBP", ebp);
+		}
+		if (time != null) {
+			form.AddField("time", time);
+		}
+		Connect(Url(api), form);
 	}
 
 	public void createConnectGet_Zero(string api)

@@ -2,8 +2,6 @@ namespace MenuSpecialRanking {
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using DranovelWebAPI;
-using SpecialRanking;
 using UnityEngine;
 using MENU = Constant.SUB_MENU;
 using GameStage;
