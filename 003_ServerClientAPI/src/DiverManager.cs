@@ -60,12 +60,16 @@ public class DiverManager
 		GlobalParamObject gp = SingletonMonoBehaviour<GlobalParamObject>.Instance;
 		List<SaveData.DiverInfo> infos = new List<SaveData.DiverInfo>();
 		List<DiverObject.TYPE> types = new List<DiverObject.TYPE>();
-		foreach(int index in gp.divers)
+		foreach(int index in (gp.divers ?? new List<int>()))
 		{
-			infos.Add(SaveData.GetDiverInfoIndex(index));
-			types.Add(infos.Count == 1 ? DiverObject.TYPE.LEADER : DiverObject.TYPE.MEMBER);
+			SaveData.DiverInfo info = SaveData.GetDiverInfoIndex(index);
+			if(info != null)
+			{
+				types.Add(infos.Count == 0 ? DiverObject.TYPE.LEADER : DiverObject.TYPE.MEMBER);
+				infos.Add(info);
+			}
 		}
-		if(0 <= gp.friendIndex)
+		if(0 <= gp.friendIndex && gp.friendIndex < SaveData.Data.friendList.Count)
 		{
 			infos.Add(SaveData.GetFriendInfoToDiverInfo(SaveData.GetFriendIndex(gp.friendIndex)));
 			types.Add(DiverObject.TYPE.FRIEND);
@@ -267,7 +271,7 @@ public class DiverManager
 	/// </summary>
 	public void SetHealPoint(CheckedLong point, bool bEffect = true)
 	{
-		if(point <= 0L || Hitpoint <= 0)
+		if(point <= 0L)
 		{
 			return;
 		}
@@ -279,9 +283,19 @@ public class DiverManager
 	}
 
 	/// <summary>
-	/// The party takes point damage of elem.
+	/// The party takes point damage of elem, and the life gauge shakes.
 	/// </summary>
 	public void SetDamagePoint(int point, ELEMENT elem)
+	{
+		SetDamageWithoutEffect(point, elem);
+		GameObject gauge = lifeGauge();
+		if(gauge != null && gauge.GetComponent<Animator>() != null)
+		{
+			MenuUtil.SetTrigger(gauge, null, "damage");
+		}
+	}
+
+	public void SetDamageWithoutEffect(int point, ELEMENT elem)
 	{
 		Hitpoint = Mathf.Clamp(Hitpoint - point, 0, MaxHitpoint);
 	}
@@ -451,7 +465,7 @@ public class DiverManager
 	// 更新
 	//---------------------
 	/// <summary>
-	/// Moves the shown life a step toward the real one.
+	/// Moves the shown life a step toward the real one, on the life gauge.
 	/// </summary>
 	public void update()
 	{
@@ -466,5 +480,13 @@ public class DiverManager
 			step = (diff > 0) ? 1 : -1;
 		}
 		DispHitpoint += step;
+		MenuUtil.LabelText(lifeGauge(), "hp_value", string.Format("{0}/{1}", DispHitpoint, MaxHitpoint));
+	}
+
+	private GameObject lifeGauge()
+	{
+		GameObject panel = SingletonMonoBehaviour<GameSystem>.Instance.Panel_Bottom;
+		Transform gauge = (panel != null) ? panel.transform.Find("life_guage") : null;
+		return (gauge != null) ? gauge.gameObject : null;
 	}
 }
