@@ -125,16 +125,17 @@ public static class UILabelExtension
 	private const string NOT_LINE_START = "、。，．・：；？！ー」』）】〉》”’ぁぃぅぇぉっゃゅょゎァィゥェォッャュョヮヵヶ!),.:;?]}";
 
 	/// <summary>
-	/// The text broken into lines that fit the label's width (at its font size), Japanese style: a
-	/// line breaks at any character, but a closing mark or small kana is kept on the line before.
+	/// The text broken into lines that fit the label's width, Japanese style: a line breaks at any
+	/// character, but a closing mark or small kana is kept on the line before. A character is taken
+	/// as wide as the label's line, which is the label's height.
 	/// </summary>
 	public static string JapaneseHyphenationLabel(this UILabel label, string text)
 	{
-		if (string.IsNullOrEmpty(text) || label.fontSize <= 0 || label.width <= 0)
+		if (string.IsNullOrEmpty(text) || label.height <= 0 || label.width <= 0)
 		{
 			return text;
 		}
-		int perLine = Mathf.Max(1, label.width / label.fontSize);
+		int perLine = Mathf.Max(1, label.width / label.height);
 		StringBuilder sb = new StringBuilder();
 		int count = 0;
 		foreach (char c in text)
@@ -195,18 +196,6 @@ public static class ArrayExtension
 public static class UIExtension
 {
 	/// <summary>
-	/// Fits the label's collider to the label's size.
-	/// </summary>
-	public static void ResizeCollider(this UILabel label)
-	{
-		BoxCollider box = label.GetComponent<BoxCollider>();
-		if (box != null)
-		{
-			box.size = new Vector3(label.width, label.height, box.size.z);
-		}
-	}
-
-	/// <summary>
 	/// The slider at percent (0-100).
 	/// </summary>
 	public static void SetValueByPercent(this UISlider slider, int percent)
@@ -227,7 +216,7 @@ public static class UIExtension
 		Renderer renderer = particle.GetComponent<Renderer>();
 		if (renderer != null)
 		{
-			renderer.material.shader = shader;
+			renderer.material = new Material(shader);
 		}
 	}
 

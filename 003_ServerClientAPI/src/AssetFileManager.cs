@@ -19,7 +19,6 @@ public class AssetFileManager : SingletonMonoBehaviour<AssetFileManager>
 	private const string KEY_USE_EXTERNAL = "AssetFileManager.UseExternal";
 
 	private List<DownloadPatchFile> downloadList = new List<DownloadPatchFile>();
-	private WWW curWWW = null;
 	private UnZipThreadManager unzip = null;
 	private bool bLoading = false;
 
@@ -110,15 +109,11 @@ public class AssetFileManager : SingletonMonoBehaviour<AssetFileManager>
 	}
 
 	/// <summary>
-	/// How far the current file is: its download the first half, its unpacking the second.
+	/// How far the current file is: 0 while it downloads, then half and up as it is unpacked.
 	/// </summary>
 	public float Progress()
 	{
-		if (unzip != null)
-		{
-			return 0.5f + unzip.Progress * 0.5f;
-		}
-		return curWWW != null ? curWWW.progress * 0.5f : 0f;
+		return unzip != null ? 0.5f + unzip.Progress * 0.5f : 0f;
 	}
 
 	private IEnumerator Download()
@@ -126,16 +121,14 @@ public class AssetFileManager : SingletonMonoBehaviour<AssetFileManager>
 		string outFolder = GetStoragePath();
 		foreach (DownloadPatchFile patch in downloadList)
 		{
-			curWWW = new WWW(patch.url);
-			yield return curWWW;
-			if (!string.IsNullOrEmpty(curWWW.error))
+			WWW www = new WWW(patch.url);
+			yield return www;
+			if (!string.IsNullOrEmpty(www.error))
 			{
-				Debug.LogError("download error:" + patch.url + ":" + curWWW.error);
-				curWWW = null;
+				Debug.LogError("download error:" + patch.url + ":" + www.error);
 				continue;
 			}
-			byte[] data = curWWW.bytes;
-			curWWW = null;
+			byte[] data = www.bytes;
 
 			bool done = false;
 			bool failure = false;

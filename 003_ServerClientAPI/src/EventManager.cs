@@ -552,7 +552,7 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 			//------------------------
 			// (3)
 			//------------------------
-			eventList[key] = buffer;
+			this.eventList[key] = buffer;
 			// A later element with the same id replaces the eventList entry. Start entries are
 			// only appended, so both versions stay in startList.
 			if( buffer.eventTrigger != null ) {

@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A text field on a label. A touch (OnClick, or onTouch) opens the keyboard; text typed goes to
-/// InputString, cut to MaxText characters, and shows on the label. This machine has no software
-/// keyboard: the Return key, or Close, ends the input and calls callBack(InputString, callBackParam).
+/// InputString, cut to MaxText characters, and shows on the label. Close (the keyboard's done) ends
+/// the input and calls callBack(InputString, callBackParam).
 /// </summary>
 public class InputObject : MonoBehaviour
 {
@@ -15,7 +15,7 @@ public class InputObject : MonoBehaviour
 	public Action onFocus = null;
 
 	public int MaxText = 0;
-	public TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default;
+	public TouchScreenKeyboardType keyboardType;
 	/// <summary>
 	/// When true a touch clears the text before the keyboard opens.
 	/// </summary>
@@ -95,13 +95,5 @@ public class InputObject : MonoBehaviour
 	void OnClick()
 	{
 		onTouch();
-	}
-
-	void Update()
-	{
-		if (bKeyboard && Input.GetKeyDown(KeyCode.Return))
-		{
-			Close();
-		}
 	}
 }

@@ -49,12 +49,11 @@ public class LabelScrollController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The width the text takes, at the label's font size.
+	/// The width the text takes: the label is sized to its text.
 	/// </summary>
 	private float TextWidth()
 	{
-		string text = label.text ?? string.Empty;
-		return Mathf.Max(label.width, text.Length * label.fontSize);
+		return label.width;
 	}
 
 	private float StartX()

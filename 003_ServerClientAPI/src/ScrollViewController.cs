@@ -22,7 +22,7 @@ public class ScrollViewController : MonoBehaviour
 	public Action OnCreateFinished = null;
 
 	private List<GameObject> items = new List<GameObject>();
-	private Coroutine creating = null;
+	private IEnumerator creating = null;
 	private Vector3 startPosition;
 	private bool bInitialized = false;
 
@@ -66,7 +66,8 @@ public class ScrollViewController : MonoBehaviour
 			StopCoroutine(creating);
 		}
 		items.Clear();
-		creating = StartCoroutine(CreateList(parent, count, create, position));
+		creating = CreateList(parent, count, create, position);
+		StartCoroutine(creating);
 	}
 
 	private IEnumerator CreateList(GameObject parent, int count, callbackCreate create, callbackPosition position)
