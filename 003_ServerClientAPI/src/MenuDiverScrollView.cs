@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using ServerClientAPI.ResponseData;
 using UnityEngine;
-using _ColonyParam;
 
 /// <summary>
 /// - Custom Scroll for All DiverList

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using SYVERIOLib;
 
 /// <summary>
 /// Plain class, not a MonoBehaviour. The owner must call Update every frame and call Initialize to
