@@ -6,7 +6,8 @@ using UnityEngine;
 /// <summary>
 /// The game's asset files: the patch files that the server's config lists (SCAPI_Config.PatchFiles)
 /// are downloaded, unpacked into the storage folder and recorded in SaveData.Data.patchFileList;
-/// GameResourceManager reads them from there before Resources.
+/// GameResourceManager reads them from there before Resources. The first one the scenes hold stays
+/// across scene changes.
 /// </summary>
 public class AssetFileManager : SingletonMonoBehaviour<AssetFileManager>
 {
@@ -24,6 +25,17 @@ public class AssetFileManager : SingletonMonoBehaviour<AssetFileManager>
 
 	public int DownloadNum { get; private set; }
 	public int DownloadedNum { get; private set; }
+
+	void Awake()
+	{
+		// 最初の1つだけがシーンをまたいで残る
+		if (this != AssetFileManager.Instance)
+		{
+			Destroy(gameObject);
+			return;
+		}
+		DontDestroyOnLoad(gameObject);
+	}
 
 	/// <summary>
 	/// The game reads its data through the asset files (the downloaded patches over the shipped
