@@ -6,8 +6,8 @@ using UnityEngine;
 /// <summary>
 /// Builds a long list a little at a time: CreateListStart asks the caller for the item at each index
 /// (firstSetNum of them at once, then a few a frame) and places it at the position the caller gives.
-/// OnCreateFinished runs once every item exists. With CheckVisibleOnListCreate, items outside the
-/// view (MenuUtil.ShowCheck) are hidden as they are made.
+/// OnCreateFinished runs once every item exists. With CheckVisibleOnListCreate, only the items inside
+/// the scroll panel's view are active, from their making on and as the list scrolls.
 /// </summary>
 public class ScrollViewController : MonoBehaviour
 {
@@ -16,6 +16,8 @@ public class ScrollViewController : MonoBehaviour
 
 	// 2回目以降のフレームで1フレームに作る数
 	private const int CREATE_PER_FRAME = 5;
+	// 表示範囲の外でも有効にしておく幅
+	private const float VISIBLE_MARGIN = 200f;
 
 	public int firstSetNum = 10;
 	public bool CheckVisibleOnListCreate = true;
@@ -70,6 +72,37 @@ public class ScrollViewController : MonoBehaviour
 		StartCoroutine(creating);
 	}
 
+	/// <summary>
+	/// Whether the item lies in the view of the scroll panel; an unclipped panel shows all.
+	/// </summary>
+	private bool IsVisible(GameObject obj)
+	{
+		UIPanel panel = GetComponent<UIPanel>();
+		if (panel == null || (panel.baseClipRegion.z == 0f && panel.baseClipRegion.w == 0f))
+		{
+			return true;
+		}
+		Vector4 clip = panel.finalClipRegion;
+		Vector3 pos = panel.transform.InverseTransformPoint(obj.transform.position);
+		return Mathf.Abs(pos.x - clip.x) <= clip.z * 0.5f + VISIBLE_MARGIN
+			&& Mathf.Abs(pos.y - clip.y) <= clip.w * 0.5f + VISIBLE_MARGIN;
+	}
+
+	void LateUpdate()
+	{
+		if (!CheckVisibleOnListCreate)
+		{
+			return;
+		}
+		foreach (GameObject obj in items)
+		{
+			if (obj != null)
+			{
+				obj.SetActive(IsVisible(obj));
+			}
+		}
+	}
+
 	private IEnumerator CreateList(GameObject parent, int count, callbackCreate create, callbackPosition position)
 	{
 		int made = 0;
@@ -86,7 +119,7 @@ public class ScrollViewController : MonoBehaviour
 				items.Add(obj);
 				if (CheckVisibleOnListCreate)
 				{
-					obj.SetActive(MenuUtil.Show(obj));
+					obj.SetActive(IsVisible(obj));
 				}
 			}
 			made++;
