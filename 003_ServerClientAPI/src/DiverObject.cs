@@ -125,11 +125,6 @@ public class DiverObject : MonoBehaviour
         LOCK,
         WEAK,
         EXCLUDE,
-        PARALYZE = EXCLUDE,
-    }
-    public static class DIVER_STATUS
-    {
-        public const STATUS NORMAL = STATUS.ACTIVE;
     }
     public STATUS Status;
     public enum STATUS_TYPE
