@@ -6,7 +6,6 @@ using System.Text;
 using System;
 using System.Linq;
 
-using Gallerex.Sdk.Manager;
 
 public partial class EventManager : SingletonMonoBehaviour<EventManager>
 {

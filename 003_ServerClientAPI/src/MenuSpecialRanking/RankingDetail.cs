@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using MENU = Constant.SUB_MENU;
-using GameStage;
 
 public class RankingDetail : MenuSpecialRankingBase
 {
