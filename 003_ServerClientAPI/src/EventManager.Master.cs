@@ -1,46 +1,33 @@
-using UnityEngine;
-
+/// <summary>
+/// The event masters: the events, their images and their messages, read through the resource loader
+/// as the master assets of those names.
+/// </summary>
 public partial class EventManager
 {
-	/// <summary>
-	/// イベントマスターの読み込み
-	/// </summary>
-	/// <param name='master_name'>
-	/// 読み込むマスター名 (event, event_special ...).
-	/// </param>
-	private void LoadEventMaster (string master_name) {
-		EventMaster master = GameResourceManager.Instance.LoadAsset<EventMaster>( master_name );
-		if (master == null) {
-			Debug.LogErrorFormat("LoadEventMaster error : {0} not found", master_name);
-			return;
+	private void LoadEventMaster(string name)
+	{
+		EventMaster master = GameResourceManager.Instance.LoadAsset<EventMaster>(name);
+		if (master != null)
+		{
+			AddEventList(master.dic);
 		}
-		AddEventList( master.dic );
 	}
 
-	/// <summary>
-	/// イベントで利用する差分画像マスターの読み込み
-	/// </summary>
-	private void LoadEventMasterImage (string master_name) {
-		EventMaster_Image master = GameResourceManager.Instance.LoadAsset<EventMaster_Image>( master_name );
-		if (master == null) {
-			Debug.LogErrorFormat("LoadEventMasterImage error : {0} not found", master_name);
-			return;
+	private void LoadEventMasterImage(string name)
+	{
+		EventMaster_Image master = GameResourceManager.Instance.LoadAsset<EventMaster_Image>(name);
+		if (master != null)
+		{
+			AddEventImageList(master.dic);
 		}
-		AddEventImageList( master.dic );
 	}
 
-	/// <summary>
-	/// イベントで利用するメッセージマスターの読み込み
-	/// </summary>
-	/// <param name='category'>
-	/// メッセージを登録するカテゴリ.
-	/// </param>
-	private void LoadEventMasterMessage (string category, string master_name) {
-		EventMaster_Message master = GameResourceManager.Instance.LoadAsset<EventMaster_Message>( master_name );
-		if (master == null) {
-			Debug.LogErrorFormat("LoadEventMasterMessage error : {0} not found", master_name);
-			return;
+	private void LoadEventMasterMessage(string category, string name)
+	{
+		EventMaster_Message master = GameResourceManager.Instance.LoadAsset<EventMaster_Message>(name);
+		if (master != null)
+		{
+			AddEventMessageList(category, master.dic);
 		}
-		AddEventMessageList( category, master.dic );
 	}
 }

@@ -1,14 +1,9 @@
-using System;
-
 /// <summary>
-/// イベントPrefabのアニメーションから鳴らすSE (EventPlaySound.sources の1件).
+/// A sound an event animation plays: the sound table's tag and the index in it.
 /// </summary>
-[Serializable]
+[System.Serializable]
 public class EventSoundSource
 {
-	/// <summary>
-	/// SoundManager.PlaySE に渡すタグと番号.
-	/// </summary>
 	public string tag;
 	public int index;
 }
