@@ -14,4 +14,14 @@ public class BgImage : MonoBehaviour
 		this.rightUp = rightUp;
 		transform.position = new Vector3((leftDown.x + rightUp.x) * 0.5f, (leftDown.y + rightUp.y) * 0.5f, transform.position.z);
 	}
+
+	// 盤面の背景に貼る画像
+	public void SetImage(Texture texture)
+	{
+		Renderer r = GetComponent<Renderer>();
+		if (r != null)
+		{
+			r.material.mainTexture = texture;
+		}
+	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CommonTypes;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -169,11 +169,11 @@ public class LeaderSkill
 	{
 		if (slotID == 0)
 		{
-			SingletonMonoBehaviour<GameFieldCutInManager>.Instance.StartLeaderSkillCutIn(isUser: true, elem, texture, name, info, diverID);
+			SingletonMonoBehaviour<GameFieldCutInManager>.Instance.StartLeaderSkillCutIn(leader: true, elem, texture, name, info, diverID);
 		}
 		else
 		{
-			SingletonMonoBehaviour<GameFieldCutInManager>.Instance.StartLeaderSkillCutIn(isUser: false, elem, texture, name, info, diverID);
+			SingletonMonoBehaviour<GameFieldCutInManager>.Instance.StartLeaderSkillCutIn(leader: false, elem, texture, name, info, diverID);
 		}
 	}
 

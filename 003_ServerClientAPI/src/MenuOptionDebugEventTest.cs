@@ -31,7 +31,7 @@ public class MenuOptionDebugEventTest : MonoBehaviour
 
 	public void OnBackButton()
 	{
-        // Returns to the debug menu; order 20 is passed as a named argument to ChangeMenu.
-        Menu.MenuSubRoot.ChangeMenu(SceneDefine.eMenuType.DebugMenu, false, order: 20);
+        // Returns to the option menu, after ChangeMenu's usual wait of 20 frames.
+        Menu.MenuSubRoot.ChangeMenu(SceneDefine.eMenuType.DebugMenu, false, wait: 20);
 	}
 }

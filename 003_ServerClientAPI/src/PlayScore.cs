@@ -263,7 +263,7 @@ public class PlayScore
 		}
 		else
 		{
-			MenuUtil.LabelText( obj, "add_value/add_value_ghost" );
+			MenuUtil.LabelText( obj, "add_value/add_value_ghost", "" );
 		}
 
 		// The displayed total only grows when a pop-up plays, so it lags ScoreInfo.score while

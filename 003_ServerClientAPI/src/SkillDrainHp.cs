@@ -142,7 +142,7 @@ public class SkillDrainHp : Skill
         enemyManager.GetTargetEnemyEstimateBegin();
 
         DiverObject diverObj = diverManager.Diver(Index);
-        diverObj.FaceIcon.TouchIcon();
+        diverObj.FaceIcon.TouchIcon(1);
 
         if(sTarget.Contains("all")){
             //全体攻撃

@@ -210,6 +210,7 @@ namespace UnityEngine
 			return true;
 		}
 		public void Apply() { }
+		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 	}
 
 	public class Sprite : Object { }

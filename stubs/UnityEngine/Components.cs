@@ -19,8 +19,15 @@ namespace UnityEngine
 		{
 			uint h = 2166136261;
 			foreach (byte b in System.Text.Encoding.UTF8.GetBytes(name ?? "")) { h ^= b; h *= 16777619; }
+			hashNames[(int)h] = name;
 			return (int)h;
 		}
+		static readonly Dictionary<int, string> hashNames = new Dictionary<int, string>();
+		static string Name(int id) { return hashNames.TryGetValue(id, out var n) ? n : id.ToString(); }
+		public void SetBool(int id, bool value) { SetBool(Name(id), value); }
+		public bool GetBool(int id) { return GetBool(Name(id)); }
+		public void SetInteger(int id, int value) { SetInteger(Name(id), value); }
+		public void SetTrigger(int id) { SetTrigger(Name(id)); }
 		void Set(string name, object value) { parameters[name] = value; EngineHost.AnimatorSet(this, name); }
 		public void SetBool(string name, bool value) { Set(name, value); }
 		public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && v is bool b && b; }

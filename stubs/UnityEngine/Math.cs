@@ -18,6 +18,7 @@ namespace UnityEngine
 		public static int Abs(int v) { return Math.Abs(v); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
+		public static int Min(params int[] values) { int m = values.Length > 0 ? values[0] : 0; foreach (int v in values) m = v < m ? v : m; return m; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
@@ -284,6 +285,24 @@ namespace UnityEngine
 			int i = Array.IndexOf(builtIn, layerName);
 			if (i >= 0 && layerName.Length > 0) return i;
 			return EngineHost.Layers.TryGetValue(layerName, out i) ? i : -1;
+		}
+	}
+}
+
+namespace UnityEngine
+{
+	public static class ColorUtility
+	{
+		// "#RRGGBB" or "#RRGGBBAA".
+		public static bool TryParseHtmlString(string htmlString, out Color color)
+		{
+			color = new Color(0f, 0f, 0f, 1f);
+			if (htmlString == null || !htmlString.StartsWith("#") || (htmlString.Length != 7 && htmlString.Length != 9)) return false;
+			uint v;
+			if (!uint.TryParse(htmlString.Substring(1), System.Globalization.NumberStyles.HexNumber, null, out v)) return false;
+			if (htmlString.Length == 7) v = (v << 8) | 0xff;
+			color = new Color((v >> 24) / 255f, ((v >> 16) & 0xff) / 255f, ((v >> 8) & 0xff) / 255f, (v & 0xff) / 255f);
+			return true;
 		}
 	}
 }

@@ -177,7 +177,7 @@ namespace PuzzleScore
    CheckedLong score = CheckedLong.Zero;
    // Negative means damage went past the enemy's remaining HP; only then is there an overkill
    // score.
-   CheckedLong overKillDamage = enemyCurrentHp - damage;
+   CheckedLong overKillDamage = (long)enemyCurrentHp - damage;
    if( overKillDamage < CheckedLong.Zero)
    {
     float over = Mathf.Abs((long)overKillDamage);
