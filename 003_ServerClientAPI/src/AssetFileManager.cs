@@ -55,12 +55,16 @@ public class AssetFileManager : SingletonMonoBehaviour<AssetFileManager>
 	}
 
 	/// <summary>
-	/// The storage folder: under the internal files folder, or the external one after UseExternal;
-	/// under persistentDataPath where the device gives neither.
+	/// The storage folder: on Android under the internal files folder, or the external one after
+	/// UseExternal; under persistentDataPath elsewhere or where the device gives neither.
 	/// </summary>
 	public static string GetStoragePath()
 	{
-		string root = PlayerPrefs.GetInt(KEY_USE_EXTERNAL, 0) == 1 ? ApplicationPath.externalFilesDir : ApplicationPath.filesDir;
+		string root = null;
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			root = PlayerPrefs.GetInt(KEY_USE_EXTERNAL, 0) == 1 ? ApplicationPath.externalFilesDir : ApplicationPath.filesDir;
+		}
 		if (string.IsNullOrEmpty(root))
 		{
 			root = ApplicationPath.persistentDataPath;
