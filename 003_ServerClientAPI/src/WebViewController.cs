@@ -22,7 +22,6 @@ public class WebViewController : MonoBehaviour
 	public event Func<bool> OnClose;
 
 	private Dictionary<string, string> headers = new Dictionary<string, string>();
-	private string url = null;
 
 	public void ClearHeader()
 	{
@@ -36,7 +35,6 @@ public class WebViewController : MonoBehaviour
 
 	public void LoadUrl(string url)
 	{
-		this.url = url;
 		current = this;
 		Application.OpenURL(url);
 	}
