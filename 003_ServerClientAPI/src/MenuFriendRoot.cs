@@ -82,8 +82,9 @@ public class MenuFriendRoot : MonoBehaviour
 		{
 			return;
 		}
-		// SCAPI_FriendBulkAcceptDecline が ServerClient.SEQ に登録されるまで送信できない
-		Debug.LogWarning("friend bulk answer not sent: accept " + string.Join(",", assents) + " / decline " + string.Join(",", rejects));
+		// 承認と拒否の申請IDをまとめて送り、フレンド一覧を取り直す
+		ServerClient.Instance.Request(ServerClient.SEQ.FRIEND_BULK_ACCEPT_DECLINE, assents, rejects);
+		ServerClient.Instance.Request(ServerClient.SEQ.FRIEND_LIST);
 		bBulkActions = false;
 		ResetCheck();
 	}

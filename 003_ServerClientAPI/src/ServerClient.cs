@@ -152,6 +152,7 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		// フレンド
 		FRIEND_LIST,
 		FRIEND_REQUEST,
+		FRIEND_BULK_ACCEPT_DECLINE,
 		FRIEND_INVITE_URL,
 		FRIEND_INVITE_RESULT_NOTIFICATION,
 		INVITEREGIST,
@@ -349,6 +350,7 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		{ SEQ.CS_DETAIL_SET,					new SCAPI_CustomerSupport() },
 		{ SEQ.FRIEND_LIST,						new SCAPI_FriendList() },
 		{ SEQ.FRIEND_REQUEST,					new SCAPI_FriendRequest() },
+		{ SEQ.FRIEND_BULK_ACCEPT_DECLINE,		new SCAPI_FriendBulkAcceptDecline() },
 		{ SEQ.FRIEND_INVITE_URL,				new SCAPI_FriendInviteUrl() },
 		{ SEQ.FRIEND_INVITE_RESULT_NOTIFICATION,	new SCAPI_FriendInviteResultNotification() },
 		{ SEQ.INVITEREGIST,						new SCAPI_InviteRegist() },
