@@ -75,6 +75,13 @@ namespace GameServer
 			lock (statusOverrides) { statusOverrides[pathPrefix.Trim('/')] = status; }
 		}
 
+		/// <summary>Drops every SetReply and SetStatus override.</summary>
+		public void ClearOverrides()
+		{
+			lock (replyOverrides) { replyOverrides.Clear(); }
+			lock (statusOverrides) { statusOverrides.Clear(); }
+		}
+
 		public void Start()
 		{
 			Port = port;

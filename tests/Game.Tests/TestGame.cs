@@ -3,7 +3,6 @@
 // data folder and the server settings pointed at the stand-in server, then runs frames with
 // EngineHost.RunUntil.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -16,7 +15,6 @@ public static class TestGame
 		s.Start();
 		return s;
 	});
-	static readonly HashSet<string> overridden = new HashSet<string>();
 	static string dataPath;
 
 	public static GameServer.StubServer Server { get { return server.Value; } }
@@ -31,11 +29,8 @@ public static class TestGame
 		EngineHost.PersistentDataPath = Path.Combine(dataPath, "data");
 		EngineHost.TemporaryCachePath = Path.Combine(dataPath, "cache");
 		Gallerex.GALLANO.Settings.ServerURL = Server.Url;
-		// The server cannot drop an override, so the test's overrides are set back to the reply files.
-		foreach (string path in overridden) {
-			Server.SetReply(path, File.ReadAllText(ReplyFile(path)));
-		}
-		overridden.Clear();
+		ServerClient.ServerURL = Server.Url;
+		Server.ClearOverrides();
 	}
 
 	/// <summary>
@@ -47,7 +42,6 @@ public static class TestGame
 		if (ReplyFile(path) == null) {
 			throw new ArgumentException("no reply file for " + path);
 		}
-		overridden.Add(path);
 		Server.SetReply(path, json);
 	}
 
