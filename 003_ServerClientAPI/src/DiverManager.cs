@@ -62,10 +62,14 @@ public class DiverManager
 		List<DiverObject.TYPE> types = new List<DiverObject.TYPE>();
 		foreach(int index in gp.divers)
 		{
-			infos.Add(SaveData.GetDiverInfoIndex(index));
-			types.Add(infos.Count == 1 ? DiverObject.TYPE.LEADER : DiverObject.TYPE.MEMBER);
+			SaveData.DiverInfo info = SaveData.GetDiverInfoIndex(index);
+			if(info != null)
+			{
+				types.Add(infos.Count == 0 ? DiverObject.TYPE.LEADER : DiverObject.TYPE.MEMBER);
+				infos.Add(info);
+			}
 		}
-		if(0 <= gp.friendIndex)
+		if(0 <= gp.friendIndex && gp.friendIndex < SaveData.Data.friendList.Count)
 		{
 			infos.Add(SaveData.GetFriendInfoToDiverInfo(SaveData.GetFriendIndex(gp.friendIndex)));
 			types.Add(DiverObject.TYPE.FRIEND);
@@ -279,9 +283,15 @@ public class DiverManager
 	}
 
 	/// <summary>
-	/// The party takes point damage of elem.
+	/// The party takes point damage of elem, and the life gauge shakes.
 	/// </summary>
 	public void SetDamagePoint(int point, ELEMENT elem)
+	{
+		SetDamageWithoutEffect(point, elem);
+		MenuUtil.SetTrigger(SingletonMonoBehaviour<GameSystem>.Instance.Panel_Bottom, "life_guage", "damage");
+	}
+
+	public void SetDamageWithoutEffect(int point, ELEMENT elem)
 	{
 		Hitpoint = Mathf.Clamp(Hitpoint - point, 0, MaxHitpoint);
 	}
