@@ -1,11 +1,64 @@
 // The start: does the engine's part for the game (see README).
 using System;
+using System.Collections.Generic;
+using UnityEngine;
 
 public static class Program
 {
+	const string Usage = "usage: player [--frames N] [--until SCENE] [--tap NAME@FRAME]... [--data DIR]\n"
+		+ "  --frames N         stop after N frames (default 3600)\n"
+		+ "  --until SCENE      stop when the game leaves SCENE for the next scene\n"
+		+ "  --tap NAME@FRAME   at that frame, tap the object of that name (repeatable)\n"
+		+ "  --data DIR         the game's persistent data folder (default under the home folder)";
+
 	public static int Main(string[] args)
 	{
-		Console.WriteLine("player: the scenes are not joined yet");
+		int frames = 3600;
+		string until = null, data = null;
+		var taps = new List<KeyValuePair<int, string>>();
+		try
+		{
+			for (int i = 0; i < args.Length; i++)
+			{
+				switch (args[i])
+				{
+				case "--frames": frames = int.Parse(args[++i]); break;
+				case "--until": until = args[++i]; break;
+				case "--data": data = args[++i]; break;
+				case "--tap":
+					string[] tap = args[++i].Split('@');
+					taps.Add(new KeyValuePair<int, string>(int.Parse(tap[1]), tap[0]));
+					break;
+				default: throw new FormatException(args[i]);
+				}
+			}
+		}
+		catch (Exception)
+		{
+			Console.Error.WriteLine(Usage);
+			return 2;
+		}
+
+		var server = Scenes.Start(data);
+		Console.WriteLine("server: " + server.Url);
+		bool left = false, reached = false;
+		EngineHost.SceneLoadRequested += scene =>
+		{
+			left |= reached;
+			reached |= scene == until;
+		};
+		int printed = 0;
+		for (int frame = 0; frame < frames && !left && !EngineHost.QuitRequested; frame++)
+		{
+			foreach (var tap in taps)
+				if (tap.Key == frame)
+					Console.WriteLine("tap: " + tap.Value + (Scenes.Tap(tap.Value) ? "" : " (no such object)"));
+			EngineHost.Frame();
+			var requests = server.Requests;
+			for (; printed < requests.Count; printed++)
+				Console.WriteLine("request: " + requests[printed].Method + " " + requests[printed].Path);
+		}
+		server.Stop();
 		return 0;
 	}
 }
