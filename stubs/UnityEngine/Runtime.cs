@@ -18,10 +18,9 @@ namespace UnityEngine
 		static readonly List<Coroutine> running = new List<Coroutine>();
 		static readonly List<Object> destroyQueue = new List<Object>();
 		static readonly List<KeyValuePair<Object, double>> delayedDestroy = new List<KeyValuePair<Object, double>>();
-		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, Type), MethodInfo> methodCache = new Dictionary<(Type, string, Type), MethodInfo>();
 		internal static readonly HashSet<Task> pendingRequests = new HashSet<Task>();
 		static string pendingScene;
-		static readonly List<AsyncOperation> pendingSceneOps = new List<AsyncOperation>();
 		static string persistentDataPath, temporaryCachePath;
 
 		// Raised at the end of the frame in which the game asked for a scene, after the old scene's
@@ -34,7 +33,6 @@ namespace UnityEngine
 		// Every Debug line: (level, message).
 		public static event Action<string, string> Logged;
 
-		public static List<string> SceneNames { get; } = new List<string>();
 		public static string LoadedScene { get; set; } = "";
 		public static RuntimePlatform Platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static bool QuitRequested { get; private set; }
@@ -130,7 +128,8 @@ namespace UnityEngine
 		{
 			foreach (var g in objects.ToList()) if (!g.destroyed && g.transform.parentTr == null) Safe(() => DestroyNow(g));
 			objects.Clear(); behaviours.Clear(); running.Clear(); destroyQueue.Clear(); delayedDestroy.Clear();
-			pendingScene = null; pendingSceneOps.Clear(); LoadedScene = ""; SceneNames.Clear();
+			lock (pendingRequests) pendingRequests.Clear();
+			pendingScene = null; LoadedScene = "";
 			SceneLoadRequested = null; Logged = null; AnimatorParameterSet = null; FindMissing = null;
 			QuitRequested = false; quitSent = false;
 			Platform = RuntimePlatform.LinuxPlayer;
@@ -138,7 +137,9 @@ namespace UnityEngine
 			MousePosition = Vector3.zero; Acceleration = Vector3.zero; TouchCount = 0;
 			buttonsHeld.Clear(); buttonsDown.Clear(); buttonsUp.Clear(); keysDown.Clear();
 			Time.Reset(); PlayerPrefs.ResetCache(); Screen.Reset(); Application.targetFrameRate = -1; Random.Reset();
-			Resources.Reset(); Layers.Clear(); OpenedUrls.Clear(); AnimationStateLength = 1f;
+			Input.multiTouchEnabled = true; QualitySettings.vSyncCount = 1;
+			Resources.Reset(); Layers.Clear(); OpenedUrls.Clear(); AnimationStateLength = 1f; PlaceholderDepth = 3;
+			ResourcesPath = Environment.GetEnvironmentVariable("GAME_RESOURCES_PATH");
 		}
 
 		internal static void Log(string level, string message)
@@ -312,15 +313,7 @@ namespace UnityEngine
 		}
 
 		// ---- scenes ----
-		internal static AsyncOperation RequestScene(string name)
-		{
-			pendingScene = name;
-			var op = new AsyncOperation();
-			pendingSceneOps.Add(op);
-			return op;
-		}
-		internal static string SceneName(int index) { return index >= 0 && index < SceneNames.Count ? SceneNames[index] : index.ToString(); }
-		public static int SceneIndex(string name) { return SceneNames.IndexOf(name); }
+		internal static void RequestScene(string name) { pendingScene = name; }
 
 		static void LoadScene()
 		{
@@ -331,10 +324,7 @@ namespace UnityEngine
 			LoadedScene = name;
 			Log("Log", "Scene: " + name);
 			SceneLoadRequested?.Invoke(name);
-			int index = SceneIndex(name);
-			foreach (var mb in Active().ToList()) Call(mb, "OnLevelWasLoaded", index);
-			foreach (var op in pendingSceneOps) op.isDone = true;
-			pendingSceneOps.Clear();
+			foreach (var mb in Active().ToList()) Call(mb, "OnLevelWasLoaded");
 		}
 
 		internal static void Quit() { QuitRequested = true; }
@@ -342,7 +332,7 @@ namespace UnityEngine
 		// ---- messages ----
 		internal static MethodInfo FindMethod(Type type, string name, object arg)
 		{
-			string key = type.FullName + ":" + name + ":" + (arg == null ? "-" : arg.GetType().FullName);
+			var key = (type, name, arg?.GetType());
 			lock (methodCache)
 			{
 				if (methodCache.TryGetValue(key, out var m)) return m;
@@ -399,8 +389,9 @@ namespace UnityEngine
 		// ---- Start, Invoke and coroutines ----
 		static void RunStarts()
 		{
+			// Components added by a Start start in the same frame, up to a few rounds.
 			bool again = true;
-			while (again)
+			for (int round = 0; again && round < 8; round++)
 			{
 				again = false;
 				foreach (var mb in Active())
@@ -504,7 +495,7 @@ namespace UnityEngine
 					case WaitForSeconds s: co.waitFor = s; co.waitUntil = Time.timeD + s.seconds; return;
 					case WaitForEndOfFrame e: co.waitFor = e; return;
 					case Coroutine c: if (!c.done) { co.waitFor = c; return; } continue;
-					case CustomYieldInstruction y: co.waitFor = y; return;
+					case CustomYieldInstruction y: if (y.keepWaiting) { co.waitFor = y; return; } continue;
 					case AsyncOperation a: co.waitFor = a; return;
 					case IEnumerator nested: co.stack.Push(nested); continue;
 					default: return;
@@ -644,7 +635,7 @@ namespace UnityEngine
 			root.asset = false;
 			root.keepOnLoad = false;
 			root.name = src.name + "(Clone)";
-			if (parent != null) root.transform.SetParent(parent, position == null);
+			if (parent != null) root.transform.SetParent(parent, false);
 			if (position != null) root.transform.position = position.Value;
 			if (rotation != null) root.transform.rotation = rotation.Value;
 			foreach (var pair in map.ToList())
@@ -731,7 +722,6 @@ namespace UnityEngine
 
 		// A moment is reached once the clock is within a millionth of a second of it.
 		internal static bool Reached(double at) { return timeD + 1e-6 >= at; }
-		internal static bool ReachedUnscaled(double at) { return unscaledD + 1e-6 >= at; }
 		internal static void Advance()
 		{
 			frameCount++;
@@ -762,7 +752,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -770,21 +759,6 @@ namespace UnityEngine
 		public object Current { get { return null; } }
 		public bool MoveNext() { return keepWaiting; }
 		public void Reset() { }
-	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float waitTime;
-		double until = -1;
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
-		public override bool keepWaiting
-		{
-			get
-			{
-				if (until < 0) until = Time.unscaledD + waitTime;
-				if (!Time.ReachedUnscaled(until)) return true;
-				until = -1; return false;
-			}
-		}
 	}
 	public sealed class WaitWhile : CustomYieldInstruction
 	{
