@@ -47,16 +47,16 @@ public static class Program
 			left |= reached;
 			reached |= scene == until;
 		};
-		int printed = 0;
 		for (int frame = 0; frame < frames && !left && !EngineHost.QuitRequested; frame++)
 		{
 			foreach (var tap in taps)
 				if (tap.Key == frame)
-					Console.WriteLine("tap: " + tap.Value + (Scenes.Tap(tap.Value) ? "" : " (no such object)"));
+				{
+					Console.WriteLine("tap: " + tap.Value);
+					if (!Scenes.Tap(tap.Value))
+						Console.WriteLine("tap: no object named " + tap.Value);
+				}
 			EngineHost.Frame();
-			var requests = server.Requests;
-			for (; printed < requests.Count; printed++)
-				Console.WriteLine("request: " + requests[printed].Method + " " + requests[printed].Path);
 		}
 		server.Stop();
 		return 0;

@@ -21,16 +21,28 @@ public static class Scenes
 		{ "MpDebugOption", new[] { "DebugOption" } },
 	};
 
-	// The singletons the code finds through SingletonMonoBehaviour<T>.Instance and keeps with
-	// DontDestroyOnLoad, made with the first scene. ServerClient comes before RootController,
+	// The singletons the code finds through SingletonMonoBehaviour<T>.Instance, made with the first
+	// scene, one object each, named after its first class; the object's first class keeps it
+	// with DontDestroyOnLoad, the others ride along. ServerClient comes before RootController,
 	// whose Awake reads it; MessageData and the other data holders are RootController's own
-	// fields. MenuDiverInventory sits under RootController, which adds it as a child.
-	public static readonly string[] Persistent =
+	// fields.
+	public static readonly string[][] Persistent =
 	{
-		"ServerClient", "ServerClientDB", "SoundManager", "PopupManager", "TimeScaleController",
-		"GlobalParamObject", "GameSystem", "EventManager", "MenuSystem", "WebFileManager",
-		"AndroidUtilManager", "UrlSchemeManager", "AssetFileManager", "RootController", "RootViewController",
+		new[] { "ServerClient", "ServerClientDB" },
+		new[] { "SoundManager" },
+		new[] { "TimeScaleController" },
+		new[] { "GlobalParamObject" },
+		new[] { "GameSystem" },
+		new[] { "EventManager" },
+		new[] { "MenuSystem", "PopupManager" },
+		new[] { "WebFileManager", "AssetFileManager" },
+		new[] { "AndroidUtilManager", "UrlSchemeManager" },
+		new[] { "RootController" },
+		new[] { "RootViewController" },
 	};
+
+	// Objects that hold a child of their own class, as the code adds it (NGUITools.AddChild).
+	static readonly Dictionary<string, string> Children = new Dictionary<string, string> { { "RootController", "MenuDiverInventory" } };
 
 	// Scene objects that the code looks up by name: blank placeholders made on the first ask.
 	public static readonly string[] Named = { "RootViewCamera", "free_buy", "Panel_Center_Center" };
@@ -69,31 +81,31 @@ public static class Scenes
 	{
 		Console.WriteLine("scene: " + scene);
 		if (scene == "MpLogo" && GameObject.Find("RootViewController") == null)
-			foreach (string name in Persistent)
-				Add(name, name == "RootController" ? "MenuDiverInventory" : null);
+			foreach (string[] names in Persistent)
+				Add(names);
 		var ui = EngineHost.Placeholder("NGUIRoot");
 		var cam = new GameObject("NGUICamera");
 		cam.transform.SetParent(ui.transform, false);
 		cam.AddComponent<Camera>();
 		cam.AddComponent<UICamera>();
-		string[] names;
-		if (Classes.TryGetValue(scene, out names))
-			foreach (string name in names)
-				Add(name, null);
+		string[] classes;
+		if (Classes.TryGetValue(scene, out classes))
+			foreach (string name in classes)
+				Add(name);
 	}
 
-	// A root object named after the class, holding it as the scene would (its empty serialized
-	// fields blank placeholders), with a child holding the second class when one is given.
-	static void Add(string name, string child)
+	// A root object named after the first class, holding the classes as the scene would (their
+	// empty serialized fields blank placeholders), the child's class first.
+	static void Add(params string[] names)
 	{
-		Type t = Find(name);
-		if (t == null)
-			return;
-		var go = EngineHost.Placeholder(name);
-		Type c = child == null ? null : Find(child);
-		if (c != null)
-			EngineHost.AddSceneComponent(EngineHost.Placeholder(child, go.transform), c);
-		EngineHost.AddSceneComponent(go, t);
+		var go = EngineHost.Placeholder(names[0]);
+		string child;
+		Type t;
+		if (Children.TryGetValue(names[0], out child) && (t = Find(child)) != null)
+			EngineHost.AddSceneComponent(EngineHost.Placeholder(child, go.transform), t);
+		foreach (string name in names)
+			if ((t = Find(name)) != null)
+				EngineHost.AddSceneComponent(go, t);
 	}
 
 	// The fade's animation controller: "show" off plays the hidden state that RootViewController
