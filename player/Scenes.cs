@@ -44,8 +44,15 @@ public static class Scenes
 	// Objects that hold a child of their own class, as the code adds it (NGUITools.AddChild).
 	static readonly Dictionary<string, string> Children = new Dictionary<string, string> { { "RootController", "MenuDiverInventory" } };
 
-	// Scene objects that the code looks up by name: blank placeholders made on the first ask.
-	public static readonly string[] Named = { "RootViewCamera", "free_buy", "Panel_Center_Center" };
+	// Scene objects that the code looks up by name (GameObject.Find): blank placeholders made on
+	// the first ask, their children too ("menu_sub_root/scroll_side").
+	public static readonly string[] Named =
+	{
+		"RootViewCamera", "free_buy", "Panel_Center_Center", "menu_sub_root", "TopInfo",
+		"Label_AppVersion", "Label_TutorialSkip", "Label_MessageSkip", "Label_Ab", "Label_IsCompleteFirstDL",
+		"CameraCalc", "RootGameObject", "FirstMask", "Panel_Top", "Panel_TopBottom", "Panel_Bottom",
+		"Panel_BottomLeft", "Panel_Over_Mask", "Anchor_Top", "Anchor_Center", "Anchor_Bottom",
+	};
 
 	// The game's classes by name: a class not yet in the build is named once and skipped.
 	static Type Find(string name)
@@ -70,11 +77,24 @@ public static class Scenes
 		server.Start();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 		Gallerex.GALLANO.Settings.ServerURL = server.Url;
-		EngineHost.FindMissing = name => Array.IndexOf(Named, name) >= 0 ? EngineHost.Placeholder(name) : null;
+		EngineHost.FindMissing = FindNamed;
 		EngineHost.AnimatorParameterSet += Fade;
 		EngineHost.SceneLoadRequested += Load;
 		Application.LoadLevel("MpLogo");
 		return server;
+	}
+
+	static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
+
+	static GameObject FindNamed(string path)
+	{
+		string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
+		if (Array.IndexOf(Named, parts[0]) < 0)
+			return null;
+		GameObject root;
+		if (!named.TryGetValue(parts[0], out root) || root == null)
+			named[parts[0]] = root = EngineHost.Placeholder(parts[0]);
+		return parts.Length == 1 ? root : root.transform.Find(parts[1])?.gameObject;
 	}
 
 	static void Load(string scene)

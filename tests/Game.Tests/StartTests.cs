@@ -7,9 +7,10 @@ using Xunit;
 public class StartTests
 {
 	// The player's start: Logo hands over to MpTitle, whose first connection goes through the
-	// stand-in server until the title shows its start button ("tap_switch" on title_root).
+	// stand-in server until the title shows its start button ("tap_switch" on title_root); the
+	// button then takes a new player to the opening event.
 	[Fact]
-	public void TitleConnectsAndWaitsForTheStartButton()
+	public void TitleConnectsAndItsStartButtonLeadsANewPlayerToTheOpening()
 	{
 		string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
 		var server = Scenes.Start(data);
@@ -27,6 +28,10 @@ public class StartTests
 			var paths = server.Requests.Select(r => r.Path).ToList();
 			foreach (string api in new[] { "/config/maintenance", "/version/check", "/config/game", "/session/create/", "/accessToken/create/", "/session/login/" })
 				Assert.Contains(paths, p => p.StartsWith(api));
+
+			Assert.True(Scenes.Tap("btn_start"));
+			Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene != "MpTitle", 600), "the start button did not leave the title");
+			Assert.Equal("MpEvent", EngineHost.LoadedScene);
 		}
 		finally
 		{
