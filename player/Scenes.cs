@@ -9,7 +9,7 @@ using UnityEngine;
 public static class Scenes
 {
 	// The program's own classes that each scene holds, read from the code that changes to it.
-	public static readonly Dictionary<string, string[]> Classes = new Dictionary<string, string[]>
+	static readonly Dictionary<string, string[]> Classes = new Dictionary<string, string[]>
 	{
 		{ "MpLogo", new[] { "Logo" } },
 		{ "MpTitle", new[] { "Title" } },
@@ -26,7 +26,7 @@ public static class Scenes
 	// with DontDestroyOnLoad, the others ride along. ServerClient comes before RootController,
 	// whose Awake reads it; MessageData and the other data holders are RootController's own
 	// fields.
-	public static readonly string[][] Persistent =
+	static readonly string[][] Persistent =
 	{
 		new[] { "ServerClient", "ServerClientDB" },
 		new[] { "SoundManager" },
@@ -46,7 +46,7 @@ public static class Scenes
 
 	// Scene objects that the code looks up by name (GameObject.Find): blank placeholders made on
 	// the first ask, their children too ("menu_sub_root/scroll_side").
-	public static readonly string[] Named =
+	static readonly string[] Named =
 	{
 		"RootViewCamera", "free_buy", "Panel_Center_Center", "menu_sub_root", "TopInfo",
 		"Label_AppVersion", "Label_TutorialSkip", "Label_MessageSkip", "Label_Ab", "Label_IsCompleteFirstDL",
@@ -55,7 +55,7 @@ public static class Scenes
 	};
 
 	// The game's classes by name: a class not yet in the build is named once and skipped.
-	static Type Find(string name)
+	static Type Class(string name)
 	{
 		Type t = Type.GetType(name + ", Game");
 		if (t == null)
@@ -121,10 +121,10 @@ public static class Scenes
 		var go = EngineHost.Placeholder(names[0]);
 		string child;
 		Type t;
-		if (Children.TryGetValue(names[0], out child) && (t = Find(child)) != null)
+		if (Children.TryGetValue(names[0], out child) && (t = Class(child)) != null)
 			EngineHost.AddSceneComponent(EngineHost.Placeholder(child, go.transform), t);
 		foreach (string name in names)
-			if ((t = Find(name)) != null)
+			if ((t = Class(name)) != null)
 				EngineHost.AddSceneComponent(go, t);
 	}
 

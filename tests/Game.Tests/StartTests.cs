@@ -19,7 +19,7 @@ public class StartTests
 			bool ready = false;
 			EngineHost.AnimatorParameterSet += (animator, name) =>
 			{
-				if (animator.gameObject.name == "title_root" && name == "tap_switch" && animator.GetBool(name))
+				if (animator.gameObject.name == "title_root" && animator.GetBool("tap_switch"))
 					ready = true;
 			};
 
