@@ -44,6 +44,10 @@ public static class Scenes
 	// Objects that hold a child of their own class, as the code adds it (NGUITools.AddChild).
 	static readonly Dictionary<string, string> Children = new Dictionary<string, string> { { "RootController", "MenuDiverInventory" } };
 
+	// Classes whose references the code sets itself (GameFieldObject.Initialize and Start fill
+	// GameSystem's): their objects are plain, with no placeholders.
+	static readonly string[] Plain = { "GameSystem" };
+
 	// Scene objects that the code looks up by name (GameObject.Find): blank placeholders made on
 	// the first ask, their children too ("menu_sub_root/scroll_side").
 	static readonly string[] Named =
@@ -63,25 +67,37 @@ public static class Scenes
 		return t;
 	}
 
-	// Starts the server stand-in, points the game's and the platform's server settings at it,
-	// sets the data folder (null: the engine stand-in's default under the home folder) and asks
-	// for MpLogo, which loads in the first frame.
+	// The player's start: a fresh engine, the data folder (null: the engine stand-in's default under
+	// the home folder), the server stand-in with the settings pointed at it, then the scenes.
 	public static StubServer Start(string dataPath)
 	{
 		EngineHost.Reset();
 		if (dataPath != null)
 			EngineHost.PersistentDataPath = dataPath;
-		if (string.IsNullOrEmpty(EngineHost.ResourcesPath))
-			EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 		var server = new StubServer(0);
 		server.Start();
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
-		Gallerex.GALLANO.Settings.ServerURL = server.Url;
+		PointAt(server.Url);
+		Begin();
+		return server;
+	}
+
+	// The game's server setting (read once, from GAME_SERVER_URL) and the platform's.
+	public static void PointAt(string url)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+		Gallerex.GALLANO.Settings.ServerURL = url;
+	}
+
+	// The engine's part on a fresh engine: the scenes' objects as each loads, the objects found by
+	// name, the fade, and MpLogo asked for, which loads in the first frame.
+	public static void Begin()
+	{
+		if (string.IsNullOrEmpty(EngineHost.ResourcesPath))
+			EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 		EngineHost.FindMissing = FindNamed;
 		EngineHost.AnimatorParameterSet += Fade;
 		EngineHost.SceneLoadRequested += Load;
 		Application.LoadLevel("MpLogo");
-		return server;
 	}
 
 	static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
@@ -115,16 +131,20 @@ public static class Scenes
 	}
 
 	// A root object named after the first class, holding the classes as the scene would (their
-	// empty serialized fields blank placeholders), the child's class first.
+	// empty serialized fields blank placeholders, unless the object is plain), the child's class
+	// first.
 	static void Add(params string[] names)
 	{
-		var go = EngineHost.Placeholder(names[0]);
+		bool plain = Array.IndexOf(Plain, names[0]) >= 0;
+		var go = plain ? new GameObject(names[0]) : EngineHost.Placeholder(names[0]);
 		string child;
 		Type t;
 		if (Children.TryGetValue(names[0], out child) && (t = Class(child)) != null)
 			EngineHost.AddSceneComponent(EngineHost.Placeholder(child, go.transform), t);
 		foreach (string name in names)
-			if ((t = Class(name)) != null)
+			if ((t = Class(name)) != null && plain)
+				go.AddComponent(t);
+			else if (t != null)
 				EngineHost.AddSceneComponent(go, t);
 	}
 

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,32 +10,25 @@ public class StartTests
 	[Fact]
 	public void TitleConnectsAndItsStartButtonLeadsANewPlayerToTheOpening()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
-		var server = Scenes.Start(data);
-		try
+		TestGame.Reset();
+		Scenes.PointAt(TestGame.Server.Url);
+		int before = TestGame.Server.Requests.Count;
+		bool ready = false;
+		Scenes.Begin();
+		EngineHost.AnimatorParameterSet += (animator, name) =>
 		{
-			bool ready = false;
-			EngineHost.AnimatorParameterSet += (animator, name) =>
-			{
-				if (animator.gameObject.name == "title_root" && animator.GetBool("tap_switch"))
-					ready = true;
-			};
+			if (animator.gameObject.name == "title_root" && animator.GetBool("tap_switch"))
+				ready = true;
+		};
 
-			Assert.True(EngineHost.RunUntil(() => ready, 3000), "the title did not reach its start button; scene " + EngineHost.LoadedScene);
-			Assert.Equal("MpTitle", EngineHost.LoadedScene);
-			var paths = server.Requests.Select(r => r.Path).ToList();
-			foreach (string api in new[] { "/config/maintenance", "/version/check", "/config/game", "/session/create/", "/accessToken/create/", "/session/login/" })
-				Assert.Contains(paths, p => p.StartsWith(api));
+		Assert.True(EngineHost.RunUntil(() => ready, 3000), "the title did not reach its start button; scene " + EngineHost.LoadedScene);
+		Assert.Equal("MpTitle", EngineHost.LoadedScene);
+		var paths = TestGame.Server.Requests.Skip(before).Select(r => r.Path).ToList();
+		foreach (string api in new[] { "/config/maintenance", "/version/check", "/config/game", "/session/create/", "/accessToken/create/", "/session/login/" })
+			Assert.Contains(paths, p => p.StartsWith(api));
 
-			Assert.True(Scenes.Tap("btn_start"));
-			Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene != "MpTitle", 600), "the start button did not leave the title");
-			Assert.Equal("MpEvent", EngineHost.LoadedScene);
-		}
-		finally
-		{
-			server.Stop();
-			EngineHost.Reset();
-			Directory.Delete(data, true);
-		}
+		Assert.True(Scenes.Tap("btn_start"));
+		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene != "MpTitle", 600), "the start button did not leave the title");
+		Assert.Equal("MpEvent", EngineHost.LoadedScene);
 	}
 }
