@@ -58,7 +58,7 @@ public static class Scenes
 		"Panel_BottomLeft", "Panel_Over_Mask", "Anchor_Top", "Anchor_Center", "Anchor_Bottom",
 	};
 
-	// The game's classes by name: a class not yet in the build is named once and skipped.
+	// The game's classes by name: a class not yet in the build is named and skipped.
 	static Type Class(string name)
 	{
 		Type t = Type.GetType(name + ", Game");
