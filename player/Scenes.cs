@@ -9,16 +9,16 @@ using UnityEngine;
 public static class Scenes
 {
 	// The program's own classes that each scene holds, read from the code that changes to it.
-	static readonly Dictionary<string, string[]> Classes = new Dictionary<string, string[]>
+	static readonly Dictionary<string, Type[]> Classes = new Dictionary<string, Type[]>
 	{
-		{ "MpLogo", new[] { "Logo" } },
-		{ "MpTitle", new[] { "Title" } },
-		{ "MpLogin", new[] { "LoginBonusRoot" } },
-		{ "MpMenu", new[] { "Menu", "MenuSubRoot" } },
-		{ "MpEvent", new[] { "EventManager" } },
-		{ "MpStage", new[] { "GameSystem", "GameFieldObject" } },
-		{ "MpResult", new[] { "ResultRoot" } },
-		{ "MpDebugOption", new[] { "DebugOption" } },
+		{ "MpLogo", new[] { typeof(Logo) } },
+		{ "MpTitle", new[] { typeof(Title) } },
+		{ "MpLogin", new[] { typeof(LoginBonusRoot) } },
+		{ "MpMenu", new[] { typeof(Menu), typeof(MenuSubRoot) } },
+		{ "MpEvent", new[] { typeof(EventManager) } },
+		{ "MpStage", new[] { typeof(GameSystem), typeof(GameFieldObject) } },
+		{ "MpResult", new[] { typeof(ResultRoot) } },
+		{ "MpDebugOption", new[] { typeof(DebugOption) } },
 	};
 
 	// The singletons the code finds through SingletonMonoBehaviour<T>.Instance, made with the first
@@ -26,27 +26,27 @@ public static class Scenes
 	// with DontDestroyOnLoad, the others ride along. ServerClient comes before RootController,
 	// whose Awake reads it; MessageData and the other data holders are RootController's own
 	// fields.
-	static readonly string[][] Persistent =
+	static readonly Type[][] Persistent =
 	{
-		new[] { "ServerClient", "ServerClientDB" },
-		new[] { "SoundManager" },
-		new[] { "TimeScaleController" },
-		new[] { "GlobalParamObject" },
-		new[] { "GameSystem" },
-		new[] { "EventManager" },
-		new[] { "MenuSystem", "PopupManager" },
-		new[] { "WebFileManager", "AssetFileManager" },
-		new[] { "AndroidUtilManager", "UrlSchemeManager" },
-		new[] { "RootController" },
-		new[] { "RootViewController" },
+		new[] { typeof(ServerClient), typeof(ServerClientDB) },
+		new[] { typeof(SoundManager) },
+		new[] { typeof(TimeScaleController) },
+		new[] { typeof(GlobalParamObject) },
+		new[] { typeof(GameSystem) },
+		new[] { typeof(EventManager) },
+		new[] { typeof(MenuSystem), typeof(PopupManager) },
+		new[] { typeof(WebFileManager), typeof(AssetFileManager) },
+		new[] { typeof(AndroidUtilManager), typeof(UrlSchemeManager) },
+		new[] { typeof(RootController) },
+		new[] { typeof(RootViewController) },
 	};
 
 	// Objects that hold a child of their own class, as the code adds it (NGUITools.AddChild).
-	static readonly Dictionary<string, string> Children = new Dictionary<string, string> { { "RootController", "MenuDiverInventory" } };
+	static readonly Dictionary<Type, Type> Children = new Dictionary<Type, Type> { { typeof(RootController), typeof(MenuDiverInventory) } };
 
 	// Classes whose references the code sets itself (GameFieldObject.Initialize and Start fill
 	// GameSystem's): their objects are plain, with no placeholders.
-	static readonly string[] Plain = { "GameSystem" };
+	static readonly Type[] Plain = { typeof(GameSystem) };
 
 	// Scene objects that the code looks up by name (GameObject.Find): blank placeholders made on
 	// the first ask, their children too ("menu_sub_root/scroll_side").
@@ -57,15 +57,6 @@ public static class Scenes
 		"CameraCalc", "RootGameObject", "FirstMask", "Panel_Top", "Panel_TopBottom", "Panel_Bottom",
 		"Panel_BottomLeft", "Panel_Over_Mask", "Anchor_Top", "Anchor_Center", "Anchor_Bottom",
 	};
-
-	// The game's classes by name: a class not yet in the build is named and skipped.
-	static Type Class(string name)
-	{
-		Type t = Type.GetType(name + ", Game");
-		if (t == null)
-			Console.WriteLine("player: " + name + " is not in the build");
-		return t;
-	}
 
 	// The player's start: a fresh engine, the data folder (null: the engine stand-in's default under
 	// the home folder), the server stand-in with the settings pointed at it, then the scenes.
@@ -81,10 +72,10 @@ public static class Scenes
 		return server;
 	}
 
-	// The game's server setting (read once, from GAME_SERVER_URL) and the platform's.
+	// The game's server setting and the platform's.
 	public static void PointAt(string url)
 	{
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+		ServerClient.ServerURL = url;
 		Gallerex.GALLANO.Settings.ServerURL = url;
 	}
 
@@ -116,36 +107,37 @@ public static class Scenes
 	static void Load(string scene)
 	{
 		Console.WriteLine("scene: " + scene);
-		if (scene == "MpLogo" && GameObject.Find("RootViewController") == null)
-			foreach (string[] names in Persistent)
-				Add(names);
+		if (scene == "MpLogo" && SingletonMonoBehaviour<RootViewController>.Instance == null)
+			foreach (Type[] types in Persistent)
+				Add(types);
 		var ui = EngineHost.Placeholder("NGUIRoot");
 		var cam = new GameObject("NGUICamera");
 		cam.transform.SetParent(ui.transform, false);
 		cam.AddComponent<Camera>();
 		cam.AddComponent<UICamera>();
-		string[] classes;
+		Type[] classes;
 		if (Classes.TryGetValue(scene, out classes))
-			foreach (string name in classes)
-				Add(name);
+			foreach (Type t in classes)
+				Add(t);
 	}
 
 	// A root object named after the first class, holding the classes as the scene would (their
 	// empty serialized fields blank placeholders, unless the object is plain), the child's class
 	// first.
-	static void Add(params string[] names)
+	static void Add(params Type[] types)
 	{
-		bool plain = Array.IndexOf(Plain, names[0]) >= 0;
-		var go = plain ? new GameObject(names[0]) : EngineHost.Placeholder(names[0]);
-		string child;
-		Type t;
-		if (Children.TryGetValue(names[0], out child) && (t = Class(child)) != null)
-			EngineHost.AddSceneComponent(EngineHost.Placeholder(child, go.transform), t);
-		foreach (string name in names)
-			if ((t = Class(name)) != null && plain)
+		bool plain = Array.IndexOf(Plain, types[0]) >= 0;
+		var go = plain ? new GameObject(types[0].Name) : EngineHost.Placeholder(types[0].Name);
+		Type child;
+		if (Children.TryGetValue(types[0], out child))
+			EngineHost.AddSceneComponent(EngineHost.Placeholder(child.Name, go.transform), child);
+		foreach (Type t in types)
+		{
+			if (plain)
 				go.AddComponent(t);
-			else if (t != null)
+			else
 				EngineHost.AddSceneComponent(go, t);
+		}
 	}
 
 	// The fade's animation controller: "show" off plays the hidden state that RootViewController
