@@ -126,10 +126,12 @@ namespace UnityEngine
 	public class AndroidJavaObject : IDisposable
 	{
 		public AndroidJavaObject(string className, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) { return default(T); }
+		// No Java here: an object answer is a blank Java object, any other answer the default.
+		static T Answer<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default(T); }
+		public T Call<T>(string methodName, params object[] args) { return Answer<T>(); }
 		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-		public T GetStatic<T>(string fieldName) { return default(T); }
+		public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(); }
+		public T GetStatic<T>(string fieldName) { return Answer<T>(); }
 		public void Dispose() { }
 	}
 	public class AndroidJavaClass : AndroidJavaObject
