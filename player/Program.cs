@@ -5,16 +5,18 @@ using UnityEngine;
 
 public static class Program
 {
-	const string Usage = "usage: player [--frames N] [--until SCENE] [--tap NAME@FRAME]... [--data DIR]\n"
+	const string Usage = "usage: player [--frames N] [--until SCENE] [--tap NAME@FRAME]... [--data DIR] [--replies DIR]\n"
 		+ "  --frames N         stop after N frames (default 3600)\n"
 		+ "  --until SCENE      stop when the game leaves SCENE for the next scene\n"
 		+ "  --tap NAME@FRAME   at that frame, tap the object of that name (repeatable)\n"
-		+ "  --data DIR         the game's persistent data folder (default under the home folder)";
+		+ "  --data DIR         the game's persistent data folder (default under the home folder)\n"
+		+ "  --replies DIR      reply files that answer in place of the server's own (e.g. returning: a\n"
+		+ "                     player past the tutorial)";
 
 	public static int Main(string[] args)
 	{
 		int frames = 3600;
-		string until = null, data = null;
+		string until = null, data = null, replies = null;
 		var taps = new List<KeyValuePair<int, string>>();
 		try
 		{
@@ -25,6 +27,7 @@ public static class Program
 				case "--frames": frames = int.Parse(args[++i]); break;
 				case "--until": until = args[++i]; break;
 				case "--data": data = args[++i]; break;
+				case "--replies": replies = args[++i]; break;
 				case "--tap":
 					string[] tap = args[++i].Split('@');
 					taps.Add(new KeyValuePair<int, string>(int.Parse(tap[1]), tap[0]));
@@ -39,7 +42,7 @@ public static class Program
 			return 2;
 		}
 
-		var server = Scenes.Start(data);
+		var server = Scenes.Start(data, replies);
 		Console.WriteLine("server: " + server.Url);
 		bool left = false, reached = false;
 		EngineHost.SceneLoadRequested += scene =>

@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using GameServer;
 using UnityEngine;
 
@@ -14,11 +16,22 @@ public static class Scenes
 		{ "MpLogo", new[] { typeof(Logo) } },
 		{ "MpTitle", new[] { typeof(Title) } },
 		{ "MpLogin", new[] { typeof(LoginBonusRoot) } },
-		{ "MpMenu", new[] { typeof(Menu), typeof(MenuSubRoot) } },
+		{ "MpMenu", new[] { typeof(Menu), typeof(MenuSubRoot), typeof(ForceUpdateCheck) } },
 		{ "MpEvent", new[] { typeof(EventManager) } },
 		{ "MpStage", new[] { typeof(GameSystem), typeof(GameFieldObject) } },
 		{ "MpResult", new[] { typeof(ResultRoot) } },
 		{ "MpDebugOption", new[] { typeof(DebugOption) } },
+	};
+
+	// The program's own classes that a screen's prefab holds at its root, by the path the code
+	// loads it from (MenuSubRoot's screens).
+	static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>
+	{
+		{ "menu/menu_home/home_root", new[] { typeof(MenuHomeRoot) } },
+		{ "menu/menu_map/StageSelectRoot", new[] { typeof(MenuStageSelect) } },
+		{ "menu_diver_root", new[] { typeof(MenuDiverRoot) } },
+		{ "menu_gacha_root", new[] { typeof(GachaRoot) } },
+		{ "menu/menu_option/menu_option_select", new[] { typeof(MenuMenuSelect) } },
 	};
 
 	// The singletons the code finds through SingletonMonoBehaviour<T>.Instance, made with the first
@@ -41,8 +54,21 @@ public static class Scenes
 		new[] { typeof(RootViewController) },
 	};
 
+	// The buttons that the prefabs wire to a method in the inspector (UIButton.onClick), by the
+	// name a tap gives: the footer's tabs, the header's menu button, a web page's close button.
+	static readonly Dictionary<string, (Type type, string method)> Buttons = new Dictionary<string, (Type, string)>
+	{
+		{ "tab_home", (typeof(FooterRoot), "OnClickTabHome") }, { "tab_quest", (typeof(FooterRoot), "OnClickTabQuest") },
+		{ "tab_diver", (typeof(FooterRoot), "OnClickTabDiver") }, { "tab_gacha", (typeof(FooterRoot), "OnClickTabGacha") },
+		{ "tab_friend", (typeof(FooterRoot), "OnClickTabFriend") }, { "tab_shop", (typeof(FooterRoot), "OnClickTabShop") },
+		{ "btn_menu", (typeof(HeaderRoot), "OnClickButtonMenu") }, { "webview_close", (typeof(WebViewController), "Close") },
+	};
+
 	// Objects that hold a child of their own class, as the code adds it (NGUITools.AddChild).
 	static readonly Dictionary<Type, Type> Children = new Dictionary<Type, Type> { { typeof(RootController), typeof(MenuDiverInventory) } };
+
+	// Scene objects named as the code finds them (GameObject.Find), not after their class.
+	static readonly Dictionary<Type, string> Names = new Dictionary<Type, string> { { typeof(MenuSubRoot), "menu_sub_root" } };
 
 	// Classes whose references the code sets itself (GameFieldObject.Initialize and Start fill
 	// GameSystem's): their objects are plain, with no placeholders.
@@ -59,17 +85,30 @@ public static class Scenes
 	};
 
 	// The player's start: a fresh engine, the data folder (null: the engine stand-in's default under
-	// the home folder), the server stand-in with the settings pointed at it, then the scenes.
-	public static StubServer Start(string dataPath)
+	// the home folder), the server stand-in with the settings pointed at it and its replies
+	// overlaid (null: none), then the scenes.
+	public static StubServer Start(string dataPath, string replies = null)
 	{
 		EngineHost.Reset();
 		if (dataPath != null)
 			EngineHost.PersistentDataPath = dataPath;
 		var server = new StubServer(0);
 		server.Start();
+		if (replies != null)
+			Overlay(server, replies);
 		PointAt(server.Url);
 		Begin();
 		return server;
+	}
+
+	// The reply files in the folder (a path, or a folder beside the player such as "returning")
+	// answer their paths, and the paths beneath them, in place of the server's own files.
+	public static void Overlay(StubServer server, string dir)
+	{
+		if (!Directory.Exists(dir))
+			dir = Path.Combine(AppContext.BaseDirectory, dir);
+		foreach (string file in Directory.GetFiles(dir, "*.json", SearchOption.AllDirectories))
+			server.SetReply(Path.ChangeExtension(Path.GetRelativePath(dir, file), null).Replace('\\', '/'), File.ReadAllText(file));
 	}
 
 	// The game's server setting and the platform's.
@@ -88,6 +127,13 @@ public static class Scenes
 		EngineHost.FindMissing = FindNamed;
 		EngineHost.AnimatorParameterSet += Fade;
 		EngineHost.SceneLoadRequested += Load;
+		foreach (var p in Prefabs)
+		{
+			var prefab = (GameObject)Resources.Load(p.Key);
+			foreach (Type t in p.Value)
+				EngineHost.AddSceneComponent(prefab, t);
+			EngineHost.ResourceAssets[p.Key] = prefab;
+		}
 		Application.LoadLevel("MpLogo");
 	}
 
@@ -109,7 +155,7 @@ public static class Scenes
 		Console.WriteLine("scene: " + scene);
 		if (scene == "MpLogo" && SingletonMonoBehaviour<RootViewController>.Instance == null)
 			foreach (Type[] types in Persistent)
-				Add(types);
+				Add(null, types);
 		var ui = EngineHost.Placeholder("NGUIRoot");
 		var cam = new GameObject("NGUICamera");
 		cam.transform.SetParent(ui.transform, false);
@@ -117,17 +163,24 @@ public static class Scenes
 		cam.AddComponent<UICamera>();
 		Type[] classes;
 		if (Classes.TryGetValue(scene, out classes))
-			foreach (Type t in classes)
-				Add(t);
+		{
+			var holder = new GameObject(scene);
+			holder.SetActive(false);
+			Link(holder, classes.Select(t => Add(holder.transform, t)).ToList());
+		}
 	}
 
-	// A root object named after the first class, holding the classes as the scene would (their
-	// empty serialized fields blank placeholders, unless the object is plain), the child's class
-	// first.
-	static void Add(params Type[] types)
+	// A root object named after the first class (or as the code finds it), holding the classes as
+	// the scene would (their empty serialized fields blank placeholders, unless the object is
+	// plain), the child's class first; under a parent, it wakes with it.
+	static GameObject Add(Transform parent, params Type[] types)
 	{
 		bool plain = Array.IndexOf(Plain, types[0]) >= 0;
-		var go = plain ? new GameObject(types[0].Name) : EngineHost.Placeholder(types[0].Name);
+		string name;
+		if (!Names.TryGetValue(types[0], out name))
+			name = types[0].Name;
+		var go = plain ? new GameObject(name) : EngineHost.Placeholder(name);
+		go.transform.SetParent(parent, false);
 		Type child;
 		if (Children.TryGetValue(types[0], out child))
 			EngineHost.AddSceneComponent(EngineHost.Placeholder(child.Name, go.transform), child);
@@ -138,6 +191,48 @@ public static class Scenes
 			else
 				EngineHost.AddSceneComponent(go, t);
 		}
+		return go;
+	}
+
+	// A scene class's reference to another class of the scene is that object, not a blank one
+	// (MenuSubRoot.MenuObj is the scene's Menu); then the scene's objects wake together, as the
+	// engine wakes a scene's objects once all are there, and stand at the root.
+	static void Link(GameObject holder, List<GameObject> objects)
+	{
+		var held = objects.SelectMany(o => o.GetComponents<MonoBehaviour>()).ToList();
+		foreach (var c in held)
+			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				var other = held.FirstOrDefault(h => h != c && h.GetType() == f.FieldType);
+				var blank = f.GetValue(c) as Component;
+				if (other == null || blank == null || blank == other)
+					continue;
+				UnityEngine.Object.DestroyImmediate(blank.gameObject);
+				f.SetValue(c, other);
+			}
+		holder.SetActive(true);
+		foreach (var o in objects)
+			o.transform.SetParent(null, false);
+		UnityEngine.Object.Destroy(holder);
+	}
+
+	// A button of the table, under the live object of its class that it calls, as its prefab holds
+	// it; null if none is live.
+	static GameObject Button(string name)
+	{
+		(Type type, string method) b;
+		if (!Buttons.TryGetValue(name, out b))
+			return null;
+		var target = (MonoBehaviour)UnityEngine.Object.FindObjectOfType(b.type);
+		if (target == null)
+			return null;
+		foreach (Transform child in target.transform)
+			if (child.name == name)
+				return child.gameObject;
+		var button = new GameObject(name).AddComponent<UIButton>();
+		button.transform.SetParent(target.transform, false);
+		button.onClick.Add(new EventDelegate(target, b.method));
+		return button.gameObject;
 	}
 
 	// The fade's animation controller: "show" off plays the hidden state that RootViewController
@@ -151,7 +246,7 @@ public static class Scenes
 	// A tap on the named object, as the engine's input hands it to NGUI: press, release, click.
 	public static bool Tap(string name)
 	{
-		var go = GameObject.Find(name);
+		var go = Button(name) ?? GameObject.Find(name);
 		if (go == null)
 			return false;
 		UICamera.Notify(go, "OnPress", true);

@@ -7,7 +7,21 @@ using UnityEngine;
 /// </summary>
 public class UIScrollBar : UISlider
 {
-	public UIWidget backgroundWidget;
+	[SerializeField] UIWidget mBG;
+
+	/// <summary>
+	/// The bar's background; unset, the "Background" child's widget, as the bar's prefab holds it.
+	/// </summary>
+	public UIWidget backgroundWidget
+	{
+		get
+		{
+			if (mBG == null && transform.Find("Background") != null)
+				mBG = transform.Find("Background").GetComponent<UIWidget>();
+			return mBG;
+		}
+		set { mBG = value; }
+	}
 
 	[SerializeField] float mSize = 1f;
 

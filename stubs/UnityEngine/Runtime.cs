@@ -551,7 +551,13 @@ namespace UnityEngine
 		{
 			foreach (var f in SerializedFields(target.GetType()))
 			{
-				if (IsStandIn(f.DeclaringType) || f.GetValue(target) != null) continue;
+				if (IsStandIn(f.DeclaringType)) continue;
+				var old = f.GetValue(target);
+				// An array the class sizes itself: the prefab would fill each empty element.
+				if (old is Array a && a.Rank == 1 && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
+					for (int i = 0; i < a.Length; i++)
+						if (a.GetValue(i) == null) a.SetValue(Blank(f.FieldType.GetElementType(), f.Name + i, owner, depth), i);
+				if (old != null) continue;
 				var v = Blank(f.FieldType, f.Name, owner, depth);
 				if (v != null) f.SetValue(target, v);
 			}
