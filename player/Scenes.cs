@@ -24,14 +24,24 @@ public static class Scenes
 	};
 
 	// The program's own classes that a screen's prefab holds at its root, by the path the code
-	// loads it from (MenuSubRoot's screens).
+	// loads it from (MenuSubRoot's screens and the parts they add).
 	static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>
 	{
 		{ "menu/menu_home/home_root", new[] { typeof(MenuHomeRoot) } },
 		{ "menu/menu_map/StageSelectRoot", new[] { typeof(MenuStageSelect) } },
+		{ "menu/menu_map/map_area01", new[] { typeof(RailMap.MapRoot) } },
 		{ "menu_diver_root", new[] { typeof(MenuDiverRoot) } },
 		{ "menu_gacha_root", new[] { typeof(GachaRoot) } },
+		{ "gacha_header", new[] { typeof(GachaHeader) } },
+		{ "gacha_window", new[] { typeof(GachaWindow) } },
 		{ "menu/menu_option/menu_option_select", new[] { typeof(MenuMenuSelect) } },
+	};
+
+	// Lists of parts that a prefab holds and the code indexes: the area map's stage buttons (the
+	// ninth is the tutorial's speech balloon).
+	static readonly Dictionary<string, (Type type, string field, int count)> Parts = new Dictionary<string, (Type, string, int)>
+	{
+		{ "menu/menu_map/map_area01", (typeof(RailMap.MapRoot), "m_buttons", 9) },
 	};
 
 	// The singletons the code finds through SingletonMonoBehaviour<T>.Instance, made with the first
@@ -131,8 +141,12 @@ public static class Scenes
 		{
 			var prefab = (GameObject)Resources.Load(p.Key);
 			foreach (Type t in p.Value)
-				EngineHost.AddSceneComponent(prefab, t);
+				Relink(EngineHost.AddSceneComponent(prefab, t), new List<MonoBehaviour>());
 			EngineHost.ResourceAssets[p.Key] = prefab;
+			(Type type, string field, int count) parts;
+			if (Parts.TryGetValue(p.Key, out parts))
+				parts.type.GetField(parts.field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(prefab.GetComponent(parts.type),
+					Enumerable.Range(0, parts.count).Select(i => EngineHost.Placeholder(parts.field + i, prefab.transform)).ToArray());
 		}
 		Application.LoadLevel("MpLogo");
 	}
@@ -194,26 +208,32 @@ public static class Scenes
 		return go;
 	}
 
-	// A scene class's reference to another class of the scene is that object, not a blank one
-	// (MenuSubRoot.MenuObj is the scene's Menu); then the scene's objects wake together, as the
-	// engine wakes a scene's objects once all are there, and stand at the root.
+	// The scene's objects, their references relinked, wake together, as the engine wakes a scene's
+	// objects once all are there, and stand at the root.
 	static void Link(GameObject holder, List<GameObject> objects)
 	{
 		var held = objects.SelectMany(o => o.GetComponents<MonoBehaviour>()).ToList();
 		foreach (var c in held)
-			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-			{
-				var other = held.FirstOrDefault(h => h != c && h.GetType() == f.FieldType);
-				var blank = f.GetValue(c) as Component;
-				if (other == null || blank == null || blank == other)
-					continue;
-				UnityEngine.Object.DestroyImmediate(blank.gameObject);
-				f.SetValue(c, other);
-			}
+			Relink(c, held);
 		holder.SetActive(true);
 		foreach (var o in objects)
 			o.transform.SetParent(null, false);
 		UnityEngine.Object.Destroy(holder);
+	}
+
+	// A reference to a class that a scene or a prefab holds at its root is not a blank of its own:
+	// it is the scene's object (MenuSubRoot.MenuObj is the scene's Menu), or empty where the code
+	// sets it (GachaHeader.gRoot, from its parent).
+	static void Relink(Component c, List<MonoBehaviour> scene)
+	{
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			var blank = f.GetValue(c) as Component;
+			if (blank == null || scene.Contains(blank) || !Classes.Values.Concat(Prefabs.Values).Any(types => types.Contains(f.FieldType)))
+				continue;
+			UnityEngine.Object.DestroyImmediate(blank.gameObject);
+			f.SetValue(c, scene.FirstOrDefault(h => h.GetType() == f.FieldType));
+		}
 	}
 
 	// A button of the table, under the live object of its class that it calls, as its prefab holds

@@ -551,7 +551,8 @@ namespace UnityEngine
 		{
 			foreach (var f in SerializedFields(target.GetType()))
 			{
-				if (IsStandIn(f.DeclaringType)) continue;
+				// A field hidden from the inspector is never set there: the prefab leaves it empty.
+				if (IsStandIn(f.DeclaringType) || f.IsDefined(typeof(HideInInspector), true)) continue;
 				var old = f.GetValue(target);
 				// An array the class sizes itself: the prefab would fill each empty element.
 				if (old is Array a && a.Rank == 1 && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
