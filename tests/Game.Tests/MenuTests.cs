@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests
+{
+	// A returning player (the server's "returning" replies: stages cleared, tutorial gacha drawn)
+	// taps the title's start button, goes through the login bonus to the menu, and closes the
+	// notice page that the home screen opens; the scenes loaded on the way are returned. The saved
+	// data starts as a fresh program's does, from the fresh data folder.
+	static List<string> ReachHome()
+	{
+		TestGame.Reset();
+		SaveData.Load();
+		Scenes.Overlay(TestGame.Server, "returning");
+		Scenes.PointAt(TestGame.Server.Url);
+		var scenes = new List<string>();
+		bool ready = false;
+		Scenes.Begin();
+		EngineHost.SceneLoadRequested += scenes.Add;
+		EngineHost.AnimatorParameterSet += (animator, name) => ready |= animator.gameObject.name == "title_root" && animator.GetBool("tap_switch");
+		Assert.True(EngineHost.RunUntil(() => ready, 3000), "the title did not reach its start button");
+		Assert.True(Scenes.Tap("btn_start"));
+		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<WebViewController>() != null && !MenuSubRoot.MPopup.bPopMove, 1500), "no notice page; scene " + EngineHost.LoadedScene);
+		Assert.True(Scenes.Tap("webview_close"));
+		Assert.True(EngineHost.RunUntil(() => !Menu.MenuSubRoot.IsMoveMenu() && !Menu.MenuSubRoot.IsPopupActive(), 300));
+		return scenes;
+	}
+
+	[Fact]
+	public void AReturningPlayerPassesTheLoginBonusAndReachesTheHomeScreen()
+	{
+		int before = TestGame.Server.Requests.Count;
+		var scenes = ReachHome();
+
+		Assert.Equal(new[] { "MpTitle", "MpLogin", "MpMenu" }, scenes.SkipWhile(s => s != "MpTitle").Where(s => s != "MpEmpty"));
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<MenuHomeRoot>());
+		var paths = TestGame.Server.Requests.Skip(before).Select(r => r.Path).ToList();
+		foreach (string api in new[] { "/config/gamedata/login_bonus_item/", "/notice/list/mq", "/mission/normal/list/" })
+			Assert.True(paths.Any(p => p.StartsWith(api)), api);
+	}
+
+	// The footer's tabs and the header's menu button open their screens from the screens' prefabs,
+	// and the screens ask the server for what they show.
+	[Theory]
+	[InlineData("tab_quest", typeof(MenuStageSelect), "/game/ranking/list/get/")]
+	[InlineData("tab_diver", typeof(MenuDiverRoot), null)]
+	[InlineData("tab_gacha", typeof(GachaRoot), "/gacha/get/list/")]
+	[InlineData("btn_menu", typeof(MenuMenuSelect), null)]
+	public void AMenuButtonOpensItsScreen(string button, Type screen, string api)
+	{
+		ReachHome();
+		int before = TestGame.Server.Requests.Count;
+
+		Assert.True(Scenes.Tap(button));
+		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType(screen) != null, 300), button + " did not open " + screen.Name);
+		Assert.True(EngineHost.RunUntil(() => !Menu.MenuSubRoot.IsMoveMenu(), 300));
+		Assert.Null(UnityEngine.Object.FindObjectOfType<MenuHomeRoot>());
+		if (api != null)
+			Assert.Contains(TestGame.Server.Requests.Skip(before), r => r.Path.StartsWith(api));
+	}
+}
