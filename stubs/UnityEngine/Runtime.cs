@@ -577,6 +577,11 @@ namespace UnityEngine
 				if (depth >= PlaceholderDepth) return null;
 				if (t == typeof(GameObject)) return Ph(name, owner);
 				if (t == typeof(Transform)) return Ph(name, owner).transform;
+				// A part's reference to a game class that an object above it holds is that object's
+				// (an item's link to its screen), not a blank of its own.
+				for (var p = owner?.parentTr; p != null && !IsStandIn(t); p = p.parentTr)
+					foreach (var held in p.go.components)
+						if (!held.destroyed && t.IsInstanceOfType(held)) return held;
 				if (typeof(Component).IsAssignableFrom(t)) return CanAdd(t) ? AddComponent(Ph(name, owner), t, true, depth + 1) : null;
 				return Resources.BlankAsset(t, name);
 			}
