@@ -4,16 +4,16 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class MenuTests
+public class MenuTests : IDisposable
 {
 	// A returning player (the server's "returning" replies: stages cleared, tutorial gacha drawn)
 	// taps the title's start button, goes through the login bonus to the menu, and closes the
 	// notice page that the home screen opens; the scenes loaded on the way are returned. The saved
-	// data starts as a fresh program's does, from the fresh data folder.
+	// data and the shop's product list start as a fresh program's do.
 	static List<string> ReachHome()
 	{
 		TestGame.Reset();
-		SaveData.Load();
+		Fresh();
 		Scenes.Overlay(TestGame.Server, "returning");
 		Scenes.PointAt(TestGame.Server.Url);
 		var scenes = new List<string>();
@@ -25,8 +25,22 @@ public class MenuTests
 		Assert.True(Scenes.Tap("btn_start"));
 		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<WebViewController>() != null && !MenuSubRoot.MPopup.bPopMove, 1500), "no notice page; scene " + EngineHost.LoadedScene);
 		Assert.True(Scenes.Tap("webview_close"));
-		Assert.True(EngineHost.RunUntil(() => !Menu.MenuSubRoot.IsMoveMenu() && !Menu.MenuSubRoot.IsPopupActive(), 300));
+		Assert.True(EngineHost.RunUntil(() => !Menu.MenuSubRoot.IsMoveMenu() && !Menu.MenuSubRoot.IsPopupActive() && !ButtonObject.ButtonLockEvent, 300));
 		return scenes;
+	}
+
+	// What the other tests' runs leave in the program's static state (another player's saved data,
+	// products with their groups but no purchase history) is not this program's.
+	static void Fresh()
+	{
+		SaveData.Load();
+		GallerexBridge.ProductList = new List<Gallerex.GALLANO.Product>();
+		GallerexBridge.ProductGroupList = new List<Gallerex.GALLANO.ProductGroup>();
+	}
+
+	public void Dispose()
+	{
+		SaveData.Data = new SaveData.GameData();
 	}
 
 	[Fact]
