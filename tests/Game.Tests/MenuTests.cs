@@ -7,8 +7,8 @@ using Xunit;
 public class MenuTests : IDisposable
 {
 	// A returning player (the server's "returning" replies: stages cleared, tutorial gacha drawn)
-	// taps the title's start button, goes through the login bonus to the menu, and closes the
-	// notice page that the home screen opens; the scenes loaded on the way are returned. The saved
+	// taps the title's start button, closes the day's login bonus, and closes the notice page that
+	// the home screen opens; the scenes loaded on the way are returned. The saved
 	// data and the shop's product list start as a fresh program's do.
 	static List<string> ReachHome()
 	{
@@ -23,6 +23,9 @@ public class MenuTests : IDisposable
 		EngineHost.AnimatorParameterSet += (animator, name) => ready |= animator.gameObject.name == "title_root" && animator.GetBool("tap_switch");
 		Assert.True(EngineHost.RunUntil(() => ready, 3000), "the title did not reach its start button");
 		Assert.True(Scenes.Tap("btn_start"));
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("btn_ok") != null, 1500), "no login bonus; scene " + EngineHost.LoadedScene);
+		Assert.Equal("MpLogin", EngineHost.LoadedScene);
+		Assert.True(Scenes.Tap("btn_ok"));
 		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<WebViewController>() != null && !MenuSubRoot.MPopup.bPopMove, 1500), "no notice page; scene " + EngineHost.LoadedScene);
 		Assert.True(Scenes.Tap("webview_close"));
 		Assert.True(EngineHost.RunUntil(() => !Menu.MenuSubRoot.IsMoveMenu() && !Menu.MenuSubRoot.IsPopupActive() && !ButtonObject.ButtonLockEvent, 300));
@@ -44,12 +47,13 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void AReturningPlayerPassesTheLoginBonusAndReachesTheHomeScreen()
+	public void AReturningPlayerGetsTheDaysLoginBonusAndReachesTheHomeScreen()
 	{
 		int before = TestGame.Server.Requests.Count;
 		var scenes = ReachHome();
 
 		Assert.Equal(new[] { "MpTitle", "MpLogin", "MpMenu" }, scenes.SkipWhile(s => s != "MpTitle").Where(s => s != "MpEmpty"));
+		Assert.Equal(1, SaveData.Data.LoginBonusCount);
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<MenuHomeRoot>());
 		var paths = TestGame.Server.Requests.Skip(before).Select(r => r.Path).ToList();
 		foreach (string api in new[] { "/config/gamedata/login_bonus_item/", "/notice/list/mq", "/mission/normal/list/" })
