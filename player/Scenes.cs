@@ -34,6 +34,7 @@ public static class Scenes
 		{ "menu_gacha_root", new[] { typeof(GachaRoot) } },
 		{ "gacha_header", new[] { typeof(GachaHeader) } },
 		{ "gacha_window", new[] { typeof(GachaWindow) } },
+		{ "menu_shop_root", new[] { typeof(MenuDCShopRoot) } },
 		{ "menu/menu_option/menu_option_select", new[] { typeof(MenuMenuSelect) } },
 	};
 

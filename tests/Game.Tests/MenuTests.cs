@@ -44,6 +44,8 @@ public class MenuTests : IDisposable
 	public void Dispose()
 	{
 		SaveData.Data = new SaveData.GameData();
+		GallerexBridge.ProductList = new List<Gallerex.GALLANO.Product>();
+		GallerexBridge.ProductGroupList = new List<Gallerex.GALLANO.ProductGroup>();
 	}
 
 	[Fact]
@@ -61,11 +63,13 @@ public class MenuTests : IDisposable
 	}
 
 	// The footer's tabs and the header's menu button open their screens from the screens' prefabs,
-	// and the screens ask the server for what they show.
+	// and the screens ask the server for what they show (the shop: the purchase history, then the
+	// store's products).
 	[Theory]
 	[InlineData("tab_quest", typeof(MenuStageSelect), "/game/ranking/list/get/")]
 	[InlineData("tab_diver", typeof(MenuDiverRoot), null)]
 	[InlineData("tab_gacha", typeof(GachaRoot), "/gacha/get/list/")]
+	[InlineData("tab_shop", typeof(MenuDCShopRoot), "/user/zero/currency/history/check/")]
 	[InlineData("btn_menu", typeof(MenuMenuSelect), null)]
 	public void AMenuButtonOpensItsScreen(string button, Type screen, string api)
 	{
