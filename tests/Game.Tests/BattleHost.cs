@@ -1,0 +1,138 @@
+// The battle (MpStage) as the host makes it: the persistent singletons, then the stage's own
+// objects, with every object the code looks up by name a blank placeholder.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+public static class BattleHost
+{
+	static readonly Type[][] Persistent =
+	{
+		new[] { typeof(ServerClient), typeof(ServerClientDB) },
+		new[] { typeof(SoundManager) },
+		new[] { typeof(TimeScaleController) },
+		new[] { typeof(GlobalParamObject) },
+		new[] { typeof(EventManager) },
+		new[] { typeof(MenuSystem), typeof(PopupManager) },
+		new[] { typeof(WebFileManager), typeof(AssetFileManager) },
+		new[] { typeof(AndroidUtilManager), typeof(UrlSchemeManager) },
+		new[] { typeof(RootController) },
+		new[] { typeof(RootViewController) },
+	};
+
+	// The stage's managers, each on its own object, before the field that reads them in Awake.
+	static readonly Type[] Stage =
+	{
+		typeof(GameFieldParam), typeof(GameFieldInputManager),
+		typeof(GameFieldEffectManager), typeof(GameFieldTreasureManager), typeof(GameFieldGoddessManager),
+		typeof(GameFieldBackgroundManager), typeof(GameFieldCutInManager), typeof(GameFieldDiverManager),
+		typeof(GameFieldStageGimmickManager), typeof(GameFieldUIManager), typeof(GameFieldDebugManager),
+		typeof(GameFieldOverDiveSkillManager), typeof(GameFieldBattleTextManager),
+		typeof(GameFieldDataAggregationManager), typeof(GameFieldFieldBuffManager), typeof(GameFieldDamageManager),
+		typeof(GameFieldPuzzleScoreManager), typeof(FieldBuffPane),
+	};
+
+	public static string ResourcesPath
+	{
+		get {
+			string dir = AppContext.BaseDirectory;
+			while (!File.Exists(Path.Combine(dir, "Game.sln"))) {
+				dir = Path.GetDirectoryName(dir);
+			}
+			return Path.Combine(dir, "003_ServerClientAPI", "Resources");
+		}
+	}
+
+	public static GameFieldObject Field { get { return SingletonMonoBehaviour<GameFieldObject>.Instance; } }
+	public static GameSystem System { get { return SingletonMonoBehaviour<GameSystem>.Instance; } }
+	public static GameFieldGemManager Gems { get { return SingletonMonoBehaviour<GameFieldGemManager>.Instance; } }
+
+	// The master data the server's game data replies give, through the holders' own loaders.
+	static void Masters()
+	{
+		RootController root = SingletonMonoBehaviour<RootController>.Instance;
+		// The game system data file the title loads once the download is done (RootController.Load
+		// stops at the enemy attack file, which the repository lacks).
+		root.gameSystemData.Load();
+		root.diverData.LoadJson(JsonUtility.FromJson<DiversData.JSON_DiverData>(
+			"{\"GAME_DATA\":{\"gameDataDiver\":[{\"id\":1,\"name\":\"diver\",\"type\":1,\"rarity\":1,\"max_level\":10,"
+			+ "\"attribution\":1,\"attribution_sub\":-1,\"base_life\":1000,\"base_attack\":100,\"base_heal\":10}]}}"));
+		root.goddessData.LoadGoddessDataJson(JsonUtility.FromJson<GoddessesData.JSON_GoddessData>(
+			"{\"GAME_DATA\":{\"gameDataGoddess\":[{\"id\":99,\"image_id\":1,\"attribution\":99,\"skill_id\":1}]}}"));
+		root.goddessData.LoadGoddessSkillDataJson(LitJson.JsonMapper.ToObject<GoddessesData.JSON_GoddessSkillData>(
+			"{\"GAME_DATA\":{\"gameDataGoddessSkill\":[{\"id\":1,\"prog_id\":\"healHP\",\"rate\":0.5,\"num\":0,\"element\":0,\"option\":\"\"}]}}"));
+	}
+
+	public static void Start()
+	{
+		TestGame.Reset();
+		EngineHost.ResourcesPath = ResourcesPath;
+		var named = new Dictionary<string, GameObject>();
+		EngineHost.FindMissing = path => {
+			string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
+			GameObject root;
+			if (!named.TryGetValue(parts[0], out root) || root == null) {
+				named[parts[0]] = root = EngineHost.Placeholder(parts[0]);
+			}
+			return parts.Length == 1 ? root : root.transform.Find(parts[1])?.gameObject;
+		};
+		foreach (Type[] types in Persistent) {
+			GameObject go = EngineHost.Placeholder(types[0].Name);
+			foreach (Type t in types) {
+				EngineHost.AddSceneComponent(go, t);
+			}
+		}
+		new GameObject("GameSystem").AddComponent<GameSystem>();
+		Masters();
+		// The title reads the game's config and the briefing starts the stage on the server.
+		ServerClient.ServerURL = TestGame.Server.Url;
+		ServerClient sc = SingletonMonoBehaviour<ServerClient>.Instance;
+		// The stage master the game reads, answered by the server with its own result code.
+		string stage = File.ReadAllText(Path.Combine(ResourcesPath, "stage.json"));
+		TestGame.SetReply("config/gamedata/stage", stage.Replace("\"RESULT\": 0,", ""));
+		SaveData.Data.bTutorialEnd = true;
+		SaveData.SelectStageNo = 1;
+		SaveData.SelectStageId = 1;
+		foreach (ServerClient.SEQ seq in new[] { ServerClient.SEQ.CONFIG, ServerClient.SEQ.GAME_DATA_STAGE, ServerClient.SEQ.GAME_DATA_STAGE_REWARD }) {
+			sc.Request(seq);
+			EngineHost.RunUntil(() => !sc.IsBusy(), 600);
+		}
+		sc.Request(ServerClient.SEQ.GAME_START, 1);
+		EngineHost.RunUntil(() => !sc.IsBusy(), 600);
+		// One diver the player has, in the first party, which the briefing hands to the stage.
+		SaveData.Data.diverList.Add(new SaveData.DiverInfo { DiverID = 1, InventoryDID = 1, Level = 1, SkillLevel = 1, hp = 1000, atk = 100, heal = 10 });
+		int index = SaveData.Data.diverList.Count - 1;
+		SaveData.SetPartySetsIndex(0, 0, index);
+		GlobalParamObject gp = SingletonMonoBehaviour<GlobalParamObject>.Instance;
+		gp.divers = SaveData.GetPartySetsList(0);
+		gp.friendIndex = -1;
+		EngineHost.LoadedScene = "MpStage";
+		// The engine stand-in cannot fill the board's two-dimensional array, so the gem manager's
+		// object is plain, with its one scene reference given.
+		GameFieldGemManager gems = new GameObject("GameFieldGemManager").AddComponent<GameFieldGemManager>();
+		gems.gemRate = EngineHost.AddSceneComponent<GemRate>(EngineHost.Placeholder("gemRate"));
+		foreach (Type t in Stage) {
+			EngineHost.AddSceneComponent(EngineHost.Placeholder(t.Name), t);
+		}
+		// The same for the field: its board grid's cells are a two-dimensional array too. Its scene
+		// references are given as blank placeholders before it wakes.
+		GameObject fieldObject = new GameObject("GameFieldObject");
+		fieldObject.SetActive(false);
+		GameFieldObject field = fieldObject.AddComponent<GameFieldObject>();
+		foreach (FieldInfo f in typeof(GameFieldObject).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+			if (f.GetValue(field) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) {
+				continue;
+			}
+			if (f.FieldType == typeof(GameObject)) {
+				f.SetValue(field, EngineHost.Placeholder(f.Name, fieldObject.transform));
+			} else if (f.FieldType == typeof(BgGrid)) {
+				f.SetValue(field, new GameObject(f.Name).AddComponent<BgGrid>());
+			} else if (typeof(Component).IsAssignableFrom(f.FieldType)) {
+				f.SetValue(field, EngineHost.AddSceneComponent(EngineHost.Placeholder(f.Name, fieldObject.transform), f.FieldType));
+			}
+		}
+		fieldObject.SetActive(true);
+	}
+}
