@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+	static GameFieldObject StartAtInput()
+	{
+		BattleHost.Start();
+		GameFieldObject field = BattleHost.Field;
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 600));
+		return field;
+	}
+
+	// The player traces three red gems along the bottom row with the finger and lets go: the chain
+	// breaks and three new gems fall into the row.
+	[Fact]
+	public void TracedChainOfOneColourBreaksAndTheBoardRefills()
+	{
+		GameFieldObject field = StartAtInput();
+		GameFieldGemManager gems = BattleHost.Gems;
+		var uids = new List<int>();
+		for (int x = 0; x < 3; x++) {
+			gems.ChangeBlock(x, 0, ELEMENT.RED, true);
+			uids.Add(gems.fieldBlocks[x, 0].uid);
+		}
+
+		for (int x = 0; x < 3; x++) {
+			Vector2 p = field.get_block_pos(x, 0);
+			EngineHost.MousePosition = new Vector3(p.x, p.y, 0);
+			EngineHost.SetMouseButton(0, true);
+			EngineHost.Frame();
+			EngineHost.Frame();
+		}
+		Assert.Equal(3, field.selList.Count);
+		EngineHost.SetMouseButton(0, false);
+
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.TURN_ADD, 300));
+		Assert.Empty(field.selList);
+		for (int x = 0; x < 3; x++) {
+			Assert.DoesNotContain(gems.fieldBlocks[x, 0].uid, uids);
+			Assert.True(gems.fieldBlocks[x, 0].Test(BlockObject.BLOCK_STATUS.BLOCK_IDLE));
+		}
+	}
+
+	// The board's drop rates start from the game system data's weights over the stage's colours;
+	// raising red to 50% takes the rest evenly from the other colours.
+	[Fact]
+	public void DropRatesFollowTheStageColoursAndARaisedColour()
+	{
+		StartAtInput();
+		GameFieldGemManager gems = BattleHost.Gems;
+		float[] rates = gems.GemAppearRates;
+		for (int i = 0; i <= (int)ELEMENT.LIFE; i++) {
+			Assert.Equal(1f / 6f, rates[i], 4);
+		}
+		Assert.Equal(0f, rates[(int)ELEMENT.MULTI]);
+
+		List<ELEMENT> elements = new List<ELEMENT>();
+		float[] raised = GameFieldGemManager.CalcSetRates(ELEMENT.RED, 50, rates, ref elements);
+
+		Assert.Equal(0.5f, raised[(int)ELEMENT.RED], 4);
+		Assert.Equal(0.1f, raised[(int)ELEMENT.BLUE], 4);
+		Assert.Equal(1f, raised.Sum(), 4);
+		Assert.Equal(new[] { ELEMENT.WHITE, ELEMENT.RED, ELEMENT.BLUE, ELEMENT.GREEN, ELEMENT.PURPLE, ELEMENT.LIFE }, elements);
+	}
+}
