@@ -46,7 +46,6 @@ public static class BattleHost
 	}
 
 	public static GameFieldObject Field { get { return SingletonMonoBehaviour<GameFieldObject>.Instance; } }
-	public static GameSystem System { get { return SingletonMonoBehaviour<GameSystem>.Instance; } }
 	public static GameFieldGemManager Gems { get { return SingletonMonoBehaviour<GameFieldGemManager>.Instance; } }
 
 	// The master data the server's game data replies give, through the holders' own loaders.

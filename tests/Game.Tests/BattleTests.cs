@@ -65,4 +65,29 @@ public class BattleTests
 		Assert.Equal(1f, raised.Sum(), 4);
 		Assert.Equal(new[] { ELEMENT.WHITE, ELEMENT.RED, ELEMENT.BLUE, ELEMENT.GREEN, ELEMENT.PURPLE, ELEMENT.LIFE }, elements);
 	}
+
+	// The gem families are ranges of the ELEMENT order: the board's colours and life are normal
+	// gems, the multi gem is a gem but not a normal one, enemy blocks come after NONE.
+	[Fact]
+	public void ElementFamiliesFollowTheElementOrder()
+	{
+		foreach (ELEMENT e in new[] { ELEMENT.WHITE, ELEMENT.PURPLE, ELEMENT.LIFE }) {
+			Assert.True(ElementUtil.IsNormal(e) && ElementUtil.IsGem(e) && !ElementUtil.IsEnemySp(e));
+		}
+		Assert.True(ElementUtil.IsGem(ELEMENT.MULTI) && !ElementUtil.IsNormal(ELEMENT.MULTI));
+		foreach (ELEMENT e in new[] { ELEMENT.ENEMY_SP, ELEMENT.E_HEAVY, ELEMENT.RANDOM_BOX }) {
+			Assert.True(ElementUtil.IsEnemySp(e) && !ElementUtil.IsGem(e));
+		}
+		Assert.False(ElementUtil.IsGem(ELEMENT.NONE) || ElementUtil.IsEnemySp(ELEMENT.NONE));
+	}
+
+	// The chain search keeps cells as packed positions; the board's far corner comes back whole.
+	[Fact]
+	public void PackedBoardPositionsUnpackToTheSameCell()
+	{
+		int packed = BlockObject.PackedXY(6, 8);
+		Assert.Equal(6, BlockObject.UnPackedX(packed));
+		Assert.Equal(8, BlockObject.UnPackedY(packed));
+		Assert.NotEqual(packed, BlockObject.PackedXY(8, 6));
+	}
 }
