@@ -31,7 +31,7 @@ public static class BattleHost
 		typeof(GameFieldStageGimmickManager), typeof(GameFieldUIManager), typeof(GameFieldDebugManager),
 		typeof(GameFieldOverDiveSkillManager), typeof(GameFieldBattleTextManager),
 		typeof(GameFieldDataAggregationManager), typeof(GameFieldFieldBuffManager), typeof(GameFieldDamageManager),
-		typeof(GameFieldPuzzleScoreManager), typeof(FieldBuffPane),
+		typeof(GameFieldPuzzleScoreManager),
 	};
 
 	public static string ResourcesPath
@@ -108,6 +108,11 @@ public static class BattleHost
 		gp.divers = SaveData.GetPartySetsList(0);
 		gp.friendIndex = -1;
 		EngineHost.LoadedScene = "MpStage";
+		// The divers' attack effects: a prefab's particle system plays from the start, as in the
+		// engine, so each attack flies its frames before it lands on the enemy.
+		foreach (string colour in new[] { "w", "r", "b", "g", "p", "h" }) {
+			((GameObject)Resources.Load("INGame/PtclMoveAttack_" + colour)).GetComponent<ParticleSystem>().Play();
+		}
 		// The engine stand-in cannot fill the board's two-dimensional array, so the gem manager's
 		// object is plain, with its one scene reference given.
 		GameFieldGemManager gems = new GameObject("GameFieldGemManager").AddComponent<GameFieldGemManager>();
@@ -115,6 +120,12 @@ public static class BattleHost
 		foreach (Type t in Stage) {
 			EngineHost.AddSceneComponent(EngineHost.Placeholder(t.Name), t);
 		}
+		// The field buff pane holds its panes as children, which it gathers when it wakes.
+		GameObject buffPane = EngineHost.Placeholder("FieldBuffPane");
+		foreach (Type t in new[] { typeof(DropRatePane), typeof(BreakAroundPane), typeof(GemColorPane) }) {
+			EngineHost.AddSceneComponent(EngineHost.Placeholder(t.Name, buffPane.transform), t);
+		}
+		EngineHost.AddSceneComponent<FieldBuffPane>(buffPane);
 		// The same for the field: its board grid's cells are a two-dimensional array too. Its scene
 		// references are given as blank placeholders before it wakes.
 		GameObject fieldObject = new GameObject("GameFieldObject");

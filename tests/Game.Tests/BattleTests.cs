@@ -14,9 +14,10 @@ public class BattleTests
 	}
 
 	// The player traces three red gems along the bottom row with the finger and lets go: the chain
-	// breaks and three new gems fall into the row.
+	// breaks, three new gems fall into the row, and the red diver's charge hits the enemy before
+	// the board waits for input again.
 	[Fact]
-	public void TracedChainOfOneColourBreaksAndTheBoardRefills()
+	public void TracedChainOfOneColourBreaksRefillsAndHitsTheEnemy()
 	{
 		GameFieldObject field = StartAtInput();
 		GameFieldGemManager gems = BattleHost.Gems;
@@ -42,6 +43,9 @@ public class BattleTests
 			Assert.DoesNotContain(gems.fieldBlocks[x, 0].uid, uids);
 			Assert.True(gems.fieldBlocks[x, 0].Test(BlockObject.BLOCK_STATUS.BLOCK_IDLE));
 		}
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 300));
+		// Attack 100, 10% more for each gem past the first (gamesystemdata), on a red enemy of 1000.
+		Assert.Equal(880L, (long)field.enemy_manager.enemy_list[0].Hitpoint);
 	}
 
 	// The board's drop rates start from the game system data's weights over the stage's colours;
