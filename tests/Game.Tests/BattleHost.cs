@@ -107,7 +107,18 @@ public static class BattleHost
 		GlobalParamObject gp = SingletonMonoBehaviour<GlobalParamObject>.Instance;
 		gp.divers = SaveData.GetPartySetsList(0);
 		gp.friendIndex = -1;
-		EngineHost.LoadedScene = "MpStage";
+		// The stage's objects, made each time the game loads MpStage.
+		EngineHost.SceneLoadRequested += scene => {
+			if (scene == "MpStage") {
+				LoadStage();
+			}
+		};
+		Application.LoadLevel("MpStage");
+		EngineHost.Frame();
+	}
+
+	static void LoadStage()
+	{
 		// The divers' attack effects: a prefab's particle system plays from the start, as in the
 		// engine, so each attack flies its frames before it lands on the enemy.
 		foreach (string colour in new[] { "w", "r", "b", "g", "p", "h" }) {

@@ -13,6 +13,31 @@ public class BattleTests
 		return field;
 	}
 
+	// The finger held on the first gems of the bottom row, one after another.
+	static void Trace(GameFieldObject field, int count)
+	{
+		for (int x = 0; x < count; x++) {
+			Vector2 p = field.get_block_pos(x, 0);
+			EngineHost.MousePosition = new Vector3(p.x, p.y, 0);
+			EngineHost.SetMouseButton(0, true);
+			EngineHost.Frame();
+			EngineHost.Frame();
+		}
+	}
+
+	// A turn of the player's: three red gems traced along the bottom row and let go, then the
+	// enemy's phase, back to input.
+	static void PlayTurn(GameFieldObject field)
+	{
+		for (int x = 0; x < 3; x++) {
+			BattleHost.Gems.ChangeBlock(x, 0, ELEMENT.RED, true);
+		}
+		Trace(field, 3);
+		EngineHost.SetMouseButton(0, false);
+		EngineHost.Frame();
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 600));
+	}
+
 	// The player traces three red gems along the bottom row with the finger and lets go: the chain
 	// breaks, three new gems fall into the row, and the red diver's charge hits the enemy before
 	// the board waits for input again.
@@ -27,13 +52,7 @@ public class BattleTests
 			uids.Add(gems.fieldBlocks[x, 0].uid);
 		}
 
-		for (int x = 0; x < 3; x++) {
-			Vector2 p = field.get_block_pos(x, 0);
-			EngineHost.MousePosition = new Vector3(p.x, p.y, 0);
-			EngineHost.SetMouseButton(0, true);
-			EngineHost.Frame();
-			EngineHost.Frame();
-		}
+		Trace(field, 3);
 		Assert.Equal(3, field.selList.Count);
 		EngineHost.SetMouseButton(0, false);
 
@@ -93,5 +112,35 @@ public class BattleTests
 		Assert.Equal(6, BlockObject.UnPackedX(packed));
 		Assert.Equal(8, BlockObject.UnPackedY(packed));
 		Assert.NotEqual(packed, BlockObject.PackedXY(8, 6));
+	}
+
+	// The enemy sets a two-turn bomb on a gem (as EnemyObject does); its phase after the player's
+	// turn counts it down, and the turn's save brings it back when the stage is started again.
+	[Fact]
+	public void EnemyBombCountsDownOnItsTurnAndComesBackFromThePlayData()
+	{
+		GameFieldObject field = StartAtInput();
+		EnemyAttackManager attacks = field.enemy_atk_manager;
+		int guid = field.enemy_manager.enemy_list[0].GUID;
+		int bomb = attacks.AttackID("bomb");
+		int uid = BattleHost.Gems.fieldBlocks[6, 7].uid;
+		attacks.SetEnemyAttackStart(bomb, 2, "", ELEMENT.NONE, guid);
+		attacks.SetEnemyAttack(6, 7, bomb, guid);
+		attacks.SetEnemyAttackEnd(bomb);
+
+		PlayTurn(field);
+		EnemyAttackBlockBomb.bombInfo counted = Assert.Single(((EnemyAttackBlockBomb)attacks.eatkLists[bomb]).bombList);
+		Assert.Equal(uid, counted.uid);
+		Assert.Equal(1, counted.turn);
+
+		Application.LoadLevel("MpStage");
+		EngineHost.Frame();
+		GameFieldObject resumed = BattleHost.Field;
+		Assert.NotSame(field, resumed);
+		Assert.True(EngineHost.RunUntil(() => resumed.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 600));
+		EnemyAttackBlockBomb.bombInfo restored = Assert.Single(((EnemyAttackBlockBomb)resumed.enemy_atk_manager.eatkLists[bomb]).bombList);
+		Assert.Equal(uid, restored.uid);
+		Assert.Equal(1, restored.turn);
+		Assert.Equal(880L, (long)resumed.enemy_manager.enemy_list[0].Hitpoint);
 	}
 }
