@@ -57,7 +57,10 @@ public static class BattleHost
 		root.gameSystemData.Load();
 		root.diverData.LoadJson(JsonUtility.FromJson<DiversData.JSON_DiverData>(
 			"{\"GAME_DATA\":{\"gameDataDiver\":[{\"id\":1,\"name\":\"diver\",\"type\":1,\"rarity\":1,\"max_level\":10,"
-			+ "\"attribution\":1,\"attribution_sub\":-1,\"base_life\":1000,\"base_attack\":100,\"base_heal\":10}]}}"));
+			+ "\"attribution\":1,\"attribution_sub\":-1,\"base_life\":1000,\"base_attack\":100,\"base_heal\":10,\"skill_id\":1}]}}"));
+		// Its skill: twice its attack on one enemy, ready after one turn.
+		root.skillData.LoadDiverSkillDataJson(JsonUtility.FromJson<SkillsData.JSON_DiverSkillData>(
+			"{\"GAME_DATA\":{\"gameDataSkill\":[{\"id\":1,\"cost\":1,\"max_lv\":1,\"prog_id\":\"directAtk\",\"dmg_rate\":200,\"type\":\"single\"}]}}"));
 		root.goddessData.LoadGoddessDataJson(JsonUtility.FromJson<GoddessesData.JSON_GoddessData>(
 			"{\"GAME_DATA\":{\"gameDataGoddess\":[{\"id\":99,\"image_id\":1,\"attribution\":99,\"skill_id\":1}]}}"));
 		root.goddessData.LoadGoddessSkillDataJson(LitJson.JsonMapper.ToObject<GoddessesData.JSON_GoddessSkillData>(

@@ -143,4 +143,25 @@ public class BattleTests
 		Assert.Equal(1, restored.turn);
 		Assert.Equal(880L, (long)resumed.enemy_manager.enemy_list[0].Hitpoint);
 	}
+
+	// After a turn the diver's skill is charged: a tap on its icon opens the skill panel, the start
+	// button fires the skill, and its attack lands on the enemy.
+	[Fact]
+	public void DiverSkillStartedFromItsPanelHitsTheEnemy()
+	{
+		GameFieldObject field = StartAtInput();
+		DiverObject diver = field.diverManager.diver_manager.Diver(0);
+		PlayTurn(field);
+		long hp = (long)field.enemy_manager.enemy_list[0].Hitpoint;
+
+		diver.FaceIcon.TouchClick();
+		SkillPanelObject panel = null;
+		Assert.True(EngineHost.RunUntil(() => (panel = (SkillPanelObject)Object.FindObjectOfType(typeof(SkillPanelObject))) != null, 10));
+		UICamera.Notify(panel.transform.Find("ds_confimation/skill/btn_skill/button_skill_start/zc_skill_start").gameObject, "OnClick", null);
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.SKILL_ATK, 120));
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 600));
+
+		// The skill's 200% of the diver's 100 attack.
+		Assert.Equal(hp - 200L, (long)field.enemy_manager.enemy_list[0].Hitpoint);
+	}
 }
