@@ -64,7 +64,7 @@ public static class BattleHost
 		root.goddessData.LoadGoddessDataJson(JsonUtility.FromJson<GoddessesData.JSON_GoddessData>(
 			"{\"GAME_DATA\":{\"gameDataGoddess\":[{\"id\":99,\"image_id\":1,\"attribution\":99,\"skill_id\":1}]}}"));
 		root.goddessData.LoadGoddessSkillDataJson(LitJson.JsonMapper.ToObject<GoddessesData.JSON_GoddessSkillData>(
-			"{\"GAME_DATA\":{\"gameDataGoddessSkill\":[{\"id\":1,\"prog_id\":\"healHP\",\"rate\":0.5,\"num\":0,\"element\":0,\"option\":\"\"}]}}"));
+			"{\"GAME_DATA\":{\"gameDataGoddessSkill\":[{\"id\":1,\"prog_id\":\"generateGem\",\"rate\":1,\"num\":5,\"element\":0,\"option\":\"\"}]}}"));
 	}
 
 	public static void Start()
@@ -95,6 +95,7 @@ public static class BattleHost
 		string stage = File.ReadAllText(Path.Combine(ResourcesPath, "stage.json"));
 		TestGame.SetReply("config/gamedata/stage", stage.Replace("\"RESULT\": 0,", ""));
 		SaveData.Data.bTutorialEnd = true;
+		SaveData.Data.bEnable18 = true;
 		SaveData.SelectStageNo = 1;
 		SaveData.SelectStageId = 1;
 		foreach (ServerClient.SEQ seq in new[] { ServerClient.SEQ.CONFIG, ServerClient.SEQ.GAME_DATA_STAGE, ServerClient.SEQ.GAME_DATA_STAGE_REWARD }) {
@@ -133,6 +134,22 @@ public static class BattleHost
 		gems.gemRate = EngineHost.AddSceneComponent<GemRate>(EngineHost.Placeholder("gemRate"));
 		foreach (Type t in Stage) {
 			EngineHost.AddSceneComponent(EngineHost.Placeholder(t.Name), t);
+		}
+		// The goddess's banner prefab shows her turns in three digit sprites.
+		var banner = (GameObject)typeof(GameFieldGoddessManager).GetField("goddessAppearPrefab", BindingFlags.Instance | BindingFlags.NonPublic)
+			.GetValue(SingletonMonoBehaviour<GameFieldGoddessManager>.Instance);
+		goddes_advent advent = banner.GetComponent<goddes_advent>();
+		var digits = (List<UISprite>)typeof(goddes_advent).GetField("digitList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(advent);
+		for (int i = 0; i < 3; i++) {
+			digits.Add(banner.transform.Find("digit" + i).gameObject.GetComponent<UISprite>());
+		}
+		// The chain gauge: cells 01 to 18, two widgets each.
+		GameObject gauge = EngineHost.Placeholder("BG_Flame_Gauge");
+		for (int i = 1; i <= 18; i++) {
+			Transform cell = EngineHost.Placeholder(i.ToString("D2"), gauge.transform).transform;
+			for (int j = 0; j < 2; j++) {
+				EngineHost.AddSceneComponent<UISprite>(EngineHost.Placeholder("gauge" + j, cell));
+			}
 		}
 		// The field buff pane holds its panes as children, which it gathers when it wakes.
 		GameObject buffPane = EngineHost.Placeholder("FieldBuffPane");

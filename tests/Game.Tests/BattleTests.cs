@@ -13,11 +13,14 @@ public class BattleTests
 		return field;
 	}
 
-	// The finger held on the first gems of the bottom row, one after another.
+	// The finger held on the first gems of the bottom rows, one after another, snaking up
+	// (bottom row left to right, the next right to left...).
 	static void Trace(GameFieldObject field, int count)
 	{
-		for (int x = 0; x < count; x++) {
-			Vector2 p = field.get_block_pos(x, 0);
+		for (int i = 0; i < count; i++) {
+			int y = i / 7;
+			int x = (y % 2 == 0) ? i % 7 : 6 - i % 7;
+			Vector2 p = field.get_block_pos(x, y);
 			EngineHost.MousePosition = new Vector3(p.x, p.y, 0);
 			EngineHost.SetMouseButton(0, true);
 			EngineHost.Frame();
@@ -163,5 +166,30 @@ public class BattleTests
 
 		// The skill's 200% of the diver's 100 attack.
 		Assert.Equal(hp - 200L, (long)field.enemy_manager.enemy_list[0].Hitpoint);
+	}
+
+	// A chain of 18 summons the stage's goddess; after the divers' attack her skill (generateGem,
+	// 5) turns five more gems of the board into the leader's colour.
+	[Fact]
+	public void GoddessSummonedByEighteenChainTurnsGemsToTheLeadersColour()
+	{
+		GameFieldObject field = StartAtInput();
+		for (int i = 0; i < 18; i++) {
+			BattleHost.Gems.ChangeBlock(i % 7, i / 7, ELEMENT.RED, true);
+		}
+		Trace(field, 18);
+		EngineHost.SetMouseButton(0, false);
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.GODDESS_ATK_DIVER_AFTER_WAIT, 900));
+		Assert.True(field.InGameGoddess());
+		int red = RedGems();
+
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.BLOCK_CHECK, 300));
+		Assert.Equal(red + 5, RedGems());
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 600));
+	}
+
+	static int RedGems()
+	{
+		return BattleHost.Gems.fieldBlocks.Cast<BlockObject>().Count(b => b.GetY() < 8 && b.getElement() == ELEMENT.RED);
 	}
 }
