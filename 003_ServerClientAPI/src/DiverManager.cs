@@ -381,6 +381,8 @@ public class DiverManager
 			d.ChargePointSub = 0;
 			d.ChargePointCombo = 0;
 			d.ChargePointComboSub = 0;
+			d.ChargePointTotalElement = 0;
+			d.ChargePointTotalElementSub = 0;
 		}
 	}
 

@@ -111,6 +111,13 @@ public static class BattleHost
 		GlobalParamObject gp = SingletonMonoBehaviour<GlobalParamObject>.Instance;
 		gp.divers = SaveData.GetPartySetsList(0);
 		gp.friendIndex = -1;
+		// The fade's animation controller: "show" off plays the hidden state that RootViewController
+		// waits for before it loads the next scene.
+		EngineHost.AnimatorParameterSet += (animator, parameter) => {
+			if (animator.gameObject.name == "Fade" && parameter == "show") {
+				animator.Play(animator.GetBool("show") ? "fadeShow" : "fadeHide");
+			}
+		};
 		// The stage's objects, made each time the game loads MpStage.
 		EngineHost.SceneLoadRequested += scene => {
 			if (scene == "MpStage") {

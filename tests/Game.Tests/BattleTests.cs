@@ -43,7 +43,7 @@ public class BattleTests
 
 	// The player traces three red gems along the bottom row with the finger and lets go: the chain
 	// breaks, three new gems fall into the row, and the red diver's charge hits the enemy before
-	// the board waits for input again.
+	// the board waits for input again; so on each turn.
 	[Fact]
 	public void TracedChainOfOneColourBreaksRefillsAndHitsTheEnemy()
 	{
@@ -68,6 +68,10 @@ public class BattleTests
 		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 300));
 		// Attack 100, 10% more for each gem past the first (gamesystemdata), on a red enemy of 1000.
 		Assert.Equal(880L, (long)field.enemy_manager.enemy_list[0].Hitpoint);
+
+		// The next turn's chain charges the diver afresh and hits as hard.
+		PlayTurn(field);
+		Assert.Equal(760L, (long)field.enemy_manager.enemy_list[0].Hitpoint);
 	}
 
 	// The board's drop rates start from the game system data's weights over the stage's colours;
