@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -117,11 +118,20 @@ public class GameSystem : SingletonMonoBehaviour<GameSystem>
 		}
 
 		ServerClient sc = SingletonMonoBehaviour<ServerClient>.Instance;
-		sc.APIs[seq].OnSuccess = () => {
+		sc.Request(seq, playLogID, 1, gp.GameContinueCount);
+		StartCoroutine(WaitResult(sc));
+	}
+
+	// 送信が終わり、受け付けられたらリザルトへ
+	IEnumerator WaitResult(ServerClient sc)
+	{
+		while (sc.IsBusy()) {
+			yield return null;
+		}
+		if (SCAPI_GameResult.Data.RESULT == SCAPI_Base.RESULT_OK) {
 			playData.ClearData(true);
 			SingletonMonoBehaviour<RootViewController>.Instance.ChangeScene(Scene.RESULT);
-		};
-		sc.Request(seq, playLogID, 1, gp.GameContinueCount);
+		}
 	}
 
 	/// <summary>

@@ -32,13 +32,18 @@ public class BattleTests
 	// enemy's phase, back to input.
 	static void PlayTurn(GameFieldObject field)
 	{
+		PlayTurnUntil(field, GameFieldObject.GAME_STATUS.INPUT, GameFieldObject.GAME_STATUS.INPUT);
+	}
+
+	static void PlayTurnUntil(GameFieldObject field, GameFieldObject.GAME_STATUS a, GameFieldObject.GAME_STATUS b)
+	{
 		for (int x = 0; x < 3; x++) {
 			BattleHost.Gems.ChangeBlock(x, 0, ELEMENT.RED, true);
 		}
 		Trace(field, 3);
 		EngineHost.SetMouseButton(0, false);
 		EngineHost.Frame();
-		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 600));
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == a || field.GameStatus == b, 900));
 	}
 
 	// The player traces three red gems along the bottom row with the finger and lets go: the chain
@@ -195,5 +200,27 @@ public class BattleTests
 	static int RedGems()
 	{
 		return BattleHost.Gems.fieldBlocks.Cast<BlockObject>().Count(b => b.GetY() < 8 && b.getElement() == ELEMENT.RED);
+	}
+
+	// Turns of chains beat the stage's one enemy: a tap on the clear screen sends the result, and
+	// once the server takes it the saved battle is dropped and the result scene loads.
+	[Fact]
+	public void ClearedStageSendsTheResultAndGoesToTheResultScene()
+	{
+		GameFieldObject field = StartAtInput();
+		var scenes = new List<string>();
+		EngineHost.SceneLoadRequested += scene => scenes.Add(scene);
+		for (int turn = 0; turn < 9; turn++) {
+			PlayTurnUntil(field, GameFieldObject.GAME_STATUS.INPUT, GameFieldObject.GAME_STATUS.WIN);
+		}
+		Assert.Equal(GameFieldObject.GAME_STATUS.WIN, field.GameStatus);
+		Assert.True(SingletonMonoBehaviour<GameSystem>.Instance.playData.IsExistData(false));
+		EngineHost.Frame();
+
+		Transform clear = SingletonMonoBehaviour<GameSystem>.Instance.Panel_Center_Center.transform.Find("GameClear(Clone)");
+		UICamera.Notify(clear.gameObject, "OnClick", null);
+
+		Assert.True(EngineHost.RunUntil(() => scenes.Contains(Scene.RESULT), 600));
+		Assert.False(SingletonMonoBehaviour<GameSystem>.Instance.playData.IsExistData(false));
 	}
 }
