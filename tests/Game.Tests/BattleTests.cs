@@ -29,13 +29,8 @@ public class BattleTests
 	}
 
 	// A turn of the player's: three red gems traced along the bottom row and let go, then the
-	// enemy's phase, back to input.
+	// enemy's phase, back to input (or to the win once the enemy is beaten).
 	static void PlayTurn(GameFieldObject field)
-	{
-		PlayTurnUntil(field, GameFieldObject.GAME_STATUS.INPUT, GameFieldObject.GAME_STATUS.INPUT);
-	}
-
-	static void PlayTurnUntil(GameFieldObject field, GameFieldObject.GAME_STATUS a, GameFieldObject.GAME_STATUS b)
 	{
 		for (int x = 0; x < 3; x++) {
 			BattleHost.Gems.ChangeBlock(x, 0, ELEMENT.RED, true);
@@ -43,7 +38,8 @@ public class BattleTests
 		Trace(field, 3);
 		EngineHost.SetMouseButton(0, false);
 		EngineHost.Frame();
-		Assert.True(EngineHost.RunUntil(() => field.GameStatus == a || field.GameStatus == b, 900));
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT
+			|| field.GameStatus == GameFieldObject.GAME_STATUS.WIN, 900));
 	}
 
 	// The player traces three red gems along the bottom row with the finger and lets go: the chain
@@ -211,10 +207,11 @@ public class BattleTests
 		var scenes = new List<string>();
 		EngineHost.SceneLoadRequested += scene => scenes.Add(scene);
 		for (int turn = 0; turn < 9; turn++) {
-			PlayTurnUntil(field, GameFieldObject.GAME_STATUS.INPUT, GameFieldObject.GAME_STATUS.WIN);
+			PlayTurn(field);
 		}
 		Assert.Equal(GameFieldObject.GAME_STATUS.WIN, field.GameStatus);
 		Assert.True(SingletonMonoBehaviour<GameSystem>.Instance.playData.IsExistData(false));
+		// The clear screen opens.
 		EngineHost.Frame();
 
 		Transform clear = SingletonMonoBehaviour<GameSystem>.Instance.Panel_Center_Center.transform.Find("GameClear(Clone)");
