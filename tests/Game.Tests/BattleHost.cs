@@ -8,6 +8,7 @@ using UnityEngine;
 
 public static class BattleHost
 {
+	// The singletons kept across scenes, one object each (the first class names it).
 	static readonly Type[][] Persistent =
 	{
 		new[] { typeof(ServerClient), typeof(ServerClientDB) },
@@ -25,7 +26,7 @@ public static class BattleHost
 	// The stage's managers, each on its own object, before the field that reads them in Awake.
 	static readonly Type[] Stage =
 	{
-		typeof(GameFieldParam), typeof(GameFieldInputManager),
+		typeof(GameFieldParam), typeof(GameFieldGemManager), typeof(GameFieldInputManager),
 		typeof(GameFieldEffectManager), typeof(GameFieldTreasureManager), typeof(GameFieldGoddessManager),
 		typeof(GameFieldBackgroundManager), typeof(GameFieldCutInManager), typeof(GameFieldDiverManager),
 		typeof(GameFieldStageGimmickManager), typeof(GameFieldUIManager), typeof(GameFieldDebugManager),
@@ -52,9 +53,8 @@ public static class BattleHost
 	static void Masters()
 	{
 		RootController root = SingletonMonoBehaviour<RootController>.Instance;
-		// The game system data file the title loads once the download is done (RootController.Load
-		// stops at the enemy attack file, which the repository lacks).
-		root.gameSystemData.Load();
+		// The data files the title loads once the download is done.
+		root.Load(false);
 		root.diverData.LoadJson(JsonUtility.FromJson<DiversData.JSON_DiverData>(
 			"{\"GAME_DATA\":{\"gameDataDiver\":[{\"id\":1,\"name\":\"diver\",\"type\":1,\"rarity\":1,\"max_level\":10,"
 			+ "\"attribution\":1,\"attribution_sub\":-1,\"base_life\":1000,\"base_attack\":100,\"base_heal\":10,\"skill_id\":1}]}}"));
@@ -70,6 +70,8 @@ public static class BattleHost
 	public static void Start()
 	{
 		TestGame.Reset();
+		// The player's save, read at the start: fresh in the fresh data folder.
+		SaveData.Load();
 		EngineHost.ResourcesPath = ResourcesPath;
 		var named = new Dictionary<string, GameObject>();
 		EngineHost.FindMissing = path => {
@@ -89,7 +91,6 @@ public static class BattleHost
 		new GameObject("GameSystem").AddComponent<GameSystem>();
 		Masters();
 		// The title reads the game's config and the briefing starts the stage on the server.
-		ServerClient.ServerURL = TestGame.Server.Url;
 		ServerClient sc = SingletonMonoBehaviour<ServerClient>.Instance;
 		// The stage master the game reads, answered by the server with its own result code.
 		string stage = File.ReadAllText(Path.Combine(ResourcesPath, "stage.json"));
@@ -135,10 +136,6 @@ public static class BattleHost
 		foreach (string colour in new[] { "w", "r", "b", "g", "p", "h" }) {
 			((GameObject)Resources.Load("INGame/PtclMoveAttack_" + colour)).GetComponent<ParticleSystem>().Play();
 		}
-		// The engine stand-in cannot fill the board's two-dimensional array, so the gem manager's
-		// object is plain, with its one scene reference given.
-		GameFieldGemManager gems = new GameObject("GameFieldGemManager").AddComponent<GameFieldGemManager>();
-		gems.gemRate = EngineHost.AddSceneComponent<GemRate>(EngineHost.Placeholder("gemRate"));
 		foreach (Type t in Stage) {
 			EngineHost.AddSceneComponent(EngineHost.Placeholder(t.Name), t);
 		}
@@ -164,23 +161,6 @@ public static class BattleHost
 			EngineHost.AddSceneComponent(EngineHost.Placeholder(t.Name, buffPane.transform), t);
 		}
 		EngineHost.AddSceneComponent<FieldBuffPane>(buffPane);
-		// The same for the field: its board grid's cells are a two-dimensional array too. Its scene
-		// references are given as blank placeholders before it wakes.
-		GameObject fieldObject = new GameObject("GameFieldObject");
-		fieldObject.SetActive(false);
-		GameFieldObject field = fieldObject.AddComponent<GameFieldObject>();
-		foreach (FieldInfo f in typeof(GameFieldObject).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
-			if (f.GetValue(field) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) {
-				continue;
-			}
-			if (f.FieldType == typeof(GameObject)) {
-				f.SetValue(field, EngineHost.Placeholder(f.Name, fieldObject.transform));
-			} else if (f.FieldType == typeof(BgGrid)) {
-				f.SetValue(field, new GameObject(f.Name).AddComponent<BgGrid>());
-			} else if (typeof(Component).IsAssignableFrom(f.FieldType)) {
-				f.SetValue(field, EngineHost.AddSceneComponent(EngineHost.Placeholder(f.Name, fieldObject.transform), f.FieldType));
-			}
-		}
-		fieldObject.SetActive(true);
+		EngineHost.AddSceneComponent<GameFieldObject>(EngineHost.Placeholder("GameFieldObject"));
 	}
 }
