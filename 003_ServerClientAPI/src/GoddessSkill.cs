@@ -244,16 +244,6 @@ public class GoddessSkill
 		get { return skillData != null; }
 	}
 
-	public string skill_name
-	{
-		get { return skillName; }
-	}
-
-	public string skill_info_text
-	{
-		get { return (skillData != null) ? skillData.skill_info_text : null; }
-	}
-
 	public float GetRate()
 	{
 		return (skillData != null) ? skillData.rate : 1.0f;

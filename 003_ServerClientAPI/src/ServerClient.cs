@@ -169,12 +169,6 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		SC_OK = 1,
 	}
 
-	public enum ERROR_TYPE
-	{
-		DP_SHORTAGE = -5001,
-		DIVER_CARD_OVER = -5004,
-	}
-
 	/// <summary>
 	/// The game server's base address; the host sets it, or GAME_SERVER_URL gives it.
 	/// </summary>
