@@ -5,9 +5,6 @@ using UnityEngine;
 /// </summary>
 public class BgGrid : MonoBehaviour
 {
-	public Vector2 leftDown;
-	public Vector2 rightUp;
-	public string imageName;
 	public bool[,] cells;		// 升目を置くマス
 
 	BlockObject[,] blocks;
@@ -16,8 +13,6 @@ public class BgGrid : MonoBehaviour
 
 	public void SetAnchor(Vector2 leftDown, Vector2 rightUp)
 	{
-		this.leftDown = leftDown;
-		this.rightUp = rightUp;
 		transform.position = new Vector3((leftDown.x + rightUp.x) * 0.5f, (leftDown.y + rightUp.y) * 0.5f, transform.position.z);
 	}
 
@@ -42,6 +37,5 @@ public class BgGrid : MonoBehaviour
 
 	public void SetImage(string name)
 	{
-		imageName = name;
 	}
 }

@@ -5,13 +5,8 @@ using UnityEngine;
 /// </summary>
 public class BgImage : MonoBehaviour
 {
-	public Vector2 leftDown;
-	public Vector2 rightUp;
-
 	public void SetAnchor(Vector2 leftDown, Vector2 rightUp)
 	{
-		this.leftDown = leftDown;
-		this.rightUp = rightUp;
 		transform.position = new Vector3((leftDown.x + rightUp.x) * 0.5f, (leftDown.y + rightUp.y) * 0.5f, transform.position.z);
 	}
 

@@ -18,7 +18,6 @@ public class EnemiesData : MonoBehaviour
 	public class EnemyData
 	{
 		public int id;
-		public string name;
 		public CATEGORY category;
 		public int image_id;
 		public string voiceStart;
@@ -44,7 +43,6 @@ public class EnemiesData : MonoBehaviour
 		foreach (XmlNode node in doc.GetElementsByTagName("enemy")) {
 			EnemyData data = new EnemyData();
 			data.id = StringParser.String2Int(node.Attributes["id"].InnerText);
-			data.name = Attribute(node, "name");
 			data.category = Attribute(node, "category") == "boss" ? CATEGORY.BOSS : CATEGORY.ZAKO;
 			data.image_id = StringParser.String2Int(Attribute(node, "image_id"));
 			foreach (XmlNode it in node.ChildNodes) {

@@ -27,8 +27,6 @@ public class EnemyManager : SingletonMonoBehaviour<EnemyManager>
 			POISON,
 		}
 
-		public CheckedLong dmg;
-		public EFFECT_KIND effect_kind = EFFECT_KIND.NORMAL;
 		public ELEMENT dmg_element = ELEMENT.NONE;
 		public ATTACK_TYPE attack_type = ATTACK_TYPE.NORMAL;
 	}
@@ -137,7 +135,6 @@ public class EnemyManager : SingletonMonoBehaviour<EnemyManager>
 	private int updateIndex = 0;
 	private int damageCount = 0;
 	private bool prevAttackZoom = false;
-	private int actionBlockAtkID_Last = 0;
 	private bool poisonChecked = false;
 	private Dictionary<int, Queue<DamageInfo>> damageQueue = new Dictionary<int, Queue<DamageInfo>>();
 	private int[][] shields = new int[ENEMY_MAX][];
@@ -436,8 +433,6 @@ public class EnemyManager : SingletonMonoBehaviour<EnemyManager>
 	public void SetHitDamageStart(int target, CheckedLong damage, DamageInfo.EFFECT_KIND kind, ELEMENT elem, ATTACK_TYPE type = ATTACK_TYPE.NORMAL)
 	{
 		DamageInfo info = new DamageInfo();
-		info.dmg = damage;
-		info.effect_kind = kind;
 		info.dmg_element = elem;
 		info.attack_type = type;
 		Queue<DamageInfo> queue;
@@ -465,7 +460,6 @@ public class EnemyManager : SingletonMonoBehaviour<EnemyManager>
 		if(info == null)
 		{
 			info = new DamageInfo();
-			info.dmg = Point;
 		}
 
 		EnemyObject eo = GetEnemyObjectByIndex(EnemyIndex);
@@ -788,6 +782,5 @@ public class EnemyManager : SingletonMonoBehaviour<EnemyManager>
 
 	public void SetActionBlockAtkID_Last(int id)
 	{
-		actionBlockAtkID_Last = id;
 	}
 }

@@ -139,7 +139,6 @@ public class MapData : MonoBehaviour
 	public class Enemy
 	{
 		public int enemyID;
-		public int level;
 		public int hp;
 		public int attack;
 		public ELEMENT element = ELEMENT.NONE;
@@ -491,7 +490,6 @@ public class MapData : MonoBehaviour
 			if (it.Name == "enemy") {
 				Enemy enemy = new Enemy();
 				enemy.enemyID = Int(it, "id");
-				enemy.level = Int(it, "level");
 				enemy.hp = Int(it, "hp");
 				enemy.attack = Int(it, "attack");
 				enemy.element = StringParser.String2Element(Str(it, "element"), ELEMENT.NONE);

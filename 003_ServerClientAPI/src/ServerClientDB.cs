@@ -97,7 +97,6 @@ public class ServerClientDB : SingletonMonoBehaviour<ServerClientDB>
 		public int exp;
 		public int price;
 		public int level;
-		public float skill_rate;
 	}
 
 	public List<LoginBonusInfo> LoginBonusDayLists = new List<LoginBonusInfo>();
@@ -189,10 +188,6 @@ public class ServerClientDB : SingletonMonoBehaviour<ServerClientDB>
 		if (reinforce != null) {
 			ExpResult.exp = reinforce.exp * material.Level;
 			ExpResult.price = reinforce.price * material.Level;
-		}
-		_diverSkillRateReinforce skill = diverSkillRateReinforceTable.gameDataDiverSkillRateReinforceTable.Find(x => x.rarity == materialMaster.rarity);
-		if (skill != null) {
-			ExpResult.skill_rate = skill.rate;
 		}
 
 		// The highest level, up to the diver's maximum, whose exp the new total reaches.

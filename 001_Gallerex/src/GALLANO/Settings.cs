@@ -25,7 +25,6 @@ namespace Gallerex.GALLANO
 		public static int GameID;
 		public static string UserID;
 		public static RuntimePlatform Platform;
-		public static ENV_TYPE EnvType;
 		public static int CurrentAppVersion;
 		public static int marketType;
 
@@ -40,7 +39,6 @@ namespace Gallerex.GALLANO
 			GameID = gameId;
 			UserID = userId;
 			Platform = platform;
-			EnvType = env;
 		}
 	}
 }
