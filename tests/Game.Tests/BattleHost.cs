@@ -1,0 +1,166 @@
+// The battle (MpStage) as the host makes it: the persistent singletons, then the stage's own
+// objects, with every object the code looks up by name a blank placeholder.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+public static class BattleHost
+{
+	// The singletons kept across scenes, one object each (the first class names it).
+	static readonly Type[][] Persistent =
+	{
+		new[] { typeof(ServerClient), typeof(ServerClientDB) },
+		new[] { typeof(SoundManager) },
+		new[] { typeof(TimeScaleController) },
+		new[] { typeof(GlobalParamObject) },
+		new[] { typeof(EventManager) },
+		new[] { typeof(MenuSystem), typeof(PopupManager) },
+		new[] { typeof(WebFileManager), typeof(AssetFileManager) },
+		new[] { typeof(AndroidUtilManager), typeof(UrlSchemeManager) },
+		new[] { typeof(RootController) },
+		new[] { typeof(RootViewController) },
+	};
+
+	// The stage's managers, each on its own object, before the field that reads them in Awake.
+	static readonly Type[] Stage =
+	{
+		typeof(GameFieldParam), typeof(GameFieldGemManager), typeof(GameFieldInputManager),
+		typeof(GameFieldEffectManager), typeof(GameFieldTreasureManager), typeof(GameFieldGoddessManager),
+		typeof(GameFieldBackgroundManager), typeof(GameFieldCutInManager), typeof(GameFieldDiverManager),
+		typeof(GameFieldStageGimmickManager), typeof(GameFieldUIManager), typeof(GameFieldDebugManager),
+		typeof(GameFieldOverDiveSkillManager), typeof(GameFieldBattleTextManager),
+		typeof(GameFieldDataAggregationManager), typeof(GameFieldFieldBuffManager), typeof(GameFieldDamageManager),
+		typeof(GameFieldPuzzleScoreManager),
+	};
+
+	public static string ResourcesPath
+	{
+		get {
+			string dir = AppContext.BaseDirectory;
+			while (!File.Exists(Path.Combine(dir, "Game.sln"))) {
+				dir = Path.GetDirectoryName(dir);
+			}
+			return Path.Combine(dir, "003_ServerClientAPI", "Resources");
+		}
+	}
+
+	public static GameFieldObject Field { get { return SingletonMonoBehaviour<GameFieldObject>.Instance; } }
+	public static GameFieldGemManager Gems { get { return SingletonMonoBehaviour<GameFieldGemManager>.Instance; } }
+
+	// The master data the server's game data replies give, through the holders' own loaders.
+	static void Masters()
+	{
+		RootController root = SingletonMonoBehaviour<RootController>.Instance;
+		// The data files the title loads once the download is done.
+		root.Load(false);
+		root.diverData.LoadJson(JsonUtility.FromJson<DiversData.JSON_DiverData>(
+			"{\"GAME_DATA\":{\"gameDataDiver\":[{\"id\":1,\"name\":\"diver\",\"type\":1,\"rarity\":1,\"max_level\":10,"
+			+ "\"attribution\":1,\"attribution_sub\":-1,\"base_life\":1000,\"base_attack\":100,\"base_heal\":10,\"skill_id\":1}]}}"));
+		// Its skill: twice its attack on one enemy, ready after one turn.
+		root.skillData.LoadDiverSkillDataJson(JsonUtility.FromJson<SkillsData.JSON_DiverSkillData>(
+			"{\"GAME_DATA\":{\"gameDataSkill\":[{\"id\":1,\"cost\":1,\"max_lv\":1,\"prog_id\":\"directAtk\",\"dmg_rate\":200,\"type\":\"single\"}]}}"));
+		root.goddessData.LoadGoddessDataJson(JsonUtility.FromJson<GoddessesData.JSON_GoddessData>(
+			"{\"GAME_DATA\":{\"gameDataGoddess\":[{\"id\":99,\"image_id\":1,\"attribution\":99,\"skill_id\":1}]}}"));
+		root.goddessData.LoadGoddessSkillDataJson(LitJson.JsonMapper.ToObject<GoddessesData.JSON_GoddessSkillData>(
+			"{\"GAME_DATA\":{\"gameDataGoddessSkill\":[{\"id\":1,\"prog_id\":\"generateGem\",\"rate\":1,\"num\":5,\"element\":0,\"option\":\"\"}]}}"));
+	}
+
+	public static void Start()
+	{
+		TestGame.Reset();
+		// The player's save, read at the start: fresh in the fresh data folder.
+		SaveData.Load();
+		EngineHost.ResourcesPath = ResourcesPath;
+		var named = new Dictionary<string, GameObject>();
+		EngineHost.FindMissing = path => {
+			string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
+			GameObject root;
+			if (!named.TryGetValue(parts[0], out root) || root == null) {
+				named[parts[0]] = root = EngineHost.Placeholder(parts[0]);
+			}
+			return parts.Length == 1 ? root : root.transform.Find(parts[1])?.gameObject;
+		};
+		foreach (Type[] types in Persistent) {
+			GameObject go = EngineHost.Placeholder(types[0].Name);
+			foreach (Type t in types) {
+				EngineHost.AddSceneComponent(go, t);
+			}
+		}
+		new GameObject("GameSystem").AddComponent<GameSystem>();
+		Masters();
+		// The title reads the game's config and the briefing starts the stage on the server.
+		ServerClient sc = SingletonMonoBehaviour<ServerClient>.Instance;
+		// The stage master the game reads, answered by the server with its own result code.
+		string stage = File.ReadAllText(Path.Combine(ResourcesPath, "stage.json"));
+		TestGame.SetReply("config/gamedata/stage", stage.Replace("\"RESULT\": 0,", ""));
+		SaveData.Data.bTutorialEnd = true;
+		SaveData.Data.bEnable18 = true;
+		SaveData.SelectStageNo = 1;
+		SaveData.SelectStageId = 1;
+		foreach (ServerClient.SEQ seq in new[] { ServerClient.SEQ.CONFIG, ServerClient.SEQ.GAME_DATA_STAGE, ServerClient.SEQ.GAME_DATA_STAGE_REWARD }) {
+			sc.Request(seq);
+			EngineHost.RunUntil(() => !sc.IsBusy(), 600);
+		}
+		sc.Request(ServerClient.SEQ.GAME_START, 1);
+		EngineHost.RunUntil(() => !sc.IsBusy(), 600);
+		// One diver the player has, in the first party, which the briefing hands to the stage.
+		SaveData.Data.diverList.Add(new SaveData.DiverInfo { DiverID = 1, InventoryDID = 1, Level = 1, SkillLevel = 1, hp = 1000, atk = 100, heal = 10 });
+		int index = SaveData.Data.diverList.Count - 1;
+		SaveData.SetPartySetsIndex(0, 0, index);
+		GlobalParamObject gp = SingletonMonoBehaviour<GlobalParamObject>.Instance;
+		gp.divers = SaveData.GetPartySetsList(0);
+		gp.friendIndex = -1;
+		// The fade's animation controller: "show" off plays the hidden state that RootViewController
+		// waits for before it loads the next scene.
+		EngineHost.AnimatorParameterSet += (animator, parameter) => {
+			if (animator.gameObject.name == "Fade" && parameter == "show") {
+				animator.Play(animator.GetBool("show") ? "fadeShow" : "fadeHide");
+			}
+		};
+		// The stage's objects, made each time the game loads MpStage.
+		EngineHost.SceneLoadRequested += scene => {
+			if (scene == "MpStage") {
+				LoadStage();
+			}
+		};
+		Application.LoadLevel("MpStage");
+		EngineHost.Frame();
+	}
+
+	static void LoadStage()
+	{
+		// The divers' attack effects: a prefab's particle system plays from the start, as in the
+		// engine, so each attack flies its frames before it lands on the enemy.
+		foreach (string colour in new[] { "w", "r", "b", "g", "p", "h" }) {
+			((GameObject)Resources.Load("INGame/PtclMoveAttack_" + colour)).GetComponent<ParticleSystem>().Play();
+		}
+		foreach (Type t in Stage) {
+			EngineHost.AddSceneComponent(EngineHost.Placeholder(t.Name), t);
+		}
+		// The goddess's banner prefab shows her turns in three digit sprites.
+		var banner = (GameObject)typeof(GameFieldGoddessManager).GetField("goddessAppearPrefab", BindingFlags.Instance | BindingFlags.NonPublic)
+			.GetValue(SingletonMonoBehaviour<GameFieldGoddessManager>.Instance);
+		goddes_advent advent = banner.GetComponent<goddes_advent>();
+		var digits = (List<UISprite>)typeof(goddes_advent).GetField("digitList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(advent);
+		for (int i = 0; i < 3; i++) {
+			digits.Add(banner.transform.Find("digit" + i).gameObject.GetComponent<UISprite>());
+		}
+		// The chain gauge: cells 01 to 18, two widgets each.
+		GameObject gauge = EngineHost.Placeholder("BG_Flame_Gauge");
+		for (int i = 1; i <= 18; i++) {
+			Transform cell = EngineHost.Placeholder(i.ToString("D2"), gauge.transform).transform;
+			for (int j = 0; j < 2; j++) {
+				EngineHost.AddSceneComponent<UISprite>(EngineHost.Placeholder("gauge" + j, cell));
+			}
+		}
+		// The field buff pane holds its panes as children, which it gathers when it wakes.
+		GameObject buffPane = EngineHost.Placeholder("FieldBuffPane");
+		foreach (Type t in new[] { typeof(DropRatePane), typeof(BreakAroundPane), typeof(GemColorPane) }) {
+			EngineHost.AddSceneComponent(EngineHost.Placeholder(t.Name, buffPane.transform), t);
+		}
+		EngineHost.AddSceneComponent<FieldBuffPane>(buffPane);
+		EngineHost.AddSceneComponent<GameFieldObject>(EngineHost.Placeholder("GameFieldObject"));
+	}
+}

@@ -1,0 +1,223 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+	static GameFieldObject StartAtInput()
+	{
+		BattleHost.Start();
+		GameFieldObject field = BattleHost.Field;
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 600));
+		return field;
+	}
+
+	// The finger held on the first gems of the bottom rows, one after another, snaking up
+	// (bottom row left to right, the next right to left...).
+	static void Trace(GameFieldObject field, int count)
+	{
+		for (int i = 0; i < count; i++) {
+			int y = i / 7;
+			int x = (y % 2 == 0) ? i % 7 : 6 - i % 7;
+			Vector2 p = field.get_block_pos(x, y);
+			EngineHost.MousePosition = new Vector3(p.x, p.y, 0);
+			EngineHost.SetMouseButton(0, true);
+			EngineHost.Frame();
+			EngineHost.Frame();
+		}
+	}
+
+	// A turn of the player's: three red gems traced along the bottom row and let go, then the
+	// enemy's phase, back to input (or to the win once the enemy is beaten).
+	static void PlayTurn(GameFieldObject field)
+	{
+		for (int x = 0; x < 3; x++) {
+			BattleHost.Gems.ChangeBlock(x, 0, ELEMENT.RED, true);
+		}
+		Trace(field, 3);
+		EngineHost.SetMouseButton(0, false);
+		EngineHost.Frame();
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT
+			|| field.GameStatus == GameFieldObject.GAME_STATUS.WIN, 900));
+	}
+
+	// The player traces three red gems along the bottom row with the finger and lets go: the chain
+	// breaks, three new gems fall into the row, and the red diver's charge hits the enemy before
+	// the board waits for input again; so on each turn.
+	[Fact]
+	public void TracedChainOfOneColourBreaksRefillsAndHitsTheEnemy()
+	{
+		GameFieldObject field = StartAtInput();
+		GameFieldGemManager gems = BattleHost.Gems;
+		var uids = new List<int>();
+		for (int x = 0; x < 3; x++) {
+			gems.ChangeBlock(x, 0, ELEMENT.RED, true);
+			uids.Add(gems.fieldBlocks[x, 0].uid);
+		}
+
+		Trace(field, 3);
+		Assert.Equal(3, field.selList.Count);
+		EngineHost.SetMouseButton(0, false);
+
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.TURN_ADD, 300));
+		Assert.Empty(field.selList);
+		for (int x = 0; x < 3; x++) {
+			Assert.DoesNotContain(gems.fieldBlocks[x, 0].uid, uids);
+			Assert.True(gems.fieldBlocks[x, 0].Test(BlockObject.BLOCK_STATUS.BLOCK_IDLE));
+		}
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 300));
+		// Attack 100, 10% more for each gem past the first (gamesystemdata), on a red enemy of 1000.
+		Assert.Equal(880L, (long)field.enemy_manager.enemy_list[0].Hitpoint);
+
+		// The next turn's chain charges the diver afresh and hits as hard.
+		PlayTurn(field);
+		Assert.Equal(760L, (long)field.enemy_manager.enemy_list[0].Hitpoint);
+	}
+
+	// The board's drop rates start from the game system data's weights over the stage's colours;
+	// raising red to 50% takes the rest evenly from the other colours.
+	[Fact]
+	public void DropRatesFollowTheStageColoursAndARaisedColour()
+	{
+		StartAtInput();
+		GameFieldGemManager gems = BattleHost.Gems;
+		float[] rates = gems.GemAppearRates;
+		for (int i = 0; i <= (int)ELEMENT.LIFE; i++) {
+			Assert.Equal(1f / 6f, rates[i], 4);
+		}
+		Assert.Equal(0f, rates[(int)ELEMENT.MULTI]);
+
+		List<ELEMENT> elements = new List<ELEMENT>();
+		float[] raised = GameFieldGemManager.CalcSetRates(ELEMENT.RED, 50, rates, ref elements);
+
+		Assert.Equal(0.5f, raised[(int)ELEMENT.RED], 4);
+		Assert.Equal(0.1f, raised[(int)ELEMENT.BLUE], 4);
+		Assert.Equal(1f, raised.Sum(), 4);
+		Assert.Equal(new[] { ELEMENT.WHITE, ELEMENT.RED, ELEMENT.BLUE, ELEMENT.GREEN, ELEMENT.PURPLE, ELEMENT.LIFE }, elements);
+	}
+
+	// The gem families are ranges of the ELEMENT order: the board's colours and life are normal
+	// gems, the multi gem is a gem but not a normal one, enemy blocks come after NONE.
+	[Fact]
+	public void ElementFamiliesFollowTheElementOrder()
+	{
+		foreach (ELEMENT e in new[] { ELEMENT.WHITE, ELEMENT.PURPLE, ELEMENT.LIFE }) {
+			Assert.True(ElementUtil.IsNormal(e) && ElementUtil.IsGem(e) && !ElementUtil.IsEnemySp(e));
+		}
+		Assert.True(ElementUtil.IsGem(ELEMENT.MULTI) && !ElementUtil.IsNormal(ELEMENT.MULTI));
+		foreach (ELEMENT e in new[] { ELEMENT.ENEMY_SP, ELEMENT.E_HEAVY, ELEMENT.RANDOM_BOX }) {
+			Assert.True(ElementUtil.IsEnemySp(e) && !ElementUtil.IsGem(e));
+		}
+		Assert.False(ElementUtil.IsGem(ELEMENT.NONE) || ElementUtil.IsEnemySp(ELEMENT.NONE));
+	}
+
+	// The chain search keeps cells as packed positions; the board's far corner comes back whole.
+	[Fact]
+	public void PackedBoardPositionsUnpackToTheSameCell()
+	{
+		int packed = BlockObject.PackedXY(6, 8);
+		Assert.Equal(6, BlockObject.UnPackedX(packed));
+		Assert.Equal(8, BlockObject.UnPackedY(packed));
+		Assert.NotEqual(packed, BlockObject.PackedXY(8, 6));
+	}
+
+	// The enemy sets a two-turn bomb on a gem (as EnemyObject does); its phase after the player's
+	// turn counts it down, and the turn's save brings it back when the stage is started again.
+	[Fact]
+	public void EnemyBombCountsDownOnItsTurnAndComesBackFromThePlayData()
+	{
+		GameFieldObject field = StartAtInput();
+		EnemyAttackManager attacks = field.enemy_atk_manager;
+		int guid = field.enemy_manager.enemy_list[0].GUID;
+		int bomb = attacks.AttackID("bomb");
+		int uid = BattleHost.Gems.fieldBlocks[6, 7].uid;
+		attacks.SetEnemyAttackStart(bomb, 2, "", ELEMENT.NONE, guid);
+		attacks.SetEnemyAttack(6, 7, bomb, guid);
+		attacks.SetEnemyAttackEnd(bomb);
+
+		PlayTurn(field);
+		EnemyAttackBlockBomb.bombInfo counted = Assert.Single(((EnemyAttackBlockBomb)attacks.eatkLists[bomb]).bombList);
+		Assert.Equal(uid, counted.uid);
+		Assert.Equal(1, counted.turn);
+
+		Application.LoadLevel("MpStage");
+		EngineHost.Frame();
+		GameFieldObject resumed = BattleHost.Field;
+		Assert.NotSame(field, resumed);
+		Assert.True(EngineHost.RunUntil(() => resumed.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 600));
+		EnemyAttackBlockBomb.bombInfo restored = Assert.Single(((EnemyAttackBlockBomb)resumed.enemy_atk_manager.eatkLists[bomb]).bombList);
+		Assert.Equal(uid, restored.uid);
+		Assert.Equal(1, restored.turn);
+		Assert.Equal(880L, (long)resumed.enemy_manager.enemy_list[0].Hitpoint);
+	}
+
+	// After a turn the diver's skill is charged: a tap on its icon opens the skill panel, the start
+	// button fires the skill, and its attack lands on the enemy.
+	[Fact]
+	public void DiverSkillStartedFromItsPanelHitsTheEnemy()
+	{
+		GameFieldObject field = StartAtInput();
+		DiverObject diver = field.diverManager.diver_manager.Diver(0);
+		PlayTurn(field);
+		long hp = (long)field.enemy_manager.enemy_list[0].Hitpoint;
+
+		diver.FaceIcon.TouchClick();
+		SkillPanelObject panel = null;
+		Assert.True(EngineHost.RunUntil(() => (panel = (SkillPanelObject)Object.FindObjectOfType(typeof(SkillPanelObject))) != null, 10));
+		UICamera.Notify(panel.transform.Find("ds_confimation/skill/btn_skill/button_skill_start/zc_skill_start").gameObject, "OnClick", null);
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.SKILL_ATK, 120));
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 600));
+
+		// The skill's 200% of the diver's 100 attack.
+		Assert.Equal(hp - 200L, (long)field.enemy_manager.enemy_list[0].Hitpoint);
+	}
+
+	// A chain of 18 summons the stage's goddess; after the divers' attack her skill (generateGem,
+	// 5) turns five more gems of the board into the leader's colour.
+	[Fact]
+	public void GoddessSummonedByEighteenChainTurnsGemsToTheLeadersColour()
+	{
+		GameFieldObject field = StartAtInput();
+		for (int i = 0; i < 18; i++) {
+			BattleHost.Gems.ChangeBlock(i % 7, i / 7, ELEMENT.RED, true);
+		}
+		Trace(field, 18);
+		EngineHost.SetMouseButton(0, false);
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.GODDESS_ATK_DIVER_AFTER_WAIT, 900));
+		Assert.True(field.InGameGoddess());
+		int red = RedGems();
+
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.BLOCK_CHECK, 300));
+		Assert.Equal(red + 5, RedGems());
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 600));
+	}
+
+	static int RedGems()
+	{
+		return BattleHost.Gems.fieldBlocks.Cast<BlockObject>().Count(b => b.GetY() < 8 && b.getElement() == ELEMENT.RED);
+	}
+
+	// Turns of chains beat the stage's one enemy: a tap on the clear screen sends the result, and
+	// once the server takes it the saved battle is dropped and the result scene loads.
+	[Fact]
+	public void ClearedStageSendsTheResultAndGoesToTheResultScene()
+	{
+		GameFieldObject field = StartAtInput();
+		var scenes = new List<string>();
+		EngineHost.SceneLoadRequested += scene => scenes.Add(scene);
+		for (int turn = 0; turn < 9; turn++) {
+			PlayTurn(field);
+		}
+		Assert.Equal(GameFieldObject.GAME_STATUS.WIN, field.GameStatus);
+		Assert.True(SingletonMonoBehaviour<GameSystem>.Instance.playData.IsExistData(false));
+		// The clear screen opens.
+		EngineHost.Frame();
+
+		Transform clear = SingletonMonoBehaviour<GameSystem>.Instance.Panel_Center_Center.transform.Find("GameClear(Clone)");
+		UICamera.Notify(clear.gameObject, "OnClick", null);
+
+		Assert.True(EngineHost.RunUntil(() => scenes.Contains(Scene.RESULT), 600));
+		Assert.False(SingletonMonoBehaviour<GameSystem>.Instance.playData.IsExistData(false));
+	}
+}
