@@ -70,8 +70,6 @@ public static class BattleHost
 	public static void Start()
 	{
 		TestGame.Reset();
-		// The player's save, read at the start: fresh in the fresh data folder.
-		SaveData.Load();
 		EngineHost.ResourcesPath = ResourcesPath;
 		var named = new Dictionary<string, GameObject>();
 		EngineHost.FindMissing = path => {

@@ -4,16 +4,14 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class MenuTests : IDisposable
+public class MenuTests
 {
 	// A returning player (the server's "returning" replies: stages cleared, tutorial gacha drawn)
 	// taps the title's start button, closes the day's login bonus, and closes the notice page that
-	// the home screen opens; the scenes loaded on the way are returned. The saved
-	// data and the shop's product list start as a fresh program's do.
+	// the home screen opens; the scenes loaded on the way are returned.
 	static List<string> ReachHome()
 	{
 		TestGame.Reset();
-		Fresh();
 		Scenes.Overlay(TestGame.Server, "returning");
 		Scenes.PointAt(TestGame.Server.Url);
 		var scenes = new List<string>();
@@ -30,22 +28,6 @@ public class MenuTests : IDisposable
 		Assert.True(Scenes.Tap("webview_close"));
 		Assert.True(EngineHost.RunUntil(() => !Menu.MenuSubRoot.IsMoveMenu() && !Menu.MenuSubRoot.IsPopupActive() && !ButtonObject.ButtonLockEvent, 300));
 		return scenes;
-	}
-
-	// What the other tests' runs leave in the program's static state (another player's saved data,
-	// products with their groups but no purchase history) is not this program's.
-	static void Fresh()
-	{
-		SaveData.Load();
-		GallerexBridge.ProductList = new List<Gallerex.GALLANO.Product>();
-		GallerexBridge.ProductGroupList = new List<Gallerex.GALLANO.ProductGroup>();
-	}
-
-	public void Dispose()
-	{
-		SaveData.Data = new SaveData.GameData();
-		GallerexBridge.ProductList = new List<Gallerex.GALLANO.Product>();
-		GallerexBridge.ProductGroupList = new List<Gallerex.GALLANO.ProductGroup>();
 	}
 
 	[Fact]

@@ -13,11 +13,8 @@ public class SaveDataTests
 	public SaveDataTests()
 	{
 		TestGame.Reset();
-		ServerClient.ServerURL = TestGame.Server.Url;
 		client = new GameObject("ServerClient").AddComponent<ServerClient>();
 		EngineHost.AddSceneComponent<GlobalParamObject>(EngineHost.Placeholder("GlobalParamObject"));
-		// As the debug session window does: the data folder is fresh, so the data starts fresh.
-		SaveData.Load();
 	}
 
 	void Reply(ServerClient.SEQ seq, string json)

@@ -1,8 +1,9 @@
 // The tests' shared host. The engine stand-in is static, so the tests run one at a time; one
 // stand-in server serves the whole run. Each test calls Reset first, for a fresh engine, a fresh
-// data folder and the server settings pointed at the stand-in server, then runs frames with
-// EngineHost.RunUntil.
+// data folder, the saved data and the shop's products as a fresh program has them, and the server
+// settings pointed at the stand-in server, then runs frames with EngineHost.RunUntil.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -28,6 +29,9 @@ public static class TestGame
 		dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		EngineHost.PersistentDataPath = Path.Combine(dataPath, "data");
 		EngineHost.TemporaryCachePath = Path.Combine(dataPath, "cache");
+		SaveData.Load();
+		GallerexBridge.ProductList = new List<Gallerex.GALLANO.Product>();
+		GallerexBridge.ProductGroupList = new List<Gallerex.GALLANO.ProductGroup>();
 		Gallerex.GALLANO.Settings.ServerURL = Server.Url;
 		ServerClient.ServerURL = Server.Url;
 		Server.ClearOverrides();
