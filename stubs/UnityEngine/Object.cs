@@ -117,7 +117,10 @@ namespace UnityEngine
 		public Component GetComponent(string type)
 		{
 			foreach (var c in components) if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
+			if (!placeholder) return null;
+			// A placeholder answers by name as by type: the game's class, else the engine's.
+			var t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(type) ?? a.GetType("UnityEngine." + type)).FirstOrDefault(x => x != null && typeof(Component).IsAssignableFrom(x));
+			return t != null ? GetComponent(t) : null;
 		}
 		public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
 

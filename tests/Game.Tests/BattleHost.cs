@@ -90,9 +90,6 @@ public static class BattleHost
 		Masters();
 		// The title reads the game's config and the briefing starts the stage on the server.
 		ServerClient sc = SingletonMonoBehaviour<ServerClient>.Instance;
-		// The stage master the game reads, answered by the server with its own result code.
-		string stage = File.ReadAllText(Path.Combine(ResourcesPath, "stage.json"));
-		TestGame.SetReply("config/gamedata/stage", stage.Replace("\"RESULT\": 0,", ""));
 		SaveData.Data.bTutorialEnd = true;
 		SaveData.Data.bEnable18 = true;
 		SaveData.SelectStageNo = 1;
