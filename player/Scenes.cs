@@ -165,12 +165,18 @@ public static class Scenes
 		return parts.Length == 1 ? root : root.transform.Find(parts[1])?.gameObject;
 	}
 
+	// The singletons kept across scenes, as MpLogo makes them the first time.
+	public static void AddPersistent()
+	{
+		foreach (Type[] types in Persistent)
+			Add(null, types);
+	}
+
 	static void Load(string scene)
 	{
 		Console.WriteLine("scene: " + scene);
 		if (scene == "MpLogo" && SingletonMonoBehaviour<RootViewController>.Instance == null)
-			foreach (Type[] types in Persistent)
-				Add(null, types);
+			AddPersistent();
 		var ui = EngineHost.Placeholder("NGUIRoot");
 		var cam = new GameObject("NGUICamera");
 		cam.transform.SetParent(ui.transform, false);

@@ -1,4 +1,4 @@
-// The battle (MpStage) as the host makes it: the persistent singletons, then the stage's own
+// The battle (MpStage) as the host makes it: the player's persistent singletons, then the stage's own
 // objects, with every object the code looks up by name a blank placeholder.
 using System;
 using System.Collections.Generic;
@@ -8,21 +8,6 @@ using UnityEngine;
 
 public static class BattleHost
 {
-	// The singletons kept across scenes, one object each (the first class names it).
-	static readonly Type[][] Persistent =
-	{
-		new[] { typeof(ServerClient), typeof(ServerClientDB) },
-		new[] { typeof(SoundManager) },
-		new[] { typeof(TimeScaleController) },
-		new[] { typeof(GlobalParamObject) },
-		new[] { typeof(EventManager) },
-		new[] { typeof(MenuSystem), typeof(PopupManager) },
-		new[] { typeof(WebFileManager), typeof(AssetFileManager) },
-		new[] { typeof(AndroidUtilManager), typeof(UrlSchemeManager) },
-		new[] { typeof(RootController) },
-		new[] { typeof(RootViewController) },
-	};
-
 	// The stage's managers, each on its own object, before the field that reads them in Awake.
 	static readonly Type[] Stage =
 	{
@@ -80,13 +65,7 @@ public static class BattleHost
 			}
 			return parts.Length == 1 ? root : root.transform.Find(parts[1])?.gameObject;
 		};
-		foreach (Type[] types in Persistent) {
-			GameObject go = EngineHost.Placeholder(types[0].Name);
-			foreach (Type t in types) {
-				EngineHost.AddSceneComponent(go, t);
-			}
-		}
-		new GameObject("GameSystem").AddComponent<GameSystem>();
+		Scenes.AddPersistent();
 		Masters();
 		// The title reads the game's config and the briefing starts the stage on the server.
 		ServerClient sc = SingletonMonoBehaviour<ServerClient>.Instance;
