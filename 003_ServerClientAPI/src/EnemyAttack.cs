@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -52,6 +54,23 @@ public class EnemyAttack
 			return null;
 		}
 		return getBlock(x, y);
+	}
+
+	/// <summary>
+	/// Takes the entry for the gem at (x, y) off the attack's list and the attack's effect off the
+	/// gem; false when the gem carries none of this attack.
+	/// </summary>
+	protected bool releaseBlock<T>(List<T> list, Func<T, int> uid, int x, int y)
+	{
+		BlockObject block = getBlock(x, y);
+		int index = list.FindIndex(e => uid(e) == block.uid);
+		if(index < 0)
+		{
+			return false;
+		}
+		list.RemoveAt(index);
+		block.RemoveEffect(this, true);
+		return true;
 	}
 
 	/// <summary>

@@ -171,14 +171,7 @@ public class EnemyAttackBlockBomb : EnemyAttack
 
 	public override void ReleaseAttackBlock(int x, int y)
 	{
-		BlockObject block = getBlock(x, y);
-		int index = bombList.FindIndex(b => b.uid == block.uid);
-		if(index < 0)
-		{
-			return;
-		}
-		bombList.RemoveAt(index);
-		block.RemoveEffect(this, true);
+		releaseBlock(bombList, b => b.uid, x, y);
 	}
 
 	public override void Cancel(int num)

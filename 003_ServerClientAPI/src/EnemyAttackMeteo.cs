@@ -171,15 +171,11 @@ public class EnemyAttackMeteo : EnemyAttack
 	/// </summary>
 	public void Reset(int x, int y, ELEMENT elem)
 	{
-		BlockObject block = getBlock(x, y);
-		int index = meteoList.FindIndex(m => m.uid == block.uid);
-		if(index < 0)
+		if(!releaseBlock(meteoList, m => m.uid, x, y))
 		{
 			return;
 		}
-		meteoList.RemoveAt(index);
-		block.RemoveEffect(this, true);
-		block.Clear(BlockObject.BLOCK_STATUS.BLOCK_ITEM);
+		getBlock(x, y).Clear(BlockObject.BLOCK_STATUS.BLOCK_ITEM);
 		SingletonMonoBehaviour<GameSystem>.Instance.field.GemManager.ChangeBlock(x, y, elem, true);
 	}
 
@@ -195,14 +191,7 @@ public class EnemyAttackMeteo : EnemyAttack
 
 	public override void ReleaseAttackBlock(int x, int y)
 	{
-		BlockObject block = getBlock(x, y);
-		int index = meteoList.FindIndex(m => m.uid == block.uid);
-		if(index < 0)
-		{
-			return;
-		}
-		meteoList.RemoveAt(index);
-		block.RemoveEffect(this, true);
+		releaseBlock(meteoList, m => m.uid, x, y);
 	}
 
 	public override void Restore()

@@ -112,15 +112,11 @@ public class EnemyAttackPoison : EnemyAttack
 
 	public override void ReleaseAttackBlock(int x, int y)
 	{
-		BlockObject block = getBlock(x, y);
-		int index = poisonList.FindIndex(p => p.uid == block.uid);
-		if(index < 0)
+		if(!releaseBlock(poisonList, p => p.uid, x, y))
 		{
 			return;
 		}
-		poisonList.RemoveAt(index);
-		block.RemoveEffect(this, true);
-		block.Clear(BlockObject.BLOCK_STATUS.BLOCK_POISON);
+		getBlock(x, y).Clear(BlockObject.BLOCK_STATUS.BLOCK_POISON);
 	}
 
 	public override void Cancel(int num)

@@ -99,14 +99,7 @@ public class EnemyAttackWeak : EnemyAttack
 
 	public override void ReleaseAttackBlock(int x, int y)
 	{
-		BlockObject block = getBlock(x, y);
-		int index = weakList.FindIndex(w => w.uid == block.uid);
-		if(index < 0)
-		{
-			return;
-		}
-		weakList.RemoveAt(index);
-		block.RemoveEffect(this, true);
+		releaseBlock(weakList, w => w.uid, x, y);
 	}
 
 	public override void Restore()

@@ -155,15 +155,11 @@ public class EnemyAttackWitchBreathe : EnemyAttack
 	/// </summary>
 	public void Reset(int x, int y, ELEMENT elem)
 	{
-		BlockObject block = getBlock(x, y);
-		int index = wbList.FindIndex(w => w.uid == block.uid);
-		if(index < 0)
+		if(!releaseBlock(wbList, w => w.uid, x, y))
 		{
 			return;
 		}
-		wbList.RemoveAt(index);
-		block.RemoveEffect(this, true);
-		block.Clear(BlockObject.BLOCK_STATUS.BLOCK_ITEM);
+		getBlock(x, y).Clear(BlockObject.BLOCK_STATUS.BLOCK_ITEM);
 		SingletonMonoBehaviour<GameSystem>.Instance.field.GemManager.ChangeBlock(x, y, elem, true);
 	}
 
@@ -174,14 +170,7 @@ public class EnemyAttackWitchBreathe : EnemyAttack
 
 	public override void ReleaseAttackBlock(int x, int y)
 	{
-		BlockObject block = getBlock(x, y);
-		int index = wbList.FindIndex(w => w.uid == block.uid);
-		if(index < 0)
-		{
-			return;
-		}
-		wbList.RemoveAt(index);
-		block.RemoveEffect(this, true);
+		releaseBlock(wbList, w => w.uid, x, y);
 	}
 
 	public override void Cancel(int num)
