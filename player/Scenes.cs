@@ -17,7 +17,7 @@ public static class Scenes
 		{ "MpTitle", new[] { typeof(Title) } },
 		{ "MpLogin", new[] { typeof(LoginBonusRoot) } },
 		{ "MpMenu", new[] { typeof(Menu), typeof(MenuSubRoot), typeof(ForceUpdateCheck) } },
-		{ "MpEvent", new[] { typeof(EventManager) } },
+		{ "MpEvent", new[] { typeof(EventManager), typeof(EventRoot) } },
 		{ "MpStage", new[] { typeof(GameSystem), typeof(GameFieldObject) } },
 		{ "MpResult", new[] { typeof(ResultRoot) } },
 		{ "MpDebugOption", new[] { typeof(DebugOption) } },

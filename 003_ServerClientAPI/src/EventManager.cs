@@ -974,6 +974,7 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 	/// <param name="bSkip">正規処理結果 真=ノンデザイン/偽=デザイン</param>
 	/// <returns>正規処理結果 真=ノンデザイン/偽=デザイン</returns>
 	private bool setEvent (bool bSkip) {
+		Debug.Log("Event: " + eventData.id + " " + eventData.text + " jump " + eventData.jump);
 		// A prefab step builds eventObject only when none exists yet. Building one forces bSkip to
 		// false, so a skip stops at this step.
 		if ( eventObject == null && eventData.prefab != null ) {

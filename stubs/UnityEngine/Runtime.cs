@@ -598,7 +598,8 @@ namespace UnityEngine
 		// Assets that Resources.Load answers before looking in ResourcesPath (path without extension).
 		public static Dictionary<string, Object> ResourceAssets { get; } = new Dictionary<string, Object>();
 		// A folder standing for the game's Resources: text files (.txt .xml .json .bytes .csv) load as
-		// TextAsset, .png/.jpg as Texture2D. Default: the env var GAME_RESOURCES_PATH.
+		// TextAsset, .png/.jpg as Texture2D, .json asked as a ScriptableObject as that asset. Default: the
+		// env var GAME_RESOURCES_PATH.
 		public static string ResourcesPath { get; set; } = Environment.GetEnvironmentVariable("GAME_RESOURCES_PATH");
 
 		internal static Object LoadResource(string path, Type type)
@@ -619,6 +620,15 @@ namespace UnityEngine
 					var t = new Texture2D(2, 2) { name = name };
 					t.LoadImage(System.IO.File.ReadAllBytes(file));
 					return t;
+				}
+				// A ScriptableObject asset: .json of its serialized fields, as JsonUtility writes them.
+				if (ext == ".json" && type != null && typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+				{
+					var so = (Object)Activator.CreateInstance(type, true);
+					so.name = name;
+					JsonUtility.FromJsonOverwrite(System.IO.File.ReadAllText(file), so);
+					(so as ISerializationCallbackReceiver)?.OnAfterDeserialize();
+					return so;
 				}
 			}
 			return null;
