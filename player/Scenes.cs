@@ -18,7 +18,15 @@ public static class Scenes
 		{ "MpLogin", new[] { typeof(LoginBonusRoot) } },
 		{ "MpMenu", new[] { typeof(Menu), typeof(MenuSubRoot), typeof(ForceUpdateCheck) } },
 		{ "MpEvent", new[] { typeof(EventManager) } },
-		{ "MpStage", new[] { typeof(GameSystem), typeof(GameFieldObject) } },
+		// The battle: its managers, each on its own object named after its class (the enemies' two
+		// are found by that name), before the field that reads them in Awake.
+		{ "MpStage", new[] { typeof(GameSystem), typeof(GameFieldParam), typeof(GameFieldGemManager), typeof(GameFieldInputManager),
+			typeof(GameFieldEffectManager), typeof(GameFieldTreasureManager), typeof(GameFieldGoddessManager),
+			typeof(GameFieldBackgroundManager), typeof(GameFieldCutInManager), typeof(GameFieldDiverManager),
+			typeof(GameFieldStageGimmickManager), typeof(GameFieldUIManager), typeof(GameFieldDebugManager),
+			typeof(GameFieldOverDiveSkillManager), typeof(GameFieldBattleTextManager), typeof(GameFieldDataAggregationManager),
+			typeof(GameFieldFieldBuffManager), typeof(GameFieldDamageManager), typeof(GameFieldPuzzleScoreManager),
+			typeof(EnemyManager), typeof(EnemyAttackManager), typeof(FieldBuffPane), typeof(GameFieldObject) } },
 		{ "MpResult", new[] { typeof(ResultRoot) } },
 		{ "MpDebugOption", new[] { typeof(DebugOption) } },
 	};
@@ -75,8 +83,13 @@ public static class Scenes
 		{ "btn_menu", (typeof(HeaderRoot), "OnClickButtonMenu") }, { "webview_close", (typeof(WebViewController), "Close") },
 	};
 
-	// Objects that hold a child of their own class, as the code adds it (NGUITools.AddChild).
-	static readonly Dictionary<Type, Type> Children = new Dictionary<Type, Type> { { typeof(RootController), typeof(MenuDiverInventory) } };
+	// Objects that hold children of their own class, as the code adds them (NGUITools.AddChild) or
+	// gathers them (the field buff pane's panes).
+	static readonly Dictionary<Type, Type[]> Children = new Dictionary<Type, Type[]>
+	{
+		{ typeof(RootController), new[] { typeof(MenuDiverInventory) } },
+		{ typeof(FieldBuffPane), new[] { typeof(DropRatePane), typeof(BreakAroundPane), typeof(GemColorPane) } },
+	};
 
 	// Scene objects named as the code finds them (GameObject.Find), not after their class.
 	static readonly Dictionary<Type, string> Names = new Dictionary<Type, string> { { typeof(MenuSubRoot), "menu_sub_root" } };
@@ -93,6 +106,18 @@ public static class Scenes
 		"Label_AppVersion", "Label_TutorialSkip", "Label_MessageSkip", "Label_Ab", "Label_IsCompleteFirstDL",
 		"CameraCalc", "RootGameObject", "FirstMask", "Panel_Top", "Panel_TopBottom", "Panel_Bottom",
 		"Panel_BottomLeft", "Panel_Over_Mask", "Anchor_Top", "Anchor_Center", "Anchor_Bottom",
+		"PanelGemTop", "PanelGemBottom", "GemLine", "count_connect", "Stage_Mask", "Effect_shuffle", "Enemy_Connecters",
+		"Boss_Connecters", "Enemy_Connect_02", "score_root", "score_value", "01_Flame_left", "01_Flame_right",
+		"Panel_TopBottom_Left", "Panel_TopBottom_Right", "faceicon_connect_1", "faceicon_connect_2", "faceicon_connect_3",
+		"faceicon_connect_4", "faceicon_connect_5", "faceicon_connect_6",
+	};
+
+	// Prefabs whose particle system plays from the start, as the engine plays it on awake: the
+	// divers' attack effects, which fly their frames before they land on the enemy.
+	static readonly string[] Playing =
+	{
+		"INGame/PtclMoveAttack_w", "INGame/PtclMoveAttack_r", "INGame/PtclMoveAttack_b", "INGame/PtclMoveAttack_g",
+		"INGame/PtclMoveAttack_p", "INGame/PtclMoveAttack_h",
 	};
 
 	// The player's start: a fresh engine, the data folder (null: the engine stand-in's default under
@@ -129,9 +154,16 @@ public static class Scenes
 		Gallerex.GALLANO.Settings.ServerURL = url;
 	}
 
-	// The engine's part on a fresh engine: the scenes' objects as each loads, the objects found by
-	// name, the fade, and MpLogo asked for, which loads in the first frame.
+	// The engine's part on a fresh engine, and MpLogo asked for, which loads in the first frame.
 	public static void Begin()
+	{
+		Host();
+		Application.LoadLevel("MpLogo");
+	}
+
+	// The engine's part on a fresh engine: the scenes' objects as each loads, the objects found by
+	// name, the fade and the prefabs.
+	public static void Host()
 	{
 		if (string.IsNullOrEmpty(EngineHost.ResourcesPath))
 			EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -149,7 +181,8 @@ public static class Scenes
 				parts.type.GetField(parts.field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(prefab.GetComponent(parts.type),
 					Enumerable.Range(0, parts.count).Select(i => EngineHost.Placeholder(parts.field + i, prefab.transform)).ToArray());
 		}
-		Application.LoadLevel("MpLogo");
+		foreach (string path in Playing)
+			((GameObject)Resources.Load(path)).GetComponent<ParticleSystem>().Play();
 	}
 
 	static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
@@ -187,8 +220,31 @@ public static class Scenes
 		{
 			var holder = new GameObject(scene);
 			holder.SetActive(false);
-			Link(holder, classes.Select(t => Add(holder.transform, t)).ToList());
+			var objects = classes.Select(t => Add(holder.transform, t)).ToList();
+			if (scene == "MpStage")
+				objects.Add(StageParts(holder.transform));
+			Link(holder, objects);
 		}
+	}
+
+	// The battle's parts that the code indexes: the goddess banner's three digit sprites, and the
+	// chain gauge (found by name) with its cells 01 to 18, two widgets each.
+	static GameObject StageParts(Transform holder)
+	{
+		const BindingFlags field = BindingFlags.Instance | BindingFlags.NonPublic;
+		var banner = (GameObject)typeof(GameFieldGoddessManager).GetField("goddessAppearPrefab", field)
+			.GetValue(holder.GetComponentInChildren<GameFieldGoddessManager>(true));
+		var digits = (List<UISprite>)typeof(goddes_advent).GetField("digitList", field).GetValue(banner.GetComponent<goddes_advent>());
+		for (int i = 0; i < 3; i++)
+			digits.Add(EngineHost.AddSceneComponent<UISprite>(EngineHost.Placeholder("digit" + i, banner.transform)));
+		GameObject gauge = EngineHost.Placeholder("BG_Flame_Gauge", holder);
+		for (int i = 1; i <= 18; i++)
+		{
+			Transform cell = EngineHost.Placeholder(i.ToString("D2"), gauge.transform).transform;
+			for (int j = 0; j < 2; j++)
+				EngineHost.AddSceneComponent<UISprite>(EngineHost.Placeholder("gauge" + j, cell));
+		}
+		return gauge;
 	}
 
 	// A root object named after the first class (or as the code finds it), holding the classes as
@@ -202,9 +258,10 @@ public static class Scenes
 			name = types[0].Name;
 		var go = plain ? new GameObject(name) : EngineHost.Placeholder(name);
 		go.transform.SetParent(parent, false);
-		Type child;
-		if (Children.TryGetValue(types[0], out child))
-			EngineHost.AddSceneComponent(EngineHost.Placeholder(child.Name, go.transform), child);
+		Type[] children;
+		if (Children.TryGetValue(types[0], out children))
+			foreach (Type child in children)
+				EngineHost.AddSceneComponent(EngineHost.Placeholder(child.Name, go.transform), child);
 		foreach (Type t in types)
 		{
 			if (plain)

@@ -329,6 +329,9 @@ namespace UnityEngine
 
 		internal static void Quit() { QuitRequested = true; }
 
+		// The app sent to the background (true) or back (false): OnApplicationPause on the live behaviours.
+		public static void Pause(bool paused) { foreach (var mb in Active()) Call(mb, "OnApplicationPause", paused); }
+
 		// ---- messages ----
 		internal static MethodInfo FindMethod(Type type, string name, object arg)
 		{
