@@ -216,7 +216,10 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 	public int MarketID = 1;
 
 	public bool ProductionEnvironment { get { return serverEnvironment == Constant.ServerEnvironment.Production; } }
-	public bool DebugOption = false;
+	/// <summary>
+	/// The home screen's debug button and the MpDebugOption scene: GAME_DEBUG_OPTION=1 turns them on.
+	/// </summary>
+	public bool DebugOption = Environment.GetEnvironmentVariable("GAME_DEBUG_OPTION") == "1";
 	public bool ReleasedVersion = false;
 	public bool FirstConnected = false;
 	public bool AppConnectError = false;

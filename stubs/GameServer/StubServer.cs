@@ -1,5 +1,6 @@
 // Stands in for the game's server and the Gallerex platform server: a plain HTTP server on
-// 127.0.0.1 answering each API path with the common reply fields and the reply file for that path.
+// 127.0.0.1 answering each API path with the common reply fields and the reply file for that path,
+// and the files the replies point at (patch zips, images) from the same folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,7 +24,9 @@ namespace GameServer
 	/// <summary>
 	/// Answers "/a/b/c/..." with replies/a/b/c.json (the longest path prefix that has a file, looked
 	/// up in replies/ and then replies/gallerex/), with RESULT, CURRENT_TIME and
-	/// ACCESS_TOKEN_REGEN added where the file does not give them.
+	/// ACCESS_TOKEN_REGEN added where the file does not give them, and "{server}" in it replaced by
+	/// the server's own address (a patch or image URL). A file of another kind at the exact path
+	/// (replies/patch/p1.zip for "/patch/p1.zip") is answered as it is, with its content type.
 	/// </summary>
 	public class StubServer
 	{
@@ -154,6 +157,11 @@ namespace GameServer
 				res.Close();
 				return;
 			}
+			string file = DataFile(path);
+			if (file != null) {
+				Send(res, File.ReadAllBytes(file), ContentType(file));
+				return;
+			}
 			string json;
 			if (!Find(replyOverrides, path, out json)) {
 				json = GallerexPlatform.Reply(entry) ?? ReplyFile(path);
@@ -163,12 +171,36 @@ namespace GameServer
 				res.Close();
 				return;
 			}
-			byte[] bytes = Encoding.UTF8.GetBytes(Reply(json));
+			Send(res, Encoding.UTF8.GetBytes(Reply(json)), "application/json; charset=utf-8");
+		}
+
+		static void Send(HttpListenerResponse res, byte[] bytes, string contentType)
+		{
 			res.StatusCode = 200;
-			res.ContentType = "application/json; charset=utf-8";
+			res.ContentType = contentType;
 			res.ContentLength64 = bytes.Length;
 			res.OutputStream.Write(bytes, 0, bytes.Length);
 			res.Close();
+		}
+
+		/// <summary>The file under replies/ at the exact path, when it is not a JSON reply; else null.</summary>
+		string DataFile(string path)
+		{
+			string ext = Path.GetExtension(path);
+			if (ext.Length == 0 || ext == ".json") {
+				return null;
+			}
+			string file = Path.Combine(repliesDir, path.Replace('/', Path.DirectorySeparatorChar));
+			return File.Exists(file) ? file : null;
+		}
+
+		static string ContentType(string file)
+		{
+			switch (Path.GetExtension(file).ToLowerInvariant()) {
+			case ".zip": return "application/zip";
+			case ".png": return "image/png";
+			default: return "application/octet-stream";
+			}
 		}
 
 		static bool Find<T>(Dictionary<string, T> table, string path, out T value)
@@ -209,6 +241,7 @@ namespace GameServer
 		/// <summary>The common fields are added to a JSON object reply that lacks them.</summary>
 		string Reply(string json)
 		{
+			json = json.Replace("{server}", Url);
 			JsonNode node = JsonNode.Parse(json);
 			JsonObject obj = node as JsonObject;
 			if (obj == null) {

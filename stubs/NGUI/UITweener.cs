@@ -7,7 +7,10 @@ using AnimationOrTween;
 /// Runs a value from its start to its end over <see cref="duration"/> seconds of frames, after
 /// <see cref="delay"/>, forward or in reverse, then calls <see cref="onFinished"/>. Subclasses say
 /// what the value is by <see cref="OnUpdate"/>.
+/// A blank placeholder asked for a tween holds a TweenAlpha: the game asks it of a layer that fades
+/// (GameFieldBackgroundManager's textureBgAnim).
 /// </summary>
+[PlaceholderHolds(typeof(TweenAlpha))]
 public abstract class UITweener : MonoBehaviour
 {
 	public enum Style

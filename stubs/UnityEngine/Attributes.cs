@@ -39,6 +39,15 @@ namespace UnityEngine
 		public MultilineAttribute() { }
 	}
 
+	// The stand-in's own: the concrete stand-in subclass that a blank placeholder holds when the
+	// code asks it for this abstract type, as a prefab holds one kind of it.
+	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
+	internal sealed class PlaceholderHolds : Attribute
+	{
+		public readonly Type type;
+		public PlaceholderHolds(Type type) { this.type = type; }
+	}
+
 	public interface ISerializationCallbackReceiver
 	{
 		void OnBeforeSerialize();

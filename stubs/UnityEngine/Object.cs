@@ -111,8 +111,8 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-			if (placeholder && EngineHost.CanAdd(type)) return EngineHost.AddComponent(this, type, true);
-			return null;
+			var kind = placeholder ? EngineHost.Answer(type) : null;
+			return kind != null ? EngineHost.AddBlank(this, kind) : null;
 		}
 		public Component GetComponent(string type)
 		{
@@ -128,7 +128,9 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			var c = EngineHost.InTree(this, includeInactive).SelectMany(g => g.components).FirstOrDefault(x => !x.destroyed && x is T);
-			if (c == null && placeholder && EngineHost.CanAdd(typeof(T))) c = EngineHost.AddComponent(this, typeof(T), true);
+			// A class of the game that the scene holds is that object (a screen's root looked up from
+			// a part), not a second copy.
+			if (c == null && placeholder) c = EngineHost.Held(typeof(T)) ?? GetComponent(typeof(T));
 			return (T)(object)c;
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -159,6 +161,8 @@ namespace UnityEngine
 	{
 		internal GameObject go;
 		internal bool placeholderFilled;
+		// Made by a placeholder on the first ask or for an empty field, not held by a scene or prefab.
+		internal bool blank;
 
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go?.transform; } }
@@ -308,6 +312,8 @@ namespace UnityEngine
 			foreach (var part in name.Split('/'))
 			{
 				if (part.Length == 0) continue;
+				// ".." is the parent, as in the engine (a screen finds its siblings: "../popup(Clone)").
+				if (part == "..") { t = t.parentTr; if (t == null) return null; continue; }
 				var next = t.children.FirstOrDefault(c => !c.destroyed && c.go.name == part);
 				if (next == null && t.go.placeholder) next = EngineHost.Placeholder(part, t).transform;
 				if (next == null) return null;

@@ -108,6 +108,13 @@ namespace UnityEngine
 		}
 		static bool quitSent;
 
+		// The host pauses (true) or resumes (false) the app: every live behaviour hears
+		// OnApplicationPause.
+		public static void Pause(bool paused)
+		{
+			foreach (var mb in behaviours.ToList()) if (mb.awoken && !mb.destroyed) Call(mb, "OnApplicationPause", paused);
+		}
+
 		// Runs frames until the condition holds (true) or maxFrames pass (false).
 		public static bool RunUntil(Func<bool> condition, int maxFrames = 3600)
 		{
@@ -198,6 +205,28 @@ namespace UnityEngine
 		internal static bool CanAdd(Type t)
 		{
 			return typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters && t != typeof(Transform);
+		}
+
+		// The type a placeholder answers with when asked for t: t, or the kind an abstract stand-in
+		// names (PlaceholderHolds); null when neither can be added.
+		internal static Type Answer(Type t)
+		{
+			var holds = (PlaceholderHolds)Attribute.GetCustomAttribute(t, typeof(PlaceholderHolds), false);
+			if (holds != null) t = holds.type;
+			return CanAdd(t) ? t : null;
+		}
+
+		internal static Component AddBlank(GameObject go, Type type, int depth = 0)
+		{
+			var c = AddComponent(go, type, true, depth);
+			if (c != null) c.blank = true;
+			return c;
+		}
+
+		// The live object of a game class that a scene or prefab holds (not a blank), or null.
+		internal static Component Held(Type t)
+		{
+			return IsStandIn(t) ? null : FindObjects(t).OfType<Component>().FirstOrDefault(c => !c.blank);
 		}
 
 		internal static Component AddComponent(GameObject go, Type type, bool fill, int depth = 0)
@@ -558,6 +587,12 @@ namespace UnityEngine
 				if (old is Array a && a.Rank == 1 && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()))
 					for (int i = 0; i < a.Length; i++)
 						if (a.GetValue(i) == null) a.SetValue(Blank(f.FieldType.GetElementType(), f.Name + i, owner, depth), i);
+				// Objects of [Serializable] classes that the class makes itself: the prefab fills their fields.
+				if (old is Array s && s.Rank == 1 && IsSerializableClass(f.FieldType.GetElementType()) && depth < PlaceholderDepth)
+					for (int i = 0; i < s.Length; i++)
+						if (s.GetValue(i) != null) FillFields(s.GetValue(i), owner, depth + 1);
+						else s.SetValue(Blank(f.FieldType.GetElementType(), f.Name + i, owner, depth), i);
+				if (old != null && IsSerializableClass(old.GetType()) && depth < PlaceholderDepth) FillFields(old, owner, depth + 1);
 				if (old != null) continue;
 				var v = Blank(f.FieldType, f.Name, owner, depth);
 				if (v != null) f.SetValue(target, v);
@@ -582,17 +617,22 @@ namespace UnityEngine
 				for (var p = owner?.parentTr; p != null && !IsStandIn(t); p = p.parentTr)
 					foreach (var held in p.go.components)
 						if (!held.destroyed && t.IsInstanceOfType(held)) return held;
-				if (typeof(Component).IsAssignableFrom(t)) return CanAdd(t) ? AddComponent(Ph(name, owner), t, true, depth + 1) : null;
+				if (typeof(Component).IsAssignableFrom(t)) return CanAdd(t) ? AddBlank(Ph(name, owner), t, depth + 1) : null;
 				return Resources.BlankAsset(t, name);
 			}
-			if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !IsStandIn(t) && t.Namespace?.StartsWith("System") != true
-				&& t.GetConstructor(Type.EmptyTypes) != null && depth < PlaceholderDepth && !typeof(Delegate).IsAssignableFrom(t))
+			if (IsSerializableClass(t) && t.GetConstructor(Type.EmptyTypes) != null && depth < PlaceholderDepth)
 			{
 				var o = Activator.CreateInstance(t);
 				FillFields(o, owner, depth + 1);
 				return o;
 			}
 			return null;
+		}
+
+		static bool IsSerializableClass(Type t)
+		{
+			return t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !IsStandIn(t) && t.Namespace?.StartsWith("System") != true
+				&& !typeof(Delegate).IsAssignableFrom(t) && !typeof(Object).IsAssignableFrom(t);
 		}
 
 		// Assets that Resources.Load answers before looking in ResourcesPath (path without extension).
@@ -678,6 +718,7 @@ namespace UnityEngine
 				var n = (Component)Activator.CreateInstance(c.GetType(), true);
 				n.go = g;
 				n.placeholderFilled = true;
+				n.blank = c.blank;
 				if (c is Behaviour b) ((Behaviour)n).enabledValue = b.enabledValue;
 				g.components.Add(n);
 				if (n is MonoBehaviour mb) behaviours.Add(mb);
@@ -717,6 +758,11 @@ namespace UnityEngine
 					var dict = (IDictionary)Activator.CreateInstance(v.GetType());
 					foreach (DictionaryEntry x in d) dict[x.Key] = Remap(x.Value, map, depth + 1);
 					return dict;
+				// An object of a [Serializable] class is copied too, its references into the tree remapped.
+				case object o when depth < 4 && IsSerializableClass(o.GetType()) && o.GetType().GetConstructor(Type.EmptyTypes) != null:
+					var copy = Activator.CreateInstance(o.GetType());
+					foreach (var f in SerializedFields(o.GetType())) f.SetValue(copy, Remap(f.GetValue(o), map, depth + 1));
+					return copy;
 			}
 			return v;
 		}

@@ -15,7 +15,7 @@ public class BattleTests
 
 	// The finger held on the first gems of the bottom rows, one after another, snaking up
 	// (bottom row left to right, the next right to left...).
-	static void Trace(GameFieldObject field, int count)
+	internal static void Trace(GameFieldObject field, int count)
 	{
 		for (int i = 0; i < count; i++) {
 			int y = i / 7;
