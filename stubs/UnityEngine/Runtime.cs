@@ -108,13 +108,6 @@ namespace UnityEngine
 		}
 		static bool quitSent;
 
-		// The host pauses (true) or resumes (false) the app: every live behaviour hears
-		// OnApplicationPause.
-		public static void Pause(bool paused)
-		{
-			foreach (var mb in behaviours.ToList()) if (mb.awoken && !mb.destroyed) Call(mb, "OnApplicationPause", paused);
-		}
-
 		// Runs frames until the condition holds (true) or maxFrames pass (false).
 		public static bool RunUntil(Func<bool> condition, int maxFrames = 3600)
 		{
