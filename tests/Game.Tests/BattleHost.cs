@@ -34,22 +34,19 @@ public static class BattleHost
 	public static GameFieldObject Field { get { return SingletonMonoBehaviour<GameFieldObject>.Instance; } }
 	public static GameFieldGemManager Gems { get { return SingletonMonoBehaviour<GameFieldGemManager>.Instance; } }
 
-	// The master data the server's game data replies give, through the holders' own loaders.
+	// The master data the server's game data replies give, through the holders' own loaders, as
+	// the title's start sequence asks for it.
 	static void Masters()
 	{
 		RootController root = SingletonMonoBehaviour<RootController>.Instance;
 		// The data files the title loads once the download is done.
 		root.Load(false);
-		root.diverData.LoadJson(JsonUtility.FromJson<DiversData.JSON_DiverData>(
-			"{\"GAME_DATA\":{\"gameDataDiver\":[{\"id\":1,\"name\":\"diver\",\"type\":1,\"rarity\":1,\"max_level\":10,"
-			+ "\"attribution\":1,\"attribution_sub\":-1,\"base_life\":1000,\"base_attack\":100,\"base_heal\":10,\"skill_id\":1}]}}"));
-		// Its skill: twice its attack on one enemy, ready after one turn.
-		root.skillData.LoadDiverSkillDataJson(JsonUtility.FromJson<SkillsData.JSON_DiverSkillData>(
-			"{\"GAME_DATA\":{\"gameDataSkill\":[{\"id\":1,\"cost\":1,\"max_lv\":1,\"prog_id\":\"directAtk\",\"dmg_rate\":200,\"type\":\"single\"}]}}"));
-		root.goddessData.LoadGoddessDataJson(JsonUtility.FromJson<GoddessesData.JSON_GoddessData>(
-			"{\"GAME_DATA\":{\"gameDataGoddess\":[{\"id\":99,\"image_id\":1,\"attribution\":99,\"skill_id\":1}]}}"));
-		root.goddessData.LoadGoddessSkillDataJson(LitJson.JsonMapper.ToObject<GoddessesData.JSON_GoddessSkillData>(
-			"{\"GAME_DATA\":{\"gameDataGoddessSkill\":[{\"id\":1,\"prog_id\":\"generateGem\",\"rate\":1,\"num\":5,\"element\":0,\"option\":\"\"}]}}"));
+		ServerClient sc = SingletonMonoBehaviour<ServerClient>.Instance;
+		// The master requests stand together in ServerClient's table, the item master last.
+		for (ServerClient.SEQ seq = ServerClient.SEQ.GAME_DATA_DIVER; seq <= ServerClient.SEQ.ITEM_LIST; seq++) {
+			sc.Request(seq);
+		}
+		EngineHost.RunUntil(() => !sc.IsBusy(), 600);
 	}
 
 	public static void Start()
