@@ -8,7 +8,8 @@ public static class Program
 	const string Usage = "usage: player [--frames N] [--until SCENE] [--tap NAME@FRAME]... [--data DIR] [--replies DIR]\n"
 		+ "  --frames N         stop after N frames (default 3600)\n"
 		+ "  --until SCENE      stop when the game leaves SCENE for the next scene\n"
-		+ "  --tap NAME@FRAME   at that frame, tap the object of that name (repeatable)\n"
+		+ "  --tap NAME@FRAME   at that frame, tap the object of that name (repeatable): a path\n"
+		+ "                     PARENT/NAME, NAME#N for the N-th of several (1 the first)\n"
 		+ "  --data DIR         the game's persistent data folder (default under the home folder)\n"
 		+ "  --replies DIR      reply files that answer in place of the server's own (e.g. returning: a\n"
 		+ "                     player past the tutorial)";

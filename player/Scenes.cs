@@ -24,25 +24,142 @@ public static class Scenes
 	};
 
 	// The program's own classes that a screen's prefab holds at its root, by the path the code
-	// loads it from (MenuSubRoot's screens and the parts they add).
+	// loads it from: the class that the code then gets, sends to or keeps in a field of that type.
+	// Screens that the first commit has no class for stay blank (see README).
 	static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>
 	{
+		// MenuSubRoot's screens: home, quest map, rail map
 		{ "menu/menu_home/home_root", new[] { typeof(MenuHomeRoot) } },
 		{ "menu/menu_map/StageSelectRoot", new[] { typeof(MenuStageSelect) } },
-		{ "menu/menu_map/map_area01", new[] { typeof(RailMap.MapRoot) } },
-		{ "menu_diver_root", new[] { typeof(MenuDiverRoot) } },
+		{ "Railmap/RailmapRoot", new[] { typeof(RailmapRoot), typeof(RailmapRoot_UI) } },
+		// divers, formation, evolve, power-up, custom skills, goddesses
+		{ "menu_diver_root", new[] { typeof(MenuDiverRoot) } }, { "menu_diver_item", new[] { typeof(MenuDiverItem) } },
+		{ "menu_new_diverslist", new[] { typeof(MenuNewDiversList) } },
+		{ "menu_new_csitemlist", new[] { typeof(MenuNewCSItemList) } },
+		{ "menu_cs_openslot", new[] { typeof(MenuCSItemOpenSlot) } },
+		{ "diver_select", new[] { typeof(MenuDiverSelect) } },
+		{ "menu_formation_root", new[] { typeof(MenuFormationRoot) } }, { "leader_select", new[] { typeof(MenuLeaderSelect) } },
+		{ "menu_evolve_root", new[] { typeof(MenuEvolveRoot) } },
+		{ "powerup_check_param", new[] { typeof(PowerupCheckParam) } },
+		{ "menu_goddess_root", new[] { typeof(MenuGoddessRoot) } },
+		{ "megami_select", new[] { typeof(GoddessListController) } }, { "megami_detail", new[] { typeof(GoddessDetail) } },
+		// briefing, friends
+		{ "briefing_friend_select", new[] { typeof(BriefingFriendSelect) } },
+		{ "menu/menu_friend/friend_window_notice", new[] { typeof(FriendNoticeBulkActions), typeof(MenuFriendRoot) } },
+		// gacha, shop, presents, missions, exchange, cross promotion
 		{ "menu_gacha_root", new[] { typeof(GachaRoot) } },
+		{ "menu_shop_root", new[] { typeof(MenuDCShopRoot) } }, { "menu_dc_shop_root", new[] { typeof(MenuDCShopRoot) } },
+		{ "menu_presentbox", new[] { typeof(MenuPresentBoxRoot) } },
+		{ "menu_mission", new[] { typeof(MenuMission) } },
+		{ "menu_exchange_items", new[] { typeof(MenuExchangeItems) } },
+		{ "menu_cropro_list", new[] { typeof(MenuCroProList) } }, { "menu_cropro_app", new[] { typeof(MenuCroProApp) } },
+		{ "menu_cropro_achieve_reward", new[] { typeof(MenuCroProAchievementReward) } },
+		// the option menu's screens
+		{ "menu/menu_option/menu_option_select", new[] { typeof(MenuMenuSelect) } },
+		{ "menu/menu_option/option_gallery", new[] { typeof(MenuGalleryView) } },
+		{ "menu/menu_option/option_gallery_scenario", new[] { typeof(MenuScenarioGalleryView) } },
+		{ "menu/menu_option/option_gallery_scenario_detail", new[] { typeof(MenuScenarioGalleryDetailView) } },
+		{ "menu/menu_option/option_campaign_select", new[] { typeof(MenuCampaignRoot) } },
+		{ "menu/menu_option/option_transfer", new[] { typeof(MenuDataTransferRoot) } },
+		// special quests, substories, challenges, rankings
+		{ "menu/menu_special/menu_special_root", new[] { typeof(MenuSpecialRoot) } },
+		{ "menu/menu_special/menu_special_top", new[] { typeof(MenuSpecialTop) } },
+		{ "menu/menu_special/special_level_root", new[] { typeof(MenuLevelParts) } },
+		{ "menu/menu_special/special_level_recollection_root", new[] { typeof(MenuSpecialRecollection) } },
+		{ "menu/menu_special/substory/substory_root", new[] { typeof(MenuSubstory) } },
+		{ "menu/menu_special/substory/substory_level_root", new[] { typeof(MenuLevelParts) } },
+		{ "menu/menu_special/special_challenge_root", new[] { typeof(MenuChallengeRoot) } },
+		{ "menu/menu_special_ranking/ranking_root", new[] { typeof(MenuSpecialRanking.RankingRoot) } },
+		{ "menu/menu_special_ranking/ranking_detail", new[] { typeof(MenuSpecialRanking.RankingDetail) } },
+		{ "menu/menu_special_ranking/ranking_reward", new[] { typeof(MenuSpecialRanking.RankingReward) } },
+		{ "menu/menu_special_ranking/past_ranking", new[] { typeof(MenuSpecialRanking.PastRanking) } },
+		{ "menu/menu_special_ranking/ranking_recollection", new[] { typeof(MenuSpecialRanking.RankingRecollection) } },
+		{ "ranking_base", new[] { typeof(RankingDetail) } }, { "reward_base", new[] { typeof(RankingReward) } },
+
+		// The popups that MenuPopup.CreatePopup, PopupFactory and the battle's UI manager load.
+		{ "menu/menu_common/common_popup_1btn", new[] { typeof(PopupParts) } }, { "menu/menu_common/common_popup_2btn", new[] { typeof(PopupParts) } },
+		{ "menu/menu_common/common_popup_3btn", new[] { typeof(PopupParts) } },
+		{ "menu/menu_common/common_popup_1btn_small", new[] { typeof(PopupParts) } }, { "menu/menu_common/common_popup_2btn_small", new[] { typeof(PopupParts) } },
+		{ "menu/menu_common/common_popup_1btn_variable", new[] { typeof(PopupParts) } }, { "menu/menu_common/common_popup_2btn_variable", new[] { typeof(PopupParts) } },
+		{ "menu/menu_common/webview", new[] { typeof(WebViewController) } },
+		{ "menu/menu_common/webview_2btn", new[] { typeof(WebViewController), typeof(PopupParts) } },
+		{ "menu/menu_common/puzzle_score_detail_popup", new[] { typeof(PuzzleScoreDetailPopup) } },
+		{ "menu/menu_common/get_over_dive_skill_popup", new[] { typeof(GetOverDiveSkillPopup) } },
+		{ "menu/menu_login_bonus/login_season_change", new[] { typeof(LoginSeasonChangePopup) } },
+		{ "diver_profile_window", new[] { typeof(DiverProfileWindow) } },
+		{ "mission_detail", new[] { typeof(PopupMissionDetail) } },
+		{ "EvolutionPopup", new[] { typeof(EvolutionPopup) } },
+		{ "popup/common_popup", new[] { typeof(CommonPopup) } }, { "popup/common_popup_1btn", new[] { typeof(CommonPopup) } },
+		{ "popup/common_popup_2btn", new[] { typeof(CommonPopupYesNo) } },
+		{ "popup/popup_field_buff", new[] { typeof(FieldBuffPopup) } }, { "popup/popup_gem_rate", new[] { typeof(GemRatePopup) } },
+		{ "popup/dreambox_popup", new[] { typeof(DreamBoxPopup) } }, { "popup/dreambox_reward_popup", new[] { typeof(DreamBoxRewardPopup) } },
+		{ "popup/popup_group_ranking", new[] { typeof(ScrollViewPopup) } },
+		{ "popup/cs_popup_openslot", new[] { typeof(PopupOpenSlot) } }, { "popup/cs_popup_sort", new[] { typeof(CustomSkillPopupSort) } },
+		{ "popup/cs_popup_max", new[] { typeof(PopupCustomSkillMax) } },
+		{ "popup/PopupInGame1Btn", new[] { typeof(PopupInGame2Btn) } }, { "popup/PopupInGame2Btn", new[] { typeof(PopupInGame2Btn) } },
+		{ "popup/PopupInGameGameOver", new[] { typeof(PopupInGameGameOver) } }, { "popup/PopupInGamePause", new[] { typeof(PopupInGamePause) } },
+		{ "popup/PopupInGameOverDiveSKill", new[] { typeof(PopupInGameOverDiveSkill) } }, { "popup/PopupInGameLoseAnim", new[] { typeof(PopupInGameLoseAnim) } },
+		{ "popup_gacha_probability", new[] { typeof(PopupGachaProbability) } },
+		{ "popup_user_info", new[] { typeof(PopUserInfo) } },
+
+		// The result pages that ResultRoot loads.
+		{ "result/result_score", new[] { typeof(result_score_detail) } }, { "result/result_score_ep2", new[] { typeof(result_score_detail) } },
+		{ "result_ranking_reward", new[] { typeof(ResultRankingReward) } },
+
+		// The parts that the screens add: the area map, headers, windows, rows and icons.
+		{ "menu/menu_map/map_area01", new[] { typeof(RailMap.MapRoot) } },
+		{ "map_root/map_root_end", new[] { typeof(RailMap.RailMapEnd) } },
 		{ "gacha_header", new[] { typeof(GachaHeader) } },
 		{ "gacha_window", new[] { typeof(GachaWindow) } },
-		{ "menu_shop_root", new[] { typeof(MenuDCShopRoot) } },
-		{ "menu/menu_option/menu_option_select", new[] { typeof(MenuMenuSelect) } },
+		{ "dc_shop_select", new[] { typeof(DCShopSelect) } },
+		{ "formation_party_list", new[] { typeof(MenuPartyListCommon) } },
+		{ "menu/menu_diver/diver_info", new[] { typeof(MenuDiverInfo) } },
+		{ "menu/menu_common/faceicon_for_list_v2", new[] { typeof(MenuFaceIcon) } },
+		{ "menu/menu_common/faceicon_for_list_simple", new[] { typeof(FaceIconSimpleObject) } },
+		{ "SimpleItemForMenu", new[] { typeof(SimpleItemForMenu) } },
+		{ "item_resources", new[] { typeof(ItemResources) } },
+		{ "MenuDiverScrollView", new[] { typeof(MenuDiverScrollView) } },
+		{ "tooltip/Tooltip", new[] { typeof(Tooltip) } },
 	};
 
-	// Lists of parts that a prefab holds and the code indexes: the area map's stage buttons (the
-	// ninth is the tutorial's speech balloon).
-	static readonly Dictionary<string, (Type type, string field, int count)> Parts = new Dictionary<string, (Type, string, int)>
+	// The parts of a prefab that the code indexes, as the prefab holds them: `count` parts named
+	// after `names` and their index ("{0}", a path under the prefab's root), in the list `field`
+	// of the prefab's class `type` (none: the parts are only children), each holding the list's
+	// element class (or `holds`), a widget `height` high where the code reads one.
+	sealed class Part
 	{
-		{ "menu/menu_map/map_area01", (typeof(RailMap.MapRoot), "m_buttons", 9) },
+		public Type Type, Holds;
+		public string Field, Names;
+		public int Count, Height;
+	}
+
+	static Part List(Type type, string field, int count, string names = null, int height = 0)
+	{
+		return new Part { Type = type, Field = field, Count = count, Names = names ?? field + "{0}", Height = height };
+	}
+
+	static Part Under(string names, int count, Type holds)
+	{
+		return new Part { Names = names, Count = count, Holds = holds };
+	}
+
+	static readonly Dictionary<string, Part[]> Parts = new Dictionary<string, Part[]>
+	{
+		// The area map's stage buttons (the ninth is the tutorial's speech balloon) and its
+		// background, whose height places the area and keeps it and its buttons shown.
+		{ "menu/menu_map/map_area01", new[] { List(typeof(RailMap.MapRoot), "m_buttons", 9), List(typeof(RailMap.MapRoot), "m_backgrounds", 1, null, 2000) } },
+		// A gacha offer's draw buttons, one, two or three.
+		{ "gacha_window", new[] { Under("_gachaItem/buttons/onebutton/button{0}", 1, typeof(UIButton)),
+			Under("_gachaItem/buttons/twobuttons/button{0}", 2, typeof(UIButton)), Under("_gachaItem/buttons/threebuttons/button{0}", 3, typeof(UIButton)) } },
+		// The probability popup's two tabs and its seven rarities' rates, each on its own button.
+		{ "popup_gacha_probability", new[] { List(typeof(PopupGachaProbability), "tabList", 2),
+			List(typeof(PopupGachaProbability), "probabilityList", 7, "rarities/rarity{0}/probability") } },
+		// The profile's background particle for each rarity, 0 to 6.
+		{ "diver_profile_window", new[] { List(typeof(DiverProfileWindow), "_ptclList", 7) } },
+		// The goddess list's two layouts: one list, and the episodes' tabs.
+		{ "megami_select", new[] { List(typeof(GoddessListController), "_posList", 2) } },
+		// The special quests' five banners' effects: term, key, week, substory, challenge.
+		{ "menu/menu_special/menu_special_top", new[] { List(typeof(MenuSpecialTop), "m_questEffects", 5) } },
 	};
 
 	// The singletons the code finds through SingletonMonoBehaviour<T>.Instance, made with the first
@@ -65,14 +182,115 @@ public static class Scenes
 		new[] { typeof(RootViewController) },
 	};
 
-	// The buttons that the prefabs wire to a method in the inspector (UIButton.onClick), by the
-	// name a tap gives: the footer's tabs, the header's menu button, a web page's close button.
-	static readonly Dictionary<string, (Type type, string method)> Buttons = new Dictionary<string, (Type, string)>
+	// The buttons that the prefabs wire to a method in the inspector (UIButton.onClick): the
+	// screens' public handlers that no code calls, by the name a tap gives; a name stands for the
+	// button of the live object of its class (classes share a name where their screens are never
+	// live together).
+	static readonly (string name, Type type, string method)[] Buttons =
 	{
-		{ "tab_home", (typeof(FooterRoot), "OnClickTabHome") }, { "tab_quest", (typeof(FooterRoot), "OnClickTabQuest") },
-		{ "tab_diver", (typeof(FooterRoot), "OnClickTabDiver") }, { "tab_gacha", (typeof(FooterRoot), "OnClickTabGacha") },
-		{ "tab_friend", (typeof(FooterRoot), "OnClickTabFriend") }, { "tab_shop", (typeof(FooterRoot), "OnClickTabShop") },
-		{ "btn_menu", (typeof(HeaderRoot), "OnClickButtonMenu") }, { "webview_close", (typeof(WebViewController), "Close") },
+		// the footer's tabs, the header, a web page's close button
+		("tab_home", typeof(FooterRoot), "OnClickTabHome"), ("tab_quest", typeof(FooterRoot), "OnClickTabQuest"),
+		("tab_diver", typeof(FooterRoot), "OnClickTabDiver"), ("tab_gacha", typeof(FooterRoot), "OnClickTabGacha"),
+		("tab_friend", typeof(FooterRoot), "OnClickTabFriend"), ("tab_shop", typeof(FooterRoot), "OnClickTabShop"),
+		("btn_menu", typeof(HeaderRoot), "OnClickButtonMenu"), ("btn_mission", typeof(HeaderRoot), "OnClickButtonMission"),
+		("btn_grade", typeof(HeaderRoot), "OnClickButtonGrade"), ("btn_crown", typeof(HeaderRoot), "OnClickButtonCrown"),
+		("btn_community", typeof(HeaderRoot), "OnClickButtonCommunity"), ("btn_dc", typeof(HeaderRoot), "OnClickButtonDc"),
+		("webview_close", typeof(WebViewController), "Close"),
+		// home, quest map, rail map
+		("btn_present", typeof(MenuHomeRoot), "OnClickPresentButton"), ("btn_infomation", typeof(MenuHomeRoot), "OnClickInformationButton"),
+		("btn_special", typeof(MenuHomeRoot), "OnClickSpecialButton"), ("btn_dream_masters", typeof(MenuHomeRoot), "OnClickDreamMastersButton"),
+		("btn_dreambox", typeof(MenuHomeRoot), "OpenDreamBoxPopup"),
+		("btn_map_crown", typeof(MenuStageSelect), "OnClickButtonCrown"), ("btn_normal_mode", typeof(MenuStageSelect), "ChangeNormalMode"),
+		("btn_hard_mode", typeof(MenuStageSelect), "ChangeHardMode"), ("btn_episode2", typeof(MenuStageSelect), "ChangeEpisode2"),
+		("btn_map_end", typeof(RailMap.RailMapEnd), "WebViewOpen"), ("btn_episode1", typeof(RailmapRoot), "ChangeEpisode1"),
+		("btn_special", typeof(RailmapRoot_UI), "OnClickSpecialButton"), ("btn_dream_masters", typeof(RailmapRoot_UI), "OnClickDreamMastersButton"),
+		("btn_total_star", typeof(RailmapRoot_UI), "OnClickTotalStarButton"),
+		("btn_go_substory", typeof(RailMap.StageInfoSubstory), "OnClick_GoSubStory"),
+		("btn_substory_left", typeof(RailMap.StageInfoSubstory), "OnClick_LeftArrow"), ("btn_substory_right", typeof(RailMap.StageInfoSubstory), "OnClick_RightArrow"),
+		// presents, missions, campaigns, dream box, cross promotion
+		("btn_back", typeof(MenuPresentBoxRoot), "OnClickBackButton"),
+		("btn_acquire_items", typeof(MenuPresentBoxRoot), "OnClickAcquireMultipleItemButton"), ("btn_acquire_all", typeof(MenuPresentBoxRoot), "OnClickAcquireMultipleAllButton"),
+		("btn_present_ok", typeof(present_list), "OnClickOkButton"),
+		("btn_cropro", typeof(MenuMission), "OnClickCroProButton"), ("btn_mission_mode", typeof(MenuMission), "OnClick_ChangeMissionMode"),
+		("btn_view_mode", typeof(MenuMission), "OnClick_ChangeViewMode"), ("btn_mission_close", typeof(PopupMissionDetail), "OnClick_Close"),
+		("btn_campaign_back", typeof(MenuCampaignRoot), "OnClickBackButton"), ("btn_campaign_ok", typeof(option_campaign_list), "OnClickOkButton"),
+		("btn_dreambox_yes", typeof(DreamBoxPopup), "OnClickYesButton"),
+		("btn_popup_yes", typeof(CommonPopupYesNo), "ClickYesButton"), ("btn_popup_no", typeof(CommonPopupYesNo), "ClickNoButton"),
+		("btn_bulk_actions", typeof(FriendNoticeBulkActions), "StateToBulkActions"), ("btn_bulk_ok", typeof(FriendNoticeBulkActions), "BulkActionsOK"),
+		("btn_bulk_reset", typeof(FriendNoticeBulkActions), "Reset"), ("btn_all_reject", typeof(FriendNoticeBulkActions), "AllRejects"),
+		("btn_back", typeof(MenuCroProList), "OnClickBackButton"), ("btn_cropro_app", typeof(CroProAppItem), "OnClickAppButton"),
+		("btn_cropro_item_reward", typeof(CroProAppItem), "OnClickRewardButton"),
+		("btn_back", typeof(MenuCroProApp), "OnClickBackButton"), ("btn_cropro_reward", typeof(MenuCroProApp), "OnClickRewardButton"),
+		("btn_app_download", typeof(MenuCroProApp), "OnClickAppDownloadButton"), ("btn_app_list", typeof(MenuCroProApp), "OnClickAppListButton"),
+		("btn_connect", typeof(MenuCroProApp), "OnClickConnectButton"),
+		("btn_back", typeof(MenuCroProAchievementReward), "OnClickBackButton"), ("btn_view_mode_toggle", typeof(MenuCroProAchievementReward), "OnClickViewModeToggle"),
+		("btn_achieve", typeof(CroProAchieveItem), "OnButtonTap"),
+		// divers, custom skills, profiles, goddesses
+		("btn_to_sell_mode", typeof(MenuNewDiversList), "OnButtonToSellMode"), ("btn_to_list_mode", typeof(MenuNewDiversList), "OnButtonToListMode"),
+		("btn_sell_ok", typeof(MenuDiverSellController), "OnButtonOK"),
+		("btn_cs_to_sell_mode", typeof(MenuNewCSItemList), "OnButtonToSellMode"), ("btn_cs_to_list_mode", typeof(MenuNewCSItemList), "OnButtonToListMode"),
+		("btn_cs_sell_ok", typeof(MenuCSItemSellController), "OnButtonOK"),
+		("btn_openslot_reset", typeof(MenuCSItemOpenSlot), "OnButtonReset"), ("btn_openslot_powerup", typeof(MenuCSItemOpenSlot), "OnButtonPowerup"),
+		("btn_param_reset", typeof(PowerupCheckParam), "OnButtonReset"), ("btn_sort", typeof(MenuDiverScrollView), "OnButtonSort"),
+		("btn_cs_sort_attack", typeof(CustomSkillPopupSort), "OnButtonAttack"), ("btn_cs_sort_grade", typeof(CustomSkillPopupSort), "OnButtonGrade"),
+		("btn_cs_sort_id", typeof(CustomSkillPopupSort), "OnButtonID"), ("btn_cs_sort_use", typeof(CustomSkillPopupSort), "OnButtonUse"),
+		("btn_cs_powerup", typeof(CustomSkillProfileWindow), "OnClickPowerup"),
+		("btn_cs_open_slot", typeof(CustomSkillWindow), "OnClickOpenSlot"), ("btn_cs_set", typeof(CustomSkillWindow), "OnClickSetCustomSkill"),
+		("btn_promote_count_reset", typeof(DiverProfileWindow), "onButtonPromoteCountReset"), ("btn_profile_yes", typeof(DiverProfileWindow), "onButtonYes"),
+		("btn_profile_cancel", typeof(DiverProfileWindow), "onButtonCancel"), ("btn_profile_evolve", typeof(DiverProfileWindow), "onButtonEvolve"),
+		("btn_profile_powerup", typeof(DiverProfileWindow), "onButtonPowerup"), ("btn_od_skill", typeof(MenuPartyListCommon), "OnODSkillBtnClick"),
+		("btn_evolution_yes", typeof(EvolutionPopup), "OnYesButtonCkickCallback"), ("btn_evolution_no", typeof(EvolutionPopup), "OnNoButtonCkickCallback"),
+		("btn_evolution_minus", typeof(EvolutionPopup), "OnButtonMinus"), ("btn_evolution_plus", typeof(EvolutionPopup), "OnNoButtonPlus"),
+		("btn_tab_first", typeof(GoddessListController), "OnButtonTabFirst"), ("btn_tab_second", typeof(GoddessListController), "OnButtonTabSecond"),
+		("btn_profile_message", typeof(PopUserInfo), "OnButtonChangeProfileMessage"), ("btn_copy_invite_id", typeof(PopUserInfo), "OnButtonCopyInviteID"),
+		// gacha, shop, exchange
+		("btn_percent", typeof(GachaItem), "OnButtonPercent"), ("btn_gacha_shop", typeof(GachaHeader), "onButtonShop"),
+		("btn_tab_normal", typeof(PopupGachaProbability), "OnButtonTabNormal"), ("btn_tab_special", typeof(PopupGachaProbability), "OnButtonTabSpecial"),
+		("btn_rarity1", typeof(PopupGachaProbability), "OnButtonRarity1"), ("btn_rarity2", typeof(PopupGachaProbability), "OnButtonRarity2"),
+		("btn_rarity3", typeof(PopupGachaProbability), "OnButtonRarity3"), ("btn_rarity4", typeof(PopupGachaProbability), "OnButtonRarity4"),
+		("btn_rarity5", typeof(PopupGachaProbability), "OnButtonRarity5"), ("btn_rarity6", typeof(PopupGachaProbability), "OnButtonRarity6"),
+		("btn_rarity7", typeof(PopupGachaProbability), "OnButtonRarity7"),
+		("btn_purchase", typeof(UIViewDCItem), "OnClick_Purchase"),
+		("btn_settlement_law", typeof(DCShopSelect), "OnClickSettlementLawButton"), ("btn_commercial_law", typeof(DCShopSelect), "OnClickCommercialLawButton"),
+		("btn_exchange_sort", typeof(MenuExchangeItems), "OnSortButton"), ("btn_exchange_purchase", typeof(PopupExchange), "purchaseItem"),
+		("btn_exchange_minus", typeof(PopupExchange), "onButtonMinus"), ("btn_exchange_plus", typeof(PopupExchange), "onButtonPlus"),
+		("btn_confirm_ok", typeof(PopupConfirm), "onClickOK"),
+		// special quests, rankings, galleries
+		("btn_quest_term", typeof(MenuSpecialTop), "QuestToTerm"), ("btn_quest_key", typeof(MenuSpecialTop), "QuestToKey"),
+		("btn_quest_week", typeof(MenuSpecialTop), "QuestToWeek"), ("btn_quest_substory", typeof(MenuSpecialTop), "QuestToSubstory"),
+		("btn_quest_challenge", typeof(MenuSpecialTop), "QuestToChallenge"), ("btn_quest_recommend", typeof(MenuSpecialTop), "QuestToRecommend"),
+		("btn_quest_dream_masters", typeof(MenuSpecialTop), "QuestToDreamMasters"),
+		("btn_challenge_body", typeof(SpecialListChallenge), "OnClickBody"), ("btn_challenge_list", typeof(SpecialListChallenge), "OnClickListButton"),
+		("btn_challenge_reward", typeof(SpecialListChallenge), "OnClickRewardButton"),
+		("btn_event_schedule", typeof(MenuSpecialRanking.RankingRoot), "OnClick_EventSchedule"), ("btn_help", typeof(MenuSpecialRanking.RankingRoot), "OnClick_Help"),
+		("btn_past_ranking", typeof(MenuSpecialRanking.RankingRoot), "OnClick_PastRanking"), ("btn_story", typeof(MenuSpecialRanking.RankingRoot), "OnClick_Story"),
+		("btn_ranking_info", typeof(MenuSpecialRanking.RankingDetail), "OnClickInfoButton"), ("btn_info", typeof(MenuSpecialRanking.RankingDetail), "OnClick_Info"),
+		("btn_conditions", typeof(MenuSpecialRanking.RankingDetail), "OnClick_Conditions"),
+		("btn_condition_close", typeof(MenuSpecialRanking.RankingDetailCondition), "OnClick_Close"),
+		("btn_group", typeof(MenuSpecialRanking.RankingDetailPanel), "OnClick_Group"), ("btn_overall", typeof(MenuSpecialRanking.RankingDetailPanel), "OnClick_Overall"),
+		("btn_episode", typeof(MenuSpecialRanking.RankingRecollection), "OnEpisodeButtonTap"),
+		("btn_reward_overall", typeof(MenuSpecialRanking.RankingReward), "CallbackOverall"), ("btn_reward_group", typeof(MenuSpecialRanking.RankingReward), "CallbackGroup"),
+		("btn_group_ranking", typeof(CompetitionRankingDetailListItem), "ShowGroupRankingPopup"),
+		("btn_scenario", typeof(MenuScenarioGalleryCellView), "OnButtonSelect"),
+		// title, maintenance, battle, result
+		("btn_info_ok", typeof(SYVERIO_Title.InfoRoot), "OnClickOK"), ("btn_info_cancel", typeof(SYVERIO_Title.InfoRoot), "OnClickCancel"),
+		("btn_maintenance_cs", typeof(MaintenancePopup), "OnClickCSButton"), ("btn_official_site", typeof(MaintenancePopup), "OnClickOfficialSiteButton"),
+		("btn_pause_back", typeof(PopupInGamePause), "OnClick_Back"), ("btn_give_up", typeof(PopupInGamePause), "OnClick_GiveUp"),
+		("btn_pause_odskill", typeof(PopupInGamePause), "OnClick_ODSkill"), ("btn_pause_option", typeof(PopupInGamePause), "OnClick_Option"),
+		("btn_switch_atb", typeof(PopupInGamePause), "OnClick_SwitchAtb"), ("btn_switch_gem_rate", typeof(PopupInGamePause), "OnClick_SwitchGemRate"),
+		("btn_counter_trap", typeof(CounterAttackController), "OnTapEvent"), ("btn_gem_multi", typeof(GameFieldDebugManager), "OnClickGem_Multi"),
+		("btn_score_detail", typeof(result_score_detail), "OnClickDetail"), ("btn_score_detail_close", typeof(PuzzleScoreDetailPopup), "OnButtonClick"),
+		// debug options
+		("btn_debug_ok", typeof(DebugOption), "OnClick_OK"), ("btn_add_app_version", typeof(DebugOption), "AddAppVersion"),
+		("btn_add_sub_version", typeof(DebugOption), "AddSubVersion"), ("btn_skip_tutorial", typeof(DebugOption), "SkipTutorial"),
+		("btn_skip_message", typeof(DebugOption), "SkipMessage"), ("btn_ab_internal", typeof(DebugOption), "AssetBundleUseInternal"),
+		("btn_ab_external", typeof(DebugOption), "AssetBundleUseExternal"), ("btn_ab_delete", typeof(DebugOption), "AssetBundleDeleteData"),
+		("btn_ab_first_download", typeof(DebugOption), "AssetBundleFirstDownload"),
+		("btn_debug_button", typeof(MpDebugOption.DebugButtonTemplate), "OnClickButton"),
+		("btn_session1", typeof(MpDebugOption.SessionManagerSessionData), "OnClickButton1Method"),
+		("btn_session2", typeof(MpDebugOption.SessionManagerSessionData), "OnClickButton2Method"),
+		("btn_ad_initialize", typeof(MenuOptionDebugVideoAdTest), "OnClickInitializeButton"), ("btn_ad_play", typeof(MenuOptionDebugVideoAdTest), "OnClickPlayButton"),
+		("btn_event_test_ok", typeof(MenuOptionDebugEventTest), "OnOkButton"),
 	};
 
 	// Objects that hold a child of their own class, as the code adds it (NGUITools.AddChild).
@@ -144,12 +362,50 @@ public static class Scenes
 			foreach (Type t in p.Value)
 				Relink(EngineHost.AddSceneComponent(prefab, t), new List<MonoBehaviour>());
 			EngineHost.ResourceAssets[p.Key] = prefab;
-			(Type type, string field, int count) parts;
+			Part[] parts;
 			if (Parts.TryGetValue(p.Key, out parts))
-				parts.type.GetField(parts.field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(prefab.GetComponent(parts.type),
-					Enumerable.Range(0, parts.count).Select(i => EngineHost.Placeholder(parts.field + i, prefab.transform)).ToArray());
+				foreach (Part part in parts)
+					AddParts(prefab, part);
 		}
 		Application.LoadLevel("MpLogo");
+	}
+
+	// A prefab's parts as the table gives them, set in the list of its class that holds them.
+	static void AddParts(GameObject prefab, Part part)
+	{
+		FieldInfo field = part.Type?.GetField(part.Field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		Type element = field == null ? typeof(GameObject) : field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
+		var items = Array.CreateInstance(element, part.Count);
+		for (int i = 0; i < part.Count; i++)
+			items.SetValue(NewPart(element, prefab.transform.Find(string.Format(part.Names, i)), part), i);
+		if (field != null)
+			field.SetValue(prefab.GetComponent(part.Type), field.FieldType.IsArray ? items : Activator.CreateInstance(field.FieldType, items));
+	}
+
+	// One part, at its place under the prefab: the object, its class (a blank that fills itself),
+	// or a [Serializable] holder whose references are the part's children.
+	static object NewPart(Type element, Transform at, Part part)
+	{
+		if (part.Holds != null)
+			EngineHost.AddSceneComponent(at.gameObject, part.Holds);
+		if (element == typeof(GameObject))
+			return at.gameObject;
+		if (typeof(Component).IsAssignableFrom(element))
+		{
+			Component c = at.GetComponent(element);
+			if (part.Height > 0)
+				((UIWidget)c).height = part.Height;
+			return c;
+		}
+		object holder = Activator.CreateInstance(element);
+		foreach (FieldInfo f in element.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			if (f.FieldType == typeof(GameObject))
+				f.SetValue(holder, at.Find(f.Name).gameObject);
+			else if (typeof(Component).IsAssignableFrom(f.FieldType))
+				f.SetValue(holder, at.Find(f.Name).GetComponent(f.FieldType));
+		}
+		return holder;
 	}
 
 	static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
@@ -243,23 +499,67 @@ public static class Scenes
 		}
 	}
 
-	// A button of the table, under the live object of its class that it calls, as its prefab holds
-	// it; null if none is live.
-	static GameObject Button(string name)
+	// A button of the table, as its prefab holds it under the n-th live object of its class that it
+	// calls: the blank object of that name that a Find made there, else a child of that name; null
+	// if none is live.
+	static GameObject Button(string name, int n)
 	{
-		(Type type, string method) b;
-		if (!Buttons.TryGetValue(name, out b))
-			return null;
-		var target = (MonoBehaviour)UnityEngine.Object.FindObjectOfType(b.type);
-		if (target == null)
-			return null;
-		foreach (Transform child in target.transform)
-			if (child.name == name)
-				return child.gameObject;
-		var button = new GameObject(name).AddComponent<UIButton>();
-		button.transform.SetParent(target.transform, false);
-		button.onClick.Add(new EventDelegate(target, b.method));
-		return button.gameObject;
+		foreach (var b in Buttons)
+		{
+			UnityEngine.Object[] targets = b.name == name ? UnityEngine.Object.FindObjectsOfType(b.type) : new UnityEngine.Object[0];
+			if (targets.Length < n)
+				continue;
+			var target = (MonoBehaviour)targets[n - 1];
+			var call = new EventDelegate(target, b.method);
+			GameObject go = target.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name
+				&& (g.GetComponents<UIButton>().Any(u => u.onClick.Contains(call)) || !Answers(g)));
+			if (go == null)
+			{
+				go = new GameObject(name);
+				go.transform.SetParent(target.transform, false);
+			}
+			UIButton button = go.GetComponents<UIButton>().FirstOrDefault() ?? go.AddComponent<UIButton>();
+			if (!button.onClick.Contains(call))
+				button.onClick.Add(call);
+			return go;
+		}
+		return null;
+	}
+
+	// Whether an object answers a click: one of its classes takes NGUI's press or click (a
+	// UIButton, a ButtonObject, a listener), or it holds a collider that the camera's ray hits.
+	static bool Answers(GameObject go)
+	{
+		foreach (Component c in go.GetComponents<Component>())
+		{
+			if (c is BoxCollider)
+				return true;
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				if (t.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null
+					|| t.GetMethod("OnPress", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null)
+					return true;
+		}
+		return false;
+	}
+
+	// The n-th live object (1 the first) at the path: its name, after the names of its parents
+	// ("pos/btn_yes"); the objects that answer a click come before blank ones of the same name.
+	static GameObject Find(string path, int n)
+	{
+		string[] names = path.Split('/');
+		var found = UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => At(g.transform, names)).ToList();
+		var answering = found.Where(Answers).ToList();
+		if (answering.Count > 0)
+			found = answering;
+		return n <= found.Count ? found[n - 1] : null;
+	}
+
+	static bool At(Transform t, string[] names)
+	{
+		for (int i = names.Length - 1; i >= 0; i--, t = t.parent)
+			if (t == null || t.name != names[i])
+				return false;
+		return true;
 	}
 
 	// The fade's animation controller: "show" off plays the hidden state that RootViewController
@@ -271,9 +571,16 @@ public static class Scenes
 	}
 
 	// A tap on the named object, as the engine's input hands it to NGUI: press, release, click.
+	// NAME, or a path PARENT/NAME; NAME#N for the N-th of several (1 the first). A name of the
+	// buttons' table taps that button of its class's live object.
 	public static bool Tap(string name)
 	{
-		var go = Button(name) ?? GameObject.Find(name);
+		int n = 1, hash = name.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n) && n > 0)
+			name = name.Substring(0, hash);
+		else
+			n = 1;
+		var go = Button(name, n) ?? Find(name, n);
 		if (go == null)
 			return false;
 		UICamera.Notify(go, "OnPress", true);

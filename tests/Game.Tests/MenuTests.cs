@@ -9,7 +9,7 @@ public class MenuTests
 	// A returning player (the server's "returning" replies: stages cleared, tutorial gacha drawn)
 	// taps the title's start button, closes the day's login bonus, and closes the notice page that
 	// the home screen opens; the scenes loaded on the way are returned.
-	static List<string> ReachHome()
+	internal static List<string> ReachHome()
 	{
 		TestGame.Reset();
 		Scenes.Overlay(TestGame.Server, "returning");
