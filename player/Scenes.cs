@@ -148,9 +148,9 @@ public static class Scenes
 		// The area map's stage buttons (the ninth is the tutorial's speech balloon) and its
 		// background, whose height places the area and keeps it and its buttons shown.
 		{ "menu/menu_map/map_area01", new[] { List(typeof(RailMap.MapRoot), "m_buttons", 9), List(typeof(RailMap.MapRoot), "m_backgrounds", 1, null, 2000) } },
-		// A gacha offer's draw buttons, one, two or three.
+		// A gacha offer's draw buttons, one or two (GachaItem.setButton).
 		{ "gacha_window", new[] { Under("_gachaItem/buttons/onebutton/button{0}", 1, typeof(UIButton)),
-			Under("_gachaItem/buttons/twobuttons/button{0}", 2, typeof(UIButton)), Under("_gachaItem/buttons/threebuttons/button{0}", 3, typeof(UIButton)) } },
+			Under("_gachaItem/buttons/twobuttons/button{0}", 2, typeof(UIButton)) } },
 		// The probability popup's two tabs and its seven rarities' rates, each on its own button.
 		{ "popup_gacha_probability", new[] { List(typeof(PopupGachaProbability), "tabList", 2),
 			List(typeof(PopupGachaProbability), "probabilityList", 7, "rarities/rarity{0}/probability") } },
