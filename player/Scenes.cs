@@ -111,8 +111,13 @@ public static class Scenes
 		{ "popup_user_info", new[] { typeof(PopUserInfo) } },
 
 		// The result pages that ResultRoot loads.
-		{ "result/result_score", new[] { typeof(result_score_detail) } }, { "result/result_score_ep2", new[] { typeof(result_score_detail) } },
-		{ "result_ranking_reward", new[] { typeof(ResultRankingReward) } },
+		{ "result/result_report", new[] { typeof(ResultPage) } }, { "result/result_diver_lv", new[] { typeof(ResultPage) } },
+		{ "result/result_friend_demand", new[] { typeof(ResultPage) } }, { "result/result_megami", new[] { typeof(ResultPage) } },
+		{ "result/result_gift", new[] { typeof(ResultPage) } }, { "result/result_get_diver_root", new[] { typeof(ResultPage) } },
+		{ "result/result_complete", new[] { typeof(ResultPage) } }, { "result/result_luck_gift", new[] { typeof(ResultPage) } },
+		{ "result/result_score", new[] { typeof(result_score_detail), typeof(ResultPage) } }, { "result/result_score_ep2", new[] { typeof(result_score_detail), typeof(ResultPage) } },
+		{ "result/result_score_ranking", new[] { typeof(result_score_detail), typeof(ResultPage) } },
+		{ "result_ranking_reward", new[] { typeof(ResultRankingReward), typeof(ResultPage) } },
 
 		// The parts that the screens add: the area map, headers, windows, rows and icons.
 		{ "menu/menu_map/map_area01", new[] { typeof(RailMap.MapRoot) } },

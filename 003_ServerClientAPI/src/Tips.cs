@@ -145,12 +145,12 @@ public class Tips {
 	
 	public void GetTipsGameClear(ref string title, ref string text)
 	{
-        // Clamps to the last entry of StageInfoSet. For example, with 20 stages a value of 25
-        // reads entry 19.
+        // The stage after the highest cleared one (the count of cleared stages, from 0; stage ids
+        // count from 1), clamped to the last: with 20 stages a value of 25 reads stage 20.
         int clearedStage = SaveData.GetClearedStageMax(1);
         if(SingletonMonoBehaviour<RootController>.Instance.mapData.StageInfoSet.Count <= clearedStage)
             clearedStage = SingletonMonoBehaviour<RootController>.Instance.mapData.StageInfoSet.Count - 1;
-        MapData.StageInfo stageInfo = SingletonMonoBehaviour<RootController>.Instance.mapData.StageInfoSet[clearedStage];
+        MapData.StageInfo stageInfo = SingletonMonoBehaviour<RootController>.Instance.mapData.StageInfoSet[clearedStage + 1];
         // A tips_table_id below 1 means the stage has no tips, and title and text stay unchanged.
         if(stageInfo.tips_table_id < 1)
         {
@@ -181,7 +181,7 @@ public class Tips {
         if(SingletonMonoBehaviour<RootController>.Instance.mapData.StageInfoSet.Count <= clearedStage)
             clearedStage = SingletonMonoBehaviour<RootController>.Instance.mapData.StageInfoSet.Count - 1;
         
-        MapData.StageInfo stageInfo = SingletonMonoBehaviour<RootController>.Instance.mapData.StageInfoSet[clearedStage];
+        MapData.StageInfo stageInfo = SingletonMonoBehaviour<RootController>.Instance.mapData.StageInfoSet[clearedStage + 1];
         if(stageInfo.tips_table_id < 1)
         {
             return;
