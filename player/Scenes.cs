@@ -69,6 +69,7 @@ public static class Scenes
 		{ "menu/menu_option/option_gallery_scenario_detail", new[] { typeof(MenuScenarioGalleryDetailView) } },
 		{ "menu/menu_option/option_campaign_select", new[] { typeof(MenuCampaignRoot) } },
 		{ "menu/menu_option/option_transfer", new[] { typeof(MenuDataTransferRoot) } },
+		{ "menu/menu_option/option_option", new[] { typeof(MenuOption) } },
 		// special quests, substories, challenges, rankings
 		{ "menu/menu_special/menu_special_root", new[] { typeof(MenuSpecialRoot) } },
 		{ "menu/menu_special/menu_special_top", new[] { typeof(MenuSpecialTop) } },
@@ -133,17 +134,18 @@ public static class Scenes
 	// The parts of a prefab that the code indexes, as the prefab holds them: `count` parts named
 	// after `names` and their index ("{0}", a path under the prefab's root), in the list `field`
 	// of the prefab's class `type` (none: the parts are only children), each holding the list's
-	// element class (or `holds`), a widget `height` high where the code reads one.
+	// element class (or `holds`), a widget `height` high where the code reads one; `at`, the object
+	// under the prefab's root that holds the class and the parts (a part that a field names).
 	sealed class Part
 	{
 		public Type Type, Holds;
-		public string Field, Names;
+		public string Field, Names, At;
 		public int Count, Height;
 	}
 
-	static Part List(Type type, string field, int count, string names = null, int height = 0)
+	static Part List(Type type, string field, int count, string names = null, int height = 0, string at = null)
 	{
-		return new Part { Type = type, Field = field, Count = count, Names = names ?? field + "{0}", Height = height };
+		return new Part { Type = type, Field = field, Count = count, Names = names ?? field + "{0}", Height = height, At = at };
 	}
 
 	static Part Under(string names, int count, Type holds)
@@ -168,6 +170,10 @@ public static class Scenes
 		{ "megami_select", new[] { List(typeof(GoddessListController), "_posList", 2) } },
 		// The special quests' five banners' effects: term, key, week, substory, challenge.
 		{ "menu/menu_special/menu_special_top", new[] { List(typeof(MenuSpecialTop), "m_questEffects", 5) } },
+		// The exchange's four tabs (shop, exchange points, gem pieces, event points) and its sort
+		// popup's six filters (all, liked, and the four diver kinds).
+		{ "menu_exchange_items", new[] { List(typeof(UICompositeToggle), "toggleList", 4, "tab{0}", at: "toggleExchangeType"),
+			List(typeof(PopupSortExchange), "_exchangeList", 6, "filter{0}", at: "_prefabSort") } },
 	};
 
 	// The singletons the code finds through SingletonMonoBehaviour<T>.Instance, made with the first
@@ -260,7 +266,7 @@ public static class Scenes
 		("btn_rarity7", typeof(PopupGachaProbability), "OnButtonRarity7"),
 		("btn_purchase", typeof(UIViewDCItem), "OnClick_Purchase"),
 		("btn_settlement_law", typeof(DCShopSelect), "OnClickSettlementLawButton"), ("btn_commercial_law", typeof(DCShopSelect), "OnClickCommercialLawButton"),
-		("btn_exchange_sort", typeof(MenuExchangeItems), "OnSortButton"), ("btn_exchange_purchase", typeof(PopupExchange), "purchaseItem"),
+		("btn_exchange_sort", typeof(MenuExchangeItems), "OnSortButton"), ("toggle", typeof(MenuExchangeItems), "OnChangeExchangeType"), ("btn_exchange_purchase", typeof(PopupExchange), "purchaseItem"),
 		("btn_exchange_minus", typeof(PopupExchange), "onButtonMinus"), ("btn_exchange_plus", typeof(PopupExchange), "onButtonPlus"),
 		("btn_confirm_ok", typeof(PopupConfirm), "onClickOK"),
 		// special quests, rankings, galleries
@@ -406,6 +412,8 @@ public static class Scenes
 	// A prefab's parts as the table gives them, set in the list of its class that holds them.
 	static void AddParts(GameObject prefab, Part part)
 	{
+		if (part.At != null)
+			prefab = prefab.transform.Find(part.At).gameObject;
 		FieldInfo field = part.Type?.GetField(part.Field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 		Type element = field == null ? typeof(GameObject) : field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
 		var items = Array.CreateInstance(element, part.Count);
@@ -558,18 +566,23 @@ public static class Scenes
 
 	// A button of the table, as its prefab holds it under the n-th live object of its class that it
 	// calls: the blank object of that name that a Find made there, else a child of that name; null
-	// if none is live.
+	// if none is live. A path (PARENT/NAME) names one of several such buttons, which must be there;
+	// a toggle (a tab of a bar) is one. A handler that takes an object gets the button's own, as the
+	// inspector gives it.
 	static GameObject Button(string name, int n)
 	{
+		string[] path = name.Split('/');
 		foreach (var b in Buttons)
 		{
-			UnityEngine.Object[] targets = b.name == name ? UnityEngine.Object.FindObjectsOfType(b.type) : new UnityEngine.Object[0];
+			UnityEngine.Object[] targets = b.name == path[path.Length - 1] ? UnityEngine.Object.FindObjectsOfType(b.type) : new UnityEngine.Object[0];
 			if (targets.Length < n)
 				continue;
 			var target = (MonoBehaviour)targets[n - 1];
 			var call = new EventDelegate(target, b.method);
-			GameObject go = target.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name
-				&& (g.GetComponents<UIButton>().Any(u => u.onClick.Contains(call)) || !Answers(g)));
+			GameObject go = target.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(g => At(g.transform, path)
+				&& (g.GetComponents<UIButton>().Any(u => u.onClick.Contains(call)) || g.GetComponent<UIToggle>() != null || !Answers(g)));
+			if (go == null && path.Length > 1)
+				continue;
 			if (go == null)
 			{
 				go = new GameObject(name);
@@ -577,7 +590,11 @@ public static class Scenes
 			}
 			UIButton button = go.GetComponents<UIButton>().FirstOrDefault() ?? go.AddComponent<UIButton>();
 			if (!button.onClick.Contains(call))
+			{
+				foreach (EventDelegate.Parameter p in call.parameters)
+					p.obj = go;
 				button.onClick.Add(call);
+			}
 			return go;
 		}
 		return null;

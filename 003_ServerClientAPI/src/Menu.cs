@@ -46,7 +46,7 @@ public class Menu : MonoBehaviour {
 		SHOP_ROOT1		= 38,	// ショップ
 		SPECIAL			= 53,	// 特別ステージ
 		RANKING_REWARD	= 58,	// マスターステージ報酬ランキング
-		CRO_PRO_MISSION	= 105,	// コラボミッション
+		CRO_PRO_MISSION	= 103,	// コラボミッション
 	}
 
 	// 画面の番号(Constant.SUB_MENU)

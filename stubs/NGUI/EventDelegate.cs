@@ -26,8 +26,48 @@ public class EventDelegate
 	}
 
 	/// <summary>
+	/// An argument that the inspector gives the method: the object it names.
+	/// </summary>
+	public class Parameter
+	{
+		public Object obj;
+	}
+
+	Parameter[] mParameters;
+
+	/// <summary>
+	/// The method's arguments as the inspector gives them, one for each of its parameters.
+	/// </summary>
+	public Parameter[] parameters
+	{
+		get
+		{
+			if (mParameters == null)
+			{
+				MethodInfo method = Method();
+				mParameters = new Parameter[method == null ? 0 : method.GetParameters().Length];
+				for (int i = 0; i < mParameters.Length; ++i) mParameters[i] = new Parameter();
+			}
+			return mParameters;
+		}
+	}
+
+	MethodInfo Method()
+	{
+		if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return null;
+		for (System.Type type = mTarget.GetType(); type != null; type = type.BaseType)
+		{
+			foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (m.Name == mMethodName) return m;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
 	/// Calls the delegate, or the target's method by name; parameters the method takes are given
-	/// their default values.
+	/// the objects the inspector names, else their default values.
 	/// </summary>
 	public bool Execute()
 	{
@@ -37,14 +77,7 @@ public class EventDelegate
 			return true;
 		}
 		if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return false;
-		MethodInfo method = null;
-		for (System.Type type = mTarget.GetType(); type != null && method == null; type = type.BaseType)
-		{
-			foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if (m.Name == mMethodName) { method = m; break; }
-			}
-		}
+		MethodInfo method = Method();
 		if (method == null)
 		{
 			Debug.LogError("EventDelegate: " + mTarget.GetType() + " has no method " + mMethodName);
@@ -54,7 +87,8 @@ public class EventDelegate
 		object[] args = new object[ps.Length];
 		for (int i = 0; i < ps.Length; ++i)
 		{
-			if (ps[i].HasDefaultValue) args[i] = ps[i].DefaultValue;
+			if (mParameters != null && ps[i].ParameterType.IsInstanceOfType(mParameters[i].obj)) args[i] = mParameters[i].obj;
+			else if (ps[i].HasDefaultValue) args[i] = ps[i].DefaultValue;
 			else if (ps[i].ParameterType.IsValueType) args[i] = System.Activator.CreateInstance(ps[i].ParameterType);
 		}
 		method.Invoke(mTarget, args);
