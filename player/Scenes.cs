@@ -53,7 +53,8 @@ public static class Scenes
 		{ "megami_select", new[] { typeof(GoddessListController) } }, { "megami_detail", new[] { typeof(GoddessDetail) } },
 		// briefing, friends
 		{ "briefing_friend_select", new[] { typeof(BriefingFriendSelect) } },
-		{ "menu/menu_friend/friend_window_notice", new[] { typeof(FriendNoticeBulkActions), typeof(MenuFriendRoot) } },
+		{ "menu/menu_friend/friend_header", new[] { typeof(MenuFriendRoot) } },
+		{ "menu/menu_friend/friend_window_notice", new[] { typeof(FriendNoticeBulkActions) } },
 		// gacha, shop, presents, missions, exchange, cross promotion
 		{ "menu_gacha_root", new[] { typeof(GachaRoot) } },
 		{ "menu_shop_root", new[] { typeof(MenuDCShopRoot) } }, { "menu_dc_shop_root", new[] { typeof(MenuDCShopRoot) } },
@@ -69,6 +70,7 @@ public static class Scenes
 		{ "menu/menu_option/option_gallery_scenario_detail", new[] { typeof(MenuScenarioGalleryDetailView) } },
 		{ "menu/menu_option/option_campaign_select", new[] { typeof(MenuCampaignRoot) } },
 		{ "menu/menu_option/option_transfer", new[] { typeof(MenuDataTransferRoot) } },
+		{ "menu/menu_option/option_username_change", new[] { typeof(UserName), typeof(EventObject) } },
 		// special quests, substories, challenges, rankings
 		{ "menu/menu_special/menu_special_root", new[] { typeof(MenuSpecialRoot) } },
 		{ "menu/menu_special/menu_special_top", new[] { typeof(MenuSpecialTop) } },
@@ -164,6 +166,9 @@ public static class Scenes
 			List(typeof(PopupGachaProbability), "probabilityList", 7, "rarities/rarity{0}/probability") } },
 		// The profile's background particle for each rarity, 0 to 6.
 		{ "diver_profile_window", new[] { List(typeof(DiverProfileWindow), "_ptclList", 7) } },
+		// The user info popup that the friend rows share under their root, found by its clone's name
+		// (MenuFriendList.setParent), where a blank would answer in its place.
+		{ "menu/menu_friend/friend_header", new[] { Under("popup_user_info(Clone)", 1, typeof(PopUserInfo)) } },
 		// The goddess list's two layouts: one list, and the episodes' tabs.
 		{ "megami_select", new[] { List(typeof(GoddessListController), "_posList", 2) } },
 		// The special quests' five banners' effects: term, key, week, substory, challenge.
@@ -226,6 +231,7 @@ public static class Scenes
 		("btn_popup_yes", typeof(CommonPopupYesNo), "ClickYesButton"), ("btn_popup_no", typeof(CommonPopupYesNo), "ClickNoButton"),
 		("btn_bulk_actions", typeof(FriendNoticeBulkActions), "StateToBulkActions"), ("btn_bulk_ok", typeof(FriendNoticeBulkActions), "BulkActionsOK"),
 		("btn_bulk_reset", typeof(FriendNoticeBulkActions), "Reset"), ("btn_all_reject", typeof(FriendNoticeBulkActions), "AllRejects"),
+		("btn_friend_select", typeof(MenuFriendList), "onSelect"),
 		("btn_back", typeof(MenuCroProList), "OnClickBackButton"), ("btn_cropro_app", typeof(CroProAppItem), "OnClickAppButton"),
 		("btn_cropro_item_reward", typeof(CroProAppItem), "OnClickRewardButton"),
 		("btn_back", typeof(MenuCroProApp), "OnClickBackButton"), ("btn_cropro_reward", typeof(MenuCroProApp), "OnClickRewardButton"),
