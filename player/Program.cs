@@ -19,7 +19,8 @@ public static class Program
 		+ "  --resume KEY=VALUE,...@FRAME  at that frame, the app goes to the background, the native side\n"
 		+ "                     sets the PlayerPrefs keys (the URL scheme's: UrlSchemeQuery=sc=CODE&si=1)\n"
 		+ "                     and the app comes back\n"
-		+ "  --data DIR         the game's persistent data folder (default under the home folder)\n"
+		+ "  --data DIR         the game's persistent data folder, its cache in DIR/cache (default under the\n"
+		+ "                     home folder)\n"
 		+ "  --replies DIR      reply files that answer in place of the server's own (e.g. returning: a\n"
 		+ "                     player past the tutorial); repeatable, a later folder's files over an earlier's";
 

@@ -28,7 +28,8 @@ public static class Scenes
 			typeof(GameFieldFieldBuffManager), typeof(GameFieldDamageManager), typeof(GameFieldPuzzleScoreManager),
 			typeof(EnemyManager), typeof(EnemyAttackManager), typeof(FieldBuffPane), typeof(GameFieldObject) } },
 		{ "MpResult", new[] { typeof(ResultRoot) } },
-		{ "MpDebugOption", new[] { typeof(DebugOption) } },
+		{ "MpDebugOption", new[] { typeof(DebugOption), typeof(MpDebugOption.SessionManagerWindow), typeof(MpDebugOption.SessionManager),
+			typeof(MpDebugOption.DeletePlayedOpeningList), typeof(MpDebugOption.DownloadedPatchList), typeof(FPSDisplay), typeof(UniFPSCounter) } },
 	};
 
 	// The program's own classes that a screen's prefab holds at its root, by the path the code
@@ -298,14 +299,20 @@ public static class Scenes
 		("btn_pause_odskill", typeof(PopupInGamePause), "OnClick_ODSkill"), ("btn_pause_option", typeof(PopupInGamePause), "OnClick_Option"),
 		("btn_switch_atb", typeof(PopupInGamePause), "OnClick_SwitchAtb"), ("btn_switch_gem_rate", typeof(PopupInGamePause), "OnClick_SwitchGemRate"),
 		("btn_counter_trap", typeof(CounterAttackController), "OnTapEvent"), ("btn_gem_multi", typeof(GameFieldDebugManager), "OnClickGem_Multi"),
+		("btn_heal_hp", typeof(GameFieldDebugManager), "HealHP"), ("btn_set_hp", typeof(GameFieldDebugManager), "SetHP"),
+		("btn_stage_restart", typeof(GameFieldDebugManager), "StageRestart"), ("btn_wave_add", typeof(GameFieldDebugManager), "OnWaveAdd"),
+		("btn_wave_sub", typeof(GameFieldDebugManager), "OnWaveSub"), ("btn_wave_change", typeof(GameFieldDebugManager), "WaveChange"),
 		("btn_score_detail", typeof(result_score_detail), "OnClickDetail"), ("btn_score_detail_close", typeof(PuzzleScoreDetailPopup), "OnButtonClick"),
 		// debug options
 		("btn_debug_ok", typeof(DebugOption), "OnClick_OK"), ("btn_add_app_version", typeof(DebugOption), "AddAppVersion"),
 		("btn_add_sub_version", typeof(DebugOption), "AddSubVersion"), ("btn_skip_tutorial", typeof(DebugOption), "SkipTutorial"),
 		("btn_skip_message", typeof(DebugOption), "SkipMessage"), ("btn_ab_internal", typeof(DebugOption), "AssetBundleUseInternal"),
 		("btn_ab_external", typeof(DebugOption), "AssetBundleUseExternal"), ("btn_ab_delete", typeof(DebugOption), "AssetBundleDeleteData"),
-		("btn_ab_first_download", typeof(DebugOption), "AssetBundleFirstDownload"),
+		("btn_ab_first_download", typeof(DebugOption), "AssetBundleFirstDownload"), ("btn_clear_stage", typeof(DebugOption), "ClearStage"),
 		("btn_debug_button", typeof(MpDebugOption.DebugButtonTemplate), "OnClickButton"),
+		("btn_session_manager", typeof(MpDebugOption.SessionManager), "OnClickButton"), ("btn_session_close", typeof(MpDebugOption.SessionManagerWindow), "Close"),
+		("btn_delete_played_opening", typeof(MpDebugOption.DeletePlayedOpeningList), "OnClickButton"),
+		("btn_patch_list", typeof(MpDebugOption.DownloadedPatchList), "OnClickButton"),
 		("btn_session1", typeof(MpDebugOption.SessionManagerSessionData), "OnClickButton1Method"),
 		("btn_session2", typeof(MpDebugOption.SessionManagerSessionData), "OnClickButton2Method"),
 		("btn_ad_initialize", typeof(MenuOptionDebugVideoAdTest), "OnClickInitializeButton"), ("btn_ad_play", typeof(MenuOptionDebugVideoAdTest), "OnClickPlayButton"),
@@ -350,13 +357,16 @@ public static class Scenes
 	};
 
 	// The player's start: a fresh engine, the data folder (null: the engine stand-in's default under
-	// the home folder), the server stand-in with the settings pointed at it and its replies
-	// overlaid (null: none), then the scenes.
+	// the home folder) with the cache in it, the server stand-in with the settings pointed at it and
+	// its replies overlaid (null: none), then the scenes.
 	public static StubServer Start(string dataPath, string replies = null)
 	{
 		EngineHost.Reset();
 		if (dataPath != null)
+		{
 			EngineHost.PersistentDataPath = dataPath;
+			EngineHost.TemporaryCachePath = Path.Combine(dataPath, "cache");
+		}
 		var server = new StubServer(0);
 		server.Start();
 		if (replies != null)
@@ -456,6 +466,20 @@ public static class Scenes
 
 	static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
 
+	// The battle's debug manager, its wave label reading the first wave as the scene holds it. It
+	// hides its own object as it starts; a build with the debug setting holds its controls in the
+	// scene's UI, outside that object.
+	static GameFieldDebugManager debugManager;
+
+	// The live objects of the class, and the hidden debug manager under the debug setting.
+	static UnityEngine.Object[] Live(Type type)
+	{
+		UnityEngine.Object[] live = UnityEngine.Object.FindObjectsOfType(type);
+		if (live.Length == 0 && type == typeof(GameFieldDebugManager) && debugManager != null && SingletonMonoBehaviour<ServerClient>.Instance.DebugOption)
+			return new UnityEngine.Object[] { debugManager };
+		return live;
+	}
+
 	static GameObject FindNamed(string path)
 	{
 		string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
@@ -491,7 +515,11 @@ public static class Scenes
 			holder.SetActive(false);
 			var objects = classes.Select(t => Add(holder.transform, t)).ToList();
 			if (scene == "MpStage")
+			{
 				objects.Add(StageParts(holder.transform));
+				debugManager = holder.GetComponentInChildren<GameFieldDebugManager>(true);
+				((UILabel)typeof(GameFieldDebugManager).GetField("wave", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(debugManager)).text = "1";
+			}
 			Link(holder, objects);
 		}
 	}
@@ -579,7 +607,7 @@ public static class Scenes
 		string[] path = name.Split('/');
 		foreach (var b in Buttons)
 		{
-			UnityEngine.Object[] targets = b.name == path[path.Length - 1] ? UnityEngine.Object.FindObjectsOfType(b.type) : new UnityEngine.Object[0];
+			UnityEngine.Object[] targets = b.name == path[path.Length - 1] ? Live(b.type) : new UnityEngine.Object[0];
 			if (targets.Length < n)
 				continue;
 			var target = (MonoBehaviour)targets[n - 1];
@@ -591,7 +619,7 @@ public static class Scenes
 			if (go == null)
 			{
 				go = new GameObject(name);
-				go.transform.SetParent(target.transform, false);
+				go.transform.SetParent(target.gameObject.activeInHierarchy ? target.transform : null, false);
 			}
 			UIButton button = go.GetComponents<UIButton>().FirstOrDefault() ?? go.AddComponent<UIButton>();
 			if (!button.onClick.Contains(call))

@@ -90,6 +90,13 @@ public class DebugOption : MonoBehaviour
     this.isDrawUpdate = true;
   }
 
+  public void ClearStage()
+  {
+    // The divers held when the run starts are kept; those gained on the way are sold.
+    this.baseInventoryList = Enumerable.Range(0, SaveData.Data.diverList.Count).Select(SaveData.DiverIndexToInventoryID).ToList();
+    this.seq = SEQ_CLEAR.START;
+  }
+
   void Update ()
   {
     if (ServerClient.Instance.IsBusy())

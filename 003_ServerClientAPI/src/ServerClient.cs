@@ -151,6 +151,7 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		GALLEREX_CONNECT_TRANSFER,
 		GALLEREX_CONNECT_URL,
 		ANALYSTYCS,
+		PRELOAD_PLACEMENT,
 		// ホーム
 		MQ,
 		BANNER_LIST,
@@ -198,7 +199,11 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 	/// </summary>
 	public static string ServerURL = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? string.Empty;
 
-	public static Constant.ServerEnvironment serverEnvironment = Constant.ServerEnvironment.Localhost;
+	/// <summary>
+	/// The server's environment; GAME_SERVER_ENVIRONMENT gives it by name (Production sends the
+	/// analytics).
+	/// </summary>
+	public static Constant.ServerEnvironment serverEnvironment = (Constant.ServerEnvironment)Enum.Parse(typeof(Constant.ServerEnvironment), Environment.GetEnvironmentVariable("GAME_SERVER_ENVIRONMENT") ?? "Localhost");
 
 	private static int _appVersion = 1;
 	public static int AppVersion { get { return _appVersion; } }
@@ -372,6 +377,7 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		{ SEQ.GALLEREX_CONNECT_TRANSFER,		new SCAPI_GallerexConnectTransfer() },
 		{ SEQ.GALLEREX_CONNECT_URL,				new SCAPI_GallerexConnectUrl() },
 		{ SEQ.ANALYSTYCS,						new SCAPI_Analystycs() },
+		{ SEQ.PRELOAD_PLACEMENT,				new SCAPI_PreloadPlacement() },
 		{ SEQ.MQ,								new SCAPI_MQ() },
 		{ SEQ.BANNER_LIST,						new SCAPI_BannerList() },
 		{ SEQ.PRESENTBOX_LIST,					new SCAPI_PresentBoxList() },
@@ -546,9 +552,13 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		}
 	}
 
+	/// <summary>
+	/// The stage info, then the analytics, which read it and the profile.
+	/// </summary>
 	public void Request_STAGE_INFO(int episodeId, GradeMode mode)
 	{
 		Request(SEQ.STAGE_INFO, episodeId, (int)mode);
+		Request(SEQ.ANALYSTYCS);
 	}
 
 	public void Request_GODDESS_PIECE(int episodeId, GradeMode mode)
@@ -558,7 +568,7 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 
 	/// <summary>
 	/// The title's connection: maintenance, version, config, session (or token for a kept session),
-	/// login, master data, then the player's data.
+	/// login, master data, the player's data, then the ad placements.
 	/// </summary>
 	public void StartSequence()
 	{
@@ -591,6 +601,7 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		Request(SEQ.ITEM_LIST);
 		Request(SEQ.LOGIN_BONUS_LIST);
 		UserSequence();
+		Request(SEQ.PRELOAD_PLACEMENT);
 	}
 
 	/// <summary>

@@ -1,12 +1,13 @@
-// Stands in for the Tapjoy analytics and offer-wall plug-in: calls are logged; it never connects,
-// so no placement content or reward is ever delivered.
+// Stands in for the Tapjoy analytics and offer-wall plug-in: calls are logged; it is connected from
+// the start, as the plug-in connects itself with the app's settings; a placement's requested
+// content is ready at once and stays so; no reward is ever delivered.
 using UnityEngine;
 
 namespace TapjoyUnity
 {
 	public static class Tapjoy
 	{
-		public static bool IsConnected { get { return false; } }
+		public static bool IsConnected { get { return true; } }
 
 		public static void SetDebugEnabled(bool enable) { Log("SetDebugEnabled " + enable); }
 		public static void SetAppDataVersion(string version) { Log("SetAppDataVersion " + version); }
@@ -28,15 +29,22 @@ namespace TapjoyUnity
 	public class TJPlacement
 	{
 		string name;
+		bool ready;
 
 		public static TJPlacement CreatePlacement(string placementName)
 		{
 			return new TJPlacement { name = placementName };
 		}
 
-		public void RequestContent() { Tapjoy.Log("RequestContent " + name); }
-		public bool IsContentReady() { return false; }
-		public bool IsContentAvailable() { return false; }
+		public void RequestContent()
+		{
+			Tapjoy.Log("RequestContent " + name);
+			ready = true;
+		}
+
+		public bool IsContentReady() { return ready; }
+		public bool IsContentAvailable() { return ready; }
+
 		public void ShowContent() { Tapjoy.Log("ShowContent " + name); }
 	}
 }
