@@ -21,7 +21,8 @@ public static class Program
 		+ "                     and the app comes back\n"
 		+ "  --data DIR         the game's persistent data folder (default under the home folder)\n"
 		+ "  --replies DIR      reply files that answer in place of the server's own (e.g. returning: a\n"
-		+ "                     player past the tutorial)";
+		+ "                     player past the tutorial); several folders, comma-separated, the later over\n"
+		+ "                     the earlier";
 
 	public static int Main(string[] args)
 	{

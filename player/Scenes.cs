@@ -168,6 +168,8 @@ public static class Scenes
 		{ "megami_select", new[] { List(typeof(GoddessListController), "_posList", 2) } },
 		// The special quests' five banners' effects: term, key, week, substory, challenge.
 		{ "menu/menu_special/menu_special_top", new[] { List(typeof(MenuSpecialTop), "m_questEffects", 5) } },
+		// The two-button web page's buttons: accept (0) and decline (1), as the title's terms page sets them.
+		{ "menu/menu_common/webview_2btn", new[] { List(typeof(PopupParts), "m_UiButton", 2, "pos/btn{0}") } },
 	};
 
 	// The singletons the code finds through SingletonMonoBehaviour<T>.Instance, made with the first
@@ -340,7 +342,8 @@ public static class Scenes
 
 	// The player's start: a fresh engine, the data folder (null: the engine stand-in's default under
 	// the home folder), the server stand-in with the settings pointed at it and its replies
-	// overlaid (null: none), then the scenes.
+	// overlaid (null: none; several folders, comma-separated, the later over the earlier), then the
+	// scenes.
 	public static StubServer Start(string dataPath, string replies = null)
 	{
 		EngineHost.Reset();
@@ -349,7 +352,8 @@ public static class Scenes
 		var server = new StubServer(0);
 		server.Start();
 		if (replies != null)
-			Overlay(server, replies);
+			foreach (string dir in replies.Split(','))
+				Overlay(server, dir);
 		PointAt(server.Url);
 		Begin();
 		return server;

@@ -20,10 +20,10 @@ public static class MenuScript
 		POPUP_NORMAL_1BTN_VARIABLE	= 13,	// common_popup_1btn_variable
 		POPUP_WEBVIEW				= 14,	// webview
 		POPUP_WEBVIEW_IOS			= 15,	// webview (UniWebview)
-		POPUP_GREADUP				= 16,	// login_greadup
+		POPUP_WEBVIEW_2BTN			= 16,	// webview_2btn
 		LOGIN_SEASON_CHANGE			= 17,	// login_season_change
 		MISSION_DETAIL				= 18,	// mission_detail
-		POPUP_WEBVIEW_2BTN			= 19,	// webview_2btn
+		POPUP_GREADUP				= 19,	// login_greadup
 		POPUP_PUZZLEDETAIL			= 20,	// puzzle_score_detail_popup
 		POPUP_GET_OVER_DIVESKILL	= 21,	// get_over_dive_skill_popup
 		POPUP_EVOLUTION				= 22,	// EvolutionPopup

@@ -373,6 +373,9 @@ public class Title : MonoBehaviour
 				// リリースでない場合はアカウント紐付けを表示しない
 				if(!SingletonMonoBehaviour<ServerClient>.Instance.ReleasedVersion || SCAPI_Config.Data.GAME_CONFIG.enableGallerexConnect == 0) {
 					btn.gameObject.SetActive(false);
+				} else {
+					// The link buttons open the URLs this request brings.
+					SingletonMonoBehaviour<ServerClient>.Instance.Request(ServerClient.SEQ.GALLEREX_CONNECT_URL);
 				}
 
 				// チュートリアルガチャしていない場合は引き継ぎ申請を表示しない
@@ -913,7 +916,7 @@ public class Title : MonoBehaviour
             // Data is cleared only after the pullout succeeds, or at once when there is nothing to
             // resume.
             RequestPulloutAPI(() => {
-                SingletonMonoBehaviour<GameSystem>.Instance.playData.ClearData ();
+                SingletonMonoBehaviour<GameSystem>.Instance.playData.ClearData (true);
                 seqCount = 10;
                 seq = SEQ.WAIT;
                 seqNext = SEQ.SHOW;

@@ -139,7 +139,7 @@ namespace Constant
         /// <summary>
         /// Popups opened by these names take MenuScript.ANCHOR's numbers.
         /// </summary>
-        MENU_HOME_GRADEUP = 16,
+        MENU_HOME_GRADEUP = 19,
         MENU_HOME_SEASON_CHANGE = 17,
         MENU_NOTICE_ROOT = 15,
     }
