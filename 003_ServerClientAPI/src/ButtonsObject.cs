@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A group of buttons reporting through one callback: a click on the idx-th UIButton under this
-/// object (in hierarchy order) calls callBack(idx, callBackParam). enableBack(idx) makes the back key
-/// (Escape) click button idx.
+/// A group of buttons reporting through one callback: a click on the idx-th UIButton shown under
+/// this object when it starts (in hierarchy order, 1 the first) calls callBack(idx, callBackParam).
+/// enableBack(idx) makes the back key (Escape) click button idx.
 /// </summary>
 public class ButtonsObject : MonoBehaviour
 {
@@ -16,10 +16,10 @@ public class ButtonsObject : MonoBehaviour
 
 	void Start()
 	{
-		UIButton[] buttons = GetComponentsInChildren<UIButton>(true);
+		UIButton[] buttons = GetComponentsInChildren<UIButton>();
 		for (int i = 0; i < buttons.Length; i++)
 		{
-			int idx = i;
+			int idx = i + 1;
 			buttons[i].onClick.Add(new EventDelegate(() => onButton(idx)));
 		}
 	}
