@@ -109,6 +109,8 @@ public static class Scenes
 		{ "popup/PopupInGameOverDiveSKill", new[] { typeof(PopupInGameOverDiveSkill) } }, { "popup/PopupInGameLoseAnim", new[] { typeof(PopupInGameLoseAnim) } },
 		{ "popup_gacha_probability", new[] { typeof(PopupGachaProbability) } },
 		{ "popup_user_info", new[] { typeof(PopUserInfo) } },
+		// The tutorial's steps, added by the events' prefabEx: the battle's and the menus'.
+		{ "event/TutorialEvent", new[] { typeof(EventObject), typeof(TutorialEvent) } },
 
 		// The result pages that ResultRoot loads.
 		{ "result/result_score", new[] { typeof(result_score_detail) } }, { "result/result_score_ep2", new[] { typeof(result_score_detail) } },

@@ -514,6 +514,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 			SaveData.SelectStageNo = 1;
 			SingletonMonoBehaviour<EventManager>.Instance.Request( "unlock_stg", 1, 0 );
 			SingletonMonoBehaviour<GlobalParamObject>.Instance.toMenuScreen = 0;
+			SingletonMonoBehaviour<ServerClient>.Instance.Request( ServerClient.SEQ.TUTORIAL_UPDATE );
 		}
 		if( param == 0 ){
 		}

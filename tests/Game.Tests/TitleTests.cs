@@ -372,4 +372,38 @@ public class TitleTests
 		Assert.True(Scenes.Tap("btn_yes"));
 		Assert.True(EngineHost.RunUntil(() => EngineHost.QuitRequested, 60), "the game did not quit");
 	}
+
+	// A new player's start plays the opening, then the tutorial's battle: the tutorial is not
+	// skipped, the event's steps load TutorialEvent (preset gems, then three red cells lit with a
+	// pointer), the chain traced along the lit cells clears them and wins the battle, and the
+	// clear tells the server the tutorial's battle is done before the result.
+	[Fact]
+	public void TheTutorialsBattleRunsItsStepsAndTellsTheServerWhenItEnds()
+	{
+		ReachTitle();
+		int before = TestGame.Server.Requests.Count;
+		Assert.True(Scenes.Tap("btn_start"));
+		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene == "MpStage" && Object.FindObjectOfType<PopupInGame2Btn>() != null, 1500), "no tutorial battle");
+		Assert.Equal(Message("tutorial_skip_popup"), Label("labelMessage"));
+		Assert.True(Scenes.Tap("buttonNo"));
+
+		GameFieldObject field = BattleHost.Field;
+		Assert.True(EngineHost.RunUntil(() => field.HilightBlocks.Count == 3 && field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 900), "no lit cells");
+		Assert.NotNull(Object.FindObjectOfType<TutorialEvent>());
+		Assert.True(SingletonMonoBehaviour<GameSystem>.Instance.InGameEvent);
+		var input = new HostInput();
+		input.Add("--drag", "2,4:2,5:2,6@0");
+		for (int frame = 0; frame < 8; frame++) {
+			input.Step(frame);
+			EngineHost.Frame();
+		}
+		Assert.True(EngineHost.RunUntil(() => FindObject<ButtonObject>("GameClear(Clone)") != null, 900), "the battle was not won");
+		Assert.Empty(field.HilightBlocks);
+		Assert.False(Requested(before, "/game/tutorial/update/"));
+
+		Assert.True(Scenes.Tap("GameClear(Clone)"));
+		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene == "MpResult", 600), "no result");
+		Assert.True(Requested(before, "/game/tutorial/update/session1@"));
+		Assert.Equal(1, SaveData.SelectStageNo);
+	}
 }
