@@ -156,12 +156,16 @@ public static class Scenes
 		// The area map's stage buttons (the ninth is the tutorial's speech balloon) and its
 		// background, whose height places the area and keeps it and its buttons shown.
 		{ "menu/menu_map/map_area01", new[] { List(typeof(RailMap.MapRoot), "m_buttons", 9), List(typeof(RailMap.MapRoot), "m_backgrounds", 1, null, 2000) } },
+		// The gacha header's three tabs, one button each (GachaRoot.callBackChangeTab).
+		{ "gacha_header", new[] { Under("tabs/pos/tab_rare", 1, typeof(UIButton)), Under("tabs/pos/tab_normal", 1, typeof(UIButton)),
+			Under("tabs/pos/tab_ticket", 1, typeof(UIButton)) } },
 		// A gacha offer's draw buttons, one or two (GachaItem.setButton).
 		{ "gacha_window", new[] { Under("_gachaItem/buttons/onebutton/button{0}", 1, typeof(UIButton)),
 			Under("_gachaItem/buttons/twobuttons/button{0}", 2, typeof(UIButton)) } },
 		// The probability popup's two tabs and its seven rarities' rates, each on its own button.
 		{ "popup_gacha_probability", new[] { List(typeof(PopupGachaProbability), "tabList", 2),
-			List(typeof(PopupGachaProbability), "probabilityList", 7, "rarities/rarity{0}/probability") } },
+			List(typeof(PopupGachaProbability), "probabilityList", 7, "rarities/rarity{0}/probability"),
+			Under("grid/cellPrefab", 1, typeof(GachaProbabilityItem)) } },
 		// The profile's background particle for each rarity, 0 to 6.
 		{ "diver_profile_window", new[] { List(typeof(DiverProfileWindow), "_ptclList", 7) } },
 		// The goddess list's two layouts: one list, and the episodes' tabs.
