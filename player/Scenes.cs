@@ -156,6 +156,14 @@ public static class Scenes
 		// The area map's stage buttons (the ninth is the tutorial's speech balloon) and its
 		// background, whose height places the area and keeps it and its buttons shown.
 		{ "menu/menu_map/map_area01", new[] { List(typeof(RailMap.MapRoot), "m_buttons", 9), List(typeof(RailMap.MapRoot), "m_backgrounds", 1, null, 2000) } },
+		// The common popups' buttons, which PopupParts.SetButtonCallback wires by index.
+		{ "menu/menu_common/common_popup_1btn", new[] { List(typeof(PopupParts), "m_UiButton", 1) } },
+		{ "menu/menu_common/common_popup_2btn", new[] { List(typeof(PopupParts), "m_UiButton", 2) } },
+		{ "menu/menu_common/common_popup_3btn", new[] { List(typeof(PopupParts), "m_UiButton", 3) } },
+		{ "menu/menu_common/common_popup_1btn_small", new[] { List(typeof(PopupParts), "m_UiButton", 1) } },
+		{ "menu/menu_common/common_popup_2btn_small", new[] { List(typeof(PopupParts), "m_UiButton", 2) } },
+		{ "menu/menu_common/common_popup_1btn_variable", new[] { List(typeof(PopupParts), "m_UiButton", 1) } },
+		{ "menu/menu_common/common_popup_2btn_variable", new[] { List(typeof(PopupParts), "m_UiButton", 2) } },
 		// The gacha header's three tabs, one button each (GachaRoot.callBackChangeTab).
 		{ "gacha_header", new[] { Under("tabs/pos/tab_rare", 1, typeof(UIButton)), Under("tabs/pos/tab_normal", 1, typeof(UIButton)),
 			Under("tabs/pos/tab_ticket", 1, typeof(UIButton)) } },

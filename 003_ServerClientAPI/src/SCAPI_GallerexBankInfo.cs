@@ -48,10 +48,12 @@ public class SCAPI_GallerexBankInfo : SCAPI_Base
 			{
 				Status = (int)STATUS.ERROR;
 			}
+			sc.wwwAccessDummy	= false;
 		};
 		GallerexEventManager.getBalanceErrorEvent = ( long errorCode ) =>
 		{
 			Status	= (int)STATUS.ERROR;
+			sc.wwwAccessDummy	= false;
 		};
 
 		GallerexBridge.Instance.getBalances();
@@ -59,7 +61,7 @@ public class SCAPI_GallerexBankInfo : SCAPI_Base
 	
 	public override bool Done( string res )
 	{
-		// No SDK callback has arrived yet. Returning false makes the caller poll again.
+		// No SDK callback has arrived yet.
 		if ( Status == (int)STATUS.NONE )
 			return false;
 		
