@@ -563,6 +563,7 @@ public class MenuSubRoot : MonoBehaviour
 					case Constant.SUB_MENU.FRIEND_LIST:
 					case Constant.SUB_MENU.FRIEND_NOTICE:
 					case Constant.SUB_MENU.FRIEND_INVITE:
+					case Constant.SUB_MENU.SHOP_ROOT:
 					case Constant.SUB_MENU.DC_SHOP_ROOT:
 					case Constant.SUB_MENU.HOME_ROOT:
 					case Constant.SUB_MENU.MENU_SELECT:
