@@ -182,6 +182,14 @@ public static class Scenes
 		{ "menu/menu_special/menu_special_top", new[] { List(typeof(MenuSpecialTop), "m_questEffects", 5) } },
 	};
 
+	// Serialized values a prefab gives its class, where the class's own are in the engine's world
+	// units: NGUI's root scales the UI to 2 units a screen height (720), the stand-in does not, so
+	// the mission list keeps its rows shown within the same span in pixels (MenuMission.Update).
+	static readonly Dictionary<string, (Type type, string field, object value)[]> Values = new Dictionary<string, (Type, string, object)[]>
+	{
+		{ "menu_mission", new[] { (typeof(MenuMission), "itemActiveRangeYMin", (object)-720f), (typeof(MenuMission), "itemActiveRangeYMax", (object)720f) } },
+	};
+
 	// The singletons the code finds through SingletonMonoBehaviour<T>.Instance, made with the first
 	// scene, one object each, named after its first class; the object's first class keeps it
 	// with DontDestroyOnLoad, the others ride along. ServerClient comes before RootController,
@@ -313,6 +321,13 @@ public static class Scenes
 		("btn_event_test_ok", typeof(MenuOptionDebugEventTest), "OnOkButton"),
 	};
 
+	// The rows' buttons that a prefab wires in the inspector to its screen's handler, with the row
+	// as the handler's argument: by tap name, the row's class, the screen's class and its method.
+	static readonly (string name, Type row, Type screen, string method)[] RowButtons =
+	{
+		("btn_mission_item", typeof(UIViewMissionItem), typeof(MenuMission), "OpenPopup"),
+	};
+
 	// Objects that hold children of their own class, as the code adds them (NGUITools.AddChild) or
 	// gathers them (the field buff pane's panes).
 	static readonly Dictionary<Type, Type[]> Children = new Dictionary<Type, Type[]>
@@ -410,6 +425,10 @@ public static class Scenes
 			if (Parts.TryGetValue(p.Key, out parts))
 				foreach (Part part in parts)
 					AddParts(prefab, part);
+			(Type type, string field, object value)[] values;
+			if (Values.TryGetValue(p.Key, out values))
+				foreach (var v in values)
+					v.type.GetField(v.field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab.GetComponent(v.type), v.value);
 		}
 		foreach (string path in Playing)
 			((GameObject)Resources.Load(path)).GetComponent<ParticleSystem>().Play();
@@ -569,8 +588,8 @@ public static class Scenes
 	}
 
 	// A button of the table, as its prefab holds it under the n-th live object of its class that it
-	// calls: the blank object of that name that a Find made there, else a child of that name; null
-	// if none is live.
+	// calls: the blank object of that name that a Find made there, else a child of that name; or
+	// the button of that name on the n-th live row of the row buttons' table; null if none is live.
 	static GameObject Button(string name, int n)
 	{
 		foreach (var b in Buttons)
@@ -590,6 +609,21 @@ public static class Scenes
 			UIButton button = go.GetComponents<UIButton>().FirstOrDefault() ?? go.AddComponent<UIButton>();
 			if (!button.onClick.Contains(call))
 				button.onClick.Add(call);
+			return go;
+		}
+		foreach (var b in RowButtons)
+		{
+			UnityEngine.Object[] rows = b.name == name ? UnityEngine.Object.FindObjectsOfType(b.row) : new UnityEngine.Object[0];
+			var screen = UnityEngine.Object.FindObjectOfType(b.screen);
+			if (rows.Length < n || screen == null)
+				continue;
+			var row = (Component)rows[n - 1];
+			Transform at = row.transform.Find(name);
+			GameObject go = at != null ? at.gameObject : new GameObject(name);
+			go.transform.SetParent(row.transform, false);
+			UIButton button = go.GetComponents<UIButton>().FirstOrDefault() ?? go.AddComponent<UIButton>();
+			if (button.onClick.Count == 0)
+				button.onClick.Add(new EventDelegate(() => b.screen.GetMethod(b.method).Invoke(screen, new object[] { row })));
 			return go;
 		}
 		return null;

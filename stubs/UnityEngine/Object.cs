@@ -315,7 +315,8 @@ namespace UnityEngine
 				// ".." is the parent, as in the engine (a screen finds its siblings: "../popup(Clone)").
 				if (part == "..") { t = t.parentTr; if (t == null) return null; continue; }
 				var next = t.children.FirstOrDefault(c => !c.destroyed && c.go.name == part);
-				if (next == null && t.go.placeholder) next = EngineHost.Placeholder(part, t).transform;
+				// A copy ("(Clone)") is made by Instantiate alone: a placeholder has none it was not given.
+				if (next == null && t.go.placeholder && !part.EndsWith("(Clone)")) next = EngineHost.Placeholder(part, t).transform;
 				if (next == null) return null;
 				t = next;
 			}

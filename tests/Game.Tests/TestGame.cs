@@ -1,7 +1,8 @@
 // The tests' shared host. The engine stand-in is static, so the tests run one at a time; one
 // stand-in server serves the whole run. Each test calls Reset first, for a fresh engine, a fresh
-// data folder, the saved data and the shop's products as a fresh program has them, and the server
-// settings pointed at the stand-in server, then runs frames with EngineHost.RunUntil.
+// data folder, the saved data, the shop's products and the mission lists as a fresh program has
+// them, and the server settings pointed at the stand-in server, then runs frames with
+// EngineHost.RunUntil.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,6 +33,8 @@ public static class TestGame
 		SaveData.Load();
 		GallerexBridge.ProductList = new List<Gallerex.GALLANO.Product>();
 		GallerexBridge.ProductGroupList = new List<Gallerex.GALLANO.ProductGroup>();
+		SCAPI_MissionList_Normal.Data = new SCAPI_MissionList_Normal.Response();
+		SCAPI_MissionList_Term.Data = new SCAPI_MissionList_Term.Response();
 		Gallerex.GALLANO.Settings.ServerURL = Server.Url;
 		ServerClient.ServerURL = Server.Url;
 		Server.ClearOverrides();
