@@ -158,12 +158,24 @@ public static class Scenes
 		// The area map's stage buttons (the ninth is the tutorial's speech balloon) and its
 		// background, whose height places the area and keeps it and its buttons shown.
 		{ "menu/menu_map/map_area01", new[] { List(typeof(RailMap.MapRoot), "m_buttons", 9), List(typeof(RailMap.MapRoot), "m_backgrounds", 1, null, 2000) } },
+		// The common popups' buttons, which PopupParts.SetButtonCallback wires by index.
+		{ "menu/menu_common/common_popup_1btn", new[] { List(typeof(PopupParts), "m_UiButton", 1) } },
+		{ "menu/menu_common/common_popup_2btn", new[] { List(typeof(PopupParts), "m_UiButton", 2) } },
+		{ "menu/menu_common/common_popup_3btn", new[] { List(typeof(PopupParts), "m_UiButton", 3) } },
+		{ "menu/menu_common/common_popup_1btn_small", new[] { List(typeof(PopupParts), "m_UiButton", 1) } },
+		{ "menu/menu_common/common_popup_2btn_small", new[] { List(typeof(PopupParts), "m_UiButton", 2) } },
+		{ "menu/menu_common/common_popup_1btn_variable", new[] { List(typeof(PopupParts), "m_UiButton", 1) } },
+		{ "menu/menu_common/common_popup_2btn_variable", new[] { List(typeof(PopupParts), "m_UiButton", 2) } },
+		// The gacha header's three tabs, one button each (GachaRoot.callBackChangeTab).
+		{ "gacha_header", new[] { Under("tabs/pos/tab_rare", 1, typeof(UIButton)), Under("tabs/pos/tab_normal", 1, typeof(UIButton)),
+			Under("tabs/pos/tab_ticket", 1, typeof(UIButton)) } },
 		// A gacha offer's draw buttons, one or two (GachaItem.setButton).
 		{ "gacha_window", new[] { Under("_gachaItem/buttons/onebutton/button{0}", 1, typeof(UIButton)),
 			Under("_gachaItem/buttons/twobuttons/button{0}", 2, typeof(UIButton)) } },
 		// The probability popup's two tabs and its seven rarities' rates, each on its own button.
 		{ "popup_gacha_probability", new[] { List(typeof(PopupGachaProbability), "tabList", 2),
-			List(typeof(PopupGachaProbability), "probabilityList", 7, "rarities/rarity{0}/probability") } },
+			List(typeof(PopupGachaProbability), "probabilityList", 7, "rarities/rarity{0}/probability"),
+			Under("grid/cellPrefab", 1, typeof(GachaProbabilityItem)) } },
 		// The profile's background particle for each rarity, 0 to 6.
 		{ "diver_profile_window", new[] { List(typeof(DiverProfileWindow), "_ptclList", 7) } },
 		// The goddess list's two layouts: one list, and the episodes' tabs.
@@ -172,6 +184,14 @@ public static class Scenes
 		{ "menu/menu_special/menu_special_top", new[] { List(typeof(MenuSpecialTop), "m_questEffects", 5) } },
 		// The two-button web page's buttons: accept (0) and decline (1), as the title's terms page sets them.
 		{ "menu/menu_common/webview_2btn", new[] { List(typeof(PopupParts), "m_UiButton", 2, "pos/btn{0}") } },
+	};
+
+	// Serialized values a prefab gives its class, where the class's own are in the engine's world
+	// units: NGUI's root scales the UI to 2 units a screen height (720), the stand-in does not, so
+	// the mission list keeps its rows shown within the same span in pixels (MenuMission.Update).
+	static readonly Dictionary<string, (Type type, string field, object value)[]> Values = new Dictionary<string, (Type, string, object)[]>
+	{
+		{ "menu_mission", new[] { (typeof(MenuMission), "itemActiveRangeYMin", (object)-720f), (typeof(MenuMission), "itemActiveRangeYMax", (object)720f) } },
 	};
 
 	// The singletons the code finds through SingletonMonoBehaviour<T>.Instance, made with the first
@@ -305,6 +325,13 @@ public static class Scenes
 		("btn_event_test_ok", typeof(MenuOptionDebugEventTest), "OnOkButton"),
 	};
 
+	// The rows' buttons that a prefab wires in the inspector to its screen's handler, with the row
+	// as the handler's argument: by tap name, the row's class, the screen's class and its method.
+	static readonly (string name, Type row, Type screen, string method)[] RowButtons =
+	{
+		("btn_mission_item", typeof(UIViewMissionItem), typeof(MenuMission), "OpenPopup"),
+	};
+
 	// Objects that hold children of their own class, as the code adds them (NGUITools.AddChild) or
 	// gathers them (the field buff pane's panes).
 	static readonly Dictionary<Type, Type[]> Children = new Dictionary<Type, Type[]>
@@ -404,6 +431,10 @@ public static class Scenes
 			if (Parts.TryGetValue(p.Key, out parts))
 				foreach (Part part in parts)
 					AddParts(prefab, part);
+			(Type type, string field, object value)[] values;
+			if (Values.TryGetValue(p.Key, out values))
+				foreach (var v in values)
+					v.type.GetField(v.field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab.GetComponent(v.type), v.value);
 		}
 		foreach (string path in Playing)
 			((GameObject)Resources.Load(path)).GetComponent<ParticleSystem>().Play();
@@ -563,8 +594,8 @@ public static class Scenes
 	}
 
 	// A button of the table, as its prefab holds it under the n-th live object of its class that it
-	// calls: the blank object of that name that a Find made there, else a child of that name; null
-	// if none is live.
+	// calls: the blank object of that name that a Find made there, else a child of that name; or
+	// the button of that name on the n-th live row of the row buttons' table; null if none is live.
 	static GameObject Button(string name, int n)
 	{
 		foreach (var b in Buttons)
@@ -584,6 +615,21 @@ public static class Scenes
 			UIButton button = go.GetComponents<UIButton>().FirstOrDefault() ?? go.AddComponent<UIButton>();
 			if (!button.onClick.Contains(call))
 				button.onClick.Add(call);
+			return go;
+		}
+		foreach (var b in RowButtons)
+		{
+			UnityEngine.Object[] rows = b.name == name ? UnityEngine.Object.FindObjectsOfType(b.row) : new UnityEngine.Object[0];
+			var screen = UnityEngine.Object.FindObjectOfType(b.screen);
+			if (rows.Length < n || screen == null)
+				continue;
+			var row = (Component)rows[n - 1];
+			Transform at = row.transform.Find(name);
+			GameObject go = at != null ? at.gameObject : new GameObject(name);
+			go.transform.SetParent(row.transform, false);
+			UIButton button = go.GetComponents<UIButton>().FirstOrDefault() ?? go.AddComponent<UIButton>();
+			if (button.onClick.Count == 0)
+				button.onClick.Add(new EventDelegate(() => b.screen.GetMethod(b.method).Invoke(screen, new object[] { row })));
 			return go;
 		}
 		return null;
