@@ -111,6 +111,7 @@ public static class Scenes
 		{ "popup_user_info", new[] { typeof(PopUserInfo) } },
 		// The tutorial's steps, added by the events' prefabEx: the battle's and the menus'.
 		{ "event/TutorialEvent", new[] { typeof(EventObject), typeof(TutorialEvent) } },
+		{ "event/TutorialButton", new[] { typeof(EventObject), typeof(TutorialButton) } },
 
 		// The result pages that ResultRoot loads.
 		{ "result/result_score", new[] { typeof(result_score_detail) } }, { "result/result_score_ep2", new[] { typeof(result_score_detail) } },

@@ -31,6 +31,7 @@ public static class TestGame
 		EngineHost.PersistentDataPath = Path.Combine(dataPath, "data");
 		EngineHost.TemporaryCachePath = Path.Combine(dataPath, "cache");
 		SaveData.Load();
+		SaveData.SelectStageNo = SaveData.SelectStageId = 0;
 		GallerexBridge.ProductList = new List<Gallerex.GALLANO.Product>();
 		GallerexBridge.ProductGroupList = new List<Gallerex.GALLANO.ProductGroup>();
 		SCAPI_MissionList_Normal.Data = new SCAPI_MissionList_Normal.Response();

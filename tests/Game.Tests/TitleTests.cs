@@ -406,4 +406,37 @@ public class TitleTests
 		Assert.True(Requested(before, "/game/tutorial/update/session1@"));
 		Assert.Equal(1, SaveData.SelectStageNo);
 	}
+
+	// A player past the tutorial's battle who has not drawn the tutorial gacha: the title queues
+	// the gacha's opening (op_gacha), which opens the menu on the gacha screen and lights the
+	// tutorial gacha's draw buttons (TutorialButton); the single draw plays the tutorial gacha,
+	// records it (bTutorialGacha), and after its result and the new diver's profile the gacha list
+	// comes back.
+	[Fact]
+	public void TheTutorialGachaIsDrawnFromItsOpening()
+	{
+		ReachTitle(null, "returning", "tutorial_gacha");
+		Assert.True(SaveData.Data.bFirstTutorialEnd && SaveData.Data.bTutorialEnd && !SaveData.Data.bTutorialGacha);
+		int before = TestGame.Server.Requests.Count;
+		Assert.True(Scenes.Tap("btn_start"));
+		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene == "MpMenu" && Object.FindObjectOfType<TutorialButton>() != null
+			&& SingletonMonoBehaviour<EventManager>.Instance.EventEnd != null, 900), "no tutorial step on the gacha screen");
+		Assert.True(SingletonMonoBehaviour<EventManager>.Instance.canTapTutorialButtons);
+		Assert.NotNull(Object.FindObjectOfType<GachaRoot>());
+
+		Assert.True(Scenes.Tap("4001/buttons/twobuttons/button0"));
+		Assert.True(EngineHost.RunUntil(() => SaveData.Data.bTutorialGacha, 300), "the tutorial gacha was not recorded");
+		Assert.True(Requested(before, "/gacha/play/session1@"));
+		Assert.Contains(TestGame.Server.Requests.Skip(before), r => r.Path.EndsWith("/4001/1/0"));
+		Assert.True(EngineHost.RunUntil(() => !SingletonMonoBehaviour<EventManager>.Instance.IsActive(), 60), "the tutorial step did not end");
+
+		int drawn = TestGame.Server.Requests.Count;
+		EngineHost.RunUntil(() => false, 60);
+		Assert.True(Scenes.Tap("prd_gacha_01(Clone)"));
+		EngineHost.RunUntil(() => false, 60);
+		Assert.True(Scenes.Tap("result_get_diver(Clone)"));
+		EngineHost.RunUntil(() => false, 60);
+		Assert.True(Scenes.Tap("btn_profile_yes"));
+		Assert.True(EngineHost.RunUntil(() => Requested(drawn, "/gacha/get/list/"), 300), "the gacha list did not come back");
+	}
 }
