@@ -323,17 +323,11 @@ public class TitleTests
 
 		Assert.True(Scenes.Tap("btn_03"));
 		Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<WebViewController>() != null, 300), "no support page");
-		StubRequestCheck(before);
+		Assert.Contains("savedata=", TestGame.Server.Requests.Skip(before).Single(r => r.Path.StartsWith("/cs/detail/set/session1@")).Body);
 		Assert.EndsWith("/web/cs.html", EngineHost.OpenedUrls.Last());
 		EngineHost.RunUntil(() => false, 60);
 		Assert.True(Scenes.Tap("webview(Clone)/pos/btn_close"));
 		Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<WebViewController>() == null, 120), "the support page did not close");
-	}
-
-	static void StubRequestCheck(int before)
-	{
-		GameServer.StubRequest post = TestGame.Server.Requests.Skip(before).Single(r => r.Path.StartsWith("/cs/detail/set/session1@"));
-		Assert.Contains("savedata=", post.Body);
 	}
 
 	// With terms in the config, the start button opens the terms page; accepting records the terms
