@@ -22,7 +22,8 @@ public static class Program
 		+ "  --data DIR         the game's persistent data folder, its cache in DIR/cache (default under the\n"
 		+ "                     home folder)\n"
 		+ "  --replies DIR      reply files that answer in place of the server's own (e.g. returning: a\n"
-		+ "                     player past the tutorial); repeatable, a later folder's files over an earlier's";
+		+ "                     player past the tutorial); repeatable, or several folders comma-separated, a\n"
+		+ "                     later folder's files over an earlier's";
 
 	public static int Main(string[] args)
 	{
@@ -63,7 +64,8 @@ public static class Program
 
 		var server = Scenes.Start(data);
 		foreach (string dir in replies)
-			Scenes.Overlay(server, dir);
+			foreach (string each in dir.Split(','))
+				Scenes.Overlay(server, each);
 		Console.WriteLine("server: " + server.Url);
 		bool left = false, reached = false;
 		EngineHost.SceneLoadRequested += scene =>

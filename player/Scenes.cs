@@ -113,6 +113,9 @@ public static class Scenes
 		{ "popup/PopupInGameOverDiveSKill", new[] { typeof(PopupInGameOverDiveSkill) } }, { "popup/PopupInGameLoseAnim", new[] { typeof(PopupInGameLoseAnim) } },
 		{ "popup_gacha_probability", new[] { typeof(PopupGachaProbability) } },
 		{ "popup_user_info", new[] { typeof(PopUserInfo) } },
+		// The tutorial's steps, added by the events' prefabEx: the battle's and the menus'.
+		{ "event/TutorialEvent", new[] { typeof(EventObject), typeof(TutorialEvent) } },
+		{ "event/TutorialButton", new[] { typeof(EventObject), typeof(TutorialButton) } },
 
 		// The result pages that ResultRoot loads.
 		{ "result/result_report", new[] { typeof(ResultPage) } }, { "result/result_diver_lv", new[] { typeof(ResultPage) } },
@@ -166,12 +169,24 @@ public static class Scenes
 		// The area map's stage buttons (the ninth is the tutorial's speech balloon) and its
 		// background, whose height places the area and keeps it and its buttons shown.
 		{ "menu/menu_map/map_area01", new[] { List(typeof(RailMap.MapRoot), "m_buttons", 9), List(typeof(RailMap.MapRoot), "m_backgrounds", 1, null, 2000) } },
+		// The common popups' buttons, which PopupParts.SetButtonCallback wires by index.
+		{ "menu/menu_common/common_popup_1btn", new[] { List(typeof(PopupParts), "m_UiButton", 1) } },
+		{ "menu/menu_common/common_popup_2btn", new[] { List(typeof(PopupParts), "m_UiButton", 2) } },
+		{ "menu/menu_common/common_popup_3btn", new[] { List(typeof(PopupParts), "m_UiButton", 3) } },
+		{ "menu/menu_common/common_popup_1btn_small", new[] { List(typeof(PopupParts), "m_UiButton", 1) } },
+		{ "menu/menu_common/common_popup_2btn_small", new[] { List(typeof(PopupParts), "m_UiButton", 2) } },
+		{ "menu/menu_common/common_popup_1btn_variable", new[] { List(typeof(PopupParts), "m_UiButton", 1) } },
+		{ "menu/menu_common/common_popup_2btn_variable", new[] { List(typeof(PopupParts), "m_UiButton", 2) } },
+		// The gacha header's three tabs, one button each (GachaRoot.callBackChangeTab).
+		{ "gacha_header", new[] { Under("tabs/pos/tab_rare", 1, typeof(UIButton)), Under("tabs/pos/tab_normal", 1, typeof(UIButton)),
+			Under("tabs/pos/tab_ticket", 1, typeof(UIButton)) } },
 		// A gacha offer's draw buttons, one or two (GachaItem.setButton).
 		{ "gacha_window", new[] { Under("_gachaItem/buttons/onebutton/button{0}", 1, typeof(UIButton)),
 			Under("_gachaItem/buttons/twobuttons/button{0}", 2, typeof(UIButton)) } },
 		// The probability popup's two tabs and its seven rarities' rates, each on its own button.
 		{ "popup_gacha_probability", new[] { List(typeof(PopupGachaProbability), "tabList", 2),
-			List(typeof(PopupGachaProbability), "probabilityList", 7, "rarities/rarity{0}/probability") } },
+			List(typeof(PopupGachaProbability), "probabilityList", 7, "rarities/rarity{0}/probability"),
+			Under("grid/cellPrefab", 1, typeof(GachaProbabilityItem)) } },
 		// The profile's background particle for each rarity, 0 to 6.
 		{ "diver_profile_window", new[] { List(typeof(DiverProfileWindow), "_ptclList", 7) } },
 		// The user info popup that the friend rows share under their root, found by its clone's name
@@ -185,6 +200,16 @@ public static class Scenes
 		// popup's six filters (all, liked, and the four diver kinds).
 		{ "menu_exchange_items", new[] { List(typeof(UICompositeToggle), "toggleList", 4, "tab{0}", at: "toggleExchangeType"),
 			List(typeof(PopupSortExchange), "_exchangeList", 6, "filter{0}", at: "_prefabSort") } },
+		// The two-button web page's buttons: accept (0) and decline (1), as the title's terms page sets them.
+		{ "menu/menu_common/webview_2btn", new[] { List(typeof(PopupParts), "m_UiButton", 2, "pos/btn{0}") } },
+	};
+
+	// Serialized values a prefab gives its class, where the class's own are in the engine's world
+	// units: NGUI's root scales the UI to 2 units a screen height (720), the stand-in does not, so
+	// the mission list keeps its rows shown within the same span in pixels (MenuMission.Update).
+	static readonly Dictionary<string, (Type type, string field, object value)[]> Values = new Dictionary<string, (Type, string, object)[]>
+	{
+		{ "menu_mission", new[] { (typeof(MenuMission), "itemActiveRangeYMin", (object)-720f), (typeof(MenuMission), "itemActiveRangeYMax", (object)720f) } },
 	};
 
 	// The singletons the code finds through SingletonMonoBehaviour<T>.Instance, made with the first
@@ -325,6 +350,13 @@ public static class Scenes
 		("btn_event_test_ok", typeof(MenuOptionDebugEventTest), "OnOkButton"),
 	};
 
+	// The rows' buttons that a prefab wires in the inspector to its screen's handler, with the row
+	// as the handler's argument: by tap name, the row's class, the screen's class and its method.
+	static readonly (string name, Type row, Type screen, string method)[] RowButtons =
+	{
+		("btn_mission_item", typeof(UIViewMissionItem), typeof(MenuMission), "OpenPopup"),
+	};
+
 	// Objects that hold children of their own class, as the code adds them (NGUITools.AddChild) or
 	// gathers them (the field buff pane's panes).
 	static readonly Dictionary<Type, Type[]> Children = new Dictionary<Type, Type[]>
@@ -364,7 +396,8 @@ public static class Scenes
 
 	// The player's start: a fresh engine, the data folder (null: the engine stand-in's default under
 	// the home folder) with the cache in it, the server stand-in with the settings pointed at it and
-	// its replies overlaid (null: none), then the scenes.
+	// its replies overlaid (null: none; several folders, comma-separated, the later over the
+	// earlier), then the scenes.
 	public static StubServer Start(string dataPath, string replies = null)
 	{
 		EngineHost.Reset();
@@ -376,7 +409,8 @@ public static class Scenes
 		var server = new StubServer(0);
 		server.Start();
 		if (replies != null)
-			Overlay(server, replies);
+			foreach (string dir in replies.Split(','))
+				Overlay(server, dir);
 		PointAt(server.Url);
 		Begin();
 		return server;
@@ -425,6 +459,10 @@ public static class Scenes
 			if (Parts.TryGetValue(p.Key, out parts))
 				foreach (Part part in parts)
 					AddParts(prefab, part);
+			(Type type, string field, object value)[] values;
+			if (Values.TryGetValue(p.Key, out values))
+				foreach (var v in values)
+					v.type.GetField(v.field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab.GetComponent(v.type), v.value);
 		}
 		foreach (string path in Playing)
 			((GameObject)Resources.Load(path)).GetComponent<ParticleSystem>().Play();
@@ -439,7 +477,11 @@ public static class Scenes
 		Type element = field == null ? typeof(GameObject) : field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
 		var items = Array.CreateInstance(element, part.Count);
 		for (int i = 0; i < part.Count; i++)
-			items.SetValue(NewPart(element, prefab.transform.Find(string.Format(part.Names, i)), part), i);
+		{
+			// A clone's name is not made up by a blank's Find: the part is made under the prefab.
+			string name = string.Format(part.Names, i);
+			items.SetValue(NewPart(element, prefab.transform.Find(name) ?? EngineHost.Placeholder(name, prefab.transform).transform, part), i);
+		}
 		if (field != null)
 			field.SetValue(prefab.GetComponent(part.Type), field.FieldType.IsArray ? items : Activator.CreateInstance(field.FieldType, items));
 	}
@@ -604,10 +646,10 @@ public static class Scenes
 	}
 
 	// A button of the table, as its prefab holds it under the n-th live object of its class that it
-	// calls: the blank object of that name that a Find made there, else a child of that name; null
-	// if none is live. A path (PARENT/NAME) names one of several such buttons, which must be there;
-	// a toggle (a tab of a bar) is one. A handler that takes an object gets the button's own, as the
-	// inspector gives it.
+	// calls: the blank object of that name that a Find made there, else a child of that name; or
+	// the button of that name on the n-th live row of the row buttons' table; null if none is live.
+	// A path (PARENT/NAME) names one of several such buttons, which must be there; a toggle (a tab of
+	// a bar) is one. A handler that takes an object gets the button's own, as the inspector gives it.
 	static GameObject Button(string name, int n)
 	{
 		string[] path = name.Split('/');
@@ -634,6 +676,21 @@ public static class Scenes
 					p.obj = go;
 				button.onClick.Add(call);
 			}
+			return go;
+		}
+		foreach (var b in RowButtons)
+		{
+			UnityEngine.Object[] rows = b.name == name ? UnityEngine.Object.FindObjectsOfType(b.row) : new UnityEngine.Object[0];
+			var screen = UnityEngine.Object.FindObjectOfType(b.screen);
+			if (rows.Length < n || screen == null)
+				continue;
+			var row = (Component)rows[n - 1];
+			Transform at = row.transform.Find(name);
+			GameObject go = at != null ? at.gameObject : new GameObject(name);
+			go.transform.SetParent(row.transform, false);
+			UIButton button = go.GetComponents<UIButton>().FirstOrDefault() ?? go.AddComponent<UIButton>();
+			if (button.onClick.Count == 0)
+				button.onClick.Add(new EventDelegate(() => b.screen.GetMethod(b.method).Invoke(screen, new object[] { row })));
 			return go;
 		}
 		return null;
