@@ -770,6 +770,7 @@ public class MenuSubRoot : MonoBehaviour
 				break;
 
 			case Constant.SUB_MENU.SHOP_ROOT:
+			case Constant.SUB_MENU.SHOP_SELECT:
 				MenuObj.ActiveHeader(false);
 				MenuObj.ActiveFooterTab(FooterRoot.TAB_ID.TAB_SHOP);
 				LoadMenuStart(uiRoot, tabID, true);
@@ -1169,6 +1170,7 @@ public class MenuSubRoot : MonoBehaviour
 				break;
 
 			case Constant.SUB_MENU.SHOP_ROOT:
+			case Constant.SUB_MENU.SHOP_SELECT:
 			case Constant.SUB_MENU.MENU_NEW_DIVERLIST:
 			case Constant.SUB_MENU.MENU_NEW_CSITEMLIST:
 			case Constant.SUB_MENU.MENU_NEW_CSOPENSLOT:
