@@ -33,6 +33,8 @@ public static class NGUITools
 	public static void Destroy(Object obj)
 	{
 		if (obj == null) return;
+		// A transform stands for its object, as in NGUI.
+		if (obj is Transform) obj = ((Transform)obj).gameObject;
 		GameObject go = obj as GameObject;
 		if (go != null) go.transform.parent = null;
 		Object.Destroy(obj);
