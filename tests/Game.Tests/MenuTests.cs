@@ -7,9 +7,10 @@ using Xunit;
 public class MenuTests
 {
 	// A returning player (the server's "returning" replies: stages cleared, tutorial gacha drawn)
-	// taps the title's start button, closes the day's login bonus, and closes the notice page that
-	// the home screen opens; the scenes loaded on the way are returned.
-	internal static List<string> ReachHome()
+	// taps the title's start button (after what atTitle does there), closes the day's login bonus,
+	// and closes the notice page that the home screen opens; the scenes loaded on the way are
+	// returned.
+	internal static List<string> ReachHome(Action atTitle = null)
 	{
 		TestGame.Reset();
 		Scenes.Overlay(TestGame.Server, "returning");
@@ -20,6 +21,7 @@ public class MenuTests
 		EngineHost.SceneLoadRequested += scenes.Add;
 		EngineHost.AnimatorParameterSet += (animator, name) => ready |= animator.gameObject.name == "title_root" && animator.GetBool("tap_switch");
 		Assert.True(EngineHost.RunUntil(() => ready, 3000), "the title did not reach its start button");
+		atTitle?.Invoke();
 		Assert.True(Scenes.Tap("btn_start"));
 		Assert.True(EngineHost.RunUntil(() => GameObject.Find("btn_ok") != null, 1500), "no login bonus; scene " + EngineHost.LoadedScene);
 		Assert.Equal("MpLogin", EngineHost.LoadedScene);

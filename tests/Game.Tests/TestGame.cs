@@ -35,6 +35,7 @@ public static class TestGame
 		GallerexBridge.ProductGroupList = new List<Gallerex.GALLANO.ProductGroup>();
 		SCAPI_MissionList_Normal.Data = new SCAPI_MissionList_Normal.Response();
 		SCAPI_MissionList_Term.Data = new SCAPI_MissionList_Term.Response();
+		MenuMission.viewMode = MenuMission.ViewMode.Unrecieved;
 		Gallerex.GALLANO.Settings.ServerURL = Server.Url;
 		ServerClient.ServerURL = Server.Url;
 		Server.ClearOverrides();
