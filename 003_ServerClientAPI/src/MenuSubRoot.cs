@@ -771,6 +771,7 @@ public class MenuSubRoot : MonoBehaviour
 
 			case Constant.SUB_MENU.SHOP_ROOT:
 			case Constant.SUB_MENU.EXCHANGE_CARDS_SELECT:
+			case Constant.SUB_MENU.SHOP_SELECT:
 				MenuObj.ActiveHeader(false);
 				MenuObj.ActiveFooterTab(FooterRoot.TAB_ID.TAB_SHOP);
 				LoadMenuStart(uiRoot, tabID, true);
@@ -1171,6 +1172,7 @@ public class MenuSubRoot : MonoBehaviour
 
 			case Constant.SUB_MENU.SHOP_ROOT:
 			case Constant.SUB_MENU.EXCHANGE_CARDS_SELECT:
+			case Constant.SUB_MENU.SHOP_SELECT:
 			case Constant.SUB_MENU.MENU_NEW_DIVERLIST:
 			case Constant.SUB_MENU.MENU_NEW_CSITEMLIST:
 			case Constant.SUB_MENU.MENU_NEW_CSOPENSLOT:
