@@ -132,23 +132,27 @@ public static class Scenes
 
 	// The parts of a prefab that the code indexes, as the prefab holds them: `count` parts named
 	// after `names` and their index ("{0}", a path under the prefab's root), in the list `field`
-	// of the prefab's class `type` (none: the parts are only children), each holding the list's
-	// element class (or `holds`), a widget `height` high where the code reads one.
+	// of the prefab's class `type` (none: the parts are only children; `at`: the class is on that
+	// path; "a.b": the list b of its [Serializable] holder a), each holding the list's element
+	// class (or `holds`), a widget `height` high where the code reads one.
 	sealed class Part
 	{
 		public Type Type, Holds;
-		public string Field, Names;
+		public string Field, Names, At;
 		public int Count, Height;
+		public bool Template;
 	}
 
-	static Part List(Type type, string field, int count, string names = null, int height = 0)
+	static Part List(Type type, string field, int count, string names = null, int height = 0, string at = null)
 	{
-		return new Part { Type = type, Field = field, Count = count, Names = names ?? field + "{0}", Height = height };
+		return new Part { Type = type, Field = field, Count = count, Names = names ?? field + "{0}", Height = height, At = at };
 	}
 
-	static Part Under(string names, int count, Type holds)
+	// Children under the prefab's root; a template the code copies (a list's row) stays hidden, as
+	// a prefab of its own would, and the code shows its copies.
+	static Part Under(string names, int count, Type holds, bool template = false)
 	{
-		return new Part { Names = names, Count = count, Holds = holds };
+		return new Part { Names = names, Count = count, Holds = holds, Template = template };
 	}
 
 	static readonly Dictionary<string, Part[]> Parts = new Dictionary<string, Part[]>
@@ -162,6 +166,9 @@ public static class Scenes
 		// The probability popup's two tabs and its seven rarities' rates, each on its own button.
 		{ "popup_gacha_probability", new[] { List(typeof(PopupGachaProbability), "tabList", 2),
 			List(typeof(PopupGachaProbability), "probabilityList", 7, "rarities/rarity{0}/probability") } },
+		// The diver and custom skill lists' row (the grid's cell prefab): a header or five icons.
+		{ "MenuDiverScrollView", new[] { Under("grid/cellPrefab", 1, typeof(UIReuseScrollViewCell), true),
+			List(typeof(UIReuseScrollViewCell), "cellItem.ItemsList", 5, "grid/cellPrefab/ItemObject/icon{0}", 0, "grid/cellPrefab") } },
 		// The profile's background particle for each rarity, 0 to 6.
 		{ "diver_profile_window", new[] { List(typeof(DiverProfileWindow), "_ptclList", 7) } },
 		// The goddess list's two layouts: one list, and the episodes' tabs.
@@ -406,13 +413,20 @@ public static class Scenes
 	// A prefab's parts as the table gives them, set in the list of its class that holds them.
 	static void AddParts(GameObject prefab, Part part)
 	{
-		FieldInfo field = part.Type?.GetField(part.Field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		object holder = part.Type == null ? null : (part.At == null ? prefab : prefab.transform.Find(part.At).gameObject).GetComponent(part.Type);
+		FieldInfo field = null;
+		foreach (string name in part.Type == null ? new string[0] : part.Field.Split('.'))
+		{
+			if (field != null)
+				holder = field.GetValue(holder);
+			field = holder.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		}
 		Type element = field == null ? typeof(GameObject) : field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
 		var items = Array.CreateInstance(element, part.Count);
 		for (int i = 0; i < part.Count; i++)
 			items.SetValue(NewPart(element, prefab.transform.Find(string.Format(part.Names, i)), part), i);
 		if (field != null)
-			field.SetValue(prefab.GetComponent(part.Type), field.FieldType.IsArray ? items : Activator.CreateInstance(field.FieldType, items));
+			field.SetValue(holder, field.FieldType.IsArray ? items : Activator.CreateInstance(field.FieldType, items));
 	}
 
 	// One part, at its place under the prefab: the object, its class (a blank that fills itself),
@@ -421,6 +435,8 @@ public static class Scenes
 	{
 		if (part.Holds != null)
 			EngineHost.AddSceneComponent(at.gameObject, part.Holds);
+		if (part.Template)
+			at.gameObject.SetActive(false);
 		if (element == typeof(GameObject))
 			return at.gameObject;
 		if (typeof(Component).IsAssignableFrom(element))

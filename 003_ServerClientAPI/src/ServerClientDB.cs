@@ -123,16 +123,18 @@ public class ServerClientDB : SingletonMonoBehaviour<ServerClientDB>
 	}
 
 	/// <summary>
-	/// The category's name (DiverDefine.Category); ids 4 and 6 name none.
+	/// The category's name (DiverDefine.Category): 0 a diver, above it the material cards in the
+	/// order the exchange's filters give them (power-up, evolve, skill, parameter), which the
+	/// evolve screen evolves several at once.
 	/// </summary>
 	public string DB_CategoryString(int category_id)
 	{
 		switch (category_id) {
-		case 1:	return DiverDefine.Category.DIVER;
-		case 2:	return DiverDefine.Category.GROW_EXP;
+		case 0:	return DiverDefine.Category.DIVER;
+		case 1:	return DiverDefine.Category.GROW_EXP;
+		case 2:	return DiverDefine.Category.GROW_EVOLVE;
 		case 3:	return DiverDefine.Category.GROW_SKILL;
-		case 5:	return DiverDefine.Category.GROW_EVOLVE;
-		case 7:	return DiverDefine.Category.GROW_PARAM;
+		case 4:	return DiverDefine.Category.GROW_PARAM;
 		}
 		return string.Empty;
 	}
