@@ -1,0 +1,74 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class DiverTests
+{
+	// The returning player's diver tab, then the diver menu's button of that name.
+	static void OpenDiverMenu(string button)
+	{
+		MenuTests.ReachHome();
+		Assert.True(Scenes.Tap("tab_diver"));
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find(button + "(Clone)") != null && !Menu.MenuSubRoot.IsMoveMenu(), 300), "no " + button);
+		Assert.True(Scenes.Tap(button + "(Clone)/pos"));
+		Settle();
+	}
+
+	// The menu has moved, the requests are answered and the rows are laid out.
+	static void Settle()
+	{
+		Assert.True(EngineHost.RunUntil(() => !Menu.MenuSubRoot.IsMoveMenu() && !ServerClient.Instance.IsBusy(), 300));
+		EngineHost.RunUntil(() => false, 10);
+	}
+
+	static void Tap(string name)
+	{
+		Assert.True(Scenes.Tap(name), "no " + name);
+		Settle();
+	}
+
+	static string[] Sent(int before, string path)
+	{
+		return TestGame.Server.Requests.Skip(before).Select(r => r.Path).Where(p => p.StartsWith(path)).ToArray();
+	}
+
+	// Job 14: in the diver list's sell mode two divers are picked (the newest first: 14, a rare
+	// blue diver, then 13); OK and the two confirmations (the second for the rare one) sell them
+	// and the lists are fetched again. A diver's profile shows its rarity's particle and its
+	// skill's master values; its parameter reset sends the diver's inventory id.
+	[Fact]
+	public void TheDiverListSellsTwoDiversAndAProfileResetsItsParameters()
+	{
+		OpenDiverMenu("menu_new_diverslist");
+		int before = TestGame.Server.Requests.Count;
+
+		Tap("btn_to_sell_mode");
+		Tap("icon3/faceicon");
+		Tap("icon4/faceicon");
+		Tap("btn_sell_ok");
+		Tap("pos/btn_yes");
+		string rare = SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "dv_sell_info_lv");
+		Assert.True(EngineHost.RunUntil(() => !Menu.MenuSubRoot.IsMoveMenu() && UnityEngine.Object.FindObjectsOfType(typeof(PopupSubExchange)).Cast<PopupSubExchange>()
+			.Select(p => p.transform.Find("_lblText").GetComponent<UILabel>().text).SequenceEqual(new[] { rare }), 300), "no second confirmation");
+		Assert.Empty(Sent(before, "/user/diver/sell/"));
+		Tap("pos/btn_yes");
+
+		Assert.Equal("14,13", Assert.Single(Sent(before, "/user/diver/sell/")).Split('/')[5]);
+		Assert.Single(Sent(before, "/user/diver/list/"));
+		Assert.Single(Sent(before, "/user/party/list/"));
+
+		Assert.True(EngineHost.RunUntil(() => !Menu.MenuSubRoot.IsPopupActive(), 300));
+		Tap("btn_to_list_mode");
+		Tap("icon1/faceicon#2");
+		DiverProfileWindow profile = UnityEngine.Object.FindObjectOfType<DiverProfileWindow>();
+		Assert.NotNull(profile);
+		Assert.True(profile.transform.Find("_ptclList1").gameObject.activeSelf);
+		Assert.Equal("/1", profile.transform.Find("_usMaxLv").GetComponent<UILabel>().text);
+		Tap("btn_promote_count_reset");
+		Tap("common_popup_2btn_small/pos/btn_yes");
+		Assert.Equal("11", Assert.Single(Sent(before, "/diver/reinforce/parameter/reset/")).Split('/').Last());
+		Tap("common_popup_okbtn_small/pos/btn_yes");
+		Assert.False(Menu.MenuSubRoot.IsPopupActive());
+	}
+}
