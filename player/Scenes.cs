@@ -171,6 +171,8 @@ public static class Scenes
 			List(typeof(UIReuseScrollViewCell), "cellItem.ItemsList", 5, "grid/cellPrefab/ItemObject/icon{0}", 0, "grid/cellPrefab") } },
 		// The profile's background particle for each rarity, 0 to 6.
 		{ "diver_profile_window", new[] { List(typeof(DiverProfileWindow), "_ptclList", 7) } },
+		// The multi-evolve popup's places for the five material icons.
+		{ "EvolutionPopup", new[] { List(typeof(EvolutionPopup), "materialDiverList", 5) } },
 		// The goddess list's two layouts: one list, and the episodes' tabs.
 		{ "megami_select", new[] { List(typeof(GoddessListController), "_posList", 2) } },
 		// The special quests' five banners' effects: term, key, week, substory, challenge.

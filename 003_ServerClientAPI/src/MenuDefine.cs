@@ -28,9 +28,11 @@ public static class MenuDefine
 		SORT = 1,
 	}
 
+	// A screen's buttons start at its MenuEvolveRoot.EVOLVE_SEQ value: selectCallback takes a
+	// button's value as the screen it belongs to.
 	public enum EvolveCheckButton
 	{
-		BACK = 0,
+		BACK = (int)MenuEvolveRoot.EVOLVE_SEQ.BASE_CHECK,
 		OK,
 		SKILL_DETAIL,
 		SKILL_DETAIL_BEFORE,
@@ -38,17 +40,17 @@ public static class MenuDefine
 
 	public enum EvolveDetailButton
 	{
-		BACK = 0,
+		BACK = (int)MenuEvolveRoot.EVOLVE_SEQ.DETAIL,
 	}
 
 	public enum EvolveEventButton
 	{
-		TOUCH = 0,
+		TOUCH = (int)MenuEvolveRoot.EVOLVE_SEQ.EVENT,
 		PROFILE,
 	}
 
 	public enum EvolveResultButton
 	{
-		BACK = 0,
+		BACK = (int)MenuEvolveRoot.EVOLVE_SEQ.RESULT,
 	}
 }

@@ -71,4 +71,33 @@ public class DiverTests
 		Tap("common_popup_okbtn_small/pos/btn_yes");
 		Assert.False(Menu.MenuSubRoot.IsPopupActive());
 	}
+
+	// Job 16: the evolve screen's base list shows the player's divers and crystals; the red diver
+	// at its level cap (13) is checked with its material, a blue diver out of the parties (14),
+	// and OK evolves it; the event and the new diver's profile follow, and the lists are fetched
+	// again. A crystal (a material card) opens the multi-evolve popup, whose OK evolves it with
+	// the other crystal.
+	[Fact]
+	public void TheEvolveScreenEvolvesADiverAndACrystal()
+	{
+		OpenDiverMenu("menu_party_evolve");
+		int before = TestGame.Server.Requests.Count;
+
+		Tap("icon3/faceicon");
+		Tap("evolve_check(Clone)/btn_ok");
+		Assert.Equal("13/14", string.Join("/", Assert.Single(Sent(before, "/diver/evolve/")).Split('/').Skip(4)));
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("result_get_diver(Clone)") != null, 600), "no event");
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("diver_profile_window(Clone)") != null, 600), "no result");
+		Assert.Equal("Red diver+", GameObject.Find("diver_profile_window(Clone)").transform.Find("_diverName").GetComponent<UILabel>().text);
+		EngineHost.RunUntil(() => false, 240);
+		Tap("diver_profile_window(Clone)/_btnCancel");
+		Assert.True(EngineHost.RunUntil(() => Menu.MenuSubRoot.Tab == (int)Constant.SUB_MENU.EVOLVE_BASE_SELECT && !Menu.MenuSubRoot.IsMoveMenu(), 300));
+		Assert.Single(Sent(before, "/user/diver/list/"));
+		Settle();
+
+		Tap("icon0/faceicon");
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<EvolutionPopup>());
+		Tap("btn_evolution_yes");
+		Assert.Equal("16/15", string.Join("/", Assert.Single(Sent(before, "/diver/evolve/multi/")).Split('/').Skip(5)));
+	}
 }
