@@ -47,7 +47,7 @@ public static class Scenes
 		{ "menu_cs_openslot", new[] { typeof(MenuCSItemOpenSlot) } },
 		{ "diver_select", new[] { typeof(MenuDiverSelect) } },
 		{ "menu_formation_root", new[] { typeof(MenuFormationRoot) } }, { "leader_select", new[] { typeof(MenuLeaderSelect) } },
-		{ "menu_evolve_root", new[] { typeof(MenuEvolveRoot) } },
+		{ "menu_evolve_root", new[] { typeof(MenuEvolveRoot) } }, { "menu_powerup_root", new[] { typeof(MenuPowerUpRoot) } },
 		{ "powerup_check_param", new[] { typeof(PowerupCheckParam) } },
 		{ "menu_goddess_root", new[] { typeof(MenuGoddessRoot) } },
 		{ "megami_select", new[] { typeof(GoddessListController) } }, { "megami_detail", new[] { typeof(GoddessDetail) } },

@@ -604,6 +604,7 @@ public class MenuDiverScrollView : MonoBehaviour
 			|| Menu.MenuSubRoot.IsMenuTask((int)Menu.WINDOW_TAB.PARAMETER_INSPECT) 
 			|| Menu.MenuSubRoot.IsMenuTask((int)Menu.GAME_MENU.DIVER_LIST_BASE) 
 			|| Menu.MenuSubRoot.IsMenuTask((int)Menu.GAME_MENU.TEAMEDIT) 
+			|| Menu.MenuSubRoot.IsMenuTask((int)Constant.SUB_MENU.POWERUP_BASE_SELECT)
 			|| Menu.MenuSubRoot.IsMenuTask((int)Constant.SUB_MENU.EVOLVE_BASE_SELECT)
 			|| Menu.MenuSubRoot.IsMenuTask((int)Menu.GAME_MENU.CUSTOM_SKILL)
 			|| Menu.MenuSubRoot.IsMenuTask((int)Menu.GAME_MENU.DIVER_LIST_SELL)

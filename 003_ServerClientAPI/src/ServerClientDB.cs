@@ -110,16 +110,11 @@ public class ServerClientDB : SingletonMonoBehaviour<ServerClientDB>
 	public _ExpResult ExpResult = new _ExpResult();
 
 	/// <summary>
-	/// Empties the tables before the master data is loaded again.
+	/// No table is kept on the device: the master replies fill them, before the title's first
+	/// load of the config calls this, so what they gave stays.
 	/// </summary>
 	public void LoadLocalData()
 	{
-		LoginBonusDayLists.Clear();
-		LoginBonusTotalDayLists.Clear();
-		ItemInfoTable.Clear();
-		gameDataDiverExpTable = new _gameDataDiverExpTable();
-		diverExpReinforceTable = new _diverExpReinforceTable();
-		diverSkillRateReinforceTable = new _diverSkillRateReinforceTable();
 	}
 
 	/// <summary>

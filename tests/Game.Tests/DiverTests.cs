@@ -100,4 +100,36 @@ public class DiverTests
 		Tap("btn_evolution_yes");
 		Assert.Equal("16/15", string.Join("/", Assert.Single(Sent(before, "/diver/evolve/multi/")).Split('/').Skip(5)));
 	}
+
+	// Job 15: the power-up root takes the base (the leader, 11, fourth in the divers' list) and a
+	// material (after the list's empty cell, the blue diver 14, whose estimate the check totals);
+	// OK powers it up, the event and the result follow. The parameter power-up takes the same base,
+	// resets its promote count from the check, and powers it up with the parameter crystal (17).
+	[Fact]
+	public void ThePowerUpRootPowersUpADiverAndItsParameters()
+	{
+		OpenDiverMenu("menu_party_powerup");
+		int before = TestGame.Server.Requests.Count;
+
+		Tap("icon3/faceicon");
+		Tap("icon1/faceicon");
+		Assert.Equal("200", GameObject.Find("powerup_check(Clone)").transform.Find("exp/exp_value").GetComponent<UILabel>().text);
+		Tap("powerup_check(Clone)/btn_ok");
+		Assert.Equal("11/14", string.Join("/", Assert.Single(Sent(before, "/diver/reinforce/")).Split('/').Skip(4)));
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("powerup_result(Clone)") != null && !Menu.MenuSubRoot.IsMoveMenu(), 600), "no result");
+		Assert.Equal("Lv.4", GameObject.Find("powerup_result(Clone)").transform.Find("level_after").GetComponent<UILabel>().text);
+		Tap("powerup_result(Clone)/btn_ok");
+		Tap("diver_select(Clone)/_backButton");
+
+		Tap("menu_party_param_powerup(Clone)/pos");
+		Tap("icon3/faceicon");
+		Tap("btn_param_reset");
+		Tap("common_popup_2btn_small(Clone)/pos/btn_yes");
+		Assert.Equal("11", Assert.Single(Sent(before, "/diver/reinforce/parameter/reset/")).Split('/').Last());
+		Tap("common_popup_1btn_small(Clone)/pos/btn_ok");
+		Tap("icon0/faceicon#2");
+		Tap("powerup_check_param(Clone)/btn_ok");
+		Assert.Equal("11/17", string.Join("/", Assert.Single(Sent(before, "/diver/reinforce/parameter/session")).Split('/').Skip(5)));
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("powerup_result(Clone)") != null, 600), "no parameter result");
+	}
 }
