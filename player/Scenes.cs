@@ -170,7 +170,9 @@ public static class Scenes
 		{ "MenuDiverScrollView", new[] { Under("grid/cellPrefab", 1, typeof(UIReuseScrollViewCell), true),
 			List(typeof(UIReuseScrollViewCell), "cellItem.ItemsList", 5, "grid/cellPrefab/ItemObject/icon{0}", 0, "grid/cellPrefab") } },
 		// The profile's background particle for each rarity, 0 to 6.
-		{ "diver_profile_window", new[] { List(typeof(DiverProfileWindow), "_ptclList", 7) } },
+		{ "diver_profile_window", new[] { List(typeof(DiverProfileWindow), "_ptclList", 7),
+			// its custom skill window's two slots
+			List(typeof(CustomSkillWindow), "customSkillItemList", 2, "customSkillWindow/slot{0}", 0, "customSkillWindow") } },
 		// The multi-evolve popup's places for the five material icons.
 		{ "EvolutionPopup", new[] { List(typeof(EvolutionPopup), "materialDiverList", 5) } },
 		// The goddess list's two layouts: one list, and the episodes' tabs.

@@ -90,7 +90,7 @@ public class Menu : MonoBehaviour {
 		TEAMEDIT		= 11,	// 編成のダイバー選択
 		DIVER_LIST_BASE	= 100,
 		DIVER_LIST_SELL	= 100,
-		CUSTOM_SKILL	= 101,
+		CUSTOM_SKILL	= 102,	// カスタムスキル枠の開放
 		CSLIST_BASE		= 101,
 		CSLIST_SELL		= 101,
 	}

@@ -309,7 +309,8 @@ namespace UnityEngine
 		public Transform Find(string name)
 		{
 			var t = this;
-			foreach (var part in name.Split('/'))
+			// No name (null), as an empty one, is the transform itself, as the engine's native call takes it.
+			foreach (var part in (name ?? string.Empty).Split('/'))
 			{
 				if (part.Length == 0) continue;
 				// ".." is the parent, as in the engine (a screen finds its siblings: "../popup(Clone)").

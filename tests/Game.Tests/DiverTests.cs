@@ -132,4 +132,42 @@ public class DiverTests
 		Assert.Equal("11/17", string.Join("/", Assert.Single(Sent(before, "/diver/reinforce/parameter/session")).Split('/').Skip(5)));
 		Assert.True(EngineHost.RunUntil(() => GameObject.Find("powerup_result(Clone)") != null, 600), "no parameter result");
 	}
+
+	// Job 17: the custom skill list's rows (the returning player's skills 31 and 32): a skill's
+	// window reinforces it, and sell mode sells the other. A diver's profile (13) equips a skill
+	// in its open slot, and its locked slot leads to the slot screen, whose material (14) opens it.
+	[Fact]
+	public void CustomSkillsAreReinforcedSoldEquippedAndOpenASlot()
+	{
+		OpenDiverMenu("menu_custom_skill");
+		int before = TestGame.Server.Requests.Count;
+
+		Tap("icon0/faceicon");
+		Tap("btn_cs_powerup");
+		Assert.True(EngineHost.RunUntil(() => Sent(before, "/user/diver/custom/reinforce/").Length == 1, 300), "no reinforce");
+		Assert.EndsWith("/31", Sent(before, "/user/diver/custom/reinforce/")[0]);
+		Settle();
+		Tap("btnClose");
+		Tap("btn_cs_to_sell_mode");
+		Tap("icon1/faceicon");
+		Tap("btn_cs_sell_ok");
+		Tap("pos/btn_yes");
+		Assert.EndsWith("//32", Assert.Single(Sent(before, "/user/diver/sell/")));
+
+		Tap("menu_new_csitemlist(Clone)/_backButton");
+		Tap("menu_new_diverslist(Clone)/pos");
+		Tap("icon4/faceicon");
+		Tap("btn_cs_set");
+		Tap("_prefabItem(Clone)");
+		Tap("btn_confirm_ok");
+		Assert.EndsWith("/13/31,0", Assert.Single(Sent(before, "/user/diver/custom/set/")));
+		Tap("customSkillWindow/slot1");
+		Tap("btn_cs_open_slot");
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<MenuCSItemOpenSlot>());
+		Tap("icon0/faceicon");
+		Tap("btn_openslot_powerup");
+		Tap("btn_popup_yes");
+		Assert.EndsWith("/13/14", Assert.Single(Sent(before, "/diver/reinforce/")));
+		Assert.True(Menu.MenuSubRoot.IsPopupActive());
+	}
 }
