@@ -74,6 +74,15 @@ public class SCAPI_PartyList : SCAPI_Base
 		// A goddess ID of 0 is stored as 1.
 		data.partySets[pid].goddess_id = (up.goddess_id==0) ? 1 : up.goddess_id;
 		
+		// A party's goddess is one the player owns: the goddess list holds it once, its episode
+		// from the goddess master.
+		GoddessesData.GoddessData goddess;
+		if (0 < up.goddess_inventory_id && SaveData.GetGoddessInfoInventoryID((int)up.goddess_inventory_id) == null
+			&& SingletonMonoBehaviour<RootController>.Instance.goddessData.GoddessDataSets.TryGetValue(up.goddess_id, out goddess))
+		{
+			data.goddessList.Add(new SaveData.GoddessInfo { GoddessID = goddess.id, InventoryGID = (int)up.goddess_inventory_id, EpisodeID = goddess.episode_id });
+		}
+
 		// Only the active party sets the current goddess, and it uses the unconverted goddess_id.
 		if(0 < up.party_active_flag)
 		{

@@ -170,4 +170,22 @@ public class DiverTests
 		Assert.EndsWith("/13/14", Assert.Single(Sent(before, "/diver/reinforce/")));
 		Assert.True(Menu.MenuSubRoot.IsPopupActive());
 	}
+
+	// Job 18: the parties' goddesses (1 on the first party, 99 on the second) are the player's, so
+	// the diver menu shows the goddess button; the list shows both, the second's detail opens and
+	// setting it on the shown party sends the party's id and the goddess's inventory id.
+	[Fact]
+	public void TheGoddessListSetsAGoddessOnTheParty()
+	{
+		OpenDiverMenu("menu_party_megami");
+		int before = TestGame.Server.Requests.Count;
+
+		Assert.Equal(new[] { 1, 99 }, SaveData.Data.goddessList.Select(g => g.GoddessID).OrderBy(x => x));
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(GoddessListIcon)).Length);
+		Tap("_prefabGoddessItem(Clone)#2");
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<GoddessDetail>());
+		Tap("m_selectButton");
+		Assert.EndsWith("/1/42", Assert.Single(Sent(before, "/user/party/goddess/update/")));
+		Assert.Equal(42, SaveData.Data.partySets[0].goddess_inventory_id);
+	}
 }
