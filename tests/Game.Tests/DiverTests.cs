@@ -188,4 +188,31 @@ public class DiverTests
 		Assert.EndsWith("/1/42", Assert.Single(Sent(before, "/user/party/goddess/update/")));
 		Assert.Equal(42, SaveData.Data.partySets[0].goddess_inventory_id);
 	}
+
+	// Job 13: on the shown party, the leader's slot takes diver 13 (the leader list's second
+	// icon, after the current leader's masked one) and the third slot the blue diver 14; the
+	// element leaders take the red diver 11; leaving the formation sends the parties with their
+	// divers' inventory ids and goddesses.
+	[Fact]
+	public void TheFormationSendsThePartiesChosenDivers()
+	{
+		OpenDiverMenu("menu_party_formation");
+		int before = TestGame.Server.Requests.Count;
+
+		Tap("diver_01/diver_info(Clone)");
+		Tap("icon1/faceicon");
+		Tap("diver_03/diver_info(Clone)");
+		Tap("icon0/faceicon");
+		Tap("btn_leader_diver");
+		Tap("m_diverInfo(Clone)#2");
+		Tap("icon1/faceicon");
+		Assert.Equal(11, SaveData.GetElementLeader((int)ELEMENT.RED));
+		Tap("leader_select(Clone)");
+		Assert.Empty(Sent(before, "/user/party/member/update/"));
+		Tap("formation_party_check(Clone)/btn_back");
+
+		string parties = Assert.Single(Sent(before, "/user/party/member/update/")).Split('/').Last();
+		Assert.Equal("1:13:12:14:0:41", parties.Split(',')[0]);
+		Assert.Equal("2:0:0:0:0:42", parties.Split(',')[1]);
+	}
 }
