@@ -48,7 +48,7 @@ public static class Scenes
 		{ "menu_cs_openslot", new[] { typeof(MenuCSItemOpenSlot) } },
 		{ "diver_select", new[] { typeof(MenuDiverSelect) } },
 		{ "menu_formation_root", new[] { typeof(MenuFormationRoot) } }, { "leader_select", new[] { typeof(MenuLeaderSelect) } },
-		{ "menu_evolve_root", new[] { typeof(MenuEvolveRoot) } },
+		{ "menu_evolve_root", new[] { typeof(MenuEvolveRoot) } }, { "menu_powerup_root", new[] { typeof(MenuPowerUpRoot) } },
 		{ "powerup_check_param", new[] { typeof(PowerupCheckParam) } },
 		{ "menu_goddess_root", new[] { typeof(MenuGoddessRoot) } },
 		{ "megami_select", new[] { typeof(GoddessListController) } }, { "megami_detail", new[] { typeof(GoddessDetail) } },
@@ -144,14 +144,16 @@ public static class Scenes
 
 	// The parts of a prefab that the code indexes, as the prefab holds them: `count` parts named
 	// after `names` and their index ("{0}", a path under the prefab's root), in the list `field`
-	// of the prefab's class `type` (none: the parts are only children), each holding the list's
-	// element class (or `holds`), a widget `height` high where the code reads one; `at`, the object
-	// under the prefab's root that holds the class and the parts (a part that a field names).
+	// of the prefab's class `type` (none: the parts are only children; "a.b": the list b of its
+	// [Serializable] holder a), each holding the list's element class (or `holds`), a widget
+	// `height` high where the code reads one; `at`, the object under the prefab's root that holds
+	// the class and the parts (a part that a field names).
 	sealed class Part
 	{
 		public Type Type, Holds;
 		public string Field, Names, At;
 		public int Count, Height;
+		public bool Template;
 	}
 
 	static Part List(Type type, string field, int count, string names = null, int height = 0, string at = null)
@@ -159,9 +161,11 @@ public static class Scenes
 		return new Part { Type = type, Field = field, Count = count, Names = names ?? field + "{0}", Height = height, At = at };
 	}
 
-	static Part Under(string names, int count, Type holds)
+	// Children under the prefab's root; a template the code copies (a list's row) stays hidden, as
+	// a prefab of its own would, and the code shows its copies.
+	static Part Under(string names, int count, Type holds, bool template = false)
 	{
-		return new Part { Names = names, Count = count, Holds = holds };
+		return new Part { Names = names, Count = count, Holds = holds, Template = template };
 	}
 
 	static readonly Dictionary<string, Part[]> Parts = new Dictionary<string, Part[]>
@@ -187,11 +191,18 @@ public static class Scenes
 		{ "popup_gacha_probability", new[] { List(typeof(PopupGachaProbability), "tabList", 2),
 			List(typeof(PopupGachaProbability), "probabilityList", 7, "rarities/rarity{0}/probability"),
 			Under("grid/cellPrefab", 1, typeof(GachaProbabilityItem)) } },
-		// The profile's background particle for each rarity, 0 to 6.
-		{ "diver_profile_window", new[] { List(typeof(DiverProfileWindow), "_ptclList", 7) } },
 		// The user info popup that the friend rows share under their root, found by its clone's name
 		// (MenuFriendList.setParent), where a blank would answer in its place.
 		{ "menu/menu_friend/friend_header", new[] { Under("popup_user_info(Clone)", 1, typeof(PopUserInfo)) } },
+		// The diver and custom skill lists' row (the grid's cell prefab): a header or five icons.
+		{ "MenuDiverScrollView", new[] { Under("grid/cellPrefab", 1, typeof(UIReuseScrollViewCell), true),
+			List(typeof(UIReuseScrollViewCell), "cellItem.ItemsList", 5, "ItemObject/icon{0}", at: "grid/cellPrefab") } },
+		// The profile's background particle for each rarity, 0 to 6.
+		{ "diver_profile_window", new[] { List(typeof(DiverProfileWindow), "_ptclList", 7),
+			// its custom skill window's two slots
+			List(typeof(CustomSkillWindow), "customSkillItemList", 2, "slot{0}", at: "customSkillWindow") } },
+		// The multi-evolve popup's places for the five material icons.
+		{ "EvolutionPopup", new[] { List(typeof(EvolutionPopup), "materialDiverList", 5) } },
 		// The goddess list's two layouts: one list, and the episodes' tabs.
 		{ "megami_select", new[] { List(typeof(GoddessListController), "_posList", 2) } },
 		// The special quests' five banners' effects: term, key, week, substory, challenge.
@@ -473,7 +484,14 @@ public static class Scenes
 	{
 		if (part.At != null)
 			prefab = prefab.transform.Find(part.At).gameObject;
-		FieldInfo field = part.Type?.GetField(part.Field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		object holder = part.Type == null ? null : prefab.GetComponent(part.Type);
+		FieldInfo field = null;
+		foreach (string name in part.Type == null ? new string[0] : part.Field.Split('.'))
+		{
+			if (field != null)
+				holder = field.GetValue(holder);
+			field = holder.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		}
 		Type element = field == null ? typeof(GameObject) : field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
 		var items = Array.CreateInstance(element, part.Count);
 		for (int i = 0; i < part.Count; i++)
@@ -483,7 +501,7 @@ public static class Scenes
 			items.SetValue(NewPart(element, prefab.transform.Find(name) ?? EngineHost.Placeholder(name, prefab.transform).transform, part), i);
 		}
 		if (field != null)
-			field.SetValue(prefab.GetComponent(part.Type), field.FieldType.IsArray ? items : Activator.CreateInstance(field.FieldType, items));
+			field.SetValue(holder, field.FieldType.IsArray ? items : Activator.CreateInstance(field.FieldType, items));
 	}
 
 	// One part, at its place under the prefab: the object, its class (a blank that fills itself),
@@ -492,6 +510,8 @@ public static class Scenes
 	{
 		if (part.Holds != null)
 			EngineHost.AddSceneComponent(at.gameObject, part.Holds);
+		if (part.Template)
+			at.gameObject.SetActive(false);
 		if (element == typeof(GameObject))
 			return at.gameObject;
 		if (typeof(Component).IsAssignableFrom(element))
