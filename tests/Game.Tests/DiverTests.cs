@@ -126,7 +126,6 @@ public class DiverTests
 		Tap("btn_param_reset");
 		Tap("common_popup_2btn_small(Clone)/pos/btn_yes");
 		Assert.Equal("11", Assert.Single(Sent(before, "/diver/reinforce/parameter/reset/")).Split('/').Last());
-		Tap("common_popup_1btn_small(Clone)/pos/btn_ok");
 		Tap("icon0/faceicon#2");
 		Tap("powerup_check_param(Clone)/btn_ok");
 		Assert.Equal("11/17", string.Join("/", Assert.Single(Sent(before, "/diver/reinforce/parameter/session")).Split('/').Skip(5)));
