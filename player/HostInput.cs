@@ -52,28 +52,33 @@ public class HostInput
 	}
 
 	// The finger goes down on the first cell (column X from the left, row Y from the bottom), rests
-	// two frames on each cell in turn, and lifts after the last.
+	// two frames on each cell in turn, and lifts after the last; on its way to a diagonal
+	// neighbour it crosses the corner the two cells share, the first of the two frames.
 	void Drag(int frame, string path)
 	{
 		int[][] cells = path.Split(':').Select(c => c.Split(',').Select(int.Parse).ToArray()).ToArray();
 		At(frame, () => Console.WriteLine("drag: " + path));
 		for (int i = 0; i < cells.Length; i++)
 		{
-			int[] cell = cells[i];
-			At(frame + 2 * i, () =>
-			{
-				GameFieldObject field = SingletonMonoBehaviour<GameFieldObject>.Instance;
-				if (field == null)
-				{
-					Console.WriteLine("drag: no board");
-					return;
-				}
-				Vector2 p = field.get_block_pos(cell[0], cell[1]);
-				EngineHost.MousePosition = new Vector3(p.x, p.y, 0);
-				EngineHost.SetMouseButton(0, true);
-			});
+			int[] cell = cells[i], from = i > 0 && cells[i - 1][0] != cell[0] && cells[i - 1][1] != cell[1] ? cells[i - 1] : cell;
+			At(frame + 2 * i, () => Press(from, cell));
+			At(frame + 2 * i + 1, () => Press(cell, cell));
 		}
 		At(frame + 2 * cells.Length, () => EngineHost.SetMouseButton(0, false));
+	}
+
+	// The finger held halfway between the centres of two cells (the same cell: on its centre).
+	static void Press(int[] a, int[] b)
+	{
+		GameFieldObject field = SingletonMonoBehaviour<GameFieldObject>.Instance;
+		if (field == null)
+		{
+			Console.WriteLine("drag: no board");
+			return;
+		}
+		Vector2 p = (field.get_block_pos(a[0], a[1]) + field.get_block_pos(b[0], b[1])) / 2;
+		EngineHost.MousePosition = new Vector3(p.x, p.y, 0);
+		EngineHost.SetMouseButton(0, true);
 	}
 
 	// A touch on the input field (its name, or the end of its path) opens the keyboard; the text

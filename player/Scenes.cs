@@ -52,7 +52,8 @@ public static class Scenes
 		{ "menu_goddess_root", new[] { typeof(MenuGoddessRoot) } },
 		{ "megami_select", new[] { typeof(GoddessListController) } }, { "megami_detail", new[] { typeof(GoddessDetail) } },
 		// briefing, friends
-		{ "briefing_friend_select", new[] { typeof(BriefingFriendSelect) } },
+		{ "menu_briefing_root", new[] { typeof(DiverSelect) } },
+		{ "briefing_friend_select", new[] { typeof(BriefingFriendSelect) } }, { "cooperator_list", new[] { typeof(MenuCooperatorList) } },
 		{ "menu/menu_friend/friend_window_notice", new[] { typeof(FriendNoticeBulkActions), typeof(MenuFriendRoot) } },
 		// gacha, shop, presents, missions, exchange, cross promotion
 		{ "menu_gacha_root", new[] { typeof(GachaRoot) } },
@@ -113,6 +114,9 @@ public static class Scenes
 		// The result pages that ResultRoot loads.
 		{ "result/result_score", new[] { typeof(result_score_detail) } }, { "result/result_score_ep2", new[] { typeof(result_score_detail) } },
 		{ "result_ranking_reward", new[] { typeof(ResultRankingReward) } },
+
+		// The battle's parts that an enemy adds: the mark that hides its element.
+		{ "chara/element_hide", new[] { typeof(EnemyHideDispController) } },
 
 		// The parts that the screens add: the area map, headers, windows, rows and icons.
 		{ "menu/menu_map/map_area01", new[] { typeof(RailMap.MapRoot) } },
@@ -483,8 +487,9 @@ public static class Scenes
 		}
 	}
 
-	// The battle's parts that the code indexes: the goddess banner's three digit sprites, and the
-	// chain gauge (found by name) with its cells 01 to 18, two widgets each.
+	// The battle's parts that the code indexes: the goddess banner's three digit sprites, the
+	// divers' skill cut-in's lists by element, and the chain gauge (found by name) with its cells
+	// 01 to 18, two widgets each.
 	static GameObject StageParts(Transform holder)
 	{
 		const BindingFlags field = BindingFlags.Instance | BindingFlags.NonPublic;
@@ -493,6 +498,11 @@ public static class Scenes
 		var digits = (List<UISprite>)typeof(goddes_advent).GetField("digitList", field).GetValue(banner.GetComponent<goddes_advent>());
 		for (int i = 0; i < 3; i++)
 			digits.Add(EngineHost.AddSceneComponent<UISprite>(EngineHost.Placeholder("digit" + i, banner.transform)));
+		// The divers' skill cut-in: a star and a line particle and four colours for each element.
+		var cutIn = typeof(GameFieldCutInManager).GetField("cutIn", field).GetValue(holder.GetComponentInChildren<GameFieldCutInManager>(true));
+		var all = (Component)typeof(prd_Skill_CutIn).GetField("diverAllRoot", field).GetValue(cutIn);
+		foreach (string list in new[] { "starParticleList", "lineParticleList", "backgroundMatColorList", "lineColorList", "lineAddColorList", "skillnameMatColorList" })
+			AddParts(all.gameObject, List(typeof(prd_Skill_Cutin.DiverAllRoot), list, 5));
 		GameObject gauge = EngineHost.Placeholder("BG_Flame_Gauge", holder);
 		for (int i = 1; i <= 18; i++)
 		{

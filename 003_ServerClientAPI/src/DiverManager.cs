@@ -53,7 +53,8 @@ public class DiverManager
 	// パーティ
 	//---------------------
 	/// <summary>
-	/// Makes the party: the chosen divers, leader first, then the friend's diver.
+	/// Makes the party: the chosen divers, leader first, then the helper's diver (the briefing's
+	/// choice among the cooperators).
 	/// </summary>
 	public void CreateDiversList()
 	{
@@ -69,9 +70,9 @@ public class DiverManager
 				infos.Add(info);
 			}
 		}
-		if(0 <= gp.friendIndex && gp.friendIndex < SaveData.Data.friendList.Count)
+		if(0 <= gp.friendIndex && gp.friendIndex < SaveData.Data.cooperatorList.Count)
 		{
-			infos.Add(SaveData.GetFriendInfoToDiverInfo(SaveData.GetFriendIndex(gp.friendIndex)));
+			infos.Add(SaveData.GetFriendInfoToDiverInfo(SaveData.GetCooperatorIndex(gp.friendIndex)));
 			types.Add(DiverObject.TYPE.FRIEND);
 		}
 

@@ -56,7 +56,7 @@ public class EnemyDisp : MonoBehaviour
 		{
 			if(hideElementIcon == null)
 			{
-				hideElementIcon = part("element_hide");
+				hideElementIcon = NGUITools.AddChild(enemy_object, Resources.Load("chara/element_hide") as GameObject);
 			}
 			return hideElementIcon;
 		}

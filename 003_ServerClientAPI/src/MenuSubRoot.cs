@@ -1287,7 +1287,7 @@ public class MenuSubRoot : MonoBehaviour
 					Menu.Instance.ResetNewFlag();
 				}
 
-				if ((inTab >= (int)Constant.SUB_MENU.BRIEFING_ROOT) && (inTab <= (int)Constant.SUB_MENU.BRIEFING_FRIEND_SELECT))
+				if ((inTab >= (int)Constant.SUB_MENU.BRIEFING_ROOT) && (inTab <= (int)Constant.SUB_MENU.BRIEFING_PARTY_SELECT))
 				{
 					// ok not do.
 				}

@@ -594,11 +594,13 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 	}
 
 	/// <summary>
-	/// The player's own data.
+	/// The player's own data; the player info holds the box sizes (divers, custom skills) and the
+	/// coins.
 	/// </summary>
 	public void UserSequence()
 	{
 		Request(SEQ.USER_PROFILE);
+		Request(SEQ.PLAYER_INFO);
 		Request(SEQ.USER_SUMMARY_INFOMATION);
 		Request(SEQ.DIVER_LIST);
 		Request(SEQ.DIVER_HISTORY);
