@@ -170,6 +170,10 @@ public static class Scenes
 		{ "diver_profile_window", new[] { List(typeof(DiverProfileWindow), "_ptclList", 7) } },
 		// The goddess list's two layouts: one list, and the episodes' tabs.
 		{ "megami_select", new[] { List(typeof(GoddessListController), "_posList", 2) } },
+		// The battle's popups' tweens, which play them in and, once played back, take them away.
+		{ "popup/PopupInGame1Btn", new[] { List(typeof(PopupInGame2Btn), "tweens", 1) } }, { "popup/PopupInGame2Btn", new[] { List(typeof(PopupInGame2Btn), "tweens", 1) } },
+		{ "popup/PopupInGameGameOver", new[] { List(typeof(PopupInGame2Btn), "tweens", 1) } }, { "popup/PopupInGamePause", new[] { List(typeof(PopupInGame2Btn), "tweens", 1) } },
+		{ "popup/PopupInGameLoseAnim", new[] { List(typeof(PopupInGameLoseAnim), "tweenOnHide", 1) } },
 		// The special quests' five banners' effects: term, key, week, substory, challenge.
 		{ "menu/menu_special/menu_special_top", new[] { List(typeof(MenuSpecialTop), "m_questEffects", 5) } },
 	};

@@ -216,6 +216,11 @@ public class DiverSelect : MonoBehaviour
 		}
 		if (!sc.IsError())
 		{
+			// A story stage's skill charge tickets: as many uses as the start's stock.
+			if (SingletonMonoBehaviour<GlobalParamObject>.Instance.SpecialStageType == (int)StageType.Normal)
+			{
+				SingletonMonoBehaviour<GameSystem>.Instance.skill_charge_ticket_limit_count = SCAPI_GameStart.Data.SKILL_CHARGE_TICKET_STOCK.item_amount;
+			}
 			SaveData.Save();
 			SingletonMonoBehaviour<RootViewController>.Instance.ChangeScene("MpStage");
 			Seq = (int)BRIEFING_SEQ.END;

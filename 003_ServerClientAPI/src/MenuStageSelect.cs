@@ -2416,7 +2416,7 @@ public class MenuStageSelect : MonoBehaviour {
                         
                     }
                     int result = 0;
-                    // The result comes from the API matching Seq; item heal reads SCAPI_ShopItem.
+                    // The result comes from the API matching Seq; item heal reads the item use's.
                     switch (Seq){
                         case (int)MAP_SEQ.SC_REQ_AP_HEAL:
                             result = SCAPI_ShopAP.Data.RESULT;
@@ -2425,7 +2425,7 @@ public class MenuStageSelect : MonoBehaviour {
                             result = SCAPI_ShopDiverWaku.Data.RESULT;
                             break;
                         case (int)MAP_SEQ.SC_REQ_AP_HEAL_ITEM:
-                            result = SCAPI_ShopItem.Data.RESULT;
+                            result = SCAPI_ItemUse.Data.RESULT;
                             break;
                     }
                     // Only 1 counts as success; anything else shows the network error popup.
