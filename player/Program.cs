@@ -21,12 +21,13 @@ public static class Program
 		+ "                     and the app comes back\n"
 		+ "  --data DIR         the game's persistent data folder (default under the home folder)\n"
 		+ "  --replies DIR      reply files that answer in place of the server's own (e.g. returning: a\n"
-		+ "                     player past the tutorial)";
+		+ "                     player past the tutorial); repeatable, a later folder's files first";
 
 	public static int Main(string[] args)
 	{
 		int frames = 3600;
-		string until = null, data = null, replies = null;
+		string until = null, data = null;
+		var replies = new List<string>();
 		var taps = new List<KeyValuePair<int, string>>();
 		var input = new HostInput();
 		try
@@ -38,7 +39,7 @@ public static class Program
 				case "--frames": frames = int.Parse(args[++i]); break;
 				case "--until": until = args[++i]; break;
 				case "--data": data = args[++i]; break;
-				case "--replies": replies = args[++i]; break;
+				case "--replies": replies.Add(args[++i]); break;
 				case "--tap":
 					string[] tap = args[++i].Split('@');
 					taps.Add(new KeyValuePair<int, string>(int.Parse(tap[1]), tap[0]));
@@ -59,7 +60,7 @@ public static class Program
 			return 2;
 		}
 
-		var server = Scenes.Start(data, replies);
+		var server = Scenes.Start(data, replies.ToArray());
 		Console.WriteLine("server: " + server.Url);
 		bool left = false, reached = false;
 		EngineHost.SceneLoadRequested += scene =>
@@ -78,6 +79,7 @@ public static class Program
 				}
 			input.Step(frame);
 			EngineHost.Frame();
+			Scenes.Board();
 		}
 		server.Stop();
 		return 0;

@@ -294,7 +294,7 @@ public static class Scenes
 		("btn_pause_back", typeof(PopupInGamePause), "OnClick_Back"), ("btn_give_up", typeof(PopupInGamePause), "OnClick_GiveUp"),
 		("btn_pause_odskill", typeof(PopupInGamePause), "OnClick_ODSkill"), ("btn_pause_option", typeof(PopupInGamePause), "OnClick_Option"),
 		("btn_switch_atb", typeof(PopupInGamePause), "OnClick_SwitchAtb"), ("btn_switch_gem_rate", typeof(PopupInGamePause), "OnClick_SwitchGemRate"),
-		("btn_counter_trap", typeof(CounterAttackController), "OnTapEvent"), ("btn_gem_multi", typeof(GameFieldDebugManager), "OnClickGem_Multi"),
+		("btn_faceicon", typeof(FaceIconObject), "TouchClick"), ("btn_counter_trap", typeof(CounterAttackController), "OnTapEvent"), ("btn_gem_multi", typeof(GameFieldDebugManager), "OnClickGem_Multi"),
 		("btn_score_detail", typeof(result_score_detail), "OnClickDetail"), ("btn_score_detail_close", typeof(PuzzleScoreDetailPopup), "OnButtonClick"),
 		// debug options
 		("btn_debug_ok", typeof(DebugOption), "OnClick_OK"), ("btn_add_app_version", typeof(DebugOption), "AddAppVersion"),
@@ -348,16 +348,16 @@ public static class Scenes
 
 	// The player's start: a fresh engine, the data folder (null: the engine stand-in's default under
 	// the home folder), the server stand-in with the settings pointed at it and its replies
-	// overlaid (null: none), then the scenes.
-	public static StubServer Start(string dataPath, string replies = null)
+	// overlaid (none: the server's own), then the scenes.
+	public static StubServer Start(string dataPath, params string[] replies)
 	{
 		EngineHost.Reset();
 		if (dataPath != null)
 			EngineHost.PersistentDataPath = dataPath;
 		var server = new StubServer(0);
 		server.Start();
-		if (replies != null)
-			Overlay(server, replies);
+		foreach (string dir in replies)
+			Overlay(server, dir);
 		PointAt(server.Url);
 		Begin();
 		return server;
@@ -395,6 +395,7 @@ public static class Scenes
 			EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 		EngineHost.FindMissing = FindNamed;
 		EngineHost.AnimatorParameterSet += Fade;
+		EngineHost.AnimatorParameterSet += CutIn;
 		EngineHost.SceneLoadRequested += Load;
 		foreach (var p in Prefabs)
 		{
@@ -631,6 +632,49 @@ public static class Scenes
 			if (t == null || t.name != names[i])
 				return false;
 		return true;
+	}
+
+	// What the battle's screen shows, printed as it plays: each cut-in with its name (a leader
+	// skill, a diver's skill, an over-dive skill, the goddess's skill, an enemy's attack), by the
+	// trigger that plays it and the label that names it.
+	static readonly Dictionary<string, string> CutIns = new Dictionary<string, string>
+	{
+		{ "ls_player", "leaderSkillNameUILabel" }, { "ls_friend", "leaderSkillNameUILabel" }, { "d_skill_play", "diverAllRoot.skillNameUILabel" },
+		{ "overdive_play", "labelOverDiveSkill" }, { "goddess_play", "goddessSkillNameUILabel" },
+		{ "enemy_skill", "enemySkillNameUILabel" }, { "enemy_skill_with_image", "enemySkillWithImageNameUILabel" },
+	};
+
+	static void CutIn(Animator animator, string parameter)
+	{
+		const BindingFlags field = BindingFlags.Instance | BindingFlags.NonPublic;
+		GameFieldCutInManager manager = SingletonMonoBehaviour<GameFieldCutInManager>.Instance;
+		string label;
+		if (manager == null || !CutIns.TryGetValue(parameter, out label))
+			return;
+		object o = typeof(GameFieldCutInManager).GetField("cutIn", field).GetValue(manager);
+		if (((Component)o).gameObject != animator.gameObject)
+			return;
+		foreach (string name in label.Split('.'))
+			o = o.GetType().GetField(name, field).GetValue(o);
+		string text = ((UILabel)o).text;
+		Console.WriteLine("cut-in: " + parameter + (string.IsNullOrEmpty(text) ? "" : " " + text));
+	}
+
+	static GameFieldObject.GAME_STATUS shown;
+
+	// The battle's board each time it waits for the finger: the enemies' and the party's life, the
+	// over-dive skills in force and the field buffs' messages.
+	public static void Board()
+	{
+		GameFieldObject field = SingletonMonoBehaviour<GameFieldObject>.Instance;
+		GameFieldObject.GAME_STATUS status = field == null ? GameFieldObject.GAME_STATUS.NONE : field.GameStatus;
+		if (status == shown || (shown = status) != GameFieldObject.GAME_STATUS.INPUT)
+			return;
+		DiverManager party = field.diverManager.diver_manager;
+		Console.WriteLine("board: enemies " + string.Join(" ", field.enemy_manager.enemy_list.Select(e => e.Hitpoint + "/" + e.MaxHitpoint))
+			+ ", party " + party.Hitpoint + "/" + party.MaxHitpoint
+			+ string.Concat(SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.overDiveSkillList.Select(s => ", over-dive " + s.prog_id + " " + s.skill_parameter))
+			+ string.Concat(SingletonMonoBehaviour<GameFieldFieldBuffManager>.Instance.GetActiveBuff().Select(b => ", " + b.GetPopupMessage())));
 	}
 
 	// The fade's animation controller: "show" off plays the hidden state that RootViewController

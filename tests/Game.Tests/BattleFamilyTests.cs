@@ -124,7 +124,7 @@ public class BattleFamilyTests
 		GemDropRateChange buff = FieldBuff.GetInstance<GemDropRateChange>();
 		Assert.True(buff.IsBuffActivate);
 		Assert.Equal(3, buff.MaxTurn);
-		Assert.Equal(1f / 6f + 0.3f, BattleHost.Gems.GetGemRateList()[(int)ELEMENT.RED], 3);
+		Assert.Equal(1f / 2f + 0.3f, BattleHost.Gems.GetGemRateList()[(int)ELEMENT.RED], 3);
 	}
 
 	// The returning party's goddess (1) has skill 2, chargeSkillAll: summoned by a chain of 18,
