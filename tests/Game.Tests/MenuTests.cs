@@ -8,11 +8,14 @@ public class MenuTests
 {
 	// A returning player (the server's "returning" replies: stages cleared, tutorial gacha drawn)
 	// taps the title's start button, closes the day's login bonus, and closes the notice page that
-	// the home screen opens; the scenes loaded on the way are returned.
-	internal static List<string> ReachHome()
+	// the home screen opens; the scenes loaded on the way are returned. More reply folders may lie
+	// over the returning player's.
+	internal static List<string> ReachHome(params string[] replies)
 	{
 		TestGame.Reset();
 		Scenes.Overlay(TestGame.Server, "returning");
+		foreach (string dir in replies)
+			Scenes.Overlay(TestGame.Server, dir);
 		Scenes.PointAt(TestGame.Server.Url);
 		var scenes = new List<string>();
 		bool ready = false;
