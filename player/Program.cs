@@ -19,9 +19,11 @@ public static class Program
 		+ "  --resume KEY=VALUE,...@FRAME  at that frame, the app goes to the background, the native side\n"
 		+ "                     sets the PlayerPrefs keys (the URL scheme's: UrlSchemeQuery=sc=CODE&si=1)\n"
 		+ "                     and the app comes back\n"
-		+ "  --data DIR         the game's persistent data folder (default under the home folder)\n"
+		+ "  --data DIR         the game's persistent data folder, its cache in DIR/cache (default under the\n"
+		+ "                     home folder)\n"
 		+ "  --replies DIR      reply files that answer in place of the server's own (e.g. returning: a\n"
-		+ "                     player past the tutorial); repeatable, a later folder's files first";
+		+ "                     player past the tutorial); repeatable, or several folders comma-separated, a\n"
+		+ "                     later folder's files over an earlier's";
 
 	public static int Main(string[] args)
 	{
@@ -60,7 +62,10 @@ public static class Program
 			return 2;
 		}
 
-		var server = Scenes.Start(data, replies.ToArray());
+		var server = Scenes.Start(data);
+		foreach (string dir in replies)
+			foreach (string each in dir.Split(','))
+				Scenes.Overlay(server, each);
 		Console.WriteLine("server: " + server.Url);
 		bool left = false, reached = false;
 		EngineHost.SceneLoadRequested += scene =>

@@ -28,7 +28,8 @@ public static class Scenes
 			typeof(GameFieldFieldBuffManager), typeof(GameFieldDamageManager), typeof(GameFieldPuzzleScoreManager),
 			typeof(EnemyManager), typeof(EnemyAttackManager), typeof(FieldBuffPane), typeof(GameFieldObject) } },
 		{ "MpResult", new[] { typeof(ResultRoot) } },
-		{ "MpDebugOption", new[] { typeof(DebugOption) } },
+		{ "MpDebugOption", new[] { typeof(DebugOption), typeof(MpDebugOption.SessionManagerWindow), typeof(MpDebugOption.SessionManager),
+			typeof(MpDebugOption.DeletePlayedOpeningList), typeof(MpDebugOption.DownloadedPatchList), typeof(FPSDisplay), typeof(UniFPSCounter) } },
 	};
 
 	// The program's own classes that a screen's prefab holds at its root, by the path the code
@@ -54,7 +55,8 @@ public static class Scenes
 		// briefing, friends
 		{ "menu_briefing_root", new[] { typeof(DiverSelect) } },
 		{ "briefing_friend_select", new[] { typeof(BriefingFriendSelect) } }, { "cooperator_list", new[] { typeof(MenuCooperatorList) } },
-		{ "menu/menu_friend/friend_window_notice", new[] { typeof(FriendNoticeBulkActions), typeof(MenuFriendRoot) } },
+		{ "menu/menu_friend/friend_header", new[] { typeof(MenuFriendRoot) } },
+		{ "menu/menu_friend/friend_window_notice", new[] { typeof(FriendNoticeBulkActions) } },
 		// gacha, shop, presents, missions, exchange, cross promotion
 		{ "menu_gacha_root", new[] { typeof(GachaRoot) } },
 		{ "menu_shop_root", new[] { typeof(MenuDCShopRoot) } }, { "menu_dc_shop_root", new[] { typeof(MenuDCShopRoot) } },
@@ -70,6 +72,8 @@ public static class Scenes
 		{ "menu/menu_option/option_gallery_scenario_detail", new[] { typeof(MenuScenarioGalleryDetailView) } },
 		{ "menu/menu_option/option_campaign_select", new[] { typeof(MenuCampaignRoot) } },
 		{ "menu/menu_option/option_transfer", new[] { typeof(MenuDataTransferRoot) } },
+		{ "menu/menu_option/option_option", new[] { typeof(MenuOption) } },
+		{ "menu/menu_option/option_username_change", new[] { typeof(UserName), typeof(EventObject) } },
 		// special quests, substories, challenges, rankings
 		{ "menu/menu_special/menu_special_root", new[] { typeof(MenuSpecialRoot) } },
 		{ "menu/menu_special/menu_special_top", new[] { typeof(MenuSpecialTop) } },
@@ -110,10 +114,18 @@ public static class Scenes
 		{ "popup/PopupInGameOverDiveSKill", new[] { typeof(PopupInGameOverDiveSkill) } }, { "popup/PopupInGameLoseAnim", new[] { typeof(PopupInGameLoseAnim) } },
 		{ "popup_gacha_probability", new[] { typeof(PopupGachaProbability) } },
 		{ "popup_user_info", new[] { typeof(PopUserInfo) } },
+		// The tutorial's steps, added by the events' prefabEx: the battle's and the menus'.
+		{ "event/TutorialEvent", new[] { typeof(EventObject), typeof(TutorialEvent) } },
+		{ "event/TutorialButton", new[] { typeof(EventObject), typeof(TutorialButton) } },
 
 		// The result pages that ResultRoot loads.
-		{ "result/result_score", new[] { typeof(result_score_detail) } }, { "result/result_score_ep2", new[] { typeof(result_score_detail) } },
-		{ "result_ranking_reward", new[] { typeof(ResultRankingReward) } },
+		{ "result/result_report", new[] { typeof(ResultPage) } }, { "result/result_diver_lv", new[] { typeof(ResultPage) } },
+		{ "result/result_friend_demand", new[] { typeof(ResultPage) } }, { "result/result_megami", new[] { typeof(ResultPage) } },
+		{ "result/result_gift", new[] { typeof(ResultPage) } }, { "result/result_get_diver_root", new[] { typeof(ResultPage) } },
+		{ "result/result_complete", new[] { typeof(ResultPage) } }, { "result/result_luck_gift", new[] { typeof(ResultPage) } },
+		{ "result/result_score", new[] { typeof(result_score_detail), typeof(ResultPage) } }, { "result/result_score_ep2", new[] { typeof(result_score_detail), typeof(ResultPage) } },
+		{ "result/result_score_ranking", new[] { typeof(result_score_detail), typeof(ResultPage) } },
+		{ "result_ranking_reward", new[] { typeof(ResultRankingReward), typeof(ResultPage) } },
 
 		// The battle's parts that an enemy adds: the mark that hides its element.
 		{ "chara/element_hide", new[] { typeof(EnemyHideDispController) } },
@@ -137,17 +149,18 @@ public static class Scenes
 	// The parts of a prefab that the code indexes, as the prefab holds them: `count` parts named
 	// after `names` and their index ("{0}", a path under the prefab's root), in the list `field`
 	// of the prefab's class `type` (none: the parts are only children), each holding the list's
-	// element class (or `holds`), a widget `height` high where the code reads one.
+	// element class (or `holds`), a widget `height` high where the code reads one; `at`, the object
+	// under the prefab's root that holds the class and the parts (a part that a field names).
 	sealed class Part
 	{
 		public Type Type, Holds;
-		public string Field, Names;
+		public string Field, Names, At;
 		public int Count, Height;
 	}
 
-	static Part List(Type type, string field, int count, string names = null, int height = 0)
+	static Part List(Type type, string field, int count, string names = null, int height = 0, string at = null)
 	{
-		return new Part { Type = type, Field = field, Count = count, Names = names ?? field + "{0}", Height = height };
+		return new Part { Type = type, Field = field, Count = count, Names = names ?? field + "{0}", Height = height, At = at };
 	}
 
 	static Part Under(string names, int count, Type holds)
@@ -160,14 +173,29 @@ public static class Scenes
 		// The area map's stage buttons (the ninth is the tutorial's speech balloon) and its
 		// background, whose height places the area and keeps it and its buttons shown.
 		{ "menu/menu_map/map_area01", new[] { List(typeof(RailMap.MapRoot), "m_buttons", 9), List(typeof(RailMap.MapRoot), "m_backgrounds", 1, null, 2000) } },
+		// The common popups' buttons, which PopupParts.SetButtonCallback wires by index.
+		{ "menu/menu_common/common_popup_1btn", new[] { List(typeof(PopupParts), "m_UiButton", 1) } },
+		{ "menu/menu_common/common_popup_2btn", new[] { List(typeof(PopupParts), "m_UiButton", 2) } },
+		{ "menu/menu_common/common_popup_3btn", new[] { List(typeof(PopupParts), "m_UiButton", 3) } },
+		{ "menu/menu_common/common_popup_1btn_small", new[] { List(typeof(PopupParts), "m_UiButton", 1) } },
+		{ "menu/menu_common/common_popup_2btn_small", new[] { List(typeof(PopupParts), "m_UiButton", 2) } },
+		{ "menu/menu_common/common_popup_1btn_variable", new[] { List(typeof(PopupParts), "m_UiButton", 1) } },
+		{ "menu/menu_common/common_popup_2btn_variable", new[] { List(typeof(PopupParts), "m_UiButton", 2) } },
+		// The gacha header's three tabs, one button each (GachaRoot.callBackChangeTab).
+		{ "gacha_header", new[] { Under("tabs/pos/tab_rare", 1, typeof(UIButton)), Under("tabs/pos/tab_normal", 1, typeof(UIButton)),
+			Under("tabs/pos/tab_ticket", 1, typeof(UIButton)) } },
 		// A gacha offer's draw buttons, one or two (GachaItem.setButton).
 		{ "gacha_window", new[] { Under("_gachaItem/buttons/onebutton/button{0}", 1, typeof(UIButton)),
 			Under("_gachaItem/buttons/twobuttons/button{0}", 2, typeof(UIButton)) } },
 		// The probability popup's two tabs and its seven rarities' rates, each on its own button.
 		{ "popup_gacha_probability", new[] { List(typeof(PopupGachaProbability), "tabList", 2),
-			List(typeof(PopupGachaProbability), "probabilityList", 7, "rarities/rarity{0}/probability") } },
+			List(typeof(PopupGachaProbability), "probabilityList", 7, "rarities/rarity{0}/probability"),
+			Under("grid/cellPrefab", 1, typeof(GachaProbabilityItem)) } },
 		// The profile's background particle for each rarity, 0 to 6.
 		{ "diver_profile_window", new[] { List(typeof(DiverProfileWindow), "_ptclList", 7) } },
+		// The user info popup that the friend rows share under their root, found by its clone's name
+		// (MenuFriendList.setParent), where a blank would answer in its place.
+		{ "menu/menu_friend/friend_header", new[] { Under("popup_user_info(Clone)", 1, typeof(PopUserInfo)) } },
 		// The goddess list's two layouts: one list, and the episodes' tabs.
 		{ "megami_select", new[] { List(typeof(GoddessListController), "_posList", 2) } },
 		// The battle's popups' tweens, which play them in and, once played back, take them away.
@@ -176,6 +204,20 @@ public static class Scenes
 		{ "popup/PopupInGameLoseAnim", new[] { List(typeof(PopupInGameLoseAnim), "tweenOnHide", 1) } },
 		// The special quests' five banners' effects: term, key, week, substory, challenge.
 		{ "menu/menu_special/menu_special_top", new[] { List(typeof(MenuSpecialTop), "m_questEffects", 5) } },
+		// The exchange's four tabs (shop, exchange points, gem pieces, event points) and its sort
+		// popup's six filters (all, liked, and the four diver kinds).
+		{ "menu_exchange_items", new[] { List(typeof(UICompositeToggle), "toggleList", 4, "tab{0}", at: "toggleExchangeType"),
+			List(typeof(PopupSortExchange), "_exchangeList", 6, "filter{0}", at: "_prefabSort") } },
+		// The two-button web page's buttons: accept (0) and decline (1), as the title's terms page sets them.
+		{ "menu/menu_common/webview_2btn", new[] { List(typeof(PopupParts), "m_UiButton", 2, "pos/btn{0}") } },
+	};
+
+	// Serialized values a prefab gives its class, where the class's own are in the engine's world
+	// units: NGUI's root scales the UI to 2 units a screen height (720), the stand-in does not, so
+	// the mission list keeps its rows shown within the same span in pixels (MenuMission.Update).
+	static readonly Dictionary<string, (Type type, string field, object value)[]> Values = new Dictionary<string, (Type, string, object)[]>
+	{
+		{ "menu_mission", new[] { (typeof(MenuMission), "itemActiveRangeYMin", (object)-720f), (typeof(MenuMission), "itemActiveRangeYMax", (object)720f) } },
 	};
 
 	// The singletons the code finds through SingletonMonoBehaviour<T>.Instance, made with the first
@@ -234,6 +276,7 @@ public static class Scenes
 		("btn_popup_yes", typeof(CommonPopupYesNo), "ClickYesButton"), ("btn_popup_no", typeof(CommonPopupYesNo), "ClickNoButton"),
 		("btn_bulk_actions", typeof(FriendNoticeBulkActions), "StateToBulkActions"), ("btn_bulk_ok", typeof(FriendNoticeBulkActions), "BulkActionsOK"),
 		("btn_bulk_reset", typeof(FriendNoticeBulkActions), "Reset"), ("btn_all_reject", typeof(FriendNoticeBulkActions), "AllRejects"),
+		("btn_friend_select", typeof(MenuFriendList), "onSelect"),
 		("btn_back", typeof(MenuCroProList), "OnClickBackButton"), ("btn_cropro_app", typeof(CroProAppItem), "OnClickAppButton"),
 		("btn_cropro_item_reward", typeof(CroProAppItem), "OnClickRewardButton"),
 		("btn_back", typeof(MenuCroProApp), "OnClickBackButton"), ("btn_cropro_reward", typeof(MenuCroProApp), "OnClickRewardButton"),
@@ -268,7 +311,7 @@ public static class Scenes
 		("btn_rarity7", typeof(PopupGachaProbability), "OnButtonRarity7"),
 		("btn_purchase", typeof(UIViewDCItem), "OnClick_Purchase"),
 		("btn_settlement_law", typeof(DCShopSelect), "OnClickSettlementLawButton"), ("btn_commercial_law", typeof(DCShopSelect), "OnClickCommercialLawButton"),
-		("btn_exchange_sort", typeof(MenuExchangeItems), "OnSortButton"), ("btn_exchange_purchase", typeof(PopupExchange), "purchaseItem"),
+		("btn_exchange_sort", typeof(MenuExchangeItems), "OnSortButton"), ("toggle", typeof(MenuExchangeItems), "OnChangeExchangeType"), ("btn_exchange_purchase", typeof(PopupExchange), "purchaseItem"),
 		("btn_exchange_minus", typeof(PopupExchange), "onButtonMinus"), ("btn_exchange_plus", typeof(PopupExchange), "onButtonPlus"),
 		("btn_confirm_ok", typeof(PopupConfirm), "onClickOK"),
 		// special quests, rankings, galleries
@@ -295,18 +338,31 @@ public static class Scenes
 		("btn_pause_odskill", typeof(PopupInGamePause), "OnClick_ODSkill"), ("btn_pause_option", typeof(PopupInGamePause), "OnClick_Option"),
 		("btn_switch_atb", typeof(PopupInGamePause), "OnClick_SwitchAtb"), ("btn_switch_gem_rate", typeof(PopupInGamePause), "OnClick_SwitchGemRate"),
 		("btn_faceicon", typeof(FaceIconObject), "TouchClick"), ("btn_counter_trap", typeof(CounterAttackController), "OnTapEvent"), ("btn_gem_multi", typeof(GameFieldDebugManager), "OnClickGem_Multi"),
+		("btn_heal_hp", typeof(GameFieldDebugManager), "HealHP"), ("btn_set_hp", typeof(GameFieldDebugManager), "SetHP"),
+		("btn_stage_restart", typeof(GameFieldDebugManager), "StageRestart"), ("btn_wave_add", typeof(GameFieldDebugManager), "OnWaveAdd"),
+		("btn_wave_sub", typeof(GameFieldDebugManager), "OnWaveSub"), ("btn_wave_change", typeof(GameFieldDebugManager), "WaveChange"),
 		("btn_score_detail", typeof(result_score_detail), "OnClickDetail"), ("btn_score_detail_close", typeof(PuzzleScoreDetailPopup), "OnButtonClick"),
 		// debug options
 		("btn_debug_ok", typeof(DebugOption), "OnClick_OK"), ("btn_add_app_version", typeof(DebugOption), "AddAppVersion"),
 		("btn_add_sub_version", typeof(DebugOption), "AddSubVersion"), ("btn_skip_tutorial", typeof(DebugOption), "SkipTutorial"),
 		("btn_skip_message", typeof(DebugOption), "SkipMessage"), ("btn_ab_internal", typeof(DebugOption), "AssetBundleUseInternal"),
 		("btn_ab_external", typeof(DebugOption), "AssetBundleUseExternal"), ("btn_ab_delete", typeof(DebugOption), "AssetBundleDeleteData"),
-		("btn_ab_first_download", typeof(DebugOption), "AssetBundleFirstDownload"),
+		("btn_ab_first_download", typeof(DebugOption), "AssetBundleFirstDownload"), ("btn_clear_stage", typeof(DebugOption), "ClearStage"),
 		("btn_debug_button", typeof(MpDebugOption.DebugButtonTemplate), "OnClickButton"),
+		("btn_session_manager", typeof(MpDebugOption.SessionManager), "OnClickButton"), ("btn_session_close", typeof(MpDebugOption.SessionManagerWindow), "Close"),
+		("btn_delete_played_opening", typeof(MpDebugOption.DeletePlayedOpeningList), "OnClickButton"),
+		("btn_patch_list", typeof(MpDebugOption.DownloadedPatchList), "OnClickButton"),
 		("btn_session1", typeof(MpDebugOption.SessionManagerSessionData), "OnClickButton1Method"),
 		("btn_session2", typeof(MpDebugOption.SessionManagerSessionData), "OnClickButton2Method"),
 		("btn_ad_initialize", typeof(MenuOptionDebugVideoAdTest), "OnClickInitializeButton"), ("btn_ad_play", typeof(MenuOptionDebugVideoAdTest), "OnClickPlayButton"),
 		("btn_event_test_ok", typeof(MenuOptionDebugEventTest), "OnOkButton"),
+	};
+
+	// The rows' buttons that a prefab wires in the inspector to its screen's handler, with the row
+	// as the handler's argument: by tap name, the row's class, the screen's class and its method.
+	static readonly (string name, Type row, Type screen, string method)[] RowButtons =
+	{
+		("btn_mission_item", typeof(UIViewMissionItem), typeof(MenuMission), "OpenPopup"),
 	};
 
 	// Objects that hold children of their own class, as the code adds them (NGUITools.AddChild) or
@@ -347,17 +403,22 @@ public static class Scenes
 	};
 
 	// The player's start: a fresh engine, the data folder (null: the engine stand-in's default under
-	// the home folder), the server stand-in with the settings pointed at it and its replies
-	// overlaid (none: the server's own), then the scenes.
-	public static StubServer Start(string dataPath, params string[] replies)
+	// the home folder) with the cache in it, the server stand-in with the settings pointed at it and
+	// its replies overlaid (null: none; several folders, comma-separated, the later over the
+	// earlier), then the scenes.
+	public static StubServer Start(string dataPath, string replies = null)
 	{
 		EngineHost.Reset();
 		if (dataPath != null)
+		{
 			EngineHost.PersistentDataPath = dataPath;
+			EngineHost.TemporaryCachePath = Path.Combine(dataPath, "cache");
+		}
 		var server = new StubServer(0);
 		server.Start();
-		foreach (string dir in replies)
-			Overlay(server, dir);
+		if (replies != null)
+			foreach (string dir in replies.Split(','))
+				Overlay(server, dir);
 		PointAt(server.Url);
 		Begin();
 		return server;
@@ -407,6 +468,10 @@ public static class Scenes
 			if (Parts.TryGetValue(p.Key, out parts))
 				foreach (Part part in parts)
 					AddParts(prefab, part);
+			(Type type, string field, object value)[] values;
+			if (Values.TryGetValue(p.Key, out values))
+				foreach (var v in values)
+					v.type.GetField(v.field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab.GetComponent(v.type), v.value);
 		}
 		foreach (string path in Playing)
 			((GameObject)Resources.Load(path)).GetComponent<ParticleSystem>().Play();
@@ -415,11 +480,17 @@ public static class Scenes
 	// A prefab's parts as the table gives them, set in the list of its class that holds them.
 	static void AddParts(GameObject prefab, Part part)
 	{
+		if (part.At != null)
+			prefab = prefab.transform.Find(part.At).gameObject;
 		FieldInfo field = part.Type?.GetField(part.Field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 		Type element = field == null ? typeof(GameObject) : field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
 		var items = Array.CreateInstance(element, part.Count);
 		for (int i = 0; i < part.Count; i++)
-			items.SetValue(NewPart(element, prefab.transform.Find(string.Format(part.Names, i)), part), i);
+		{
+			// A clone's name is not made up by a blank's Find: the part is made under the prefab.
+			string name = string.Format(part.Names, i);
+			items.SetValue(NewPart(element, prefab.transform.Find(name) ?? EngineHost.Placeholder(name, prefab.transform).transform, part), i);
+		}
 		if (field != null)
 			field.SetValue(prefab.GetComponent(part.Type), field.FieldType.IsArray ? items : Activator.CreateInstance(field.FieldType, items));
 	}
@@ -451,6 +522,20 @@ public static class Scenes
 	}
 
 	static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
+
+	// The battle's debug manager, its wave label reading the first wave as the scene holds it. It
+	// hides its own object as it starts; a build with the debug setting holds its controls in the
+	// scene's UI, outside that object.
+	static GameFieldDebugManager debugManager;
+
+	// The live objects of the class, and the hidden debug manager under the debug setting.
+	static UnityEngine.Object[] Live(Type type)
+	{
+		UnityEngine.Object[] live = UnityEngine.Object.FindObjectsOfType(type);
+		if (live.Length == 0 && type == typeof(GameFieldDebugManager) && debugManager != null && SingletonMonoBehaviour<ServerClient>.Instance.DebugOption)
+			return new UnityEngine.Object[] { debugManager };
+		return live;
+	}
 
 	static GameObject FindNamed(string path)
 	{
@@ -487,7 +572,11 @@ public static class Scenes
 			holder.SetActive(false);
 			var objects = classes.Select(t => Add(holder.transform, t)).ToList();
 			if (scene == "MpStage")
+			{
 				objects.Add(StageParts(holder.transform));
+				debugManager = holder.GetComponentInChildren<GameFieldDebugManager>(true);
+				((UILabel)typeof(GameFieldDebugManager).GetField("wave", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(debugManager)).text = "1";
+			}
 			Link(holder, objects);
 		}
 	}
@@ -572,27 +661,51 @@ public static class Scenes
 	}
 
 	// A button of the table, as its prefab holds it under the n-th live object of its class that it
-	// calls: the blank object of that name that a Find made there, else a child of that name; null
-	// if none is live.
+	// calls: the blank object of that name that a Find made there, else a child of that name; or
+	// the button of that name on the n-th live row of the row buttons' table; null if none is live.
+	// A path (PARENT/NAME) names one of several such buttons, which must be there; a toggle (a tab of
+	// a bar) is one. A handler that takes an object gets the button's own, as the inspector gives it.
 	static GameObject Button(string name, int n)
 	{
+		string[] path = name.Split('/');
 		foreach (var b in Buttons)
 		{
-			UnityEngine.Object[] targets = b.name == name ? UnityEngine.Object.FindObjectsOfType(b.type) : new UnityEngine.Object[0];
+			UnityEngine.Object[] targets = b.name == path[path.Length - 1] ? Live(b.type) : new UnityEngine.Object[0];
 			if (targets.Length < n)
 				continue;
 			var target = (MonoBehaviour)targets[n - 1];
 			var call = new EventDelegate(target, b.method);
-			GameObject go = target.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name
-				&& (g.GetComponents<UIButton>().Any(u => u.onClick.Contains(call)) || !Answers(g)));
+			GameObject go = target.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(g => At(g.transform, path)
+				&& (g.GetComponents<UIButton>().Any(u => u.onClick.Contains(call)) || g.GetComponent<UIToggle>() != null || !Answers(g)));
+			if (go == null && path.Length > 1)
+				continue;
 			if (go == null)
 			{
 				go = new GameObject(name);
-				go.transform.SetParent(target.transform, false);
+				go.transform.SetParent(target.gameObject.activeInHierarchy ? target.transform : null, false);
 			}
 			UIButton button = go.GetComponents<UIButton>().FirstOrDefault() ?? go.AddComponent<UIButton>();
 			if (!button.onClick.Contains(call))
+			{
+				foreach (EventDelegate.Parameter p in call.parameters)
+					p.obj = go;
 				button.onClick.Add(call);
+			}
+			return go;
+		}
+		foreach (var b in RowButtons)
+		{
+			UnityEngine.Object[] rows = b.name == name ? UnityEngine.Object.FindObjectsOfType(b.row) : new UnityEngine.Object[0];
+			var screen = UnityEngine.Object.FindObjectOfType(b.screen);
+			if (rows.Length < n || screen == null)
+				continue;
+			var row = (Component)rows[n - 1];
+			Transform at = row.transform.Find(name);
+			GameObject go = at != null ? at.gameObject : new GameObject(name);
+			go.transform.SetParent(row.transform, false);
+			UIButton button = go.GetComponents<UIButton>().FirstOrDefault() ?? go.AddComponent<UIButton>();
+			if (button.onClick.Count == 0)
+				button.onClick.Add(new EventDelegate(() => b.screen.GetMethod(b.method).Invoke(screen, new object[] { row })));
 			return go;
 		}
 		return null;

@@ -5,11 +5,11 @@ using Constant;
 /// The briefing (menu_briefing_root): the helper's choice (briefing_friend_select), then the party
 /// check with the party choice (briefing_party_check), then the start of the chosen stage on the
 /// server and the battle. PATHS are the element suffixes of its goddess buttons' sprites, by
-/// ELEMENT value.
+/// ELEMENT value, up to MULTI (the goddess of every element).
 /// </summary>
 public class DiverSelect : MonoBehaviour
 {
-	public static readonly string[] PATHS = { "w", "r", "b", "g", "p" };
+	public static readonly string[] PATHS = { "w", "r", "b", "g", "p", "l", "m" };
 
 	/// <summary>
 	/// The screens, and the button params that belong to each: a cooperator's index from

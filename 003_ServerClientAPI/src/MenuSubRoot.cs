@@ -563,6 +563,7 @@ public class MenuSubRoot : MonoBehaviour
 					case Constant.SUB_MENU.FRIEND_LIST:
 					case Constant.SUB_MENU.FRIEND_NOTICE:
 					case Constant.SUB_MENU.FRIEND_INVITE:
+					case Constant.SUB_MENU.SHOP_ROOT:
 					case Constant.SUB_MENU.DC_SHOP_ROOT:
 					case Constant.SUB_MENU.HOME_ROOT:
 					case Constant.SUB_MENU.MENU_SELECT:
@@ -769,6 +770,8 @@ public class MenuSubRoot : MonoBehaviour
 				break;
 
 			case Constant.SUB_MENU.SHOP_ROOT:
+			case Constant.SUB_MENU.EXCHANGE_CARDS_SELECT:
+			case Constant.SUB_MENU.SHOP_SELECT:
 				MenuObj.ActiveHeader(false);
 				MenuObj.ActiveFooterTab(FooterRoot.TAB_ID.TAB_SHOP);
 				LoadMenuStart(uiRoot, tabID, true);
@@ -1168,6 +1171,8 @@ public class MenuSubRoot : MonoBehaviour
 				break;
 
 			case Constant.SUB_MENU.SHOP_ROOT:
+			case Constant.SUB_MENU.EXCHANGE_CARDS_SELECT:
+			case Constant.SUB_MENU.SHOP_SELECT:
 			case Constant.SUB_MENU.MENU_NEW_DIVERLIST:
 			case Constant.SUB_MENU.MENU_NEW_CSITEMLIST:
 			case Constant.SUB_MENU.MENU_NEW_CSOPENSLOT:
