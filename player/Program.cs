@@ -84,6 +84,7 @@ public static class Program
 				}
 			input.Step(frame);
 			EngineHost.Frame();
+			Scenes.Board();
 		}
 		server.Stop();
 		return 0;

@@ -53,7 +53,8 @@ public static class Scenes
 		{ "menu_goddess_root", new[] { typeof(MenuGoddessRoot) } },
 		{ "megami_select", new[] { typeof(GoddessListController) } }, { "megami_detail", new[] { typeof(GoddessDetail) } },
 		// briefing, friends
-		{ "briefing_friend_select", new[] { typeof(BriefingFriendSelect) } },
+		{ "menu_briefing_root", new[] { typeof(DiverSelect) } },
+		{ "briefing_friend_select", new[] { typeof(BriefingFriendSelect) } }, { "cooperator_list", new[] { typeof(MenuCooperatorList) } },
 		{ "menu/menu_friend/friend_header", new[] { typeof(MenuFriendRoot) } },
 		{ "menu/menu_friend/friend_window_notice", new[] { typeof(FriendNoticeBulkActions) } },
 		// gacha, shop, presents, missions, exchange, cross promotion
@@ -125,6 +126,9 @@ public static class Scenes
 		{ "result/result_score", new[] { typeof(result_score_detail), typeof(ResultPage) } }, { "result/result_score_ep2", new[] { typeof(result_score_detail), typeof(ResultPage) } },
 		{ "result/result_score_ranking", new[] { typeof(result_score_detail), typeof(ResultPage) } },
 		{ "result_ranking_reward", new[] { typeof(ResultRankingReward), typeof(ResultPage) } },
+
+		// The battle's parts that an enemy adds: the mark that hides its element.
+		{ "chara/element_hide", new[] { typeof(EnemyHideDispController) } },
 
 		// The parts that the screens add: the area map, headers, windows, rows and icons.
 		{ "menu/menu_map/map_area01", new[] { typeof(RailMap.MapRoot) } },
@@ -205,6 +209,10 @@ public static class Scenes
 		{ "EvolutionPopup", new[] { List(typeof(EvolutionPopup), "materialDiverList", 5) } },
 		// The goddess list's two layouts: one list, and the episodes' tabs.
 		{ "megami_select", new[] { List(typeof(GoddessListController), "_posList", 2) } },
+		// The battle's popups' tweens, which play them in and, once played back, take them away.
+		{ "popup/PopupInGame1Btn", new[] { List(typeof(PopupInGame2Btn), "tweens", 1) } }, { "popup/PopupInGame2Btn", new[] { List(typeof(PopupInGame2Btn), "tweens", 1) } },
+		{ "popup/PopupInGameGameOver", new[] { List(typeof(PopupInGame2Btn), "tweens", 1) } }, { "popup/PopupInGamePause", new[] { List(typeof(PopupInGame2Btn), "tweens", 1) } },
+		{ "popup/PopupInGameLoseAnim", new[] { List(typeof(PopupInGameLoseAnim), "tweenOnHide", 1) } },
 		// The special quests' five banners' effects: term, key, week, substory, challenge.
 		{ "menu/menu_special/menu_special_top", new[] { List(typeof(MenuSpecialTop), "m_questEffects", 5) } },
 		// The exchange's four tabs (shop, exchange points, gem pieces, event points) and its sort
@@ -340,7 +348,7 @@ public static class Scenes
 		("btn_pause_back", typeof(PopupInGamePause), "OnClick_Back"), ("btn_give_up", typeof(PopupInGamePause), "OnClick_GiveUp"),
 		("btn_pause_odskill", typeof(PopupInGamePause), "OnClick_ODSkill"), ("btn_pause_option", typeof(PopupInGamePause), "OnClick_Option"),
 		("btn_switch_atb", typeof(PopupInGamePause), "OnClick_SwitchAtb"), ("btn_switch_gem_rate", typeof(PopupInGamePause), "OnClick_SwitchGemRate"),
-		("btn_counter_trap", typeof(CounterAttackController), "OnTapEvent"), ("btn_gem_multi", typeof(GameFieldDebugManager), "OnClickGem_Multi"),
+		("btn_faceicon", typeof(FaceIconObject), "TouchClick"), ("btn_counter_trap", typeof(CounterAttackController), "OnTapEvent"), ("btn_gem_multi", typeof(GameFieldDebugManager), "OnClickGem_Multi"),
 		("btn_heal_hp", typeof(GameFieldDebugManager), "HealHP"), ("btn_set_hp", typeof(GameFieldDebugManager), "SetHP"),
 		("btn_stage_restart", typeof(GameFieldDebugManager), "StageRestart"), ("btn_wave_add", typeof(GameFieldDebugManager), "OnWaveAdd"),
 		("btn_wave_sub", typeof(GameFieldDebugManager), "OnWaveSub"), ("btn_wave_change", typeof(GameFieldDebugManager), "WaveChange"),
@@ -459,6 +467,7 @@ public static class Scenes
 			EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 		EngineHost.FindMissing = FindNamed;
 		EngineHost.AnimatorParameterSet += Fade;
+		EngineHost.AnimatorParameterSet += CutIn;
 		EngineHost.SceneLoadRequested += Load;
 		foreach (var p in Prefabs)
 		{
@@ -592,8 +601,9 @@ public static class Scenes
 		}
 	}
 
-	// The battle's parts that the code indexes: the goddess banner's three digit sprites, and the
-	// chain gauge (found by name) with its cells 01 to 18, two widgets each.
+	// The battle's parts that the code indexes: the goddess banner's three digit sprites, the
+	// divers' skill cut-in's lists by element, and the chain gauge (found by name) with its cells
+	// 01 to 18, two widgets each.
 	static GameObject StageParts(Transform holder)
 	{
 		const BindingFlags field = BindingFlags.Instance | BindingFlags.NonPublic;
@@ -602,6 +612,11 @@ public static class Scenes
 		var digits = (List<UISprite>)typeof(goddes_advent).GetField("digitList", field).GetValue(banner.GetComponent<goddes_advent>());
 		for (int i = 0; i < 3; i++)
 			digits.Add(EngineHost.AddSceneComponent<UISprite>(EngineHost.Placeholder("digit" + i, banner.transform)));
+		// The divers' skill cut-in: a star and a line particle and four colours for each element.
+		var cutIn = typeof(GameFieldCutInManager).GetField("cutIn", field).GetValue(holder.GetComponentInChildren<GameFieldCutInManager>(true));
+		var all = (Component)typeof(prd_Skill_CutIn).GetField("diverAllRoot", field).GetValue(cutIn);
+		foreach (string list in new[] { "starParticleList", "lineParticleList", "backgroundMatColorList", "lineColorList", "lineAddColorList", "skillnameMatColorList" })
+			AddParts(all.gameObject, List(typeof(prd_Skill_Cutin.DiverAllRoot), list, 5));
 		GameObject gauge = EngineHost.Placeholder("BG_Flame_Gauge", holder);
 		for (int i = 1; i <= 18; i++)
 		{
@@ -750,6 +765,49 @@ public static class Scenes
 			if (t == null || t.name != names[i])
 				return false;
 		return true;
+	}
+
+	// What the battle's screen shows, printed as it plays: each cut-in with its name (a leader
+	// skill, a diver's skill, an over-dive skill, the goddess's skill, an enemy's attack), by the
+	// trigger that plays it and the label that names it.
+	static readonly Dictionary<string, string> CutIns = new Dictionary<string, string>
+	{
+		{ "ls_player", "leaderSkillNameUILabel" }, { "ls_friend", "leaderSkillNameUILabel" }, { "d_skill_play", "diverAllRoot.skillNameUILabel" },
+		{ "overdive_play", "labelOverDiveSkill" }, { "goddess_play", "goddessSkillNameUILabel" },
+		{ "enemy_skill", "enemySkillNameUILabel" }, { "enemy_skill_with_image", "enemySkillWithImageNameUILabel" },
+	};
+
+	static void CutIn(Animator animator, string parameter)
+	{
+		const BindingFlags field = BindingFlags.Instance | BindingFlags.NonPublic;
+		GameFieldCutInManager manager = SingletonMonoBehaviour<GameFieldCutInManager>.Instance;
+		string label;
+		if (manager == null || !CutIns.TryGetValue(parameter, out label))
+			return;
+		object o = typeof(GameFieldCutInManager).GetField("cutIn", field).GetValue(manager);
+		if (((Component)o).gameObject != animator.gameObject)
+			return;
+		foreach (string name in label.Split('.'))
+			o = o.GetType().GetField(name, field).GetValue(o);
+		string text = ((UILabel)o).text;
+		Console.WriteLine("cut-in: " + parameter + (string.IsNullOrEmpty(text) ? "" : " " + text));
+	}
+
+	static GameFieldObject.GAME_STATUS shown;
+
+	// The battle's board each time it waits for the finger: the enemies' and the party's life, the
+	// over-dive skills in force and the field buffs' messages.
+	public static void Board()
+	{
+		GameFieldObject field = SingletonMonoBehaviour<GameFieldObject>.Instance;
+		GameFieldObject.GAME_STATUS status = field == null ? GameFieldObject.GAME_STATUS.NONE : field.GameStatus;
+		if (status == shown || (shown = status) != GameFieldObject.GAME_STATUS.INPUT)
+			return;
+		DiverManager party = field.diverManager.diver_manager;
+		Console.WriteLine("board: enemies " + string.Join(" ", field.enemy_manager.enemy_list.Select(e => e.Hitpoint + "/" + e.MaxHitpoint))
+			+ ", party " + party.Hitpoint + "/" + party.MaxHitpoint
+			+ string.Concat(SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.overDiveSkillList.Select(s => ", over-dive " + s.prog_id + " " + s.skill_parameter))
+			+ string.Concat(SingletonMonoBehaviour<GameFieldFieldBuffManager>.Instance.GetActiveBuff().Select(b => ", " + b.GetPopupMessage())));
 	}
 
 	// The fade's animation controller: "show" off plays the hidden state that RootViewController
