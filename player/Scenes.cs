@@ -133,17 +133,18 @@ public static class Scenes
 	// The parts of a prefab that the code indexes, as the prefab holds them: `count` parts named
 	// after `names` and their index ("{0}", a path under the prefab's root), in the list `field`
 	// of the prefab's class `type` (none: the parts are only children), each holding the list's
-	// element class (or `holds`), a widget `height` high where the code reads one.
+	// element class (or `holds`), a widget `height` high where the code reads one; `at`: the class
+	// is held by that object under the root (a row the screen adds), and the names are under it.
 	sealed class Part
 	{
 		public Type Type, Holds;
-		public string Field, Names;
+		public string Field, Names, At;
 		public int Count, Height;
 	}
 
-	static Part List(Type type, string field, int count, string names = null, int height = 0)
+	static Part List(Type type, string field, int count, string names = null, int height = 0, string at = null)
 	{
-		return new Part { Type = type, Field = field, Count = count, Names = names ?? field + "{0}", Height = height };
+		return new Part { Type = type, Field = field, Count = count, Names = names ?? field + "{0}", Height = height, At = at };
 	}
 
 	static Part Under(string names, int count, Type holds)
@@ -168,6 +169,13 @@ public static class Scenes
 		{ "megami_select", new[] { List(typeof(GoddessListController), "_posList", 2) } },
 		// The special quests' five banners' effects: term, key, week, substory, challenge.
 		{ "menu/menu_special/menu_special_top", new[] { List(typeof(MenuSpecialTop), "m_questEffects", 5) } },
+		// The event ranking's window with the own diver's icon, and the point reward's rows.
+		{ "ranking_base", new[] { Under("_prefabRankingDetailWindow", 1, typeof(RankingDetailWindow)),
+			Under("_prefabRankingDetailWindow/prefabDiverInfo", 1, typeof(MenuDiverInfo)) } },
+		{ "reward_base", new[] { Under("_prefabPointRewardItem", 1, typeof(PointRewardItem)) } },
+		// The special quests' event and level rows: their marks (new, clear, ranking or lock, ...).
+		{ "menu/menu_special/menu_special_root", new[] { List(typeof(SpecialListTop), "m_objects", 7, null, 0, "masterListObj"),
+			List(typeof(SpecialListDifficulty), "m_objects", 5, null, 0, "levelListObj") } },
 	};
 
 	// The singletons the code finds through SingletonMonoBehaviour<T>.Instance, made with the first
@@ -270,6 +278,7 @@ public static class Scenes
 		("btn_quest_dream_masters", typeof(MenuSpecialTop), "QuestToDreamMasters"),
 		("btn_challenge_body", typeof(SpecialListChallenge), "OnClickBody"), ("btn_challenge_list", typeof(SpecialListChallenge), "OnClickListButton"),
 		("btn_challenge_reward", typeof(SpecialListChallenge), "OnClickRewardButton"),
+		("_rewardButtonObj", typeof(RankingDetail), "callBackPointReward"),
 		("btn_event_schedule", typeof(MenuSpecialRanking.RankingRoot), "OnClick_EventSchedule"), ("btn_help", typeof(MenuSpecialRanking.RankingRoot), "OnClick_Help"),
 		("btn_past_ranking", typeof(MenuSpecialRanking.RankingRoot), "OnClick_PastRanking"), ("btn_story", typeof(MenuSpecialRanking.RankingRoot), "OnClick_Story"),
 		("btn_ranking_info", typeof(MenuSpecialRanking.RankingDetail), "OnClickInfoButton"), ("btn_info", typeof(MenuSpecialRanking.RankingDetail), "OnClick_Info"),
@@ -338,6 +347,13 @@ public static class Scenes
 		"INGame/PtclMoveAttack_p", "INGame/PtclMoveAttack_h",
 	};
 
+	// Children of a prefab that it holds hidden until the code shows them: the reward screen's
+	// two tabs' contents, which its tab switch turns on.
+	static readonly Dictionary<string, string[]> Hidden = new Dictionary<string, string[]>
+	{
+		{ "reward_base", new[] { "_enableRanking", "_enableReward" } },
+	};
+
 	// The player's start: a fresh engine, the data folder (null: the engine stand-in's default under
 	// the home folder), the server stand-in with the settings pointed at it and its replies
 	// overlaid (null: none), then the scenes.
@@ -399,6 +415,9 @@ public static class Scenes
 				foreach (Part part in parts)
 					AddParts(prefab, part);
 		}
+		foreach (var h in Hidden)
+			foreach (string child in h.Value)
+				((GameObject)Resources.Load(h.Key)).transform.Find(child).gameObject.SetActive(false);
 		foreach (string path in Playing)
 			((GameObject)Resources.Load(path)).GetComponent<ParticleSystem>().Play();
 	}
@@ -406,6 +425,8 @@ public static class Scenes
 	// A prefab's parts as the table gives them, set in the list of its class that holds them.
 	static void AddParts(GameObject prefab, Part part)
 	{
+		if (part.At != null)
+			prefab = prefab.transform.Find(part.At).gameObject;
 		FieldInfo field = part.Type?.GetField(part.Field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 		Type element = field == null ? typeof(GameObject) : field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
 		var items = Array.CreateInstance(element, part.Count);

@@ -376,7 +376,7 @@ public class MenuUtil
 
 	public static void SpriteName(GameObject obj, string tag, string spriteName)
 	{
-		UISprite t = obj.transform.Find(tag).GetComponent<UISprite>();
+		UISprite t = (tag == null ? obj.transform : obj.transform.Find(tag)).GetComponent<UISprite>();
 
 		if (t != null)
 		{
