@@ -132,7 +132,8 @@ public static class Scenes
 
 	// The parts of a prefab that the code indexes, as the prefab holds them: `count` parts named
 	// after `names` and their index ("{0}", a path under the prefab's root), in the list `field`
-	// of the prefab's class `type` (none: the parts are only children), each holding the list's
+	// (or the field itself, for one part) of the prefab's class `type` (none: the parts are only
+	// children), each holding the list's
 	// element class (or `holds`), a widget `height` high where the code reads one; `at`: the class
 	// is held by that object under the root (a row the screen adds), and the names are under it.
 	sealed class Part
@@ -173,6 +174,19 @@ public static class Scenes
 		{ "ranking_base", new[] { Under("_prefabRankingDetailWindow", 1, typeof(RankingDetailWindow)),
 			Under("_prefabRankingDetailWindow/prefabDiverInfo", 1, typeof(MenuDiverInfo)) } },
 		{ "reward_base", new[] { Under("_prefabPointRewardItem", 1, typeof(PointRewardItem)) } },
+		// The ranking stages' two groups, the masters and the minor rankings; a ranking's info
+		// button's image and its banner's cost and time, in frames that the code hides; its ranking
+		// panel with the frame's two colours and the own diver's icon.
+		{ "menu/menu_special_ranking/ranking_root", new[] { Under("accordion/group{0}", 2, typeof(UIAccordionElement)),
+			List(typeof(MenuSpecialRanking.RankingStageBanner), "apCost", 1, "ap/apCost", 0, "prefabAccordionElement") } },
+		{ "menu/menu_special_ranking/ranking_detail", new[] { List(typeof(MenuSpecialRanking.RankingDetail), "infoButtonImage", 1, "btn_ranking_info/infoButtonImage"),
+			List(typeof(MenuSpecialRanking.RankingStageBanner), "apCost", 1, "ap/apCost", 0, "prefabgBanner"),
+			List(typeof(MenuSpecialRanking.RankingStageBanner), "remainingTime", 1, "time/remainingTime", 0, "prefabgBanner"),
+			Under("prefabRankingPanel", 1, typeof(MenuSpecialRanking.RankingDetailPanel)),
+			List(typeof(UICompositeToggle), "toggleList", 2, null, 0, "prefabRankingPanel/m_rightFrameToggle"),
+			Under("prefabRankingPanel/prefabDiverInfo", 1, typeof(MenuDiverInfo)) } },
+		// A ranking's rewards: a row for one to six rewards of a rank band.
+		{ "menu/menu_special_ranking/ranking_reward", new[] { List(typeof(MenuSpecialRanking.RankingReward), "prefabListItem", 6) } },
 		// The special quests' event and level rows: their marks (new, clear, ranking or lock, ...).
 		{ "menu/menu_special/menu_special_root", new[] { List(typeof(SpecialListTop), "m_objects", 7, null, 0, "masterListObj"),
 			List(typeof(SpecialListDifficulty), "m_objects", 5, null, 0, "levelListObj") } },
@@ -428,12 +442,14 @@ public static class Scenes
 		if (part.At != null)
 			prefab = prefab.transform.Find(part.At).gameObject;
 		FieldInfo field = part.Type?.GetField(part.Field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-		Type element = field == null ? typeof(GameObject) : field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
+		bool single = field != null && !field.FieldType.IsArray && !field.FieldType.IsGenericType;
+		Type element = field == null ? typeof(GameObject) : field.FieldType.IsArray ? field.FieldType.GetElementType()
+			: single ? field.FieldType : field.FieldType.GetGenericArguments()[0];
 		var items = Array.CreateInstance(element, part.Count);
 		for (int i = 0; i < part.Count; i++)
 			items.SetValue(NewPart(element, prefab.transform.Find(string.Format(part.Names, i)), part), i);
 		if (field != null)
-			field.SetValue(prefab.GetComponent(part.Type), field.FieldType.IsArray ? items : Activator.CreateInstance(field.FieldType, items));
+			field.SetValue(prefab.GetComponent(part.Type), field.FieldType.IsArray ? items : single ? items.GetValue(0) : Activator.CreateInstance(field.FieldType, items));
 	}
 
 	// One part, at its place under the prefab: the object, its class (a blank that fills itself),

@@ -1154,7 +1154,7 @@ public class MenuHomeRoot : MonoBehaviour
         if (SaveData.Data.isUnlockMasters)
         {
             Menu.Instance.ActiveHeader(false);
-            Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_SPECIAL_MASTER, false, 20);
+            Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_DREAM_MASTERS_LIST, false, 20);
         }
     }
 

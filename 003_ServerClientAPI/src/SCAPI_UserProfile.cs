@@ -138,6 +138,7 @@ public class SCAPI_UserProfile : SCAPI_Base
 				saveData.UserName = Data.USER_PROFILE.user_name;
 				saveData.INVITE_CODE = Data.USER_PROFILE.invite_code;
 				saveData.playerRank = Data.USER_PROFILE.rank;
+				saveData.isUnlockMasters = saveData.playerRank >= saveData.rankingStageUnlockUesrRank;
 				// The double minimum is truncated to int.
 				saveData.rankupNowExp = (int)Data.USER_PROFILE.rankup_data.current_rank_exp_min;
 				saveData.rankupRemainExp = Data.USER_PROFILE.rankup_data.remain_exp;
