@@ -52,7 +52,8 @@ public static class Scenes
 		{ "menu_goddess_root", new[] { typeof(MenuGoddessRoot) } },
 		{ "megami_select", new[] { typeof(GoddessListController) } }, { "megami_detail", new[] { typeof(GoddessDetail) } },
 		// briefing, friends
-		{ "briefing_friend_select", new[] { typeof(BriefingFriendSelect) } },
+		{ "menu_briefing_root", new[] { typeof(DiverSelect) } },
+		{ "briefing_friend_select", new[] { typeof(BriefingFriendSelect) } }, { "cooperator_list", new[] { typeof(MenuCooperatorList) } },
 		{ "menu/menu_friend/friend_window_notice", new[] { typeof(FriendNoticeBulkActions), typeof(MenuFriendRoot) } },
 		// gacha, shop, presents, missions, exchange, cross promotion
 		{ "menu_gacha_root", new[] { typeof(GachaRoot) } },
@@ -114,6 +115,9 @@ public static class Scenes
 		{ "result/result_score", new[] { typeof(result_score_detail) } }, { "result/result_score_ep2", new[] { typeof(result_score_detail) } },
 		{ "result_ranking_reward", new[] { typeof(ResultRankingReward) } },
 
+		// The battle's parts that an enemy adds: the mark that hides its element.
+		{ "chara/element_hide", new[] { typeof(EnemyHideDispController) } },
+
 		// The parts that the screens add: the area map, headers, windows, rows and icons.
 		{ "menu/menu_map/map_area01", new[] { typeof(RailMap.MapRoot) } },
 		{ "map_root/map_root_end", new[] { typeof(RailMap.RailMapEnd) } },
@@ -168,6 +172,10 @@ public static class Scenes
 		{ "diver_profile_window", new[] { List(typeof(DiverProfileWindow), "_ptclList", 7) } },
 		// The goddess list's two layouts: one list, and the episodes' tabs.
 		{ "megami_select", new[] { List(typeof(GoddessListController), "_posList", 2) } },
+		// The battle's popups' tweens, which play them in and, once played back, take them away.
+		{ "popup/PopupInGame1Btn", new[] { List(typeof(PopupInGame2Btn), "tweens", 1) } }, { "popup/PopupInGame2Btn", new[] { List(typeof(PopupInGame2Btn), "tweens", 1) } },
+		{ "popup/PopupInGameGameOver", new[] { List(typeof(PopupInGame2Btn), "tweens", 1) } }, { "popup/PopupInGamePause", new[] { List(typeof(PopupInGame2Btn), "tweens", 1) } },
+		{ "popup/PopupInGameLoseAnim", new[] { List(typeof(PopupInGameLoseAnim), "tweenOnHide", 1) } },
 		// The special quests' five banners' effects: term, key, week, substory, challenge.
 		{ "menu/menu_special/menu_special_top", new[] { List(typeof(MenuSpecialTop), "m_questEffects", 5) } },
 		// The event ranking's window with the own diver's icon, and the point reward's rows.
@@ -520,8 +528,9 @@ public static class Scenes
 		}
 	}
 
-	// The battle's parts that the code indexes: the goddess banner's three digit sprites, and the
-	// chain gauge (found by name) with its cells 01 to 18, two widgets each.
+	// The battle's parts that the code indexes: the goddess banner's three digit sprites, the
+	// divers' skill cut-in's lists by element, and the chain gauge (found by name) with its cells
+	// 01 to 18, two widgets each.
 	static GameObject StageParts(Transform holder)
 	{
 		const BindingFlags field = BindingFlags.Instance | BindingFlags.NonPublic;
@@ -530,6 +539,11 @@ public static class Scenes
 		var digits = (List<UISprite>)typeof(goddes_advent).GetField("digitList", field).GetValue(banner.GetComponent<goddes_advent>());
 		for (int i = 0; i < 3; i++)
 			digits.Add(EngineHost.AddSceneComponent<UISprite>(EngineHost.Placeholder("digit" + i, banner.transform)));
+		// The divers' skill cut-in: a star and a line particle and four colours for each element.
+		var cutIn = typeof(GameFieldCutInManager).GetField("cutIn", field).GetValue(holder.GetComponentInChildren<GameFieldCutInManager>(true));
+		var all = (Component)typeof(prd_Skill_CutIn).GetField("diverAllRoot", field).GetValue(cutIn);
+		foreach (string list in new[] { "starParticleList", "lineParticleList", "backgroundMatColorList", "lineColorList", "lineAddColorList", "skillnameMatColorList" })
+			AddParts(all.gameObject, List(typeof(prd_Skill_Cutin.DiverAllRoot), list, 5));
 		GameObject gauge = EngineHost.Placeholder("BG_Flame_Gauge", holder);
 		for (int i = 1; i <= 18; i++)
 		{
