@@ -1,6 +1,5 @@
 // The special quests, the event rankings and rewards, and the ranking stages, from the home screen
 // through the player's screens and the stand-in server's replies.
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -23,13 +22,12 @@ public class SpecialTests
 		return !Menu.MenuSubRoot.IsMoveMenu() && !ServerClient.Instance.IsBusy();
 	}
 
-	static bool Sent(int before, string path)
+	static bool Sent(int before, string path, string end = "")
 	{
-		return TestGame.Server.Requests.Skip(before).Any(r => r.Path.StartsWith(path));
+		return TestGame.Server.Requests.Skip(before).Any(r => r.Path.StartsWith(path) && r.Path.EndsWith(end));
 	}
 
-	// Home's special button, the term quests, an event and its level list; a level takes its stage
-	// to the briefing.
+	// Home's special button, the term quests, an event and its level list.
 	static void OpenTermLevels()
 	{
 		MenuTests.ReachHome();
@@ -41,23 +39,60 @@ public class SpecialTests
 		Assert.True(EngineHost.RunUntil(() => Live("levelListObj(Clone)") && Settled(), 300), "no level listed");
 	}
 
+	// The briefing's start, the battle won by the player's drag along the seeded board's reds, the
+	// clear screen's tap, the result pages a tap each, and the clear event that leads to the menu;
+	// the clear event's id is returned.
+	static string StartWinAndFinish()
+	{
+		Assert.True(EngineHost.RunUntil(() => Live("briefing_party_check(Clone)") && Settled(), 300), "no briefing");
+		Assert.True(Scenes.Tap("briefing_party_check(Clone)/btn_start"));
+		GameFieldObject field = null;
+		Assert.True(EngineHost.RunUntil(() => (field = SingletonMonoBehaviour<GameFieldObject>.Instance) != null
+			&& field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 900), "no battle");
+		var input = new HostInput();
+		input.Add("--drag", "4,3:3,4:4,4:5,4:5,5:5,6:4,7:3,7@" + (Time.frameCount + 1));
+		Assert.True(EngineHost.RunUntil(() => {
+			input.Step(Time.frameCount);
+			return field.GameStatus == GameFieldObject.GAME_STATUS.END;
+		}, 900), "the battle was not won");
+		Assert.True(Scenes.Tap("GameClear(Clone)"));
+
+		EventManager events = SingletonMonoBehaviour<EventManager>.Instance;
+		string clear = null;
+		var pages = new System.Collections.Generic.List<string>();
+		for (int i = 0; i < 10 && EngineHost.LoadedScene != "MpMenu"; i++) {
+			ResultRoot root = null;
+			Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene != "MpStage" && EngineHost.LoadedScene != "MpResult"
+				|| (root = UnityEngine.Object.FindObjectOfType<ResultRoot>()) != null && root.ResultList.Count > 0
+				&& !pages.Contains(root.ResultList[0].name) && !root.IsMoveResult() && !ButtonObject.IsLock(), 900));
+			if (root != null) {
+				pages.Add(root.ResultList[0].name);
+				Assert.True(Scenes.Tap(root.ResultList[0].name));
+				continue;
+			}
+			Assert.True(EngineHost.RunUntil(() => {
+				clear = events.GetCurrentEventData() != null ? events.GetCurrentEventData().id : clear;
+				return EngineHost.LoadedScene == "MpMenu";
+			}, 900));
+		}
+		Assert.True(EngineHost.RunUntil(() => !ButtonObject.IsLock() && Settled(), 300));
+		return clear;
+	}
+
 	[Fact]
-	public void ATermQuestListsItsLevelsAndItsStageGoesToTheBriefing()
+	public void ATermQuestsStageGoesThroughTheBriefingIntoABattleAndItsOwnResult()
 	{
 		int before = TestGame.Server.Requests.Count;
 		OpenTermLevels();
-
 		Assert.True(Sent(before, "/game/eventstage/entrance/"));
-		Assert.Contains(TestGame.Server.Requests.Skip(before), r => r.Path.StartsWith("/game/specialstage/list/get/master/") && r.Path.EndsWith("/0"));
-		Assert.Contains(TestGame.Server.Requests.Skip(before), r => r.Path.StartsWith("/game/specialstage/list/get/grade/") && r.Path.EndsWith("/11/101"));
+		Assert.True(Sent(before, "/game/specialstage/list/get/master/", "/0"));
+		Assert.True(Sent(before, "/game/specialstage/list/get/grade/", "/11/101"));
+
 		Assert.True(Scenes.Tap("levelListObj(Clone)"));
-		Assert.True(EngineHost.RunUntil(() => Menu.MenuSubRoot.IsMenuTask((int)Constant.SUB_MENU.MENU_BRIEFING), 300), "the level did not go to the briefing");
-		GlobalParamObject gp = SingletonMonoBehaviour<GlobalParamObject>.Instance;
-		Assert.Equal((int)StageType.Term, gp.SpecialStageType);
-		Assert.Equal(1001, gp.EventStageID);
-		Assert.Equal("ranking_0001", gp.EventStageName);
-		Assert.Equal("Crimson Tower 1", gp.stageInfo.info.stage_name);
-		Assert.True(EngineHost.RunUntil(Settled, 300));
+		Assert.Equal("clear_sp_000", StartWinAndFinish());
+		Assert.True(Sent(before, "/game/start/", "/1001/1/0"));
+		Assert.True(Sent(before, "/game/specialstage/result/"));
+		Assert.Equal((int)StageType.Term, SingletonMonoBehaviour<GlobalParamObject>.Instance.SpecialStageType);
 	}
 
 	[Fact]
@@ -68,7 +103,7 @@ public class SpecialTests
 
 		Assert.True(Scenes.Tap("m_pointRankingButton"));
 		Assert.True(EngineHost.RunUntil(() => Made<RankingDetailWindow>() != null && Settled(), 300), "no point ranking");
-		Assert.Contains(TestGame.Server.Requests.Skip(before), r => r.Path.StartsWith("/game/specialstage/detail/get/") && r.Path.EndsWith("/11/101/2"));
+		Assert.True(Sent(before, "/game/specialstage/detail/get/", "/11/101/2"));
 		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(MenuSpecialRanking.RankingDetailListItem)).Length);
 		Assert.Equal(string.Format(MessageData.Instance.Get("menu", "rank_rank"), 7), Made<RankingDetailWindow>().m_rankvalue.text);
 
@@ -81,7 +116,7 @@ public class SpecialTests
 	}
 
 	[Fact]
-	public void TheDreamMastersOpenTheRankingStagesAndARankingStartsItsStage()
+	public void TheDreamMastersOpenTheRankingStagesAndARankingStageIsPlayed()
 	{
 		MenuTests.ReachHome();
 		Assert.True(SaveData.Data.isUnlockMasters);
@@ -91,15 +126,13 @@ public class SpecialTests
 		Assert.True(EngineHost.RunUntil(() => Live("prefabAccordionElement(Clone)") && Settled(), 600), "no ranking listed");
 		Assert.True(Sent(before, "/rankingstage/list/get/open/"));
 		Assert.True(Scenes.Tap("prefabAccordionElement(Clone)"));
-		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<MenuSpecialRanking.RankingDetailListItem>() != null && Settled(), 300), "no ranking detail");
-		Assert.Contains(TestGame.Server.Requests.Skip(before), r => r.Path.StartsWith("/rankingstage/detail/get/") && r.Path.EndsWith("/1/1/0"));
+		Assert.True(EngineHost.RunUntil(() => Made<MenuSpecialRanking.RankingDetailListItem>() != null && Settled(), 300), "no ranking detail");
+		Assert.True(Sent(before, "/rankingstage/detail/get/", "/1/1/0"));
 
 		Assert.True(Scenes.Tap("prefabgBanner(Clone)"));
-		Assert.True(EngineHost.RunUntil(() => Menu.MenuSubRoot.IsMenuTask((int)Constant.SUB_MENU.BRIEFING_PARTY_CHECK), 300), "the ranking did not go to the briefing");
-		GlobalParamObject gp = SingletonMonoBehaviour<GlobalParamObject>.Instance;
-		Assert.Equal((int)StageType.Ranking, gp.SpecialStageType);
-		Assert.Equal(RankingType.ELEMENT, gp.SpecialRankingType);
-		Assert.Equal("ranking_0001", gp.EventStageName);
-		Assert.True(EngineHost.RunUntil(Settled, 300));
+		Assert.Equal("clear_ranking_000", StartWinAndFinish());
+		Assert.True(Sent(before, "/rankingstage/start/", "/1/1/0"));
+		Assert.True(Sent(before, "/rankingstage/result/", "/2/1/0"));
+		Assert.Equal(RankingType.ELEMENT, SingletonMonoBehaviour<GlobalParamObject>.Instance.SpecialRankingType);
 	}
 }
