@@ -96,7 +96,12 @@ public class GameSystem : SingletonMonoBehaviour<GameSystem>
 		GlobalParamObject gp = SingletonMonoBehaviour<GlobalParamObject>.Instance;
 
 		playScore.MakeSrvScore();
-		SCAPI_GameResult.MakeScoreString(playScore.SRV_SCORE);
+		// A ranking stage's score is masked with the key of its own start.
+		if (gp.SpecialStageType == (int)StageType.Ranking) {
+			SCAPI_GameResultRanking.MakeScoreString(playScore.SRV_SCORE);
+		} else {
+			SCAPI_GameResult.MakeScoreString(playScore.SRV_SCORE);
+		}
 		SCAPI_GameResult.MakeAggregateData(SingletonMonoBehaviour<GameFieldDataAggregationManager>.Instance.GetAggregateData());
 
 		ServerClient.SEQ seq = ServerClient.SEQ.GAME_RESULT;

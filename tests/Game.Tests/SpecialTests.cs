@@ -134,5 +134,14 @@ public class SpecialTests
 		Assert.True(Sent(before, "/rankingstage/start/", "/1/1/0"));
 		Assert.True(Sent(before, "/rankingstage/result/", "/2/1/0"));
 		Assert.Equal(RankingType.ELEMENT, SingletonMonoBehaviour<GlobalParamObject>.Instance.SpecialRankingType);
+		// The result's score is masked with the key of the ranking's own start: unmasked, it is the
+		// score that the play log sent before it.
+		var sent = TestGame.Server.Requests.Skip(before).ToList();
+		string log = sent.First(r => r.Path.StartsWith("/log/client/score/")).Body;
+		long score = long.Parse(System.Text.RegularExpressions.Regex.Match(log, "stage_score=([0-9]+)").Groups[1].Value);
+		string ebp = System.Text.RegularExpressions.Regex.Match(sent.First(r => r.Path.StartsWith("/rankingstage/result/")).Body, "EBP=([^&]*)").Groups[1].Value;
+		string body = System.Uri.UnescapeDataString(ebp);
+		long masked = (long)LitJson.JsonMapper.ToObject(body)["STAGE_SCORE"]["a"];
+		Assert.Equal(score, masked ^ ('a' ^ SCAPI_GameStartRanking.Data.STAGE_SCORE.sid));
 	}
 }
