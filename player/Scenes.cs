@@ -28,7 +28,8 @@ public static class Scenes
 			typeof(GameFieldFieldBuffManager), typeof(GameFieldDamageManager), typeof(GameFieldPuzzleScoreManager),
 			typeof(EnemyManager), typeof(EnemyAttackManager), typeof(FieldBuffPane), typeof(GameFieldObject) } },
 		{ "MpResult", new[] { typeof(ResultRoot) } },
-		{ "MpDebugOption", new[] { typeof(DebugOption) } },
+		{ "MpDebugOption", new[] { typeof(DebugOption), typeof(MpDebugOption.SessionManagerWindow), typeof(MpDebugOption.SessionManager),
+			typeof(MpDebugOption.DeletePlayedOpeningList), typeof(MpDebugOption.DownloadedPatchList), typeof(FPSDisplay), typeof(UniFPSCounter) } },
 	};
 
 	// The program's own classes that a screen's prefab holds at its root, by the path the code
@@ -54,7 +55,8 @@ public static class Scenes
 		// briefing, friends
 		{ "menu_briefing_root", new[] { typeof(DiverSelect) } },
 		{ "briefing_friend_select", new[] { typeof(BriefingFriendSelect) } }, { "cooperator_list", new[] { typeof(MenuCooperatorList) } },
-		{ "menu/menu_friend/friend_window_notice", new[] { typeof(FriendNoticeBulkActions), typeof(MenuFriendRoot) } },
+		{ "menu/menu_friend/friend_header", new[] { typeof(MenuFriendRoot) } },
+		{ "menu/menu_friend/friend_window_notice", new[] { typeof(FriendNoticeBulkActions) } },
 		// gacha, shop, presents, missions, exchange, cross promotion
 		{ "menu_gacha_root", new[] { typeof(GachaRoot) } },
 		{ "menu_shop_root", new[] { typeof(MenuDCShopRoot) } }, { "menu_dc_shop_root", new[] { typeof(MenuDCShopRoot) } },
@@ -70,6 +72,8 @@ public static class Scenes
 		{ "menu/menu_option/option_gallery_scenario_detail", new[] { typeof(MenuScenarioGalleryDetailView) } },
 		{ "menu/menu_option/option_campaign_select", new[] { typeof(MenuCampaignRoot) } },
 		{ "menu/menu_option/option_transfer", new[] { typeof(MenuDataTransferRoot) } },
+		{ "menu/menu_option/option_option", new[] { typeof(MenuOption) } },
+		{ "menu/menu_option/option_username_change", new[] { typeof(UserName), typeof(EventObject) } },
 		// special quests, substories, challenges, rankings
 		{ "menu/menu_special/menu_special_root", new[] { typeof(MenuSpecialRoot) } },
 		{ "menu/menu_special/menu_special_top", new[] { typeof(MenuSpecialTop) } },
@@ -142,9 +146,9 @@ public static class Scenes
 	// The parts of a prefab that the code indexes, as the prefab holds them: `count` parts named
 	// after `names` and their index ("{0}", a path under the prefab's root), in the list `field`
 	// (or the field itself, for one part) of the prefab's class `type` (none: the parts are only
-	// children), each holding the list's
-	// element class (or `holds`), a widget `height` high where the code reads one; `at`: the class
-	// is held by that object under the root (a row the screen adds), and the names are under it.
+	// children), each holding the list's element class (or `holds`), a widget `height` high where
+	// the code reads one; `at`, the object under the prefab's root that holds the class and the
+	// parts (a part that a field names).
 	sealed class Part
 	{
 		public Type Type, Holds;
@@ -175,6 +179,9 @@ public static class Scenes
 			List(typeof(PopupGachaProbability), "probabilityList", 7, "rarities/rarity{0}/probability") } },
 		// The profile's background particle for each rarity, 0 to 6.
 		{ "diver_profile_window", new[] { List(typeof(DiverProfileWindow), "_ptclList", 7) } },
+		// The user info popup that the friend rows share under their root, found by its clone's name
+		// (MenuFriendList.setParent), where a blank would answer in its place.
+		{ "menu/menu_friend/friend_header", new[] { Under("popup_user_info(Clone)", 1, typeof(PopUserInfo)) } },
 		// The goddess list's two layouts: one list, and the episodes' tabs.
 		{ "megami_select", new[] { List(typeof(GoddessListController), "_posList", 2) } },
 		// The battle's popups' tweens, which play them in and, once played back, take them away.
@@ -183,6 +190,10 @@ public static class Scenes
 		{ "popup/PopupInGameLoseAnim", new[] { List(typeof(PopupInGameLoseAnim), "tweenOnHide", 1) } },
 		// The special quests' five banners' effects: term, key, week, substory, challenge.
 		{ "menu/menu_special/menu_special_top", new[] { List(typeof(MenuSpecialTop), "m_questEffects", 5) } },
+		// The exchange's four tabs (shop, exchange points, gem pieces, event points) and its sort
+		// popup's six filters (all, liked, and the four diver kinds).
+		{ "menu_exchange_items", new[] { List(typeof(UICompositeToggle), "toggleList", 4, "tab{0}", at: "toggleExchangeType"),
+			List(typeof(PopupSortExchange), "_exchangeList", 6, "filter{0}", at: "_prefabSort") } },
 		// The event ranking's window with the own diver's icon, and the point reward's rows.
 		{ "ranking_base", new[] { Under("_prefabRankingDetailWindow", 1, typeof(RankingDetailWindow)),
 			Under("_prefabRankingDetailWindow/prefabDiverInfo", 1, typeof(MenuDiverInfo)) } },
@@ -191,18 +202,18 @@ public static class Scenes
 		// button's image and its banner's cost and time, in frames that the code hides; its ranking
 		// panel with the frame's two colours and the own diver's icon.
 		{ "menu/menu_special_ranking/ranking_root", new[] { Under("accordion/group{0}", 2, typeof(UIAccordionElement)),
-			List(typeof(MenuSpecialRanking.RankingStageBanner), "apCost", 1, "ap/apCost", 0, "prefabAccordionElement") } },
+			List(typeof(MenuSpecialRanking.RankingStageBanner), "apCost", 1, "ap/apCost", at: "prefabAccordionElement") } },
 		{ "menu/menu_special_ranking/ranking_detail", new[] { List(typeof(MenuSpecialRanking.RankingDetail), "infoButtonImage", 1, "btn_ranking_info/infoButtonImage"),
-			List(typeof(MenuSpecialRanking.RankingStageBanner), "apCost", 1, "ap/apCost", 0, "prefabgBanner"),
-			List(typeof(MenuSpecialRanking.RankingStageBanner), "remainingTime", 1, "time/remainingTime", 0, "prefabgBanner"),
+			List(typeof(MenuSpecialRanking.RankingStageBanner), "apCost", 1, "ap/apCost", at: "prefabgBanner"),
+			List(typeof(MenuSpecialRanking.RankingStageBanner), "remainingTime", 1, "time/remainingTime", at: "prefabgBanner"),
 			Under("prefabRankingPanel", 1, typeof(MenuSpecialRanking.RankingDetailPanel)),
-			List(typeof(UICompositeToggle), "toggleList", 2, null, 0, "prefabRankingPanel/m_rightFrameToggle"),
+			List(typeof(UICompositeToggle), "toggleList", 2, at: "prefabRankingPanel/m_rightFrameToggle"),
 			Under("prefabRankingPanel/prefabDiverInfo", 1, typeof(MenuDiverInfo)) } },
 		// A ranking's rewards: a row for one to six rewards of a rank band.
 		{ "menu/menu_special_ranking/ranking_reward", new[] { List(typeof(MenuSpecialRanking.RankingReward), "prefabListItem", 6) } },
 		// The special quests' event and level rows: their marks (new, clear, ranking or lock, ...).
-		{ "menu/menu_special/menu_special_root", new[] { List(typeof(SpecialListTop), "m_objects", 7, null, 0, "masterListObj"),
-			List(typeof(SpecialListDifficulty), "m_objects", 5, null, 0, "levelListObj") } },
+		{ "menu/menu_special/menu_special_root", new[] { List(typeof(SpecialListTop), "m_objects", 7, at: "masterListObj"),
+			List(typeof(SpecialListDifficulty), "m_objects", 5, at: "levelListObj") } },
 	};
 
 	// The singletons the code finds through SingletonMonoBehaviour<T>.Instance, made with the first
@@ -261,6 +272,7 @@ public static class Scenes
 		("btn_popup_yes", typeof(CommonPopupYesNo), "ClickYesButton"), ("btn_popup_no", typeof(CommonPopupYesNo), "ClickNoButton"),
 		("btn_bulk_actions", typeof(FriendNoticeBulkActions), "StateToBulkActions"), ("btn_bulk_ok", typeof(FriendNoticeBulkActions), "BulkActionsOK"),
 		("btn_bulk_reset", typeof(FriendNoticeBulkActions), "Reset"), ("btn_all_reject", typeof(FriendNoticeBulkActions), "AllRejects"),
+		("btn_friend_select", typeof(MenuFriendList), "onSelect"),
 		("btn_back", typeof(MenuCroProList), "OnClickBackButton"), ("btn_cropro_app", typeof(CroProAppItem), "OnClickAppButton"),
 		("btn_cropro_item_reward", typeof(CroProAppItem), "OnClickRewardButton"),
 		("btn_back", typeof(MenuCroProApp), "OnClickBackButton"), ("btn_cropro_reward", typeof(MenuCroProApp), "OnClickRewardButton"),
@@ -295,7 +307,7 @@ public static class Scenes
 		("btn_rarity7", typeof(PopupGachaProbability), "OnButtonRarity7"),
 		("btn_purchase", typeof(UIViewDCItem), "OnClick_Purchase"),
 		("btn_settlement_law", typeof(DCShopSelect), "OnClickSettlementLawButton"), ("btn_commercial_law", typeof(DCShopSelect), "OnClickCommercialLawButton"),
-		("btn_exchange_sort", typeof(MenuExchangeItems), "OnSortButton"), ("btn_exchange_purchase", typeof(PopupExchange), "purchaseItem"),
+		("btn_exchange_sort", typeof(MenuExchangeItems), "OnSortButton"), ("toggle", typeof(MenuExchangeItems), "OnChangeExchangeType"), ("btn_exchange_purchase", typeof(PopupExchange), "purchaseItem"),
 		("btn_exchange_minus", typeof(PopupExchange), "onButtonMinus"), ("btn_exchange_plus", typeof(PopupExchange), "onButtonPlus"),
 		("btn_confirm_ok", typeof(PopupConfirm), "onClickOK"),
 		// special quests, rankings, galleries
@@ -323,14 +335,20 @@ public static class Scenes
 		("btn_pause_odskill", typeof(PopupInGamePause), "OnClick_ODSkill"), ("btn_pause_option", typeof(PopupInGamePause), "OnClick_Option"),
 		("btn_switch_atb", typeof(PopupInGamePause), "OnClick_SwitchAtb"), ("btn_switch_gem_rate", typeof(PopupInGamePause), "OnClick_SwitchGemRate"),
 		("btn_counter_trap", typeof(CounterAttackController), "OnTapEvent"), ("btn_gem_multi", typeof(GameFieldDebugManager), "OnClickGem_Multi"),
+		("btn_heal_hp", typeof(GameFieldDebugManager), "HealHP"), ("btn_set_hp", typeof(GameFieldDebugManager), "SetHP"),
+		("btn_stage_restart", typeof(GameFieldDebugManager), "StageRestart"), ("btn_wave_add", typeof(GameFieldDebugManager), "OnWaveAdd"),
+		("btn_wave_sub", typeof(GameFieldDebugManager), "OnWaveSub"), ("btn_wave_change", typeof(GameFieldDebugManager), "WaveChange"),
 		("btn_score_detail", typeof(result_score_detail), "OnClickDetail"), ("btn_score_detail_close", typeof(PuzzleScoreDetailPopup), "OnButtonClick"),
 		// debug options
 		("btn_debug_ok", typeof(DebugOption), "OnClick_OK"), ("btn_add_app_version", typeof(DebugOption), "AddAppVersion"),
 		("btn_add_sub_version", typeof(DebugOption), "AddSubVersion"), ("btn_skip_tutorial", typeof(DebugOption), "SkipTutorial"),
 		("btn_skip_message", typeof(DebugOption), "SkipMessage"), ("btn_ab_internal", typeof(DebugOption), "AssetBundleUseInternal"),
 		("btn_ab_external", typeof(DebugOption), "AssetBundleUseExternal"), ("btn_ab_delete", typeof(DebugOption), "AssetBundleDeleteData"),
-		("btn_ab_first_download", typeof(DebugOption), "AssetBundleFirstDownload"),
+		("btn_ab_first_download", typeof(DebugOption), "AssetBundleFirstDownload"), ("btn_clear_stage", typeof(DebugOption), "ClearStage"),
 		("btn_debug_button", typeof(MpDebugOption.DebugButtonTemplate), "OnClickButton"),
+		("btn_session_manager", typeof(MpDebugOption.SessionManager), "OnClickButton"), ("btn_session_close", typeof(MpDebugOption.SessionManagerWindow), "Close"),
+		("btn_delete_played_opening", typeof(MpDebugOption.DeletePlayedOpeningList), "OnClickButton"),
+		("btn_patch_list", typeof(MpDebugOption.DownloadedPatchList), "OnClickButton"),
 		("btn_session1", typeof(MpDebugOption.SessionManagerSessionData), "OnClickButton1Method"),
 		("btn_session2", typeof(MpDebugOption.SessionManagerSessionData), "OnClickButton2Method"),
 		("btn_ad_initialize", typeof(MenuOptionDebugVideoAdTest), "OnClickInitializeButton"), ("btn_ad_play", typeof(MenuOptionDebugVideoAdTest), "OnClickPlayButton"),
@@ -382,13 +400,16 @@ public static class Scenes
 	};
 
 	// The player's start: a fresh engine, the data folder (null: the engine stand-in's default under
-	// the home folder), the server stand-in with the settings pointed at it and its replies
-	// overlaid (null: none), then the scenes.
+	// the home folder) with the cache in it, the server stand-in with the settings pointed at it and
+	// its replies overlaid (null: none), then the scenes.
 	public static StubServer Start(string dataPath, string replies = null)
 	{
 		EngineHost.Reset();
 		if (dataPath != null)
+		{
 			EngineHost.PersistentDataPath = dataPath;
+			EngineHost.TemporaryCachePath = Path.Combine(dataPath, "cache");
+		}
 		var server = new StubServer(0);
 		server.Start();
 		if (replies != null)
@@ -493,6 +514,20 @@ public static class Scenes
 
 	static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
 
+	// The battle's debug manager, its wave label reading the first wave as the scene holds it. It
+	// hides its own object as it starts; a build with the debug setting holds its controls in the
+	// scene's UI, outside that object.
+	static GameFieldDebugManager debugManager;
+
+	// The live objects of the class, and the hidden debug manager under the debug setting.
+	static UnityEngine.Object[] Live(Type type)
+	{
+		UnityEngine.Object[] live = UnityEngine.Object.FindObjectsOfType(type);
+		if (live.Length == 0 && type == typeof(GameFieldDebugManager) && debugManager != null && SingletonMonoBehaviour<ServerClient>.Instance.DebugOption)
+			return new UnityEngine.Object[] { debugManager };
+		return live;
+	}
+
 	static GameObject FindNamed(string path)
 	{
 		string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
@@ -528,7 +563,11 @@ public static class Scenes
 			holder.SetActive(false);
 			var objects = classes.Select(t => Add(holder.transform, t)).ToList();
 			if (scene == "MpStage")
+			{
 				objects.Add(StageParts(holder.transform));
+				debugManager = holder.GetComponentInChildren<GameFieldDebugManager>(true);
+				((UILabel)typeof(GameFieldDebugManager).GetField("wave", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(debugManager)).text = "1";
+			}
 			Link(holder, objects);
 		}
 	}
@@ -614,26 +653,35 @@ public static class Scenes
 
 	// A button of the table, as its prefab holds it under the n-th live object of its class that it
 	// calls: the blank object of that name that a Find made there, else a child of that name; null
-	// if none is live.
+	// if none is live. A path (PARENT/NAME) names one of several such buttons, which must be there;
+	// a toggle (a tab of a bar) is one. A handler that takes an object gets the button's own, as the
+	// inspector gives it.
 	static GameObject Button(string name, int n)
 	{
+		string[] path = name.Split('/');
 		foreach (var b in Buttons)
 		{
-			UnityEngine.Object[] targets = b.name == name ? UnityEngine.Object.FindObjectsOfType(b.type) : new UnityEngine.Object[0];
+			UnityEngine.Object[] targets = b.name == path[path.Length - 1] ? Live(b.type) : new UnityEngine.Object[0];
 			if (targets.Length < n)
 				continue;
 			var target = (MonoBehaviour)targets[n - 1];
 			var call = new EventDelegate(target, b.method);
-			GameObject go = target.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name
-				&& (g.GetComponents<UIButton>().Any(u => u.onClick.Contains(call)) || !Answers(g)));
+			GameObject go = target.GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(g => At(g.transform, path)
+				&& (g.GetComponents<UIButton>().Any(u => u.onClick.Contains(call)) || g.GetComponent<UIToggle>() != null || !Answers(g)));
+			if (go == null && path.Length > 1)
+				continue;
 			if (go == null)
 			{
 				go = new GameObject(name);
-				go.transform.SetParent(target.transform, false);
+				go.transform.SetParent(target.gameObject.activeInHierarchy ? target.transform : null, false);
 			}
 			UIButton button = go.GetComponents<UIButton>().FirstOrDefault() ?? go.AddComponent<UIButton>();
 			if (!button.onClick.Contains(call))
+			{
+				foreach (EventDelegate.Parameter p in call.parameters)
+					p.obj = go;
 				button.onClick.Add(call);
+			}
 			return go;
 		}
 		return null;
