@@ -148,10 +148,10 @@ public static class Scenes
 
 	// The parts of a prefab that the code indexes, as the prefab holds them: `count` parts named
 	// after `names` and their index ("{0}", a path under the prefab's root), in the list `field`
-	// of the prefab's class `type` (none: the parts are only children; "a.b": the list b of its
-	// [Serializable] holder a), each holding the list's element class (or `holds`), a widget
-	// `height` high where the code reads one; `at`, the object under the prefab's root that holds
-	// the class and the parts (a part that a field names).
+	// (or the field itself, for one part) of the prefab's class `type` (none: the parts are only
+	// children; "a.b": the list b of its [Serializable] holder a), each holding the list's element
+	// class (or `holds`), a widget `height` high where the code reads one; `at`, the object under
+	// the prefab's root that holds the class and the parts (a part that a field names).
 	sealed class Part
 	{
 		public Type Type, Holds;
@@ -221,6 +221,26 @@ public static class Scenes
 			List(typeof(PopupSortExchange), "_exchangeList", 6, "filter{0}", at: "_prefabSort") } },
 		// The two-button web page's buttons: accept (0) and decline (1), as the title's terms page sets them.
 		{ "menu/menu_common/webview_2btn", new[] { List(typeof(PopupParts), "m_UiButton", 2, "pos/btn{0}") } },
+		// The event ranking's window with the own diver's icon, and the point reward's rows.
+		{ "ranking_base", new[] { Under("_prefabRankingDetailWindow", 1, typeof(RankingDetailWindow)),
+			Under("_prefabRankingDetailWindow/prefabDiverInfo", 1, typeof(MenuDiverInfo)) } },
+		{ "reward_base", new[] { Under("_prefabPointRewardItem", 1, typeof(PointRewardItem)) } },
+		// The ranking stages' two groups, the masters and the minor rankings; a ranking's info
+		// button's image and its banner's cost and time, in frames that the code hides; its ranking
+		// panel with the frame's two colours and the own diver's icon.
+		{ "menu/menu_special_ranking/ranking_root", new[] { Under("accordion/group{0}", 2, typeof(UIAccordionElement)),
+			List(typeof(MenuSpecialRanking.RankingStageBanner), "apCost", 1, "ap/apCost", at: "prefabAccordionElement") } },
+		{ "menu/menu_special_ranking/ranking_detail", new[] { List(typeof(MenuSpecialRanking.RankingDetail), "infoButtonImage", 1, "btn_ranking_info/infoButtonImage"),
+			List(typeof(MenuSpecialRanking.RankingStageBanner), "apCost", 1, "ap/apCost", at: "prefabgBanner"),
+			List(typeof(MenuSpecialRanking.RankingStageBanner), "remainingTime", 1, "time/remainingTime", at: "prefabgBanner"),
+			Under("prefabRankingPanel", 1, typeof(MenuSpecialRanking.RankingDetailPanel)),
+			List(typeof(UICompositeToggle), "toggleList", 2, at: "prefabRankingPanel/m_rightFrameToggle"),
+			Under("prefabRankingPanel/prefabDiverInfo", 1, typeof(MenuDiverInfo)) } },
+		// A ranking's rewards: a row for one to six rewards of a rank band.
+		{ "menu/menu_special_ranking/ranking_reward", new[] { List(typeof(MenuSpecialRanking.RankingReward), "prefabListItem", 6) } },
+		// The special quests' event and level rows: their marks (new, clear, ranking or lock, ...).
+		{ "menu/menu_special/menu_special_root", new[] { List(typeof(SpecialListTop), "m_objects", 7, at: "masterListObj"),
+			List(typeof(SpecialListDifficulty), "m_objects", 5, at: "levelListObj") } },
 	};
 
 	// Serialized values a prefab gives its class, where the class's own are in the engine's world
@@ -332,6 +352,7 @@ public static class Scenes
 		("btn_quest_dream_masters", typeof(MenuSpecialTop), "QuestToDreamMasters"),
 		("btn_challenge_body", typeof(SpecialListChallenge), "OnClickBody"), ("btn_challenge_list", typeof(SpecialListChallenge), "OnClickListButton"),
 		("btn_challenge_reward", typeof(SpecialListChallenge), "OnClickRewardButton"),
+		("_rewardButtonObj", typeof(RankingDetail), "callBackPointReward"),
 		("btn_event_schedule", typeof(MenuSpecialRanking.RankingRoot), "OnClick_EventSchedule"), ("btn_help", typeof(MenuSpecialRanking.RankingRoot), "OnClick_Help"),
 		("btn_past_ranking", typeof(MenuSpecialRanking.RankingRoot), "OnClick_PastRanking"), ("btn_story", typeof(MenuSpecialRanking.RankingRoot), "OnClick_Story"),
 		("btn_ranking_info", typeof(MenuSpecialRanking.RankingDetail), "OnClickInfoButton"), ("btn_info", typeof(MenuSpecialRanking.RankingDetail), "OnClick_Info"),
@@ -413,6 +434,13 @@ public static class Scenes
 		"INGame/PtclMoveAttack_p", "INGame/PtclMoveAttack_h",
 	};
 
+	// Children of a prefab that it holds hidden until the code shows them: the reward screen's
+	// two tabs' contents, which its tab switch turns on.
+	static readonly Dictionary<string, string[]> Hidden = new Dictionary<string, string[]>
+	{
+		{ "reward_base", new[] { "_enableRanking", "_enableReward" } },
+	};
+
 	// The player's start: a fresh engine, the data folder (null: the engine stand-in's default under
 	// the home folder) with the cache in it, the server stand-in with the settings pointed at it and
 	// its replies overlaid (null: none; several folders, comma-separated, the later over the
@@ -484,6 +512,9 @@ public static class Scenes
 				foreach (var v in values)
 					v.type.GetField(v.field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab.GetComponent(v.type), v.value);
 		}
+		foreach (var h in Hidden)
+			foreach (string child in h.Value)
+				((GameObject)Resources.Load(h.Key)).transform.Find(child).gameObject.SetActive(false);
 		foreach (string path in Playing)
 			((GameObject)Resources.Load(path)).GetComponent<ParticleSystem>().Play();
 	}
@@ -501,7 +532,9 @@ public static class Scenes
 				holder = field.GetValue(holder);
 			field = holder.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 		}
-		Type element = field == null ? typeof(GameObject) : field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
+		bool single = field != null && !field.FieldType.IsArray && !field.FieldType.IsGenericType;
+		Type element = field == null ? typeof(GameObject) : field.FieldType.IsArray ? field.FieldType.GetElementType()
+			: single ? field.FieldType : field.FieldType.GetGenericArguments()[0];
 		var items = Array.CreateInstance(element, part.Count);
 		for (int i = 0; i < part.Count; i++)
 		{
@@ -510,7 +543,7 @@ public static class Scenes
 			items.SetValue(NewPart(element, prefab.transform.Find(name) ?? EngineHost.Placeholder(name, prefab.transform).transform, part), i);
 		}
 		if (field != null)
-			field.SetValue(holder, field.FieldType.IsArray ? items : Activator.CreateInstance(field.FieldType, items));
+			field.SetValue(holder, field.FieldType.IsArray ? items : single ? items.GetValue(0) : Activator.CreateInstance(field.FieldType, items));
 	}
 
 	// One part, at its place under the prefab: the object, its class (a blank that fills itself),
