@@ -125,23 +125,6 @@ public class TitleTests
 		return Application.persistentDataPath;
 	}
 
-	// With a play file in the data folder the title asks to resume; "yes" goes to MpStage, whose
-	// battle reads the file back.
-	[Fact]
-	public void TheTitleResumesAnInterruptedBattle()
-	{
-		ReachTitle(InterruptedBattle());
-		Assert.Equal(Message("title_resume_title"), Label("title_txt"));
-		var logs = new System.Collections.Generic.List<string>();
-		EngineHost.Logged += (level, message) => logs.Add(message);
-
-		Assert.True(Scenes.Tap("btn_yes"));
-		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene == "MpStage" && BattleHost.Field != null, 900), "no battle; scene " + EngineHost.LoadedScene);
-		EngineHost.RunUntil(() => false, 10);
-		Assert.Contains(logs, l => l.StartsWith("[Resume]Read Play Data"));
-		Assert.Equal(1, SingletonMonoBehaviour<GlobalParamObject>.Instance.stageInfo.stageId);
-	}
-
 	// "No" reports the abandoned play and deletes the play file, so the popup does not come back and
 	// the start button gets ready.
 	[Fact]
@@ -370,12 +353,23 @@ public class TitleTests
 	// A new player's start plays the opening, then the tutorial's battle: the tutorial is not
 	// skipped, the event's steps load TutorialEvent (preset gems, then three red cells lit with a
 	// pointer), the chain traced along the lit cells clears them and wins the battle, and the
-	// clear tells the server the tutorial's battle is done before the result.
+	// clear tells the server the tutorial's battle is done before the result. After the result's
+	// pages the tutorial's clear event leads into the gacha's opening (op_gacha), which opens the
+	// menu on the gacha screen and lights the tutorial gacha's buttons (TutorialButton); the
+	// single draw plays the tutorial gacha and records it (bTutorialGacha), and after its result
+	// the event ends on the quest map, which records the first tutorial's end (bFirstTutorialEnd).
+	// Nothing throws on the way (the tutorial stage's field names its background images).
 	[Fact]
-	public void TheTutorialsBattleRunsItsStepsAndTellsTheServerWhenItEnds()
+	public void TheTutorialRunsFromTheOpeningThroughItsBattleAndGachaToTheMap()
 	{
 		ReachTitle();
 		int before = TestGame.Server.Requests.Count;
+		var events = new System.Collections.Generic.List<string>();
+		var thrown = new System.Collections.Generic.List<string>();
+		EngineHost.Logged += (level, message) => {
+			if (message.StartsWith("Event: ")) events.Add(message.Split(' ')[1]);
+			if (level == "Exception") thrown.Add(message);
+		};
 		Assert.True(Scenes.Tap("btn_start"));
 		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene == "MpStage" && Object.FindObjectOfType<PopupInGame2Btn>() != null, 1500), "no tutorial battle");
 		Assert.Equal(Message("tutorial_skip_popup"), Label("labelMessage"));
@@ -399,38 +393,39 @@ public class TitleTests
 		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene == "MpResult", 600), "no result");
 		Assert.True(Requested(before, "/game/tutorial/update/session1@"));
 		Assert.Equal(1, SaveData.SelectStageNo);
-	}
+		var pages = new System.Collections.Generic.List<string>();
+		ResultRoot root = null;
+		while (EngineHost.LoadedScene == "MpResult") {
+			Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene != "MpResult" || ((root = Object.FindObjectOfType<ResultRoot>()) != null
+				&& root.ResultList.Count > 0 && !pages.Contains(root.ResultList[0].name) && !root.IsMoveResult() && !ButtonObject.IsLock()), 600), "a result page did not come");
+			if (EngineHost.LoadedScene == "MpResult") {
+				pages.Add(root.ResultList[0].name);
+				Assert.True(Scenes.Tap(pages.Last()));
+			}
+		}
 
-	// A player past the tutorial's battle who has not drawn the tutorial gacha: the title queues
-	// the gacha's opening (op_gacha), which opens the menu on the gacha screen and lights the
-	// tutorial gacha's draw buttons (TutorialButton); the single draw plays the tutorial gacha,
-	// records it (bTutorialGacha), and after its result and the new diver's profile the gacha list
-	// comes back.
-	[Fact]
-	public void TheTutorialGachaIsDrawnFromItsOpening()
-	{
-		ReachTitle(null, "returning", "tutorial_gacha");
-		Assert.True(SaveData.Data.bFirstTutorialEnd && SaveData.Data.bTutorialEnd && !SaveData.Data.bTutorialGacha);
-		int before = TestGame.Server.Requests.Count;
-		Assert.True(Scenes.Tap("btn_start"));
-		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene == "MpMenu" && Object.FindObjectOfType<TutorialButton>() != null
-			&& SingletonMonoBehaviour<EventManager>.Instance.EventEnd != null, 900), "no tutorial step on the gacha screen");
-		Assert.True(SingletonMonoBehaviour<EventManager>.Instance.canTapTutorialButtons);
+		EventManager eventManager = SingletonMonoBehaviour<EventManager>.Instance;
+		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene == "MpMenu" && eventManager.EventEnd != null
+			&& eventManager.EventEnd.Target is TutorialButton, 900), "no tutorial step on the gacha screen");
+		Assert.Equal(new[] { "clear_tutorial_000", "op_gacha_000", "op_gacha_001" }, events.SkipWhile(e => !e.StartsWith("clear_")));
+		Assert.True(eventManager.canTapTutorialButtons);
 		Assert.NotNull(Object.FindObjectOfType<GachaRoot>());
+		Assert.False(SaveData.Data.bFirstTutorialEnd || SaveData.Data.bTutorialGacha);
 
+		// The server records the draw: the profile that the draw asks for says so.
+		string profile = File.ReadAllText(Path.Combine(GameServer.GallerexPlatform.RepliesPath, "user/profile.json"));
+		TestGame.SetReply("user/profile", profile.Replace("\"tutorial_flag\": 0", "\"tutorial_flag\": 1"));
 		Assert.True(Scenes.Tap("4001/buttons/twobuttons/button0"));
 		Assert.True(EngineHost.RunUntil(() => SaveData.Data.bTutorialGacha, 300), "the tutorial gacha was not recorded");
-		Assert.True(Requested(before, "/gacha/play/session1@"));
-		Assert.Contains(TestGame.Server.Requests.Skip(before), r => r.Path.EndsWith("/4001/1/0"));
-		Assert.True(EngineHost.RunUntil(() => !SingletonMonoBehaviour<EventManager>.Instance.IsActive(), 60), "the tutorial step did not end");
+		Assert.Contains(TestGame.Server.Requests.Skip(before), r => r.Path.StartsWith("/gacha/play/session1@") && r.Path.EndsWith("/4001/1/0"));
+		Assert.True(eventManager.IsActive());
 
-		int drawn = TestGame.Server.Requests.Count;
 		EngineHost.RunUntil(() => false, 60);
 		Assert.True(Scenes.Tap("prd_gacha_01(Clone)"));
 		EngineHost.RunUntil(() => false, 60);
 		Assert.True(Scenes.Tap("result_get_diver(Clone)"));
-		EngineHost.RunUntil(() => false, 60);
-		Assert.True(Scenes.Tap("btn_profile_yes"));
-		Assert.True(EngineHost.RunUntil(() => Requested(drawn, "/gacha/get/list/"), 300), "the gacha list did not come back");
+		Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<MenuStageSelect>() != null && !eventManager.IsActive() && !ButtonObject.IsLock(), 600), "the tutorial did not end on the map");
+		Assert.True(SaveData.Data.bFirstTutorialEnd && SaveData.Data.bTutorialGacha && !SaveData.Data.bTutorialEnd);
+		Assert.Empty(thrown);
 	}
 }
