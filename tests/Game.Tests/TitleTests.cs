@@ -372,6 +372,9 @@ public class TitleTests
 		};
 		Assert.True(Scenes.Tap("btn_start"));
 		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene == "MpStage" && Object.FindObjectOfType<PopupInGame2Btn>() != null, 1500), "no tutorial battle");
+		// The opening's steps, read from the event master and started by MpEvent's root, end with
+		// the jump to the battle.
+		Assert.Equal(new[] { "op_000", "op_001", "op_002" }, events.TakeWhile(e => e.StartsWith("op_")));
 		Assert.Equal(Message("tutorial_skip_popup"), Label("labelMessage"));
 		Assert.True(Scenes.Tap("buttonNo"));
 
