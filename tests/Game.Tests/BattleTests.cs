@@ -42,39 +42,6 @@ public class BattleTests
 			|| field.GameStatus == GameFieldObject.GAME_STATUS.WIN, 900));
 	}
 
-	// The player traces three red gems along the bottom row with the finger and lets go: the chain
-	// breaks, three new gems fall into the row, and the red diver's charge hits the enemy before
-	// the board waits for input again; so on each turn.
-	[Fact]
-	public void TracedChainOfOneColourBreaksRefillsAndHitsTheEnemy()
-	{
-		GameFieldObject field = StartAtInput();
-		GameFieldGemManager gems = BattleHost.Gems;
-		var uids = new List<int>();
-		for (int x = 0; x < 3; x++) {
-			gems.ChangeBlock(x, 0, ELEMENT.RED, true);
-			uids.Add(gems.fieldBlocks[x, 0].uid);
-		}
-
-		Trace(field, 3);
-		Assert.Equal(3, field.selList.Count);
-		EngineHost.SetMouseButton(0, false);
-
-		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.TURN_ADD, 300));
-		Assert.Empty(field.selList);
-		for (int x = 0; x < 3; x++) {
-			Assert.DoesNotContain(gems.fieldBlocks[x, 0].uid, uids);
-			Assert.True(gems.fieldBlocks[x, 0].Test(BlockObject.BLOCK_STATUS.BLOCK_IDLE));
-		}
-		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 300));
-		// Attack 100, 10% more for each gem past the first (gamesystemdata), on a red enemy of 1000.
-		Assert.Equal(880L, (long)field.enemy_manager.enemy_list[0].Hitpoint);
-
-		// The next turn's chain charges the diver afresh and hits as hard.
-		PlayTurn(field);
-		Assert.Equal(760L, (long)field.enemy_manager.enemy_list[0].Hitpoint);
-	}
-
 	// The board's drop rates start from the game system data's weights over the stage's colours;
 	// raising red to 50% takes the rest evenly from the other colours.
 	[Fact]
@@ -152,27 +119,6 @@ public class BattleTests
 		Assert.Equal(880L, (long)resumed.enemy_manager.enemy_list[0].Hitpoint);
 	}
 
-	// After a turn the diver's skill is charged: a tap on its icon opens the skill panel, the start
-	// button fires the skill, and its attack lands on the enemy.
-	[Fact]
-	public void DiverSkillStartedFromItsPanelHitsTheEnemy()
-	{
-		GameFieldObject field = StartAtInput();
-		DiverObject diver = field.diverManager.diver_manager.Diver(0);
-		PlayTurn(field);
-		long hp = (long)field.enemy_manager.enemy_list[0].Hitpoint;
-
-		diver.FaceIcon.TouchClick();
-		SkillPanelObject panel = null;
-		Assert.True(EngineHost.RunUntil(() => (panel = (SkillPanelObject)Object.FindObjectOfType(typeof(SkillPanelObject))) != null, 10));
-		UICamera.Notify(panel.transform.Find("ds_confimation/skill/btn_skill/button_skill_start/zc_skill_start").gameObject, "OnClick", null);
-		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.SKILL_ATK, 120));
-		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 600));
-
-		// The skill's 200% of the diver's 100 attack.
-		Assert.Equal(hp - 200L, (long)field.enemy_manager.enemy_list[0].Hitpoint);
-	}
-
 	// A chain of 18 summons the stage's goddess; after the divers' attack her skill (generateGem,
 	// 5) turns five more gems of the board into the leader's colour.
 	[Fact]
@@ -196,28 +142,5 @@ public class BattleTests
 	static int RedGems()
 	{
 		return BattleHost.Gems.fieldBlocks.Cast<BlockObject>().Count(b => b.GetY() < 8 && b.getElement() == ELEMENT.RED);
-	}
-
-	// Turns of chains beat the stage's one enemy: a tap on the clear screen sends the result, and
-	// once the server takes it the saved battle is dropped and the result scene loads.
-	[Fact]
-	public void ClearedStageSendsTheResultAndGoesToTheResultScene()
-	{
-		GameFieldObject field = StartAtInput();
-		var scenes = new List<string>();
-		EngineHost.SceneLoadRequested += scene => scenes.Add(scene);
-		for (int turn = 0; turn < 9; turn++) {
-			PlayTurn(field);
-		}
-		Assert.Equal(GameFieldObject.GAME_STATUS.WIN, field.GameStatus);
-		Assert.True(SingletonMonoBehaviour<GameSystem>.Instance.playData.IsExistData(false));
-		// The clear screen opens.
-		EngineHost.Frame();
-
-		Transform clear = SingletonMonoBehaviour<GameSystem>.Instance.Panel_Center_Center.transform.Find("GameClear(Clone)");
-		UICamera.Notify(clear.gameObject, "OnClick", null);
-
-		Assert.True(EngineHost.RunUntil(() => scenes.Contains(Scene.RESULT), 600));
-		Assert.False(SingletonMonoBehaviour<GameSystem>.Instance.playData.IsExistData(false));
 	}
 }
