@@ -246,9 +246,12 @@ public static class Scenes
 	// Serialized values a prefab gives its class, where the class's own are in the engine's world
 	// units: NGUI's root scales the UI to 2 units a screen height (720), the stand-in does not, so
 	// the mission list keeps its rows shown within the same span in pixels (MenuMission.Update).
+	// A field after a path ("a/b/field") is of the class on that part of the prefab.
 	static readonly Dictionary<string, (Type type, string field, object value)[]> Values = new Dictionary<string, (Type, string, object)[]>
 	{
 		{ "menu_mission", new[] { (typeof(MenuMission), "itemActiveRangeYMin", (object)-720f), (typeof(MenuMission), "itemActiveRangeYMax", (object)720f) } },
+		// The formation's party pages, 700 apart as MenuFormationRoot lays and scrolls them.
+		{ "formation_party_check", new[] { (typeof(UIWrapContent), "page_scrollview_offset/page_scrollview/ListPanel/itemSize", (object)700) } },
 	};
 
 	// The singletons the code finds through SingletonMonoBehaviour<T>.Instance, made with the first
@@ -507,11 +510,15 @@ public static class Scenes
 			if (Parts.TryGetValue(p.Key, out parts))
 				foreach (Part part in parts)
 					AddParts(prefab, part);
-			(Type type, string field, object value)[] values;
-			if (Values.TryGetValue(p.Key, out values))
-				foreach (var v in values)
-					v.type.GetField(v.field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prefab.GetComponent(v.type), v.value);
 		}
+		foreach (var p in Values)
+			foreach (var v in p.Value)
+			{
+				int slash = v.field.LastIndexOf('/');
+				var prefab = (GameObject)Resources.Load(p.Key);
+				GameObject at = slash < 0 ? prefab : prefab.transform.Find(v.field.Substring(0, slash)).gameObject;
+				v.type.GetField(v.field.Substring(slash + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(at.GetComponent(v.type), v.value);
+			}
 		foreach (var h in Hidden)
 			foreach (string child in h.Value)
 				((GameObject)Resources.Load(h.Key)).transform.Find(child).gameObject.SetActive(false);

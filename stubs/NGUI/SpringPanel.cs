@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// Eases a scroll view's panel to a local position, moving its clip offset the other way, then
-/// calls onFinished.
+/// calls onFinished. Begin adds it: a prefab holds none.
 /// </summary>
+[PlaceholderHolds(null)]
 public class SpringPanel : MonoBehaviour
 {
 	public delegate void OnFinished();

@@ -7,6 +7,13 @@ using UnityEngine;
 /// </summary>
 public class UIPanel : MonoBehaviour
 {
+	public delegate void OnClippingMoved(UIPanel panel);
+
+	/// <summary>
+	/// Called each time the clip offset changes, as a scroll view moves the panel's view.
+	/// </summary>
+	public OnClippingMoved onClipMove;
+
 	[SerializeField] float mAlpha = 1f;
 	[SerializeField] int mDepth = 0;
 	[SerializeField] int mSortingOrder = 0;
@@ -43,7 +50,12 @@ public class UIPanel : MonoBehaviour
 	public Vector2 clipOffset
 	{
 		get { return mClipOffset; }
-		set { mClipOffset = value; }
+		set
+		{
+			if (Mathf.Abs(mClipOffset.x - value.x) <= 0.001f && Mathf.Abs(mClipOffset.y - value.y) <= 0.001f) return;
+			mClipOffset = value;
+			if (onClipMove != null) onClipMove(this);
+		}
 	}
 
 	/// <summary>

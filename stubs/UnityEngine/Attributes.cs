@@ -40,7 +40,8 @@ namespace UnityEngine
 	}
 
 	// The stand-in's own: the concrete stand-in subclass that a blank placeholder holds when the
-	// code asks it for this abstract type, as a prefab holds one kind of it.
+	// code asks it for this abstract type, as a prefab holds one kind of it; null: none, for a class
+	// that only the code adds.
 	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
 	internal sealed class PlaceholderHolds : Attribute
 	{

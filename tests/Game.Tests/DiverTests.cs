@@ -190,8 +190,9 @@ public class DiverTests
 
 	// Job 13: on the shown party, the leader's slot takes diver 13 (the leader list's second
 	// icon, after the current leader's masked one) and the third slot the blue diver 14; the
-	// element leaders take the red diver 11; leaving the formation sends the parties with their
-	// divers' inventory ids and goddesses.
+	// element leaders take the red diver 11; the right arrow pages to the second party, whose
+	// leader's slot takes diver 14; leaving the formation sends the parties with their divers'
+	// inventory ids and goddesses.
 	[Fact]
 	public void TheFormationSendsThePartiesChosenDivers()
 	{
@@ -207,11 +208,15 @@ public class DiverTests
 		Tap("icon1/faceicon");
 		Assert.Equal(11, SaveData.GetElementLeader((int)ELEMENT.RED));
 		Tap("leader_select(Clone)");
+		Tap("arrow_right");
+		Assert.True(EngineHost.RunUntil(() => SaveData.Data.partyIndex == 1, 60), "no second party");
+		Tap("diver_01/diver_info(Clone)#2");
+		Tap("icon0/faceicon");
 		Assert.Empty(Sent(before, "/user/party/member/update/"));
 		Tap("formation_party_check(Clone)/btn_back");
 
 		string parties = Assert.Single(Sent(before, "/user/party/member/update/")).Split('/').Last();
 		Assert.Equal("1:13:12:14:0:41", parties.Split(',')[0]);
-		Assert.Equal("2:0:0:0:0:42", parties.Split(',')[1]);
+		Assert.Equal("2:14:0:0:0:42", parties.Split(',')[1]);
 	}
 }
