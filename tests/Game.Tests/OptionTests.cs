@@ -132,7 +132,8 @@ public class OptionTests
 	}
 
 	// With the cross-promotion on, the mission screen's button opens the campaigns; a campaign's
-	// page joins it, and its rewards list the server's missions.
+	// page joins it; the list's second campaign, joined on both sides, lists the server's missions
+	// in its rewards, and its finished mission's reward is claimed and marked received.
 	[Fact]
 	public void TheMissionScreenOpensTheCrossPromotionCampaigns()
 	{
@@ -148,11 +149,16 @@ public class OptionTests
 		Assert.True(Sent(before, "/cropro/detail/get/"));
 		Tap("btn_connect");
 		Assert.True(Sent(before, "/cropro/collaborate/"));
-		Tap("btn_cropro_reward");
+		Tap("btn_app_list");
+		Tap("btn_cropro_item_reward#2");
 
 		Assert.NotNull(Live<MenuCroProAchievementReward>());
-		Assert.EndsWith("/pair.app/c1", TestGame.Server.Requests.Skip(before).Single(r => r.Path.StartsWith("/cropro/reward/list/get/")).Path);
+		Assert.EndsWith("/pair.app/c2", TestGame.Server.Requests.Skip(before).Single(r => r.Path.StartsWith("/cropro/reward/list/get/")).Path);
 		Assert.True(EngineHost.RunUntil(() => Live<CroProAchieveItem>() != null, 300), "no reward row");
+		Assert.False(Sent(before, "/cropro/reward/acquire/"));
+		Tap("btn_achieve");
+		Assert.EndsWith("/pair.app/c2/t1", TestGame.Server.Requests.Skip(before).Single(r => r.Path.StartsWith("/cropro/reward/acquire/")).Path);
+		Assert.Equal(MissionInfo.Status.Recieved, SCAPI_CroProRewardList.Data.CROPRO_REWARD_INFO.reward_list[0].status);
 	}
 
 	// The option menu's help row opens the config's page; the options screen keeps a volume and the
