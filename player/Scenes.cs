@@ -197,7 +197,9 @@ public static class Scenes
 			Under("grid/cellPrefab", 1, typeof(GachaProbabilityItem)) } },
 		// The user info popup that the friend rows share under their root, found by its clone's name
 		// (MenuFriendList.setParent), where a blank would answer in its place.
-		{ "menu/menu_friend/friend_header", new[] { Under("popup_user_info(Clone)", 1, typeof(PopUserInfo)) } },
+		{ "menu/menu_friend/friend_header", new[] { Under("popup_user_info(Clone)", 1, typeof(PopUserInfo)),
+			// the rows' diver icon, which shows the user's leader (MenuFriendList.initWithFriendInfo)
+			Under("prefabFriendList/prefabDiverMain", 1, typeof(MenuDiverInfo)) } },
 		// The diver and custom skill lists' row (the grid's cell prefab): a header or five icons.
 		{ "MenuDiverScrollView", new[] { Under("grid/cellPrefab", 1, typeof(UIReuseScrollViewCell), true),
 			List(typeof(UIReuseScrollViewCell), "cellItem.ItemsList", 5, "ItemObject/icon{0}", at: "grid/cellPrefab") } },

@@ -606,7 +606,9 @@ namespace UnityEngine
 			if (typeof(Object).IsAssignableFrom(t))
 			{
 				if (depth >= PlaceholderDepth) return null;
-				if (t == typeof(GameObject)) return Ph(name, owner);
+				// A part that the object holds under the field's name (a row's icon) is the field's.
+				var part = owner?.children.FirstOrDefault(c => c.go.name == name && !c.go.destroyed);
+				if (t == typeof(GameObject)) return part != null ? part.go : Ph(name, owner);
 				if (t == typeof(Transform)) return Ph(name, owner).transform;
 				// A part's reference to a game class that an object above it holds is that object's
 				// (an item's link to its screen), not a blank of its own.

@@ -34,18 +34,24 @@ public class FriendTests
 		return holder.GetComponentsInChildren<UILabel>().First(l => l.name == name).text;
 	}
 
-	// The friend tab's root fetches the list and gives each friend a row; on the requests' window
-	// the bulk answer checks one request for accept and the other for reject, and sends both ids.
+	// The friend tab's root fetches the list and gives each friend a row, whose diver icon shows
+	// the friend's leader (the red diver 1, the blue diver 2); on the requests' window the bulk
+	// answer checks one request for accept and the other for reject, and sends both ids.
 	[Fact]
 	public void TheFriendTabListsTheFriendsAndAnswersTheRequestsAllAtOnce()
 	{
 		MenuTests.ReachHome();
 		int before = TestGame.Server.Requests.Count;
+		var errors = new System.Collections.Generic.List<string>();
+		EngineHost.Logged += (level, message) => { if (level == "Error") errors.Add(message); };
 
 		Tap("tab_friend");
 		Assert.True(Sent(before, "/friend/list/"));
 		Assert.True(EngineHost.RunUntil(() => Rows().Length == 2, 300), "no friend rows");
 		Assert.Equal(new[] { "Aoi", "Ren" }, Rows());
+		Assert.Equal(new[] { "b_marker_r", "b_marker_b" }, Object.FindObjectsOfType(typeof(MenuFriendList)).Cast<MenuFriendList>()
+			.Select(r => r.transform.Find("base/diver_icon/pos").GetComponentsInChildren<UISprite>().Single(i => i.name == "atb_icon").spriteName));
+		Assert.Empty(errors);
 
 		Tap("btn_notice");
 		Assert.True(EngineHost.RunUntil(() => Rows().SequenceEqual(new[] { "Mio", "Sora" }), 300), "no request rows");
