@@ -24,11 +24,10 @@ public class MenuTests
 			Scenes.Overlay(TestGame.Server, dir);
 		Scenes.PointAt(TestGame.Server.Url);
 		var scenes = new List<string>();
-		bool ready = false;
 		Scenes.Begin();
 		EngineHost.SceneLoadRequested += scenes.Add;
-		EngineHost.AnimatorParameterSet += (animator, name) => ready |= animator.gameObject.name == "title_root" && animator.GetBool("tap_switch");
-		Assert.True(EngineHost.RunUntil(() => ready, 3000), "the title did not reach its start button");
+		Func<bool> ready = TestGame.TitleReady();
+		Assert.True(EngineHost.RunUntil(() => ready(), 3000), "the title did not reach its start button");
 		atTitle?.Invoke();
 		Assert.True(Scenes.Tap("btn_start"));
 		Assert.True(EngineHost.RunUntil(() => GameObject.Find("btn_ok") != null, 1500), "no login bonus; scene " + EngineHost.LoadedScene);

@@ -20,10 +20,9 @@ public class MessageTests
 			.Replace("\"cooperate_reward_point\": 0", "\"cooperate_reward_point\": 40"));
 		// The bonus is shown once a run of the program; a fresh run has not shown it.
 		SaveData.bGetCooperatorBonus = false;
-		bool ready = false;
 		Scenes.Begin();
-		EngineHost.AnimatorParameterSet += (animator, name) => ready |= animator.gameObject.name == "title_root" && animator.GetBool("tap_switch");
-		Assert.True(EngineHost.RunUntil(() => ready, 3000), "the title did not reach its start button");
+		System.Func<bool> ready = TestGame.TitleReady();
+		Assert.True(EngineHost.RunUntil(() => ready(), 3000), "the title did not reach its start button");
 		Assert.True(Scenes.Tap("btn_start"));
 		Assert.True(EngineHost.RunUntil(() => GameObject.Find("btn_ok") != null, 1500), "no login bonus; scene " + EngineHost.LoadedScene);
 		Assert.True(Scenes.Tap("btn_ok"));

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -13,15 +14,10 @@ public class StartTests
 		TestGame.Reset();
 		Scenes.PointAt(TestGame.Server.Url);
 		int before = TestGame.Server.Requests.Count;
-		bool ready = false;
 		Scenes.Begin();
-		EngineHost.AnimatorParameterSet += (animator, name) =>
-		{
-			if (animator.gameObject.name == "title_root" && animator.GetBool("tap_switch"))
-				ready = true;
-		};
+		Func<bool> ready = TestGame.TitleReady();
 
-		Assert.True(EngineHost.RunUntil(() => ready, 3000), "the title did not reach its start button; scene " + EngineHost.LoadedScene);
+		Assert.True(EngineHost.RunUntil(() => ready(), 3000), "the title did not reach its start button; scene " + EngineHost.LoadedScene);
 		Assert.Equal("MpTitle", EngineHost.LoadedScene);
 		var paths = TestGame.Server.Requests.Skip(before).Select(r => r.Path).ToList();
 		foreach (string api in new[] { "/config/maintenance", "/version/check", "/config/game", "/session/create/", "/accessToken/create/", "/session/login/" })

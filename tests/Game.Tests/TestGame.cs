@@ -54,6 +54,16 @@ public static class TestGame
 		Server.SetReply(path, json);
 	}
 
+	/// <summary>
+	/// From now on, whether the title shows its start button ("tap_switch" on title_root).
+	/// </summary>
+	public static Func<bool> TitleReady()
+	{
+		bool ready = false;
+		EngineHost.AnimatorParameterSet += (animator, name) => ready |= animator.gameObject.name == "title_root" && animator.GetBool("tap_switch");
+		return () => ready;
+	}
+
 	static string ReplyFile(string path)
 	{
 		foreach (string dir in new[] { "", "gallerex" }) {

@@ -21,10 +21,9 @@ public class TitleTests
 			Scenes.Overlay(TestGame.Server, dir);
 		}
 		Scenes.PointAt(TestGame.Server.Url);
-		bool ready = false;
 		Scenes.Begin();
-		EngineHost.AnimatorParameterSet += (animator, name) => ready |= animator.gameObject.name == "title_root" && animator.GetBool("tap_switch");
-		Assert.True(EngineHost.RunUntil(() => ready || FindObject<ButtonObject>("btn_yes") != null, 3000), "the title did not get ready; scene " + EngineHost.LoadedScene);
+		System.Func<bool> ready = TestGame.TitleReady();
+		Assert.True(EngineHost.RunUntil(() => ready() || FindObject<ButtonObject>("btn_yes") != null, 3000), "the title did not get ready; scene " + EngineHost.LoadedScene);
 	}
 
 	static T FindObject<T>(string name) where T : Component
@@ -132,11 +131,10 @@ public class TitleTests
 	{
 		ReachTitle(InterruptedBattle());
 		int before = TestGame.Server.Requests.Count;
-		bool ready = false;
-		EngineHost.AnimatorParameterSet += (animator, name) => ready |= animator.gameObject.name == "title_root" && animator.GetBool("tap_switch");
+		System.Func<bool> ready = TestGame.TitleReady();
 
 		Assert.True(Scenes.Tap("btn_no"));
-		Assert.True(EngineHost.RunUntil(() => ready, 600), "the start button did not get ready");
+		Assert.True(EngineHost.RunUntil(() => ready(), 600), "the start button did not get ready");
 		Assert.Contains(TestGame.Server.Requests.Skip(before), r => r.Path.StartsWith("/game/pullout/"));
 		Assert.False(File.Exists(PlayDataFile));
 		Assert.Null(FindObject<ButtonObject>("btn_yes"));
