@@ -1356,6 +1356,9 @@ public class MenuSpecialRoot : MonoBehaviour {
 			// this list has been fetched.
 			data.master.opening_flag		= res.TERM_EVENT_SCENARIO_OPENING;
 			data.master.scenario_view_flag	= res.TERM_EVENT_SCENARIO_VIEW;
+			data.master.cur_point			= res.ACCU_POINT_REWARD_DATA.accu_point;
+			data.master.next_point			= res.ACCU_POINT_REWARD_DATA.accu_point_next_reward_remain_point;
+			data.master.point_ranking		= res.POINT_OWN_RANKING.ranking;
 		}
 		return SCAPI_EventStageLevelList_Base.Data.RESULT;
 	}

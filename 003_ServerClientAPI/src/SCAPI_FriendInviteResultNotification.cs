@@ -22,6 +22,7 @@ public class SCAPI_FriendInviteResultNotification : SCAPI_Base
 	{
 		Data = JsonMapper.ToObject<Response>(res);
 		// Always reports success; the status field is not checked.
+		SaveData.Data.invitedInfo.IsSavedOnZeroServer = true;
 		return true;
 	}
 

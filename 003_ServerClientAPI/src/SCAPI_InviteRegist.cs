@@ -59,6 +59,7 @@ public class SCAPI_InviteRegist : SCAPI_Base {
 		switch(Data.RESULT)
 		{
 		case 1:
+			SaveData.Data.invitedInfo.IsSavedOnAppServer = true;
 			return true;
 
 		// 出来ればプレイヤー側で回避したかったが、ユニークID当てる方法が存在しない為対処
@@ -72,6 +73,7 @@ public class SCAPI_InviteRegist : SCAPI_Base {
 		case -1342:
 			// These codes also count as success, so callers carry on as after code 1, while
 			// ResultCode has already received the raw value.
+			SaveData.Data.invitedInfo.IsSavedOnAppServer = true;
 			return true;
 
 		default :

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -23,7 +24,8 @@ namespace GameServer
 
 	/// <summary>
 	/// Answers "/a/b/c/..." with replies/a/b/c.json (the longest path prefix that has a file, looked
-	/// up in replies/ and then replies/gallerex/), with RESULT, CURRENT_TIME and
+	/// up in replies/ and then replies/gallerex/; a prefix without its SESSION@TOKEN segment too,
+	/// replies/a/b/1.json for "/a/b/S@T/1"), with RESULT, CURRENT_TIME and
 	/// ACCESS_TOKEN_REGEN added where the file does not give them, and "{server}" in it replaced by
 	/// the server's own address (a patch or image URL). A file of another kind at the exact path
 	/// (replies/patch/p1.zip for "/patch/p1.zip") is answered as it is, with its content type.
@@ -216,12 +218,14 @@ namespace GameServer
 			return false;
 		}
 
-		/// <summary>"a/b/c" → "a/b/c", "a/b", "a".</summary>
+		/// <summary>"a/S@T/c" → "a/S@T/c", "a/c", "a/S@T", "a", "a": each prefix, then the same
+		/// without its SESSION@TOKEN segment, whose token changes on every request.</summary>
 		static IEnumerable<string> Prefixes(string path)
 		{
 			string[] parts = path.Split('/');
 			for (int n = parts.Length; n > 0; n--) {
 				yield return string.Join("/", parts, 0, n);
+				yield return string.Join("/", parts.Take(n).Where(p => !p.Contains('@')));
 			}
 		}
 

@@ -49,6 +49,7 @@ public class FriendTests
 		Assert.True(Sent(before, "/friend/list/"));
 		Assert.True(EngineHost.RunUntil(() => Rows().Length == 2, 300), "no friend rows");
 		Assert.Equal(new[] { "Aoi", "Ren" }, Rows());
+		Assert.All(Object.FindObjectsOfType(typeof(MenuFriendList)).Cast<MenuFriendList>(), r => Assert.True(r.GetFriendInfo().PlayTime > 0));
 		Assert.Equal(new[] { "b_marker_r", "b_marker_b" }, Object.FindObjectsOfType(typeof(MenuFriendList)).Cast<MenuFriendList>()
 			.Select(r => r.transform.Find("base/diver_icon/pos").GetComponentsInChildren<UISprite>().Single(i => i.name == "atb_icon").spriteName));
 		Assert.Empty(errors);
@@ -94,7 +95,8 @@ public class FriendTests
 		Assert.True(EngineHost.RunUntil(() => GameObject.Find("common_popup_1btn_small(Clone)") != null, 300), "no result popup");
 	}
 
-	// The header's grade opens the player's profile, which shows the profile search's reply.
+	// The header's grade opens the player's own profile, which shows the profile search's reply
+	// for the player's id: the name and rank of the player's profile.
 	[Fact]
 	public void TheGradeOpensTheProfileWithTheSearchsReply()
 	{
@@ -104,8 +106,10 @@ public class FriendTests
 		Tap("btn_grade");
 
 		Assert.True(Sent(before, "/user/profile/search/"));
+		Assert.EndsWith("/" + SaveData.Data.USER_ID, TestGame.Server.Requests.Skip(before).First(r => r.Path.StartsWith("/user/profile/search/")).Path);
 		PopUserInfo popup = Object.FindObjectOfType<PopUserInfo>();
-		Assert.True(EngineHost.RunUntil(() => Label(popup, "userNameUILabel") == "Kai", 300), "the profile shows no name");
+		Assert.True(EngineHost.RunUntil(() => Label(popup, "userNameUILabel") == SaveData.Data.UserName, 300), "the profile shows no name");
+		Assert.Equal(string.Format(MessageData.Instance.Get("menu", "popup_user_info_rank"), SaveData.Data.playerRank), Label(popup, "userRankUILabel"));
 		Assert.True(EngineHost.RunUntil(() => !ServerClient.Instance.IsBusy(), 300));
 	}
 

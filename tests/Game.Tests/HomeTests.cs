@@ -52,8 +52,9 @@ public class HomeTests
 	}
 
 	// An invite code in the link that brings the app back at the title is registered once the home
-	// screen has started; the notice button opens the config's notice page and the header's mission
-	// button the missions.
+	// screen has started, and not again when it starts again; the home screen's divers say their
+	// lines; the notice button opens the config's notice page and the header's mission button the
+	// missions.
 	[Fact]
 	public void ALinksInviteCodeIsRegisteredAndTheHomeButtonsOpenTheirScreens()
 	{
@@ -63,6 +64,10 @@ public class HomeTests
 		Assert.True(EngineHost.RunUntil(() => Requested(0, "/user/invitation/regist/"), 300));
 		Assert.EndsWith("/FRIEND42", Paths(0).Last(p => p.StartsWith("/user/invitation/regist/")));
 		Assert.True(EngineHost.RunUntil(Idle, 300));
+		var words = SingletonMonoBehaviour<RootController>.Instance.diverData.DiverSets.Values.SelectMany(d => new[] { d.home_words1, d.home_words2, d.home_words3, d.home_words4 }).Where(w => w != string.Empty);
+		var said = UnityEngine.Object.FindObjectsOfType(typeof(HomeDiver)).Cast<HomeDiver>().Where(d => d.name.EndsWith("(Clone)")).Select(d => Label(d, "message")).ToList();
+		Assert.NotEmpty(said);
+		Assert.All(said, w => Assert.Contains(w, words));
 
 		EngineHost.OpenedUrls.Clear();
 		Tap("btn_infomation", () => EngineHost.OpenedUrls.Count > 0 && !MenuSubRoot.MPopup.bPopMove);
@@ -70,6 +75,9 @@ public class HomeTests
 		Tap("webview_close", Idle);
 		Tap("btn_mission", () => Live<MenuMission>() != null && Idle());
 		Assert.Null(Live<MenuHomeRoot>());
+		int before = TestGame.Server.Requests.Count;
+		Tap("tab_home", () => Requested(before, "/game/dreambox/get/") && Idle());
+		Assert.Single(Paths(0), p => p.StartsWith("/user/invitation/regist/"));
 	}
 
 	// After the gacha list, the normal tab's offer is drawn once with the draw points the server

@@ -87,6 +87,11 @@ public class SpecialTests
 		Assert.True(Sent(before, "/game/eventstage/entrance/"));
 		Assert.True(Sent(before, "/game/specialstage/list/get/master/", "/0"));
 		Assert.True(Sent(before, "/game/specialstage/list/get/grade/", "/11/101"));
+		// The level screen's points, points to the next reward and point ranking, from the level list.
+		MenuLevelParts parts = Made<MenuLevelParts>();
+		var reply = SCAPI_EventStageLevelList_Base.Data;
+		Assert.Equal(new[] { reply.ACCU_POINT_REWARD_DATA.accu_point, reply.ACCU_POINT_REWARD_DATA.accu_point_next_reward_remain_point, reply.POINT_OWN_RANKING.ranking }.Select(n => n.ToString()),
+			new[] { "m_pointLabel", "m_nextPointLabel", "m_rankingLabel" }.Select(l => parts.transform.Find(l).GetComponent<UILabel>().text));
 
 		Assert.True(Scenes.Tap("levelListObj(Clone)"));
 		Assert.Equal("clear_sp_000", StartWinAndFinish());
