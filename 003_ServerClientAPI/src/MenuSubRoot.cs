@@ -1161,9 +1161,10 @@ public class MenuSubRoot : MonoBehaviour
 				}
 				else
 				{
-					// Party edits are sent and saved only when leaving the whole formation group,
-					// not when moving between its screens. Briefing does the same.
+					// Party and element leader edits are sent and saved only when leaving the whole
+					// formation group, not when moving between its screens. Briefing sends the parties too.
 					SaveData.RequestPartyAllUpdate();
+					SingletonMonoBehaviour<ServerClient>.Instance.Request(ServerClient.SEQ.ELEMENT_LEADER_UPDATE, string.Join(":", SaveData.GetElementLeader()));
 					SaveData.Save();
 					this.deleteList.Add(this.MenuList[(int)Constant.SUB_MENU.FORMATION_ROOT]);
 					this.MenuList.Remove((int)Constant.SUB_MENU.FORMATION_ROOT);

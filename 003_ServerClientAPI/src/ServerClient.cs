@@ -615,6 +615,7 @@ public class ServerClient : SingletonMonoBehaviour<ServerClient>
 		Request(SEQ.DIVER_LIST);
 		Request(SEQ.DIVER_HISTORY);
 		Request(SEQ.PARTY_LIST);
+		Request(SEQ.ELEMENT_LEADER_GET);
 		Request(SEQ.CUSTOM_SKILL_LIST);
 		Request(SEQ.USER_ITEM_LIST);
 	}

@@ -25,9 +25,11 @@ public class UICenterOnChild : MonoBehaviour
 
 	public GameObject centeredObject { get { return mCenteredObject; } }
 
+	// The view that the centred children move in: the nearest above this content, which the view
+	// moves (a placeholder content would answer with a blank view of its own).
 	UIScrollView FindScrollView()
 	{
-		for (Transform t = transform; t != null; t = t.parent)
+		for (Transform t = transform.parent; t != null; t = t.parent)
 		{
 			UIScrollView sv = t.GetComponent<UIScrollView>();
 			if (sv != null) return sv;

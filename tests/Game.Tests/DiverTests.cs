@@ -191,8 +191,8 @@ public class DiverTests
 	// Job 13: on the shown party, the leader's slot takes diver 13 (the leader list's second
 	// icon, after the current leader's masked one) and the third slot the blue diver 14; the
 	// element leaders take the red diver 11; the right arrow pages to the second party, whose
-	// leader's slot takes diver 14; leaving the formation sends the parties with their divers'
-	// inventory ids and goddesses.
+	// leader's slot takes diver 14 and the screen stays on it; leaving the formation sends the
+	// parties with their divers' inventory ids and goddesses, and the element leaders.
 	[Fact]
 	public void TheFormationSendsThePartiesChosenDivers()
 	{
@@ -212,8 +212,10 @@ public class DiverTests
 		Assert.True(EngineHost.RunUntil(() => SaveData.Data.partyIndex == 1, 60), "no second party");
 		Tap("diver_01/diver_info(Clone)#2");
 		Tap("icon0/faceicon");
+		Assert.Equal(1, SaveData.Data.partyIndex);
 		Assert.Empty(Sent(before, "/user/party/member/update/"));
 		Tap("formation_party_check(Clone)/btn_back");
+		Assert.EndsWith("/-1:11:-1:-1:-1", Assert.Single(Sent(before, "/user/attributeleader/update/")));
 
 		string parties = Assert.Single(Sent(before, "/user/party/member/update/")).Split('/').Last();
 		Assert.Equal("1:13:12:14:0:41", parties.Split(',')[0]);
