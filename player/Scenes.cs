@@ -773,6 +773,30 @@ public static class Scenes
 		return null;
 	}
 
+	// The table's buttons that their screen hides: the button is the screen's part of that name (a
+	// session row's two, off on the live session's row), or lies under the mat of that name after
+	// '!' while the mat shows (the open slot's OK and reset, until a material is chosen).
+	static readonly Dictionary<string, string> Covers = new Dictionary<string, string>
+	{
+		{ "btn_session1", "button1" }, { "btn_session2", "button2" },
+		{ "btn_openslot_powerup", "!btnOkMat" }, { "btn_openslot_reset", "!btnResetMat" },
+	};
+
+	// Whether the screen that holds a button of the table has hidden it or shows its mat over it.
+	static bool Covered(GameObject go)
+	{
+		string part;
+		if (!Covers.TryGetValue(go.name, out part) || go.transform.parent == null)
+			return false;
+		foreach (MonoBehaviour screen in go.transform.parent.GetComponents<MonoBehaviour>())
+		{
+			FieldInfo f = screen.GetType().GetField(part.TrimStart('!'), BindingFlags.Instance | BindingFlags.NonPublic);
+			if (f != null)
+				return ((GameObject)f.GetValue(screen)).activeInHierarchy == part.StartsWith("!");
+		}
+		return false;
+	}
+
 	// Whether an object answers a click: one of its classes takes NGUI's press or click (a
 	// UIButton, a ButtonObject, a listener), or it holds a collider that the camera's ray hits.
 	static bool Answers(GameObject go)
@@ -862,7 +886,7 @@ public static class Scenes
 
 	// A tap on the named object, as the engine's input hands it to NGUI: press, release, click.
 	// NAME, or a path PARENT/NAME; NAME#N for the N-th of several (1 the first). A name of the
-	// buttons' table taps that button of its class's live object.
+	// buttons' table taps that button of its class's live object, none that the screen hides.
 	public static bool Tap(string name)
 	{
 		int n = 1, hash = name.LastIndexOf('#');
@@ -871,7 +895,7 @@ public static class Scenes
 		else
 			n = 1;
 		var go = Button(name, n) ?? Find(name, n);
-		if (go == null)
+		if (go == null || Covered(go))
 			return false;
 		UICamera.Notify(go, "OnPress", true);
 		UICamera.Notify(go, "OnPress", false);
