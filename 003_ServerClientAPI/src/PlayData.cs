@@ -404,6 +404,13 @@ public partial class PlayData {
 	    gp.SpecialRankingAttribution = RESUME_INFO.SpecialRankingAttribution;
 		gp.EventStageName = RESUME_INFO.EventStageName;
 		gp.stageInfo = RESUME_INFO.StageInfo;
+		// A story stage is selected again as the quest map selected it: a battle's end reads 0 as
+		// the tutorial's.
+		SaveData.StageInfo stage = SaveData.Stage(gp.stageInfo.stageId);
+		if(stage != null) {
+			SaveData.SelectStageNo = stage.StageNo;
+			SaveData.SelectStageId = stage.StageId;
+		}
 		gp.friendIndex = RESUME_INFO.FriendIndex;
 		gp.divers = RESUME_INFO.Divers;
 		

@@ -1192,6 +1192,12 @@ public class Title : MonoBehaviour
 						SCAPI_Config.UpdatePatchFiles();
 					}
 					backTitleFromeTransfer = false;
+					// A returning player's battle that no quest map selected (a ranking or special
+					// stage, resumed or started) belongs to the map's first: its end reads 0 as the
+					// tutorial's.
+					if (SaveData.Data.bFirstTutorialEnd && SaveData.SelectStageNo == 0) {
+						SaveData.SelectStageNo = SaveData.SelectStageId = 1;
+					}
 					// Resume data skips the start button. Resources are loaded here even when a
 					// download is pending, so the resume can run without downloading.
 					if (SingletonMonoBehaviour<GameSystem>.Instance.playData.IsExistData (true)) {

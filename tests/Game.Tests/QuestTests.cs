@@ -227,7 +227,8 @@ public class QuestTests
 	}
 
 	// Job 45: a battle left after its first turn is offered again by the title with the same data
-	// folder, and its yes goes back into the battle at the saved turn.
+	// folder, and its yes goes back into the battle at the saved turn; won from there, it clears as
+	// stage 1's (the story clear event, no tutorial update).
 	[Fact]
 	public void ABattleLeftMidStageResumesFromTheTitle()
 	{
@@ -241,12 +242,20 @@ public class QuestTests
 		EngineHost.PersistentDataPath = data;
 		EngineHost.TemporaryCachePath = cache;
 		SaveData.Load();
+		SaveData.SelectStageNo = SaveData.SelectStageId = 0;
 		Scenes.Begin();
 		Assert.True(EngineHost.RunUntil(() => GameObject.Find("btn_yes") != null && EngineHost.LoadedScene == "MpTitle", 3000), "no resume popup");
 		Frames(10);
 		Tap("pos/btn_yes", () => At(GameFieldObject.GAME_STATUS.INPUT), 1500);
 
 		Assert.Equal(422, Field.enemy_manager.enemy_list[0].Hitpoint);
+		int mark = TestGame.Server.Requests.Count;
+		foreach (string chain in WinningChains.Skip(1)) {
+			Drag(chain);
+		}
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("GameClear(Clone)") != null, 300));
+		Assert.Equal("clear_stg_000", SpecialTests.Finish());
+		Assert.DoesNotContain(Since(mark), r => r.Path.StartsWith("/game/tutorial/update/"));
 	}
 
 	// The skill charge ticket: stage 2 enables it and the start's stock gives one use; the blue

@@ -55,6 +55,13 @@ public class SpecialTests
 			input.Step(Time.frameCount);
 			return field.GameStatus == GameFieldObject.GAME_STATUS.END;
 		}, 900), "the battle was not won");
+		return Finish();
+	}
+
+	// The clear screen's tap, the result pages a tap each, and the clear event that leads to the
+	// menu; the clear event's id is returned.
+	internal static string Finish()
+	{
 		Assert.True(Scenes.Tap("GameClear(Clone)"));
 
 		EventManager events = SingletonMonoBehaviour<EventManager>.Instance;
@@ -131,6 +138,7 @@ public class SpecialTests
 
 		Assert.True(Scenes.Tap("prefabgBanner(Clone)"));
 		Assert.Equal("clear_ranking_000", StartWinAndFinish());
+		Assert.False(Sent(before, "/game/tutorial/update/"));
 		Assert.True(Sent(before, "/rankingstage/start/", "/1/1/0"));
 		Assert.True(Sent(before, "/rankingstage/result/", "/2/1/0"));
 		Assert.Equal(RankingType.ELEMENT, SingletonMonoBehaviour<GlobalParamObject>.Instance.SpecialRankingType);
