@@ -186,8 +186,8 @@ public class QuestTests
 	}
 
 	// Job 21: with the server's AP run out, the stage's OK opens the AP popup, whose yes uses the AP
-	// recovery item (ITEM_USE of its inventory row, 23) and refreshes the AP; the AP-restored popup
-	// follows.
+	// recovery item (ITEM_USE of its inventory row, 23, which the reply leaves at 0) and refreshes the
+	// AP; the AP-restored popup follows, and its OK goes on to the briefing.
 	[Fact]
 	public void TheAPPopupUsesTheRecoveryItem()
 	{
@@ -202,6 +202,9 @@ public class QuestTests
 		Assert.EndsWith("/23/1", Assert.Single(sent, r => r.Path.StartsWith("/user/item/use/")).Path);
 		Assert.Contains(sent, r => r.Path.StartsWith("/user/ap/update/"));
 		Assert.Equal("AP restored", GameObject.Find("common_popup_1btn_small(Clone)").transform.Find("pos/title_txt").GetComponent<UILabel>().text);
+		Frames(30);
+		Tap("pos/btn_ok", () => UnityEngine.Object.FindObjectOfType<BriefingFriendSelect>() != null);
+		Assert.Equal(0, SaveData.FindItem(1001).ItemNum);
 	}
 
 	// Job 21: with the diver box full and gems at hand, the box-full popup's extend and the
