@@ -186,8 +186,8 @@ public class QuestTests
 	}
 
 	// Job 21: with the server's AP run out, the stage's OK opens the AP popup, whose yes uses the AP
-	// recovery item (ITEM_USE of its inventory row, 23) and refreshes the AP; the AP-restored popup
-	// follows.
+	// recovery item (ITEM_USE of its inventory row, 23, which the reply leaves at 0) and refreshes the
+	// AP; the AP-restored popup follows, and its OK goes on to the briefing.
 	[Fact]
 	public void TheAPPopupUsesTheRecoveryItem()
 	{
@@ -202,6 +202,9 @@ public class QuestTests
 		Assert.EndsWith("/23/1", Assert.Single(sent, r => r.Path.StartsWith("/user/item/use/")).Path);
 		Assert.Contains(sent, r => r.Path.StartsWith("/user/ap/update/"));
 		Assert.Equal("AP restored", GameObject.Find("common_popup_1btn_small(Clone)").transform.Find("pos/title_txt").GetComponent<UILabel>().text);
+		Frames(30);
+		Tap("pos/btn_ok", () => UnityEngine.Object.FindObjectOfType<BriefingFriendSelect>() != null);
+		Assert.Equal(0, SaveData.FindItem(1001).ItemNum);
 	}
 
 	// Job 21: with the diver box full and gems at hand, the box-full popup's extend and the
@@ -227,7 +230,8 @@ public class QuestTests
 	}
 
 	// Job 45: a battle left after its first turn is offered again by the title with the same data
-	// folder, and its yes goes back into the battle at the saved turn.
+	// folder, and its yes goes back into the battle at the saved turn; won from there, it clears as
+	// stage 1's (the story clear event, no tutorial update).
 	[Fact]
 	public void ABattleLeftMidStageResumesFromTheTitle()
 	{
@@ -241,12 +245,20 @@ public class QuestTests
 		EngineHost.PersistentDataPath = data;
 		EngineHost.TemporaryCachePath = cache;
 		SaveData.Load();
+		SaveData.SelectStageNo = SaveData.SelectStageId = 0;
 		Scenes.Begin();
 		Assert.True(EngineHost.RunUntil(() => GameObject.Find("btn_yes") != null && EngineHost.LoadedScene == "MpTitle", 3000), "no resume popup");
 		Frames(10);
 		Tap("pos/btn_yes", () => At(GameFieldObject.GAME_STATUS.INPUT), 1500);
 
 		Assert.Equal(422, Field.enemy_manager.enemy_list[0].Hitpoint);
+		int mark = TestGame.Server.Requests.Count;
+		foreach (string chain in WinningChains.Skip(1)) {
+			Drag(chain);
+		}
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("GameClear(Clone)") != null, 300));
+		Assert.Equal("clear_stg_000", SpecialTests.Finish());
+		Assert.DoesNotContain(Since(mark), r => r.Path.StartsWith("/game/tutorial/update/"));
 	}
 
 	// The skill charge ticket: stage 2 enables it and the start's stock gives one use; the blue
