@@ -403,10 +403,11 @@ public static class Scenes
 	};
 
 	// Objects that hold children of their own class, as the code adds them (NGUITools.AddChild) or
-	// gathers them (the field buff pane's panes).
+	// gathers them (the field buff pane's panes), and the title's maintenance notice, which opens
+	// its pages beside it.
 	static readonly Dictionary<Type, Type[]> Children = new Dictionary<Type, Type[]>
 	{
-		{ typeof(RootController), new[] { typeof(MenuDiverInventory) } },
+		{ typeof(RootController), new[] { typeof(MenuDiverInventory) } }, { typeof(Title), new[] { typeof(MaintenancePopup) } },
 		{ typeof(FieldBuffPane), new[] { typeof(DropRatePane), typeof(BreakAroundPane), typeof(GemColorPane) } },
 	};
 

@@ -69,6 +69,7 @@ public class SCAPI_Maintenance : SCAPI_Base {
 			// Maintenaceが入ってたらメンテ扱いで処理を止める
 			if(Data.MAINTENANCE_DATA.maintenance)
 			{
+				UnityEngine.Object.FindObjectOfType<MaintenancePopup>().OpenPopup();
 				return false;
 			}
 			return true;

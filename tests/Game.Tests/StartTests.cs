@@ -26,5 +26,14 @@ public class StartTests
 		Assert.True(Scenes.Tap("btn_start"));
 		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene != "MpTitle", 600), "the start button did not leave the title");
 		Assert.Equal("MpEvent", EngineHost.LoadedScene);
+
+		// With maintenance on, the first connection stops at the maintenance reply: the title shows
+		// its notice, whose support button opens the reply's support page.
+		TestGame.Reset();
+		Scenes.Overlay(TestGame.Server, "maintenance");
+		Scenes.Begin();
+		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<MaintenancePopup>()?.GetComponent<Animator>().GetBool("switch") == true, 600), "no maintenance notice");
+		Assert.True(Scenes.Tap("btn_maintenance_cs"));
+		Assert.EndsWith("/web/cs.html", EngineHost.OpenedUrls.Last());
 	}
 }
