@@ -122,13 +122,16 @@ namespace UnityEngine
 
 	public enum TouchScreenKeyboardType { ASCIICapable = 1, NumbersAndPunctuation = 2 }
 
-	// Java calls do nothing on this machine and answer the type's default.
+	// Java calls do nothing on this machine and answer the type's default; InfoAvailable answers
+	// as the native side does.
 	public class AndroidJavaObject : IDisposable
 	{
 		public AndroidJavaObject(string className, params object[] args) { }
 		// No Java here: an object answer is a blank Java object, any other answer the default.
 		static T Answer<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default(T); }
-		public T Call<T>(string methodName, params object[] args) { return Answer<T>(); }
+		public T Call<T>(string methodName, params object[] args) { return methodName == "InfoAvailable" ? (T)(object)Available() : Answer<T>(); }
+		// The machine's available memory in MB (MemAvailable, in kB in /proc/meminfo).
+		static long Available() { return long.Parse(File.ReadLines("/proc/meminfo").First(l => l.StartsWith("MemAvailable:")).Split(' ', StringSplitOptions.RemoveEmptyEntries)[1]) / 1024; }
 		public void CallStatic(string methodName, params object[] args) { }
 		public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(); }
 		public T GetStatic<T>(string fieldName) { return Answer<T>(); }

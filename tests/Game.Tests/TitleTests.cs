@@ -370,6 +370,8 @@ public class TitleTests
 		};
 		Assert.True(Scenes.Tap("btn_start"));
 		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene == "MpStage" && Object.FindObjectOfType<PopupInGame2Btn>() != null, 1500), "no tutorial battle");
+		// The machine's free memory is no low one's: the battle keeps the title's normal mode.
+		Assert.False(SaveData.TestFlag(SaveData.SYSTEM_FLAG.LOW_SPEC));
 		// The opening's steps, read from the event master and started by MpEvent's root, end with
 		// the jump to the battle.
 		Assert.Equal(new[] { "op_000", "op_001", "op_002" }, events.TakeWhile(e => e.StartsWith("op_")));
