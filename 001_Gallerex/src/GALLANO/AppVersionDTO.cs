@@ -47,10 +47,10 @@ namespace Gallerex.GALLANO
                 appVersion.must = System.Convert.ToInt32(element["must"]);
                 appVersion.marketURL = (string)element["market_url"];
                 // A zero, negative or null examination (Convert treats null as 0) is stored as
-                // null, meaning no version is in review. Values outside the Int16 range throw an
+                // null, meaning no version is in review. Values outside the Int32 range throw an
                 // OverflowException.
-                if(System.Convert.ToInt16(element["examination"]) > 0){
-                    appVersion.examination = (int)System.Convert.ToInt16(element["examination"]);
+                if(System.Convert.ToInt32(element["examination"]) > 0){
+                    appVersion.examination = System.Convert.ToInt32(element["examination"]);
                 }else{
                     appVersion.examination = null;
                 }
