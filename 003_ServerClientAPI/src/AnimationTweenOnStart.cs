@@ -15,9 +15,8 @@ public class AnimationTweenOnStart : MonoBehaviour {
 	}
 
 	void traverseReset(GameObject obj){
-		// Every active UITweener in the scene is restarted, not just those under obj, and this
-		// repeats once per child visited.
-		UITweener[] tweens = FindObjectsOfType(typeof(UITweener)) as UITweener[];
+		// Restarts the UITweeners on obj, then those under each child.
+		UITweener[] tweens = obj.GetComponents<UITweener>();
 		foreach(var tween in tweens){
 			tween.ResetToBeginning();
 			tween.PlayForward();
