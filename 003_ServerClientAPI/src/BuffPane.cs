@@ -31,9 +31,8 @@ public class BuffPane : MonoBehaviour {
 		if(parts.Count(u => u != null && u.activeInHierarchy) > 1 && !updating) {
 			StartCoroutine(Alpha());
 		} else if(parts.Count(u => u != null && u.activeInHierarchy) == 1 && !updating) {
-			// A single icon is shown at full alpha, but this reads the first list entry, which may
-			// not be the one that is active.
-			parts.First().GetComponent<UIWidget>().alpha = 1F;
+			// A single icon is shown at full alpha; this picks the entry that is active.
+			parts.First(u => u != null && u.activeInHierarchy).GetComponent<UIWidget>().alpha = 1F;
 		}
 	}
 	IEnumerator Alpha() {
