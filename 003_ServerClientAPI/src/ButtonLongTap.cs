@@ -13,6 +13,8 @@ public class ButtonLongTap : MonoBehaviour {
 	private ButtonObject buttonObj;
 	//経過時間
 	private float elapsedTime;
+	//このボタンが押されているか
+	private bool pressed;
 
 	/// <summary>
 	/// Start this instance.
@@ -23,13 +25,20 @@ public class ButtonLongTap : MonoBehaviour {
 		button = GetComponent<UIButton>();
 		buttonObj = GetComponent<ButtonObject>();
 	}
+	/// <summary>
+	/// Receives the NGUI press event for this button.
+	/// </summary>
+	void OnPress (bool isPressed)
+	{
+		pressed = isPressed;
+	}
     /// <summary>
     /// Update this instance.
     /// </summary>
     void Update()
     {
         // タッチしたとき
-        if (Input.touchCount > 0)
+        if (pressed && Input.touchCount > 0)
         {
 			// 経過時間
 			elapsedTime += Time.deltaTime;
@@ -43,7 +52,7 @@ public class ButtonLongTap : MonoBehaviour {
         // タッチ判定時間を経過していたら強制タッチ
         if (elapsedTime >= tapTime)
         {
-			// Counts any touch on screen, not one on this button; with a threshold of 0.01 s this
+			// Counts only a touch held on this button; with a threshold of 0.01 s this
 			// fires on nearly every frame while touched.
 			foreach(var onClick in button.onClick){
 				onClick.Execute();
