@@ -487,7 +487,7 @@ public class Cannons
 		int num4 = getNextY(cannon.data.blocks[cannon.data.blockIndex].rotate);
 		num += num3;
 		num2 += num4;
-		while (isRange(num, num2))
+		while ((num3 != 0 || num4 != 0) && isRange(num, num2))
 		{
 			list.Add(SingletonMonoBehaviour<GameSystem>.Instance.field.GemManager.fieldBlocks[num, num2]);
 			num += num3;
