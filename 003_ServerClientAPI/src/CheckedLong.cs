@@ -31,6 +31,8 @@ public struct CheckedLong
 	#region IComparable
 	public int CompareTo(object other)
 	{
+		if (other is CheckedLong)
+			return Value.CompareTo(((CheckedLong)other).Value);
 		return Value.CompareTo(other);
 	}
 	public System.TypeCode GetTypeCode()
@@ -51,7 +53,11 @@ public struct CheckedLong
 
 	public override bool Equals (object obj)
 	{
-		return this.GetHashCode() == obj.GetHashCode();
+		if (obj is CheckedLong)
+			return Value == ((CheckedLong)obj).Value;
+		if (obj is long)
+			return Value == (long)obj;
+		return false;
 	}
 
 	public override int GetHashCode ()
