@@ -21,8 +21,8 @@ public class DiverPowerUp_Base : OverDiveSkillData
 
 	public override void Overlap(OverDiveSkillData overlap)
 	{
-		// Stacked copies add up, for example 120 and 130 give 250.
-		this.skill_parameter += overlap.skill_parameter;
+		// Stacked copies add their bonuses, for example 120 and 130 give 150.
+		this.skill_parameter += overlap.skill_parameter - 100;
 	}
 
 	public override int Invoke(int param)
