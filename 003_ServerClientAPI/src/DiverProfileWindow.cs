@@ -169,9 +169,13 @@ public class DiverProfileWindow : MonoBehaviour
 	/// </summary>
 	void Update()
 	{
-		// Hyphenation is reapplied every frame from profileMessage, which setDiverProfileMessage
-		// stores.
-		_pfInfo.text = _pfInfo.JapaneseHyphenationLabel(profileMessage);
+		// Hyphenation is reapplied once on the next frame from profileMessage, which
+		// setDiverProfileMessage stores.
+		if (profileMessage != null)
+		{
+			_pfInfo.text = _pfInfo.JapaneseHyphenationLabel(profileMessage);
+			profileMessage = null;
+		}
 	}
 	
 	/// <summary>
@@ -1362,6 +1366,7 @@ public class DiverProfileWindow : MonoBehaviour
 	/// </summary>
 	public void SetAfterEvolveProfile()
 	{
+		profileMessage = null;
 		_pfInfo.text = SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "profile_text_after_evolve");
 		// Hides the title, since this text replaces the normal profile.
 		_pfInfoTitle.gameObject.SetActive ( false );
