@@ -36,6 +36,7 @@ public class EnemyAttackBlockGuard : EnemyAttack
 	private int[] guardBlockCount = new int[GUARD_NUM];
 	private bool se_guard_set = false;
 	private bool se_break_set = false;
+	private int guard_boss_index = -1;
 
     private Vector3[] guard_pos_base = new Vector3[GUARD_COUNT_NUM];
 
@@ -120,6 +121,7 @@ public class EnemyAttackBlockGuard : EnemyAttack
 
 		if(is_boss)
 		{
+			guard_boss_index = enemy_index;
 			if(guardLogo == null)
 			{
 				effect = NGUITools.AddChild(GameSystem.Instance.Panel_TopBottom, pfEffect[(int)EFFECT.GUARD_LOGO]);
@@ -295,7 +297,7 @@ public class EnemyAttackBlockGuard : EnemyAttack
 		{
 			// Because num is at most GUARD_COUNT_NUM, a marker is removed only after the count
 			// falls to zero.
-			if(num <= i && guardCount[i] != null)
+			if(num <= i && guardCount[i] != null && enemy_index == guard_boss_index)
 			{
                 var pos = guardCount[i].transform.position;
 				GameFieldEffectManager.Instance.CreateEffect(GameFieldEffectManager.EFFECT_ID.ENEMY_GUARD_BREAK, pos);
