@@ -198,6 +198,10 @@ public class EnemyAttackChargeDown : EnemyAttack
 						count++;
 						this.index.RemoveAt( i );
 					}
+					if (this.targetCount <= count)
+					{
+						break;
+					}
 				}
 			}
 
