@@ -141,19 +141,23 @@ public class EnemyAttackCounterAttack : EnemyAttack
             var info = counterList[i];
             var controller = info.Controller;
             info.AddTurn();
-            // A controller can be null after Restore when no icon could be made; then this line
-            // throws.
-            controller.EndExec();
-            if (controller.IsTurnZero())
+            // A controller can be null after Restore when no icon could be made; then the entry's
+            // own turn count decides expiry.
+            if (controller != null)
+                controller.EndExec();
+            if (controller != null ? controller.IsTurnZero() : info.TurnCount <= 0)
             {
-                // An inactive object may not finish its end animation, so it is destroyed straight
-                // away. PlayEnd is still called either way.
-                if (!controller.gameObject.activeInHierarchy)
-                    UnityEngine.Object.Destroy(controller.gameObject);
-                controller.PlayEnd(() =>
+                if (controller != null)
                 {
-                    UnityEngine.Object.Destroy(controller.gameObject);
-                });
+                    // An inactive object may not finish its end animation, so it is destroyed straight
+                    // away. PlayEnd is still called either way.
+                    if (!controller.gameObject.activeInHierarchy)
+                        UnityEngine.Object.Destroy(controller.gameObject);
+                    controller.PlayEnd(() =>
+                    {
+                        UnityEngine.Object.Destroy(controller.gameObject);
+                    });
+                }
                 // Unhooks the damage handler so an expired counter no longer fires.
                 var enemy = SingletonMonoBehaviour<GameSystem>.Instance.enemy_manager.GetEnemy(info.EnemyGUID);
                 if (enemy != null)
@@ -328,7 +332,7 @@ public class EnemyAttackCounterAttack : EnemyAttack
         else
         {
             // カウンターが既にあればカウンターターン数を加算する
-            enemyInfo.SetCount(enemyInfo.Controller.TurnCount + this.turnCount);
+            enemyInfo.SetCount(enemyInfo.TurnCount + this.turnCount);
         }
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("counter_attack", true);
     }
@@ -366,7 +370,8 @@ public class EnemyAttackCounterAttack : EnemyAttack
         var info = counterList.First(e => e.EnemyGUID == guid);
         var enemy = SingletonMonoBehaviour<GameSystem>.Instance.enemy_manager.GetEnemy(info.EnemyGUID);
         this.param_str = info.CutinTitle;
-        info.Controller.PlayExec();
+        if (info.Controller != null)
+            info.Controller.PlayExec();
         AttackCounter(info.EnemyGUID);
         // Removing the handler before adding it keeps exactly one subscription, however many
         // counters fire.
@@ -394,10 +399,13 @@ public class EnemyAttackCounterAttack : EnemyAttack
         }
         enemy.OnDamage -= OnDamageEvent;
         counterList.Remove(info);
-        info.Controller.PlayEnd(() =>
+        if (info.Controller != null)
         {
-            MonoBehaviour.DestroyImmediate(info.Controller.gameObject);
-        });
+            info.Controller.PlayEnd(() =>
+            {
+                MonoBehaviour.DestroyImmediate(info.Controller.gameObject);
+            });
+        }
     }
 
     /// <summary>
@@ -408,6 +416,7 @@ public class EnemyAttackCounterAttack : EnemyAttack
         // Position in this turn's queue. Each later counter starts 60 frames after the one before:
         // index 1 waits 80, 100 and then 60 frames across the three stages.
         var index = targetEnemyGUIDList.Count - 1;
+        var counterParamStr = param_str;
         var evaluateState = GameFieldObject.GAME_STATUS.TURN_ADD;
         SingletonMonoBehaviour<GameSystem>.Instance.field.SetEvent((con) =>
         {
@@ -417,12 +426,13 @@ public class EnemyAttackCounterAttack : EnemyAttack
                 string[] result = null;
                 // Splits out the bracketed settings; the cutin text is the first piece with no ':'
                 // in it. First() throws if every piece has one.
-                result = System.Text.RegularExpressions.Regex.Split(param_str, System.Text.RegularExpressions.Regex.Escape("[") + "(.*?)]");
+                result = System.Text.RegularExpressions.Regex.Split(counterParamStr, System.Text.RegularExpressions.Regex.Escape("[") + "(.*?)]");
                 string str = result.First(s => s.Contains(':') == false);
 
                 SingletonMonoBehaviour<GameFieldCutInManager>.Instance.StartEnemySkillCutIn(str);
                 SingletonMonoBehaviour<GameSystem>.Instance.field.SetEvent((d) =>
                 {
+                    param_str = counterParamStr;
                     CounterAction(enemyGUID);
                     // Frees the enemy within the same turn once its action has run.
                     targetEnemyGUIDList.Remove(enemyGUID);
