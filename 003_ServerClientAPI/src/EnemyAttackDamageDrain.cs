@@ -114,7 +114,7 @@ public class EnemyAttackDamageDrain : EnemyAttackTurnStrength
 
             // Finds the numeric effect by its instance name, which Unity gives as the prefab name
             // plus "(Clone)".
-            var buffInfo = SingletonMonoBehaviour<EnemyManager>.Instance.NumericBuff[index].numericBuffList.FirstOrDefault(i => i.index == index && i.effect.name == this.NumericBuffIconObject.name + "(Clone)");
+            var buffInfo = SingletonMonoBehaviour<EnemyManager>.Instance.NumericBuff[index].numericBuffList.FirstOrDefault(i => i.index == index && i.effect.name == this.NumericBuffIconObject.name + "(Clone)" && !this.EnableBuffList.Exists(b => b.turnCount > 0 && b.enemyGUID == enemyGUID && b.elem == i.elem));
             if (buffInfo != null)
             {
                 BuffPane.RemoveNumericBuffObject(buffInfo.effect, buffInfo);
