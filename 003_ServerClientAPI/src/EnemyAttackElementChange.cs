@@ -29,6 +29,7 @@ public class EnemyAttackElementChange : EnemyAttack
 		
 		// 表示変更して、パズル周りの情報を変更。
 		Texture texture = null;
+		bool finished = false;
 		// 画像差し替え
 		enemy.ImageID = this.imageID;
 		// The shader blends _MainTex toward _SubTex using _Rate; the current image is loaded as
@@ -36,10 +37,11 @@ public class EnemyAttackElementChange : EnemyAttack
 		enemy.enemy_disp.Texture.drawCall.dynamicMaterial.SetTexture("_MainTex", enemy.enemy_disp.Texture.mainTexture);
 		if(this.imageID != 0) {
 			// The texture arrives asynchronously; if loading is slower than the 1 s tween, texture
-			// is still null when onFinished assigns it.
+			// is still null when onFinished runs, so the load callback assigns it instead.
 			UnitySingleton<GameResourceManager>.Instance.LoadTexture("chB_" + this.imageID, delegate() {
 				texture = UnitySingleton<GameResourceManager>.Instance.Texture("chB_" + this.imageID);
 				enemy.enemy_disp.Texture.drawCall.dynamicMaterial.SetTexture("_SubTex", texture);
+				if(finished) enemy.enemy_disp.Texture.mainTexture = texture;
 			});
 		}
 		else {
@@ -58,7 +60,8 @@ public class EnemyAttackElementChange : EnemyAttack
 			enemy.enemy_disp.Texture.drawCall.dynamicMaterial.SetFloat("_Rate", x);
 		});
 		tween.onFinished.Add(new EventDelegate(() => {
-			if(this.imageID != 0) {
+			finished = true;
+			if(this.imageID != 0 && texture != null) {
 				enemy.enemy_disp.Texture.mainTexture = texture;
 			}
 			// Element icon update is delayed through a field event so it follows the change
