@@ -127,6 +127,7 @@ public class EnemyAttackHeavy : EnemyAttack {
 				}
 			}
 		}
+		heavyList.Clear();
     }
 
     public override bool UpdateFieldAfter()
