@@ -104,7 +104,7 @@ public class EnemyAttackMovingBomb : EnemyAttack {
     public override void CheckBlockDelete(int x, int y) {
         // Walks backwards so that removing an entry does not skip the next one.
         for (int i = bombList.Count -1; i >= 0; i--) {
-            if (x == bombList[i].x && y == bombList[i].y) {
+            if (bombList[i].go != null && x == bombList[i].x && y == bombList[i].y) {
                 createEndEffect(x, y, (GameObject)pfClear, bombList[i].go);
                 GameObject.Destroy(bombList[i].go);
                 bombList.Remove(bombList[i]);
