@@ -21,6 +21,7 @@ public class EnemyAttackMyTurn : EnemyAttack {
 			enemyGUID = enmy_guid;
 		} else {
 			turnCount = 1;
+			enemyGUID = enmy_guid;
 		}
 	}
 
