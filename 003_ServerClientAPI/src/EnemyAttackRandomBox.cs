@@ -316,7 +316,7 @@ public class EnemyAttackRandomBox : EnemyAttack {
 		var match = StringParser.Parse(info.param_str, "rbox_target");
 		// Shuffling by new GUIDs and taking the first gives a random target from the comma list,
 		// e.g. "bomb,healToDiver".
-		var target = match.Trim()
+		var target = (match ?? string.Empty).Trim()
 				.Split(',')
 				.OrderBy(i => Guid.NewGuid())
 				.FirstOrDefault();
