@@ -368,9 +368,8 @@ public class EvolutionPopup : MonoBehaviour
     /// </summary>
     public void OnButtonMinus()
     {
-        // The -= changes evolveCount before the clamp, so on a count of 1 the field briefly
-        // becomes 0 before SetEvolveAmount sets it back to 1.
-        int count = Mathf.Max(1, evolveCount -= 1);
+        // The count is kept at 1 or more, but never above MaxEvolveCount.
+        int count = Mathf.Min(Mathf.Max(1, evolveCount - 1), MaxEvolveCount);
         SetEvolveAmount(count);
         SetRequiredCoinAmount(count);
     }
