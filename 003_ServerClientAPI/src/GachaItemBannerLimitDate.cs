@@ -16,10 +16,10 @@ public class GachaItemBannerLimitDate : MonoBehaviour
 
 	public void SetString(long time)
 	{
-		// The day uses the converted time as is; the time of day is shown in local time with
+		// The day and the time of day are both shown in local time, the latter with
 		// Japanese weekday names.
 		DateTime dateTime = SingletonMonoBehaviour<ServerClient>.Instance.GetDateTime(time);
-		this.Day.text = dateTime.ToString("MM/dd");
+		this.Day.text = dateTime.ToLocalTime().ToString("MM/dd");
 		CultureInfo cultureInfo = CultureInfo.GetCultureInfo("ja-JP");
 		this.Time.text = dateTime.ToLocalTime().ToString("(ddd) HH:mmまで", cultureInfo);
 	}
