@@ -98,8 +98,9 @@ public class GameFieldBackgroundManager : GameFieldManager<GameFieldBackgroundMa
             });
             // The layer on top shows the previous texture and fades out over the new one. On the
             // first call currentTextureName is empty.
-            grm.LoadTexture(currentTextureName, () => {
-                textureBgAnim.mainTexture = grm.Texture(currentTextureName);
+            string previousTextureName = currentTextureName;
+            grm.LoadTexture(previousTextureName, () => {
+                textureBgAnim.mainTexture = grm.Texture(previousTextureName);
             });
 
             UITweener[] tweeners = textureBgAnim.GetComponents<UITweener>();
