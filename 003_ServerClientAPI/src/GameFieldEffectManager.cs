@@ -175,7 +175,7 @@ public class GameFieldEffectManager : SingletonMonoBehaviour<GameFieldEffectMana
 	/// </summary>
 	public GameObject CreateEffect3D(Vector3 pos, GameObject eff)
 	{
-		GameObject obj = Instantiate(eff, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject obj = Instantiate(eff, new Vector3(0f, 0f, eff.transform.position.z), Quaternion.identity) as GameObject;
 		obj.transform.parent = GameSystem.Instance.RootGameObject.transform;
 		obj.transform.position = new Vector3(pos.x, pos.y, obj.transform.position.z);
 		return obj;
