@@ -805,7 +805,7 @@ public class GameFieldGoddessManager : GameFieldManager<GameFieldGoddessManager>
 	{
 		// The rate is split at its decimal point, so 1.5 shows as 1 and 5 and 3.0, printed as "3",
 		// shows as 3 and 0.
-		string[] rate = GODDESS_CONTINUE_RATE[continuityCount].ToString().Split('.');
+		string[] rate = GODDESS_CONTINUE_RATE[continuityCount].ToString(System.Globalization.CultureInfo.InvariantCulture).Split('.');
 		createdGoddesAppear.SetElementRate(int.Parse(rate[0]), rate.Length == 1 ? 0 : int.Parse(rate[1]));
 		createdGoddesAppear.SetTurnCount(lastTurn);
 	}
