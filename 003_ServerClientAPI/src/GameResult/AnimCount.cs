@@ -124,7 +124,7 @@ namespace GameResult
                         // The final value is computed from StartValue, not accumulated, so
                         // truncation in per-frame steps never leaves it short.
                         dispNow = StartValue + Add;
-                        if (this.useNextRange && dispNow >= dispMax)
+                        if (this.useNextRange && dispNow >= dispMax && (int)dispMax != (int)dispMin)
                         {
                             // Wraps into the next range, e.g. range 0..100 and value 130 gives 30
                             // and one more loop; a value past two ranges still counts one loop.
@@ -140,7 +140,7 @@ namespace GameResult
                     // The step is truncated, e.g. Add 10 over 3 frames steps 3 per frame; the last
                     // frame snaps to the exact total.
                     dispNow += (int)((float)Add / (float)CountMax);
-                        if (this.useNextRange && dispNow >= dispMax)
+                        if (this.useNextRange && dispNow >= dispMax && (int)dispMax != (int)dispMin)
                         {
                             dispNow = (dispNow - dispMin) % (dispMax - dispMin) + dispMin;
                             this.LoopCount++;
