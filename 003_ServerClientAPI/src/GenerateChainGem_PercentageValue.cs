@@ -18,7 +18,7 @@ public class GenerateChainGem_PercentageValue : OverDiveSkillData
 
 	public override int hashCode
 	{
-		get { return (prog_id.GetHashCode() + skill_rate.GetHashCode()).GetHashCode(); }
+		get { return (prog_id.GetHashCode() + skill_parameter.GetHashCode()).GetHashCode(); }
 	}
 
 	public override void Invoke()
