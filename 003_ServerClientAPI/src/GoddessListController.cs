@@ -177,11 +177,12 @@ public class GoddessListController : MonoBehaviour
 				ButtonObject btn = obj.GetComponent<ButtonObject>();
 				if (btn != null)
 				{
+					int touchIndex = i;
 					btn.callBack = (x,y) =>
 					{
-						// The lambda captures the loop variable i, so it reads i after the loop
-						// has finished.
-						SingletonMonoBehaviour<EventManager>.Instance.Touch(i);
+						// The lambda captures a per-icon copy of i, so each icon reports its own
+						// position.
+						SingletonMonoBehaviour<EventManager>.Instance.Touch(touchIndex);
 						_root.SetCurrentGoddess(goddessData.GoddessID, goddessData.InventoryGID);
                         _root.ChangeScreen("check", false);
                         // The scroll position is stored so the list can return to it after the
