@@ -278,8 +278,7 @@ public class GoddessListController : MonoBehaviour
 		for(int i=0; i < _goddesslist.Count; i++)
 		{
 			GoddessListIcon goddess = _goddesslist[i];
-			// Each icon also writes its own id into setGoddess, so the last icon's id is what
-			// remains.
+			// The icon holding iid also writes its goddess into setGoddess.
 			goddess.Update(iid);
 		}
 	}

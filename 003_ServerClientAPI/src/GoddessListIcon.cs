@@ -53,7 +53,8 @@ public class GoddessListIcon : MonoBehaviour
     public void Update(long iid)
     {
 		// ▼女神図鑑表示問題対処▼
-		SaveData.Data.setGoddess = _goddessInfo.GoddessID;
+		if (_goddessInfo.InventoryGID == iid)
+			SaveData.Data.setGoddess = _goddessInfo.GoddessID;
         selectGameObject.SetActive(_goddessInfo.InventoryGID == iid);
     }
     
