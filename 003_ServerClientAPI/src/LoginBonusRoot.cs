@@ -314,9 +314,9 @@ public class LoginBonusRoot : MonoBehaviour
 		baseObject = obj;
 		MenuUtil.SetBool(baseObject, null, "switch", true);
 		// Worked numbers: getLoginBonusIndex 5 gives index 4 and item_num 5; 18 gives 17 and 18;
-		// 19 gives 18 and 1, wrapping past the 18 slots; 0 or 1 both give 0.
+		// 19 gives 18 and 1, wrapping past the 18 slots; 1 gives 0 and 1; 0 gives 0 and 0.
 		int index = getLoginBonusIndex - 1 < 0 ? 0 : getLoginBonusIndex - 1;
-		MenuUtil.SetInteger(baseObject, null, "item_num", index > 0 ? index % loginBonusFrameMax + 1 : 0);
+		MenuUtil.SetInteger(baseObject, null, "item_num", getLoginBonusIndex > 0 ? index % loginBonusFrameMax + 1 : 0);
 
 		MenuUtil.LabelText(obj, "title/total_login_text", string.Format(SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "menu_login_bonus_total_login"), SCAPI_Login.Data.LOGIN_COUNT.accu, SCAPI_UserProfile.Data.USER_PROFILE.login_count_day_cons), false);
 
