@@ -175,7 +175,7 @@ public class MenuCooperatorList : MonoBehaviour
 		if( !SingletonMonoBehaviour<RootController>.Instance.skillData.SkillSets.ContainsKey(dData.skill_id) )
 		{
 			// Only logs; the lookup on the next line still throws when the skill is missing.
-			Debug.LogError("Skill not found : ", dData.skill_id);
+			Debug.LogError("Skill not found : " + dData.skill_id);
 		}
 		SkillsData.SkillData s = SingletonMonoBehaviour<RootController>.Instance.skillData.SkillSets[dData.skill_id];
 		MenuUtil.LabelText(root, "states/skilllevel/main", string.Format(SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "fl_skilllevel"), dInfo.SkillLevel, s.max_lv), false);
