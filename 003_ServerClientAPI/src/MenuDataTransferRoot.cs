@@ -146,7 +146,7 @@ public class MenuDataTransferRoot : MonoBehaviour {
 		case 1:
 			if(!SingletonMonoBehaviour<ServerClient>.Instance.IsBusy()){
 				if(SingletonMonoBehaviour<ServerClient>.Instance.IsError()){
-					SubSeq ++;
+					callErrorPopup(ERROR_ID.NETWORK_ERROR,(int)SEQ.SELECT,1);
 				}else{
 					// A rejected result returns to SELECT step 1, which keeps the screen and the
 					// typed input without running Init again.
@@ -259,7 +259,7 @@ public class MenuDataTransferRoot : MonoBehaviour {
 			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
 		}
 		if( 0<=param && param<10 ){
-			if(SubSeq==1){
+			if(Seq==(int)SEQ.SELECT && SubSeq==1){
 				if(param==0){
 					// 戻る
 					ChangeScreen("back_to_menu");
