@@ -898,7 +898,7 @@ public class MenuEvolveRoot : MonoBehaviour
 
 		}
 		// Taken even without a connection. It is released in UpdateEvolveBaseCheck step 4, just
-		// before the event screen opens.
+		// before the event screen opens, or when the request fails.
 		Menu.Instance.WaitButtonLock( true );
 
 		SubSeq++;
@@ -906,15 +906,16 @@ public class MenuEvolveRoot : MonoBehaviour
 
 	private void waitServerClientEvolve()
 	{
-		// Steps to SubSeq 4 once the client is idle, whatever IsError reports. Without a
-		// connection it steps at once.
+		// Steps to SubSeq 4 once the client is idle and reports no error; an error opens the
+		// network popup instead. Without a connection it steps at once.
 		if ( SingletonMonoBehaviour<ServerClient>.Instance.ConnectActive )
 		{
 			if ( SingletonMonoBehaviour<ServerClient>.Instance.IsBusy() == false )
 			{
 				if ( SingletonMonoBehaviour<ServerClient>.Instance.IsError() )
 				{
-					SubSeq++;
+					Menu.Instance.WaitButtonLock( false );
+					callErrorPopup( (int)ERROR_ID.NETWORK_ERROR );
 				}
 				else
 				{
@@ -1576,7 +1577,7 @@ public class MenuEvolveRoot : MonoBehaviour
 			// candidate is free.
 			if ( regist_material(tempList[k]) == false )
 			{
-				minfo.Set( tempList[k], diverID, SaveData.DiverIndexToInventoryID( tempList[k]+1 ) );
+				minfo.Set( tempList[k], diverID, SaveData.DiverIndexToInventoryID( diversID[tempList[k]] ) );
 				materials.Add( minfo );
 				return;
 			}
@@ -1786,9 +1787,9 @@ public class MenuEvolveRoot : MonoBehaviour
 			// Ascending order, so the cheapest copy is consumed first. Overlap count is compared
 			// first, then skill level, then level. For example, with copies at overlap 0 and
 			// overlap 2, the overlap-0 copy is picked.
-			temp	= temp.OrderBy(x=>SaveData.GetDiverInfoIndex(x+1).overlap_count )
-				.ThenBy(x=>SaveData.GetDiverInfoIndex(x+1).SkillLevel )
-				.ThenBy(x=>SaveData.GetDiverInfoIndex(x+1).Level )
+			temp	= temp.OrderBy(x=>SaveData.GetDiverInfoIndex(diversID[x]).overlap_count )
+				.ThenBy(x=>SaveData.GetDiverInfoIndex(diversID[x]).SkillLevel )
+				.ThenBy(x=>SaveData.GetDiverInfoIndex(diversID[x]).Level )
 				.ToList();
 		}
 		return temp;
@@ -1906,7 +1907,9 @@ public class MenuEvolveRoot : MonoBehaviour
 				// under way.
 				if ( SubSeq == 1 ) {
 					bool	bPartyCostOk    = isEvolvePartyCost( diversID[baseIndex] );
-					bool	bMaterialOk    = isEvolveCheckOk( diversID[baseIndex] );
+					bool	bMaterialOk    = ( SingletonMonoBehaviour<RootController>.Instance.diverData.DiverSets[baseDiverID].param_promote_evolve_flag == (int)Constant.MENU_OVER_DIVE_SKILL.RANK_TRUE )
+						? isEvolveGemCheckOk( diversID[baseIndex] )
+						: isEvolveCheckOk( diversID[baseIndex] );
 					bool	bMoneyOk       = isMoney();
 					bool	bUnLockOk = isUnLockCheckOk();
 					
