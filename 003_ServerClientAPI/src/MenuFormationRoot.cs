@@ -827,7 +827,7 @@ public class MenuFormationRoot : MonoBehaviour
 		
 		// スクロールビューの初期値をセットする
 		_localPosition = new Vector3((PartyIndex) * -partyScrollOffset, 0, 0);
-		_clipOffset = new Vector2(-_localPosition.x, _clipOffset.y);
+		_clipOffset = new Vector2(partyPanelClipOffset.x + -_localPosition.x, _clipOffset.y);
 		_panel.transform.localPosition = _localPosition;
 		_panel.clipOffset = _clipOffset;
 		
