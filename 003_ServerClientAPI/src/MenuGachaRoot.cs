@@ -596,6 +596,8 @@ public class MenuGachaRoot : MonoBehaviour
                 //1回表記
                 btn1.bobj.GetComponent<Transform>().localPosition = new Vector3(0.0f, 0.0f, 0.0f);
                 gachaObj.transform.Find("buttons/btn_eleven").gameObject.SetActive(false);
+                // Placeholder for the hidden multi button, so later params still match buttons.
+                buttons.Add(new ButtonInfo());
             }
             else
             {
