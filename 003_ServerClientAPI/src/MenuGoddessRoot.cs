@@ -196,6 +196,7 @@ public class MenuGoddessRoot : MonoBehaviour
 						SingletonMonoBehaviour<ServerClient>.Instance.APIs[ServerClient.SEQ.GODDESS_SET].OnSuccess = ()=> {
 							foreach(var n in SaveData.Data.partySets){
 								n.goddess_inventory_id = baseInventoryID;
+								n.goddess_id = SaveData.GetGoddessInfoInventoryID(baseInventoryID).GoddessID;
 							}
 							SaveData.Data.setGoddess = SaveData.Data.partySets[0].goddess_id;
 						};
