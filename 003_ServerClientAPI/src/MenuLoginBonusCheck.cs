@@ -103,8 +103,7 @@ public class MenuLoginBonusCheck
 			case Sequence.EXECUTION:
 				if (!SingletonMonoBehaviour<ServerClient>.Instance.IsBusy())
 				{
-					// If Data is null or RESULT is not 1, the state stays EXECUTION with bBusy
-					// still true.
+					// If Data is null or RESULT is not 1, the check moves to COMPLETE.
 					if (SingletonMonoBehaviour<ServerClient>.Instance.IsError())
 					{
 						nextSeq = Sequence.COMPLETE;	// serverclient error時はCOMPLETEに移動
@@ -122,6 +121,9 @@ public class MenuLoginBonusCheck
 							{
 								nextSeq = Sequence.COMPLETE;	// 通常時COMPLETEに移動
 							}
+						} else
+						{
+							nextSeq = Sequence.COMPLETE;
 						}
 					}
 				}
