@@ -799,13 +799,14 @@ public class MenuPresentBoxRoot : MonoBehaviour
     /// </summary>
     private void updateItem()
     {
-        // Counts come from the acquire response. total and not_card are copied into the list data
-        // because the bulk claim popups read those fields.
+        // Counts come from the acquire response. total, card and not_card are copied into the list
+        // data because the bulk claim popups read those fields.
         SaveData.Data.PresentListCount = SCAPI_PresentBoxAcquire.Data.PRESENT_COUNT.total;
         this.presentCountLabel.text = SCAPI_PresentBoxAcquire.Data.PRESENT_COUNT.total.ToString();
 
         SCAPI_PresentBoxList.Data.PRESENT_COUNT.total = SCAPI_PresentBoxAcquire.Data.PRESENT_COUNT.total;
         SCAPI_PresentBoxList.Data.PRESENT_COUNT.not_card = SCAPI_PresentBoxAcquire.Data.PRESENT_COUNT.not_card;
+        SCAPI_PresentBoxList.Data.PRESENT_COUNT.card = SCAPI_PresentBoxAcquire.Data.PRESENT_COUNT.card;
         // プレゼント0ならマイページに戻る
         if (SCAPI_PresentBoxAcquire.Data.PRESENT_COUNT.total == 0)
         {
