@@ -170,7 +170,10 @@ namespace MenuSpecialRanking
                 }
 
 				// Drops this screen's entry so the screen returned to sees its own data on top.
-				PopChache();
+				if (cachedData != null && cachedData.Count > 0)
+				{
+					PopChache();
+				}
 
                 Dictionary<string, object> parameters = new Dictionary<string, object>();
                 parameters.Add("CahcedDataStack", cachedData);
