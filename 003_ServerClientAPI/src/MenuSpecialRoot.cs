@@ -3316,7 +3316,7 @@ public class MenuSpecialRoot : MonoBehaviour {
 					t.active = false;
 					// lists[l] must be the banner built for einfo.levels[l], so the level banners
 					// have to be created in the same order as the level list.
-					if (lists[l].icon_list.Count > 0 && lists[l].icon_list.ContainsKey(t.event_id)) {
+					if (l < lists.Count && lists[l].icon_list.Count > 0 && lists[l].icon_list.ContainsKey(t.event_id)) {
 						GameObject icon = lists[l].icon_list[t.event_id];
 						if( t.event_id == (int)TIME_EVENT.GOBBLE_UP_AP_DOWN ) {
 							stage.use_ap = stage.use_ap_default;
