@@ -193,7 +193,7 @@ public class MenuSpecialTop : MonoBehaviour
 	
 	/// <summary>
 	/// Adds the weekly bonus badges under the weekly quest button; skipped when there is nothing to
-	/// recommend, so WEEK_STAGE_INFO is non-null here.
+	/// recommend or no weekly stage info.
 	/// </summary>
 	private void SetWeekQuestEffect()
 	{
@@ -202,6 +202,7 @@ public class MenuSpecialTop : MonoBehaviour
 		SpecialQuestEffect quest = m_questEffects[QuestType.WEEK];
 		
 		SCAPI_EventStageEntrance._WEEK_STAGE_INFO WEEK_STAGE_INFO = SCAPI_EventStageEntrance.Data.WEEK_STAGE_INFO;
+		if( WEEK_STAGE_INFO == null ) return;
 		if( WEEK_STAGE_INFO.event_ap != null && WEEK_STAGE_INFO.event_ap.event_on )
 		{
 			// The AP value is shown as the cost left after the reduction: an amount of 30 shows
@@ -315,9 +316,8 @@ public class MenuSpecialTop : MonoBehaviour
 		}
 		bool isJump  = recommend.event_reward_rate_mid.event_on && recommend.event_reward_rate_mid.effective_amount > 0;
 
-		// Reached only when event_reward_rate_mid exists; event_ap is dereferenced without its own
-		// null check.
-		if(recommend.event_ap.event_on)
+		// Reached only when event_reward_rate_mid exists; a missing event_ap counts as AP off.
+		if(recommend.event_ap != null && recommend.event_ap.event_on)
 		{
 			if(recommend.event_ap.effective_amount == 50)
 			{
@@ -394,9 +394,10 @@ public class MenuSpecialTop : MonoBehaviour
 	/// </summary>
 	private void QuestToWeekForce()
 	{
-		if( SCAPI_EventStageEntrance.Data.WEEK_STAGE_LIST.Any( _id => _id == m_recommend.stage_master_id ) )
+		var stageId = m_recommend != null ? m_recommend.stage_master_id : SCAPI_EventStageEntrance.Data.WEEK_STAGE_INFO.id;
+		if( SCAPI_EventStageEntrance.Data.WEEK_STAGE_LIST.Any( _id => _id == stageId ) )
 		{
-			SingletonMonoBehaviour<GlobalParamObject>.Instance.SetReturnTargetQuest( m_recommend.stage_master_id, 0, StageType.Week,TermStageType.Normal );
+			SingletonMonoBehaviour<GlobalParamObject>.Instance.SetReturnTargetQuest( stageId, 0, StageType.Week,TermStageType.Normal );
 			m_special.QuestLevelForceMove();
 			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
 		}
