@@ -1437,10 +1437,14 @@ public class MenuStageSelect : MonoBehaviour {
                 }
                 break;
             case 9:
-                // The checks resume only when the refresh reports result 1; any other result
-                // leaves SubSeq at 9.
-                if (SCAPI_ApUpdate.Data.RESULT == 1) {
-                    SubSeq = 3;
+                // The checks resume once the refresh finishes with result 1; any other result
+                // closes the window.
+                if (!SingletonMonoBehaviour<ServerClient>.Instance.IsBusy()) {
+                    if (!SingletonMonoBehaviour<ServerClient>.Instance.IsError() && SCAPI_ApUpdate.Data.RESULT == 1) {
+                        SubSeq = 3;
+                    } else {
+                        SubSeq = 2;
+                    }
                 }
                 break;
         }
@@ -1678,6 +1682,8 @@ public class MenuStageSelect : MonoBehaviour {
                         setPopup((int)POPUP_ID.CARD_OVER);
                     } else if (SaveData.IsCustomSkillItemMax()) {
                         PopupFactory.PopupCustomSkillMax(null);
+                        Seq = (int)MAP_SEQ.SELECT;
+                        SubSeq = 0;
                     } else if (apstb.use_ap > SaveData.Data.ap){
                         if (SaveData.Data.ap > SaveData.Data.apMax) {
                             setPopup((int)POPUP_ID.COST_APMAX_OVER);
@@ -1730,6 +1736,8 @@ public class MenuStageSelect : MonoBehaviour {
                         setPopup((int)POPUP_ID.CARD_OVER);
                     } else if (SaveData.IsCustomSkillItemMax()) {
                         PopupFactory.PopupCustomSkillMax(null);
+                        Seq = (int)MAP_SEQ.SELECT;
+                        SubSeq = 0;
                     } else if (apStageInfo.use_ap > SaveData.Data.ap){
                         if (SaveData.Data.ap > SaveData.Data.apMax) {
                             setPopup((int)POPUP_ID.COST_APMAX_OVER);
@@ -2271,7 +2279,8 @@ public class MenuStageSelect : MonoBehaviour {
             case 6:
                 if (!SingletonMonoBehaviour<ServerClient>.Instance.IsBusy()) {
                     if (SingletonMonoBehaviour<ServerClient>.Instance.IsError()) {
-                        
+                        setPopup((int)POPUP_ID.NETWORK_ERROR);
+                        break;
                     }
                     // A result not listed here leaves SubSeq at 6, and the check repeats.
                     switch (SCAPI_FriendRequest.Data.RESULT) {
