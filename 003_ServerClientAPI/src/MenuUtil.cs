@@ -366,7 +366,10 @@ public class MenuUtil
         if (sp != null)
         {
 			Gallerex.Sdk.Util.UnitySingleton<GameResourceManager>.Instance.LoadSprite(rcName, () => {
-				sp.sprite = Gallerex.Sdk.Util.UnitySingleton<GameResourceManager>.Instance.Sprite(rcName);
+				// A destroyed renderer compares equal to null in Unity, so late loads are ignored.
+				if (null != sp) {
+					sp.sprite = Gallerex.Sdk.Util.UnitySingleton<GameResourceManager>.Instance.Sprite(rcName);
+				}
 			});
         }
         else
