@@ -72,7 +72,7 @@ public class MessageData : SingletonMonoBehaviour<MessageData> {
 	}
 
 	public void Add( string category, string id, string text ) {
-		Category cate = CategoryMessageSets[category];
+		Category cate = CategoryMessageSets.ContainsKey(category) ? CategoryMessageSets[category] : null;
 		if( cate == null ) { return; }
 		if( !cate.MessageSets.ContainsKey(id )) {
 			//一時登録メッセージは被りOK
@@ -100,9 +100,9 @@ public class MessageData : SingletonMonoBehaviour<MessageData> {
 					foreach(XmlNode textNote in textNotes) {
 						if( textNote.Name == "text" ) {
 							if(textNote.InnerText.Contains(InGameMessageNullTag)) {//[[null]]で登録
-								cate.MessageSets.Add(id, string.Empty);
+								cate.MessageSets[id] = string.Empty;
 							}else{
-								cate.MessageSets.Add(id, textNote.InnerText);
+								cate.MessageSets[id] = textNote.InnerText;
 							}
 							break;
 						}
