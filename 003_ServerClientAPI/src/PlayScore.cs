@@ -405,13 +405,13 @@ public class PlayScore
 			{
 				waveInfo.dmg += dmg;
 				CheckedLong dmg2 = (long)waveInfo.now_dmg + now_dmg;
-				waveInfo.now_dmg += (long)dmg2;
+				waveInfo.now_dmg = (long)dmg2;
 			}
 			else
 			{
 				waveInfo.skill_dmg += dmg;
 				CheckedLong dmg2 = (long)waveInfo.skill_now_dmg + now_dmg;
-				waveInfo.skill_now_dmg += (long)dmg2;
+				waveInfo.skill_now_dmg = (long)dmg2;
 			}
 		}
 	}
