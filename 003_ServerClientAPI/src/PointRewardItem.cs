@@ -27,12 +27,17 @@ public class PointRewardItem : MonoBehaviour
         _msgDesc.text = item.reward_description2;
         _maskHighlight.SetActive(0 < item.design_flag);
         setIcon(item);
-        // Only ever switches the completion masks on; a reused row keeps them active from an
-        // earlier item.
+        // Switches the completion masks to match this item's completion flag, so a reused row
+        // does not keep them from an earlier item.
         if (item.complete_flag)
         {
             _maskComplete.SetActive(true);
             _iconClear.SetActive(true);
+        }
+        else
+        {
+            _maskComplete.SetActive(false);
+            _iconClear.SetActive(false);
         }
 
     }
