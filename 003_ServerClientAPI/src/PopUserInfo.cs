@@ -339,6 +339,7 @@ public class PopUserInfo : MonoBehaviour
     }
     IEnumerator openUserInfo()
     {
+        isShow = false;
         StartCoroutine(closePopup());
         yield return new WaitForSeconds(0.4f);
 
