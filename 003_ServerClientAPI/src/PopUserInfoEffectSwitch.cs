@@ -27,9 +27,9 @@ public class PopUserInfoEffectSwitch : MonoBehaviour
 				bg.Play();
 		}else{
 			 if(main.isPlaying)
-				main.Stop();
+				main.Pause();
 			if(bg.isPlaying)
-				bg.Stop();
+				bg.Pause();
 		}
 	}
 }

@@ -90,22 +90,24 @@ namespace UnityEngine
 	// Particles are not drawn; the system keeps its colour and play state, playing for its duration.
 	public class ParticleSystem : Component
 	{
-		bool playing;
-		float startTime;
+		bool playing, paused;
+		float startTime, pausedAt;
 		internal float duration = 5f;
 		internal bool loop = true;
 		public Color startColor { get; set; } = Color.white;
 		public float time { get { return playing ? Time.time - startTime : 0f; } set { startTime = Time.time - value; } }
 		public bool isPlaying { get { return playing && (loop || time < duration); } }
-		public bool isPaused { get { return false; } }
+		public bool isPaused { get { return paused; } }
 		public bool isStopped { get { return !isPlaying; } }
 		public void Play()
 		{
-			if (!isPlaying) startTime = Time.time;
+			if (!isPlaying) startTime = Time.time - (paused ? pausedAt : 0f);
 			playing = true;
-			foreach (var c in GetComponentsInChildren<ParticleSystem>(true)) if (c != this && !c.isPlaying) { c.startTime = Time.time; c.playing = true; }
+			paused = false;
+			foreach (var c in GetComponentsInChildren<ParticleSystem>(true)) if (c != this && !c.isPlaying) { c.startTime = Time.time; c.playing = true; c.paused = false; }
 		}
-		public void Stop() { foreach (var c in GetComponentsInChildren<ParticleSystem>(true)) c.playing = false; }
+		public void Stop() { foreach (var c in GetComponentsInChildren<ParticleSystem>(true)) c.playing = c.paused = false; }
+		public void Pause() { foreach (var c in GetComponentsInChildren<ParticleSystem>(true)) if (c.isPlaying) { c.pausedAt = c.time; c.playing = false; c.paused = true; } }
 		public void Emit(int count) { }
 		public bool IsAlive()
 		{
