@@ -64,10 +64,11 @@ public class PresetDiver : MonoBehaviour
 
     /// <summary>
     /// Only the two custom-skill pages assign callBack; on any other page, and for an attached
-    /// skill on the sell page, the handler from the cell's previous item stays in place.
+    /// skill on the sell page, callBack is left cleared.
     /// </summary>
     private void UpdateCSItemEvent (PresetCSItemData item) {
         ButtonObject b = faceicon.GetComponent<ButtonObject>();
+        b.callBack = null;
 
         if (item.curPage == Constant.MENU_DIVER_SCROLL.CUSTOMSKILL_LIST_BASE) {
             b.callBack = (x,_)=>{
@@ -134,9 +135,8 @@ public class PresetDiver : MonoBehaviour
 		UpdateIconGrayOut(item);
 
 		int dataIndex = SaveData.DiverInventoryIDToIndex(item.inventoryId);
-		// Party membership here reads the saved party index, while grey-out and clicks read the
-		// scroll view's TeamIndex.
-		int teamIndex = SaveData.Data.partyIndex;
+		// Party membership here reads the scroll view's TeamIndex, as grey-out and clicks do.
+		int teamIndex = Menu.MenuSubRoot.DiverScrollView.TeamIndex;
 
 		switch (item.curPage)
 		{
