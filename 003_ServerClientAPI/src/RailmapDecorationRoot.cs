@@ -20,7 +20,7 @@ public class RailmapDecorationRoot : MonoBehaviour
             var obj = (GameObject)Resources.Load(deco.prefab);
             if (obj == null)
             {
-                Debug.LogError("##### Decoration Prefab Load Error : ", deco.prefab);
+                Debug.LogError("##### Decoration Prefab Load Error : " + deco.prefab);
                 continue;
             }
 
