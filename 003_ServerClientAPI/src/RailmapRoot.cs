@@ -135,6 +135,8 @@ public class RailmapRoot : MonoBehaviour
                 //舞台よりステージマップを背面にする
                 currentArea.ChangeDepthToBottom();
 
+                callLoginBonusCheckUpdateMethod = true;
+
 
                 // 封印
                 if (SingletonMonoBehaviour<GlobalParamObject>.Instance.UnlockedStageNo > 0)
