@@ -178,9 +178,6 @@ public class Railmap_Ep2 : MonoBehaviour
             }
 
             bgTable.Reposition();
-            // SetScale multiplies the clip widths again on each call, so with two backgrounds and
-            // two rails it runs four times and a 0.5 scale shrinks the widths to 0.5^4.
-            SetScale(scale);
         }
 
         foreach (AreaData.RailmapData railData in areaData.railList)
@@ -191,13 +188,16 @@ public class Railmap_Ep2 : MonoBehaviour
             string assetFile = railData.image;
             texture.SetDimensions(railData.width, railData.height);
             stageTable.Reposition();
-            SetScale(scale);
 
             UnitySingleton<GameResourceManager>.Instance.LoadTexture(assetFile, () =>
             {
                 texture.mainTexture = UnitySingleton<GameResourceManager>.Instance.Texture(assetFile);
             });
         }
+
+        // SetScale multiplies the clip widths again on each call, so it runs once after all
+        // backgrounds and rails are laid out.
+        SetScale(scale);
 
         // stageSymbol配置
         foreach (AreaData.StageData stageData in areaData.stageList)
@@ -447,7 +447,7 @@ public class Railmap_Ep2 : MonoBehaviour
         }
         else
         {
-            Debug.LogError("##### stage symbol not found.", stageId);
+            Debug.LogError("##### stage symbol not found. " + stageId);
             return null;
         }
     }
