@@ -58,12 +58,12 @@ public class RandomSkill : GoddessSkill {
 	private GoddessSkillSet SelectSkill() {
 
 		//	スキル決定
-		int rand = UnityEngine.Random.Range(0,rates.Sum());
+		int rand = UnityEngine.Random.Range(0,skillList.Sum( s => rates[s.index] ));
 		int index = 0;
 		int total = 0;
-		for( int i=0; i<rates.Length; i++ ) {
-			total += rates[i];
-			if( total >= rand ) {
+		for( int i=0; i<skillList.Count; i++ ) {
+			total += rates[skillList[i].index];
+			if( total > rand ) {
 				index = i;
 				break;
 			}
@@ -162,14 +162,27 @@ public class RandomSkill : GoddessSkill {
 	}
 
 	public override void Restore( PlayData._GODDESS_INFO info ) {
-		// The saved index must be within skillList, which is rebuilt in Start before this runs.
-		currentSkill = skillList[info.skillIndex[0]];
+		// The saved index is the option id position; skillList is rebuilt in Start before this runs.
+		currentSkill = skillList.Find( s => s.index == info.skillIndex[0] );
 
-		SetSkillData( skillList[info.skillIndex[0]] );
+		SetSkillData( currentSkill );
+		SetActivate( currentSkill );
 		currentSkill.skill.Restore(info);
 
 		if( info.skillIndex[1] != -1 ) {
-			nextSkill = skillList[info.skillIndex[1]];
+			nextSkill = skillList.Find( s => s.index == info.skillIndex[1] );
+			SetActivate( nextSkill );
+		}
+	}
+
+	private void SetActivate( GoddessSkillSet skillset ) {
+		if( skillset.skill.IsSkillDiverAfter() ) {
+			skillActivateOrder = ACTIVATE_ORDER.DIVER_AFTER;
+			skillset.OnActivate = skillset.skill.ActivateDiverAfter;
+		}
+		else {
+			skillActivateOrder = ACTIVATE_ORDER.ENEMY_AFTER;
+			skillset.OnActivate = skillset.skill.ActivateEnemyAfter;
 		}
 	}
 }
