@@ -77,6 +77,7 @@ public class SCAPI_SpecialPointReward : SCAPI_Base {
 		}
 		
 		UpdateTime( Data.CURRENT_TIME );
+		UpdateToken( Data.ACCESS_TOKEN_REGEN );
 		
 		ResultCode( Data.RESULT );
 		// Callers treat only SC_OK as success; any other code has already been passed to
