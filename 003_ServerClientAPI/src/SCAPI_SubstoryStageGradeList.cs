@@ -131,6 +131,7 @@ public class SCAPI_SubstoryStageGradeList : SCAPI_Base
 		// The server time is applied before the result code is handled, so the clock stays in sync
 		// even on a failed result.
 		UpdateTime(Data.CURRENT_TIME);
+		UpdateToken(Data.ACCESS_TOKEN_REGEN);
 		ResultCode(Data.RESULT);
 
 		return Data.RESULT == 1;
