@@ -16,11 +16,16 @@ namespace ServerClientAPI.ResponseData
 		public string box_banner_url;
 		public long box_interval_time;
 		/// <summary>
-		/// Both MediaId and SpotNo always return the Android values, even though iOS fields are
-		/// also parsed.
+		/// MediaId and SpotNo return the iOS values on iOS builds and the Android values
+		/// otherwise.
 		/// </summary>
+#if UNITY_IOS
+		public string MediaId { get { return box_media_id_ios; } } 
+		public int SpotNo     { get { return box_spot_no_ios; } }
+#else
 		public string MediaId { get { return box_media_id_android; } } 
 		public int SpotNo     { get { return box_spot_no_android; } }
+#endif
 
 		 /// <summary>
 		 /// Parsed from the response like the box_ fields above.
