@@ -88,8 +88,8 @@ public class SkillColorDropChange : Skill
 
 	private void ColorDropChange()
 	{
-		// Only the first entry is applied; it must exist, or indexing throws.
-		SkillColorDropChange.Param param = this.paramList[0];
+		// Only the first entry is applied; with no entries, defaults and the skill's own element are used.
+		SkillColorDropChange.Param param = (this.paramList.Count > 0) ? this.paramList[0] : new SkillColorDropChange.Param { num = this.num, targetElemn = (ELEMENT)this.ElementID };
 		GemDropRateChange instance = FieldBuff.GetInstance<GemDropRateChange>();
 		instance.BuffActivate(param.num, delegate(GemDropRateChange t)
 		{
