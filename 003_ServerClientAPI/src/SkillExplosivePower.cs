@@ -112,14 +112,14 @@ public class SkillExplosivePower : Skill, ISkillCancel
             //HPの割合の場合
             iAns = iDamage > 99 ? (int)(maxHitPoint * 0.99) : (int)(maxHitPoint * (iDamage * 0.01));
             //固定ダメージ時にHPが削りきれない設定だった時用
-            if (iAns > nowHitpoint) {
-                // If the cost is more than current HP, it is lowered so that 1 HP is left.
+            if (iAns >= nowHitpoint) {
+                // If the cost is at least current HP, it is lowered so that 1 HP is left.
                 iAns = nowHitpoint - 1;
             }
         }
         else if (type.Contains("fixed")) {
             //ダメージ固定値が指定されている場合
-            iAns = iDamage > (nowHitpoint + 1)  ? (nowHitpoint - 1) : iDamage;
+            iAns = iDamage >= nowHitpoint  ? (nowHitpoint - 1) : iDamage;
         }
         else {
             //なんにも指定がなければHPが1残るまで
