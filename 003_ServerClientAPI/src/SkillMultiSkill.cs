@@ -55,7 +55,7 @@ public class SkillMultiSkill : Skill
 		} else {
 
 			//遷移時のみの処理
-			if (oldSkillResult != RESULT.NONE){
+			if (oldSkillResult != RESULT.IDLE){
 
 				//今の手順番号に該当するアバターアイコンを非表示にする
 				if (activeSkill != null) {
