@@ -410,6 +410,15 @@ public class SkillPanelObject : MonoBehaviour
 			}
 
 			bFirst = true;
+
+			if (closeButton != null) {
+				closeButton.gameObject.SetActive(true);
+			}
+
+			objMat = gameObject.transform.Find("ds_confimation/skill/skill_bg/zc_skill_frame/btn_base").gameObject;
+			if(objMat!=null){
+				objMat.SetActive(true);
+			}
 		}
 
 		if (bFirst) {
