@@ -39,6 +39,7 @@ public class SkillsData : MonoBehaviour {
 		public List<string> colors = new List<string>();
 		ProfileData_LeaderSkill _profile;
 		public List< Dictionary<string,string> > genericParamDic = new List< Dictionary<string,string> >(); //汎用オプション
+		public string generic_param; //汎用オプション(元の文字列)
 
 		public string name		{ get { return profile.name; } }			// 名称
 		public string name_cutin{ get { return profile.name_cutin; } }		// カットインスキル名
@@ -126,6 +127,7 @@ public class SkillsData : MonoBehaviour {
 		public int rc_bottom;
 		ProfileData_Skill _profile;
 		public List< Dictionary<string,string> > genericParamDic = new List< Dictionary<string,string> >(); //汎用オプション
+		public string generic_param; //汎用オプション(元の文字列)
 
 		public string diver_name	{ get { return profile.diver_name; } }		// ユニット名
 		public string name			{ get { return profile.name; } }			// スキル名
@@ -242,6 +244,7 @@ public class SkillsData : MonoBehaviour {
 			add.colors.Add( skillData.color5 );
 			add.colors.Add( skillData.color6 );
 			add.genericParamDic		= StringParser.ParseOfListValue(skillData.generic_param);
+			add.generic_param		= skillData.generic_param;
 			
 			// Dictionary.Add throws on a duplicate id, so every id in the JSON must be unique.
 			LeaderSkillSets.Add( skillData.id, add );
@@ -277,6 +280,7 @@ public class SkillsData : MonoBehaviour {
 			add.color4					= data.colors[4];
 			add.color5					= data.colors[5];
 			add.color6					= data.colors[6];
+			add.generic_param			= data.generic_param;
 			skillData.GAME_DATA.gameDataAutoSkill.Add(add);
 		}
 		
@@ -315,6 +319,7 @@ public class SkillsData : MonoBehaviour {
 			add.rc_right			= skillData.rc_right;
 			add.rc_bottom			= skillData.rc_bottom;
 			add.genericParamDic		= StringParser.ParseOfListValue(skillData.generic_param);
+			add.generic_param		= skillData.generic_param;
 			
 			// Dictionary.Add throws on a duplicate id, so every id in the JSON must be unique.
 			SkillSets.Add( skillData.id, add );
@@ -351,6 +356,7 @@ public class SkillsData : MonoBehaviour {
 			add.rc_top					= data.rc_top;
 			add.rc_right				= data.rc_right;
 			add.rc_bottom				= data.rc_bottom;
+			add.generic_param			= data.generic_param;
 			skillData.GAME_DATA.gameDataSkill.Add(add);
 		}
 		
