@@ -611,6 +611,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
                 // played keeps a cue for at least one pass before it can be dropped at count 0.
                 if (cue.count == 0 && cue.played)
                 {
+                    cue.source.Stop();
+                    cue.Release();
                     BgmList.Remove(cue);
                 }
                 else
@@ -985,7 +987,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
             var sc = new SoundCue (SoundCue.TYPE.SE, TEMPO_TYPE.NONE, source);
             // With canSkip, a clip already used by a queued or playing cue is not started again.
             if (canSkip) {
-                if (CueList.Any (s => s.source.clip == sc.source.clip)) {
+                if (CueList.Any (s => s.source != null && s.source.clip == sc.source.clip)) {
                     return;
                 }
             }
