@@ -70,8 +70,10 @@ public class StageSelectGetFriendList
             break;
 
         case 1:
-            friendClearStageList.Clear();
-            Seq ++;
+            if (!SingletonMonoBehaviour<ServerClient>.Instance.IsBusy()) {
+                friendClearStageList.Clear();
+                Seq ++;
+            }
             break;
 
         case 2:
