@@ -100,10 +100,9 @@ public abstract class TraversedOverCount : FieldBuff
 				if(!ElementUtil.IsNormal(block.element))
 					continue;
 					
-				// When TargetElement is ANY, found positions are not skipped, so the same group
-				// can be searched again from each of its blocks and trigger the action more than
-				// once.
-				if(TargetElement != ELEMENT.ANY && (block.element != TargetElement || foundPosXYList.Contains(block.PackedXY())))
+				// Positions already found in a searched group are skipped, so each group
+				// triggers the action only once.
+				if(foundPosXYList.Contains(block.PackedXY()) || (TargetElement != ELEMENT.ANY && block.element != TargetElement))
 					continue;
 					
 				// 一致するブロック抽出
