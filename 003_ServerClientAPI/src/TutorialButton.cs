@@ -147,13 +147,12 @@ public class TutorialButton : MonoBehaviour
         }
         UIPanel panel = target.GetComponent<UIPanel>();
 
-        // A panel at depth 0 or below is raised to 1 and flagged createPanel. ResetLayer later
-        // destroys every flagged panel, including one that was there before with a depth of 0 or
-        // less.
+        // A panel at depth 0 or below is raised to 1. It is flagged createPanel only when it was
+        // added here, so ResetLayer destroys only panels that did not exist before.
         if (panel.depth <=0)
         {
             panel.depth = 1;
-            layer_obj.createPanel = true;
+            layer_obj.createPanel = create;
         }
         else
         {
