@@ -39,9 +39,9 @@ public class TweenValueLong : UITweener
     }
 
     /// <summary>
-    /// Mathf.Lerp works in float, so long values above about 16.7 million lose precision.
+    /// Interpolates in decimal, so large long values keep full precision.
     /// </summary>
-    protected override void OnUpdate(float factor, bool isFinished) { value = (long)Mathf.Lerp(from, to, factor); }
+    protected override void OnUpdate(float factor, bool isFinished) { value = (long)(from + ((decimal)to - from) * (decimal)Mathf.Clamp01(factor)); }
 
     public static TweenValueLong Begin(GameObject go, float duration, long value, float delay = 0f)
     { 
