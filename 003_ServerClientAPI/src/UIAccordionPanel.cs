@@ -59,9 +59,9 @@ public class UIAccordionPanel : UIScrollView
 	// Update is called once per frame
 	void Update()
 	{
-		// The reference is dropped on the frame after a slide starts, so IsAnimating stays true
-		// for at most that one frame.
-		if(tweenPosition != null) {
+		// The reference is dropped once the slide has finished, so IsAnimating stays true
+		// while headers are still moving.
+		if(tweenPosition != null && !tweenPosition.enabled) {
 			tweenPosition = null;
 		}
 	}
