@@ -56,6 +56,7 @@ public class UIViewOverDiveSkillListForParty : MonoBehaviour
 		for(int i = list.Count; i < 5; ++i)
 		{
 			var go = NGUITools.AddChild(tableForDiverSkills.gameObject, prefabForDiverSkills.gameObject);
+			go.SetActive(true);
 			var view = go.GetComponent<UIViewOverDiveSkillList>();
 			view.table.onReposition += () =>
 			{
