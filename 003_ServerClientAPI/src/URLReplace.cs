@@ -19,7 +19,7 @@ public static class URLReplace {
 		string value = (string)target.GetValue (uriBuilder, null);
 		// Drops the leading '#' or '?' that the property value carries, then unescapes so "{key}"
 		// can be matched.
-		value = System.Uri.UnescapeDataString (value.Remove (0, 1));
+		value = System.Uri.UnescapeDataString (value.Length > 0 ? value.Remove (0, 1) : value);
 		target.SetValue (uriBuilder, value.Replace ("{" + old + "}", @new), null);
 
 		return System.Uri.UnescapeDataString (uriBuilder.Uri.AbsoluteUri);
