@@ -65,6 +65,9 @@ public class UnZipThreadManager : MonoBehaviour
         {
             MemoryStream msInput = new MemoryStream(data);
             ZipInputStream zis = new ZipInputStream(msInput);
+            FileStream fos = null;
+            try
+            {
             // The file count needs a full separate pass over the archive, because a forward-only
             // ZipInputStream cannot report its entry total before reading.
             totalFileCount = GetFileCount();
@@ -83,7 +86,7 @@ public class UnZipThreadManager : MonoBehaviour
                     // overwrite each other; the last one read wins.
                     string fileName = Path.GetFileName(theEntry.Name);
                     string path = Path.Combine(outFolder, fileName);
-                    FileStream fos = new FileStream(path, FileMode.Create, FileAccess.Write);
+                    fos = new FileStream(path, FileMode.Create, FileAccess.Write);
                     byte[] buffer = new byte[2048];
                     int size;
                     while ((size = zis.Read(buffer, 0, buffer.Length)) > 0)
@@ -116,6 +119,18 @@ public class UnZipThreadManager : MonoBehaviour
                         Progress = (float)progressFileCount / (float)totalFileCount;
                     }
                 }
+            }
+            }
+            catch (Exception)
+            {
+                if (fos != null)
+                {
+                    fos.Close();
+                }
+                msInput.Close();
+                zis.Close();
+                completeCallback(true);
+                return;
             }
 
             msInput.Close();
