@@ -178,7 +178,7 @@ public class WebFileManager : SingletonMonoBehaviour<WebFileManager> {
                                                 }
                                                 else
                                                 {
-                                                        Debug.LogError("download error:", curWWW.error, curWWW.url);
+                                                        Debug.LogError("download error:" + curWWW.error + ":" + curWWW.url);
                                                 }
                                         curWWW.Dispose();
                                         curWWW = null;
