@@ -119,6 +119,23 @@ public class BattleTests
 		Assert.Equal(880L, (long)resumed.enemy_manager.enemy_list[0].Hitpoint);
 	}
 
+	// An enemy's extra turn with no count set (0) is one more phase of that enemy's own; the
+	// player's input comes back after it.
+	[Fact]
+	public void EnemysExtraTurnWithNoCountIsItsOwn()
+	{
+		GameFieldObject field = StartAtInput();
+		EnemyAttackManager attacks = field.enemy_atk_manager;
+		int myturn = attacks.AttackID("myturn");
+		attacks.SetEnemyAttackStart(myturn, 0, "", ELEMENT.NONE, field.enemy_manager.enemy_list[0].GUID);
+		attacks.SetEnemyAttackEnd(myturn);
+
+		PlayTurn(field);
+
+		Assert.Equal(GameFieldObject.GAME_STATUS.INPUT, field.GameStatus);
+		Assert.Equal(0, attacks.ExtraTurn);
+	}
+
 	// A chain of 18 summons the stage's goddess; after the divers' attack her skill (generateGem,
 	// 5) turns five more gems of the board into the leader's colour.
 	[Fact]
