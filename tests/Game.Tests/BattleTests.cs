@@ -136,6 +136,25 @@ public class BattleTests
 		Assert.Equal(0, attacks.ExtraTurn);
 	}
 
+	// A cannon step turned by an angle off the eight directions has no line: at its count it does
+	// not fire, the cannon goes on to its next step and the turn back to input.
+	[Fact]
+	public void CannonTurnedOffTheEightDirectionsDoesNotFire()
+	{
+		GameFieldObject field = StartAtInput();
+		MapData.Cannon cannon = new MapData.Cannon { posX = 3, posY = 4, type = 1 };
+		cannon.blocks.Add(new MapData.CannonBlock { turn = 1, rotate = 30 });
+		cannon.blocks.Add(new MapData.CannonBlock { turn = 2, rotate = 30 });
+		SingletonMonoBehaviour<GameSystem>.Instance.mapData.WaveSets[field.enemy_manager.EnemyWaveCount].cannons.Add(cannon);
+		SingletonMonoBehaviour<GameFieldStageGimmickManager>.Instance.cannons.WaveStart();
+
+		PlayTurn(field);
+
+		Assert.Equal(GameFieldObject.GAME_STATUS.INPUT, field.GameStatus);
+		Assert.Equal(1, cannon.blockIndex);
+		Assert.Equal(2, cannon.blocks[1].counter);
+	}
+
 	// A chain of 18 summons the stage's goddess; after the divers' attack her skill (generateGem,
 	// 5) turns five more gems of the board into the leader's colour.
 	[Fact]
