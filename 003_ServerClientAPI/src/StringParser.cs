@@ -24,14 +24,12 @@ public static class StringParser
 		return dic;
 	}
 
-	// キーの値、無ければ空文字
+	// キーの値、無ければ null
 	public static string Parse(string str, string key)
 	{
 		string value;
-		if (Parse(str).TryGetValue(key, out value)) {
-			return value;
-		}
-		return string.Empty;
+		Parse(str).TryGetValue(key, out value);
+		return value;
 	}
 
 	// JSON の配列 [{"key":"value",...},...] を読む
