@@ -329,7 +329,7 @@ public class PopUserInfo : MonoBehaviour
         }
 
         yield return new WaitForSeconds(1);
-        setPopup(SCAPI_FriendRequest.Data.RESULT);
+        setPopup(ServerClient.Instance.IsError() ? 0 : SCAPI_FriendRequest.Data.RESULT);
         yield return null;
     }
 
