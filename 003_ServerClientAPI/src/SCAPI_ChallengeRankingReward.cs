@@ -24,6 +24,7 @@ public class SCAPI_ChallengeRankingReward : SCAPI_Base
 		Data = JsonMapper.ToObject<ChallengeRankingRewardResult>(res);
 		// cached time
 		UpdateTime(Data.CURRENT_TIME);
+		UpdateToken(Data.ACCESS_TOKEN_REGEN);
 		
 		// Result is reported before deciding; only 1 lets processing continue.
 		ResultCode(Data.RESULT);

@@ -24,6 +24,7 @@ public class SCAPI_ChallengeRankingSearch : SCAPI_Base
 		Data = JsonMapper.ToObject<ChallengeRankingSearch>(res);
 		// cached time
 		UpdateTime(Data.CURRENT_TIME);
+		UpdateToken(Data.ACCESS_TOKEN_REGEN);
 		
 		// Any RESULT other than 1 stops the chain after the code is handled.
 		ResultCode(Data.RESULT);

@@ -102,6 +102,7 @@ public class SCAPI_DreamMasterSearch : SCAPI_Base
 		// failed responses.
 		Data = JsonMapper.ToObject<DreamMasterSearch> (res);
 		UpdateTime (Data.CURRENT_TIME);
+		UpdateToken (Data.ACCESS_TOKEN_REGEN);
 		ResultCode (Data.RESULT);
 		if(Data.RESULT == 1)
 		return true;

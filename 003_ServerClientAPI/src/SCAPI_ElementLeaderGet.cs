@@ -67,6 +67,7 @@ public class SCAPI_ElementLeaderGet : SCAPI_Base
 		Data = LitJson.JsonMapper.ToObject<SCAPI_ElementLeaderGet.ElementLeader>( res );
 		
         UpdateTime(SCAPI_ElementLeaderGet.Data.CURRENT_TIME);
+        UpdateToken(SCAPI_ElementLeaderGet.Data.ACCESS_TOKEN_REGEN);
 
         // Debug
         ResultCode(SCAPI_ElementLeaderGet.Data.RESULT);

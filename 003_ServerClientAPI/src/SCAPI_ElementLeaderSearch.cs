@@ -99,6 +99,7 @@ public class SCAPI_ElementLeaderSearch : SCAPI_Base
 	{
 		// JsonMapperで取り出し
 		Data = LitJson.JsonMapper.ToObject<SCAPI_ElementLeaderSearch.Response>( res );
+		UpdateToken( Data.ACCESS_TOKEN_REGEN );
 				    	
 		// Unlike the other requests, this one calls neither UpdateTime nor ResultCode.
 		if( Data.RESULT == 1 )

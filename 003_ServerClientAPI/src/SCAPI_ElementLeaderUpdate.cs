@@ -53,6 +53,7 @@ public class SCAPI_ElementLeaderUpdate : SCAPI_Base
 		Data = LitJson.JsonMapper.ToObject<SCAPI_ElementLeaderUpdate.Result>( res );
 		
         UpdateTime(SCAPI_ElementLeaderUpdate.Data.CURRENT_TIME);
+        UpdateToken(SCAPI_ElementLeaderUpdate.Data.ACCESS_TOKEN_REGEN);
 
         // Debug
         ResultCode(SCAPI_ElementLeaderUpdate.Data.RESULT);

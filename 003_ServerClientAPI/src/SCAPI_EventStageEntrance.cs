@@ -98,6 +98,7 @@ public class SCAPI_EventStageEntrance : SCAPI_Base
 		Data = JsonMapper.ToObject<EventStageEntranceResult>(res);
 
 		UpdateTime(Data.CURRENT_TIME);
+		UpdateToken(Data.ACCESS_TOKEN_REGEN);
 		ResultCode(Data.RESULT);
 
 		// Only RESULT 1 counts as success; any other code returns false after ResultCode has

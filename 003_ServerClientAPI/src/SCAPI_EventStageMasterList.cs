@@ -38,6 +38,7 @@ public class SCAPI_EventStageMasterList : SCAPI_Base
         
         // Runs before the result check, so the server time is taken even from a failed reply.
         UpdateTime(Data.CURRENT_TIME);
+        UpdateToken(Data.ACCESS_TOKEN_REGEN);
         
         ResultCode(Data.RESULT);
         if(Data.RESULT == 1){

@@ -84,6 +84,7 @@ public class SCAPI_ProfileSearch : SCAPI_Base
 	{
 		Data = JsonMapper.ToObject<ProfileSearch> (res);
 		UpdateTime (Data.CURRENT_TIME);
+		UpdateToken (Data.ACCESS_TOKEN_REGEN);
 		ResultCode (Data.RESULT);
 		// Only RESULT 1 counts as success; every other code returns false after ResultCode has
 		// run.

@@ -58,10 +58,10 @@ public class SCAPI_RankingStageGroupHighScore : SCAPI_Base
 	//---------------------------------------------------------------------
 	public override bool Done( string res )
 	{
-		// Replaces the whole object, including the one reset in Open. Unlike the purchase
-		// requests, the access token is not refreshed here.
+		// Replaces the whole object, including the one reset in Open.
 		Data = LitJson.JsonMapper.ToObject<GroupHighScore>(res);
 		UpdateTime(Data.CURRENT_TIME);
+		UpdateToken(Data.ACCESS_TOKEN_REGEN);
 
 		ResultCode( Data.RESULT );
 

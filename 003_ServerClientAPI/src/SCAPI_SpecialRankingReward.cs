@@ -33,6 +33,7 @@ public class SCAPI_SpecialRankingReward : SCAPI_Base
 	{
 		Data = LitJson.JsonMapper.ToObject<SpecialRankingRewardResult>(res);
 		UpdateTime(Data.CURRENT_TIME);
+		UpdateToken(Data.ACCESS_TOKEN_REGEN);
 		ResultCode(Data.RESULT);
 		// Only RESULT 1 counts as success; the whole Data object is replaced by each response.
 		return Data.RESULT == 1;

@@ -101,6 +101,7 @@ public class SCAPI_SpecialRankingSearch : SCAPI_Base
 		// responses.
 		Data = JsonMapper.ToObject<SpecialRankingSearch> (res);
 		UpdateTime (Data.CURRENT_TIME);
+		UpdateToken (Data.ACCESS_TOKEN_REGEN);
 		ResultCode (Data.RESULT);
 		if(Data.RESULT == 1)
 		return true;

@@ -77,6 +77,7 @@ public class SCAPI_SubstoryStageMasterList : SCAPI_Base
 		Data				= LitJson.JsonMapper.ToObject<SubstoryStageMasterListResult>(res);
 
 		UpdateTime(Data.CURRENT_TIME);
+		UpdateToken(Data.ACCESS_TOKEN_REGEN);
 		ResultCode(Data.RESULT);
 
 		return Data.RESULT == 1;

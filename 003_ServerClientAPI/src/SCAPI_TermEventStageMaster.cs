@@ -125,6 +125,7 @@ public class SCAPI_TermEventStageMaster : SCAPI_Base
 		Data				= LitJson.JsonMapper.ToObject<TermEventStageMasterListResult>(res);
 
 		UpdateTime(Data.CURRENT_TIME);
+		UpdateToken(Data.ACCESS_TOKEN_REGEN);
 		ResultCode(Data.RESULT);
 
 		return Data.RESULT == 1;

@@ -99,9 +99,8 @@ public class SCAPI_WeekEventStageGrade :  SCAPI_Base  {
 	{
 		Data = LitJson.JsonMapper.ToObject<WeekEventStageMasterListResult>(res);
 		
-		// The token is not refreshed here, unlike in the profile message handler, so
-		// ACCESS_TOKEN_REGEN is only kept in Data.
 		UpdateTime(Data.CURRENT_TIME);
+		UpdateToken(Data.ACCESS_TOKEN_REGEN);
 		ResultCode(Data.RESULT);
 		
 		// Only 1 counts as done; any other code, including 11, reports failure to the caller.

@@ -76,6 +76,7 @@ public class SCAPI_WeekEventStageMaster :  SCAPI_Base  {
 		// As with the grade request, the server time is applied before the result is checked, even
 		// when the result is an error.
 		UpdateTime(Data.CURRENT_TIME);
+		UpdateToken(Data.ACCESS_TOKEN_REGEN);
 		ResultCode(Data.RESULT);
 
 		return (Data.RESULT == 1);
