@@ -251,6 +251,24 @@ public class TitleTests
 		Assert.Contains(TestGame.Server.Requests.Skip(before), r => r.Path.StartsWith("/user/transfer/update/password/") && r.Path.EndsWith("/pw88"));
 	}
 
+	// A code that the server fails to issue shows the network error on the menu's transfer screen,
+	// not the code popup.
+	[Fact]
+	public void TheMenusTransferScreenShowsTheErrorWhenNoCodeIsIssued()
+	{
+		MenuTests.ReachHome();
+		TestGame.SetReply("user/transfer/update/password", "{\"RESULT\": -1}");
+		Assert.True(Scenes.Tap("btn_menu"));
+		Assert.True(EngineHost.RunUntil(() => !Menu.MenuSubRoot.IsMoveMenu(), 300));
+		Assert.True(Scenes.Tap("menu_option_list(Clone)#9"));
+		Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<MenuDataTransferRoot>() != null && !Menu.MenuSubRoot.IsMoveMenu(), 300), "no transfer screen");
+		EngineHost.Frame();
+		Type("input/input_txt", "pw88");
+		Assert.True(Scenes.Tap("pos/btn_ok"));
+		Assert.True(EngineHost.RunUntil(() => Label("txt") == Message("dt_error_net"), 600), "no error popup");
+		Assert.Null(GameObject.Find("option_transfer_popup(Clone)"));
+	}
+
 	// With the link on in the config, opening the title's menu fetches the link's URLs; its
 	// transfer button opens the transfer URL, and the app brought back by the link's URL scheme
 	// sends the mapping (the register request) and the transfer, which logs in to the new session.
