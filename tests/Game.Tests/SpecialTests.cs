@@ -107,6 +107,24 @@ public class SpecialTests
 		Assert.Equal((int)StageType.Term, SingletonMonoBehaviour<GlobalParamObject>.Instance.SpecialStageType);
 	}
 
+	// With no recommended banner, the special top recommends the weekly quest, and its button opens
+	// that quest's levels.
+	[Fact]
+	public void WithoutABannerTheRecommendButtonOpensTheWeeklyQuest()
+	{
+		MenuTests.ReachHome();
+		TestGame.SetReply("game/eventstage/entrance", "{\"SP_STAGE_NORMAL_LIST\": [101], \"SP_STAGE_KEYLOCKED_LIST\": [], \"SP_STAGE_CHALLENGE_LIST\": [],"
+			+ " \"STAGE_ENTRANCE_BANNER_LIST\": [], \"WEEK_STAGE_LIST\": [201], \"SUBSTORY_STAGE_LIST\": [301],"
+			+ " \"WEEK_STAGE_INFO\": {\"id\": 201, \"stage_name\": \"Monday Gate\", \"chapter_title\": \"Weekly\", \"event_close_at\": 4102444800000}}");
+		Assert.True(Scenes.Tap("btn_special"));
+		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<MenuSpecialTop>() != null && Settled(), 300), "no special top");
+		int before = TestGame.Server.Requests.Count;
+
+		Assert.True(Scenes.Tap("btn_quest_recommend"));
+		Assert.True(EngineHost.RunUntil(() => Live("levelListObj(Clone)") && Settled(), 300), "no weekly level listed");
+		Assert.True(Sent(before, "/game/weekstage/list/get/grade/"));
+	}
+
 	[Fact]
 	public void AnEventsPointRankingAndItsRewardsShowTheReplies()
 	{
