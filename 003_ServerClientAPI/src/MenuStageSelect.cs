@@ -2368,7 +2368,7 @@ public class MenuStageSelect : MonoBehaviour {
             return;
         }
         // Switches only to a different, owned goddess. The server request needs a positive
-        // inventory id, and the party's local inventory id changes only in OnSuccess.
+        // inventory id, and the party's local goddess changes only in OnSuccess.
         if (SaveData.Data.setGoddess != param &&
             SaveData.CheckGoddessID(param) == true) {
             SaveData.Data.setGoddess = param;
@@ -2379,6 +2379,7 @@ public class MenuStageSelect : MonoBehaviour {
                     ServerClient.SEQ.GODDESS_SET,  (SaveData.Data.partySets[SaveData.Data.partyIndex]).party_id, iid);
                 SingletonMonoBehaviour<ServerClient>.Instance.APIs[ServerClient.SEQ.GODDESS_SET].OnSuccess = () => {
                     SaveData.Data.partySets[SaveData.Data.partyIndex].goddess_inventory_id = iid;
+                    SaveData.Data.partySets[SaveData.Data.partyIndex].goddess_id = param;
                 };
             }
         }
