@@ -101,6 +101,19 @@ public class DiverTests
 		Assert.Equal("16/15", string.Join("/", Assert.Single(Sent(before, "/diver/evolve/multi/")).Split('/').Skip(5)));
 	}
 
+	// An evolve that the server refuses shows the network error, not the evolution's event.
+	[Fact]
+	public void ARefusedEvolveShowsTheErrorAndNoEvent()
+	{
+		OpenDiverMenu("menu_party_evolve");
+		TestGame.SetReply("diver/evolve", "{\"RESULT\":-9999}");
+
+		Tap("icon3/faceicon");
+		Tap("evolve_check(Clone)/btn_ok");
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("common_popup_1btn(Clone)") != null, 300), "no error");
+		Assert.False(EngineHost.RunUntil(() => GameObject.Find("result_get_diver(Clone)") != null, 300), "an event");
+	}
+
 	// Job 15: the power-up root takes the base (the leader, 11, fourth in the divers' list) and a
 	// material (after the list's empty cell, the blue diver 14, whose estimate the check totals);
 	// OK powers it up, the event and the result follow. The parameter power-up takes the same base,
