@@ -201,6 +201,17 @@ public class DiverTests
 		Assert.Equal(42, SaveData.Data.partySets[0].goddess_inventory_id);
 	}
 
+	// The goddess list left without a choice keeps the shown party's goddess (1) for the battle,
+	// not the list's last goddess (99).
+	[Fact]
+	public void TheGoddessListKeepsThePartysGoddess()
+	{
+		OpenDiverMenu("menu_party_megami");
+
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(GoddessListIcon)).Length);
+		Assert.Equal(1, SaveData.Data.setGoddess);
+	}
+
 	// Job 13: on the shown party, the leader's slot takes diver 13 (the leader list's second
 	// icon, after the current leader's masked one) and the third slot the blue diver 14; the
 	// element leaders take the red diver 11; the right arrow pages to the second party, whose
