@@ -101,6 +101,21 @@ public class DiverTests
 		Assert.Equal("16/15", string.Join("/", Assert.Single(Sent(before, "/diver/evolve/multi/")).Split('/').Skip(5)));
 	}
 
+	// The check's detail of a diver not yet owned (the red diver's evolution) keeps the
+	// after-evolve text in its profile.
+	[Fact]
+	public void TheEvolveDetailKeepsTheAfterEvolveText()
+	{
+		OpenDiverMenu("menu_party_evolve");
+
+		Tap("icon3/faceicon");
+		Tap("evolve_check(Clone)/btn_detail");
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("diver_profile_window(Clone)") != null, 300), "no profile");
+		EngineHost.RunUntil(() => false, 10);
+		Assert.Equal(MessageData.Instance.Get("menu", "profile_text_after_evolve"),
+			GameObject.Find("diver_profile_window(Clone)").transform.Find("_pfInfo").GetComponent<UILabel>().text);
+	}
+
 	// An evolve that the server refuses shows the network error, not the evolution's event.
 	[Fact]
 	public void ARefusedEvolveShowsTheErrorAndNoEvent()
