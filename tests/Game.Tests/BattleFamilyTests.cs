@@ -167,6 +167,32 @@ public class BattleFamilyTests
 		Assert.Equal(hp - 120L, EnemyHp(field));
 	}
 
+	// A multi-skill runs its skills one after another: the leader's made of skill 1 (directAtk on
+	// one, 200%) twice hits the enemy twice from one press of its panel's start button.
+	[Fact]
+	public void MultiSkillFiresEachOfItsSkillsInTurn()
+	{
+		BattleHost.Start();
+		GameFieldObject field = AtInput();
+		DiverObject leader = field.diverManager.diver_manager.Diver(0);
+		var skills = new List<Skill>();
+		for (int i = 0; i < 2; i++) {
+			leader.SetSkillBySkillID(1, (int)leader.Element);
+			skills.Add(leader.skill);
+		}
+		leader.skill = new SkillMultiSkill(1, leader.ImageID, (int)leader.Element, skills) { Index = 0, DiverID = leader.DiverID, SkillGaugeMax = 1, SkillGauge = 1 };
+		long hp = EnemyHp(field);
+
+		leader.FaceIcon.TouchClick();
+		SkillPanelObject panel = null;
+		Assert.True(EngineHost.RunUntil(() => (panel = (SkillPanelObject)Object.FindObjectOfType(typeof(SkillPanelObject))) != null, 10));
+		UICamera.Notify(panel.transform.Find("ds_confimation/skill/btn_skill/button_skill_start/zc_skill_start").gameObject, "OnClick", null);
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.SKILL_ATK, 120));
+		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 900));
+
+		Assert.Equal(hp - 2 * 200L, EnemyHp(field));
+	}
+
 	// A ranking stage of red (ELEMENT ranking), as the ranking screen and the briefing start it:
 	// red hits score, and the clear sends the score manager's play log with the score (the ranking
 	// start reply asks for it, CLIENT_MONITOR) before the ranking result.
