@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -173,6 +174,20 @@ public class BattleTests
 		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.BLOCK_CHECK, 300));
 		Assert.Equal(red + 5, RedGems());
 		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 600));
+	}
+
+	// The same summon on a device whose numbers take a decimal comma: the banner still reads her
+	// rate (1.1) at its decimal point.
+	[Fact]
+	public void GoddessSummonedUnderADecimalCommaTurnsGemsToTheLeadersColour()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try {
+			GoddessSummonedByEighteenChainTurnsGemsToTheLeadersColour();
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	static int RedGems()
