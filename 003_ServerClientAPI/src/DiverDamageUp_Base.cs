@@ -22,8 +22,8 @@ public class DiverDamageUp_Base : OverDiveSkillData
 
 	public override void Overlap(OverDiveSkillData overlap)
 	{
-		// Stacked copies add their parameters together.
-		this.skill_parameter += overlap.skill_parameter;
+		// Stacked copies add their bonuses, for example 120 and 130 give 150.
+		this.skill_parameter += overlap.skill_parameter - 100;
 	}
 
 	public override int Invoke(int param)
