@@ -183,14 +183,37 @@ public class BattleFamilyTests
 		leader.skill = new SkillMultiSkill(1, leader.ImageID, (int)leader.Element, skills) { Index = 0, DiverID = leader.DiverID, SkillGaugeMax = 1, SkillGauge = 1 };
 		long hp = EnemyHp(field);
 
-		leader.FaceIcon.TouchClick();
+		FireFromPanel(field, leader);
+
+		Assert.Equal(hp - 2 * 200L, EnemyHp(field));
+	}
+
+	// A skill paid for with the party's HP leaves it 1: the leader's explosivePower at a fixed
+	// cost of the party's whole HP (1000) raises its attack, and the battle goes on.
+	[Fact]
+	public void SkillCostingThePartysWholeHpLeavesOne()
+	{
+		BattleHost.Start();
+		GameFieldObject field = AtInput();
+		DiverManager party = field.diverManager.diver_manager;
+		DiverObject leader = party.Diver(0);
+		leader.skill = new SkillExplosivePower(1, leader.ImageID, (int)leader.Element, party.Hitpoint, "fixed", 50, "rate", "self", 3) { Index = 0, DiverID = leader.DiverID, SkillGaugeMax = 1, SkillGauge = 1 };
+
+		FireFromPanel(field, leader);
+
+		Assert.Equal(1, party.Hitpoint);
+	}
+
+	// A tap on the diver's icon opens its panel; the start button fires its skill, and the turn
+	// runs on to input again.
+	static void FireFromPanel(GameFieldObject field, DiverObject diver)
+	{
+		diver.FaceIcon.TouchClick();
 		SkillPanelObject panel = null;
 		Assert.True(EngineHost.RunUntil(() => (panel = (SkillPanelObject)Object.FindObjectOfType(typeof(SkillPanelObject))) != null, 10));
 		UICamera.Notify(panel.transform.Find("ds_confimation/skill/btn_skill/button_skill_start/zc_skill_start").gameObject, "OnClick", null);
 		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.SKILL_ATK, 120));
 		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 900));
-
-		Assert.Equal(hp - 2 * 200L, EnemyHp(field));
 	}
 
 	// A ranking stage of red (ELEMENT ranking), as the ranking screen and the briefing start it:
