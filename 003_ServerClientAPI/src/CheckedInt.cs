@@ -29,9 +29,11 @@ public struct CheckedInt : IComparable {
 	}
 	
 	public override bool Equals(object obj) {
-		// Compares hash codes, which for this struct is Value, so a boxed int with the same value
-		// is also equal.
-		return GetHashCode() == obj.GetHashCode();
+		// A boxed int with the same value is also equal; null and other types are not.
+		if (obj is CheckedInt) {
+			return Value == ((CheckedInt)obj).Value;
+		}
+		return obj is int && Value == (int)obj;
 	}
 	
 	public override int GetHashCode() { 
