@@ -100,6 +100,16 @@ public class GallerexTests : IDisposable
 		Assert.Equal(2, CheckUpdate());
 	}
 
+	// A version in review past 32767 (a build number) is read whole: the running one is not released.
+	[Fact]
+	public void VersionCheckReadsALargeVersionInReview()
+	{
+		Settings.CurrentAppVersion = 40001;
+		TestGame.SetReply("version/check", "{\"status\":\"ok\",\"versions\":[{\"latest\":40001,\"must\":1,\"examination\":40001,\"market_url\":\"http://localhost/market\"}]}");
+		Assert.Equal(0, CheckUpdate());
+		Assert.False(Version.IsReleased());
+	}
+
 	[Fact]
 	public void BankInitPublishesProductsLinkedToTheirGroups()
 	{
