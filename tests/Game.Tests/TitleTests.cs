@@ -86,6 +86,26 @@ public class TitleTests
 		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene == "MpEvent", 600), "the done popup did not lead on");
 	}
 
+	// A patch whose download is not a zip fails to unpack: the download still ends with the done
+	// popup, and the patch is not counted as downloaded.
+	[Fact]
+	public void APatchThatIsNotAZipStillEndsTheDownload()
+	{
+		string replies = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(replies, "config"));
+		string config = File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "download", "config", "game.json"));
+		File.WriteAllText(Path.Combine(replies, "config", "game.json"), config.Replace("patch/hint_art.zip", "banner/dreambox.png"));
+		ReachTitle(null, "download", replies);
+		Directory.Delete(replies, true);
+		var log = new System.Collections.Generic.List<string>();
+		EngineHost.Logged += (level, message) => log.Add(message);
+		Assert.True(Scenes.Tap("btn_start"));
+		Assert.True(EngineHost.RunUntil(() => Label("title_txt") == Message("title_download_ready_title"), 600), "no done popup");
+
+		Assert.Contains("unzip error:hint_art", log);
+		Assert.DoesNotContain("hint_art", SaveData.Data.patchFileList);
+	}
+
 	// A returning player's start asks first (cancel leaves the title waiting, OK starts), then the
 	// download runs under the progress bar and the game goes on to the login bonus.
 	[Fact]
