@@ -104,7 +104,6 @@ namespace UnityEngine
 		public static void Log(object message) { EngineHost.Log("Log", Text(message, null)); }
 		public static void LogWarning(object message) { EngineHost.Log("Warning", Text(message, null)); }
 		public static void LogError(object message) { EngineHost.Log("Error", Text(message, null)); }
-		public static void LogError(object message, params object[] context) { EngineHost.Log("Error", Text(message, context)); }
 		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogErrorFormat(Object context, string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception exception) { EngineHost.Log("Exception", exception.ToString()); }
