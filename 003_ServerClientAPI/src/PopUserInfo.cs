@@ -329,7 +329,7 @@ public class PopUserInfo : MonoBehaviour
         }
 
         yield return new WaitForSeconds(1);
-        setPopup(SCAPI_FriendRequest.Data.RESULT);
+        setPopup(ServerClient.Instance.IsError() ? 0 : SCAPI_FriendRequest.Data.RESULT);
         yield return null;
     }
 
@@ -339,6 +339,7 @@ public class PopUserInfo : MonoBehaviour
     }
     IEnumerator openUserInfo()
     {
+        isShow = false;
         StartCoroutine(closePopup());
         yield return new WaitForSeconds(0.4f);
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -119,6 +120,42 @@ public class BattleTests
 		Assert.Equal(880L, (long)resumed.enemy_manager.enemy_list[0].Hitpoint);
 	}
 
+	// An enemy's extra turn with no count set (0) is one more phase of that enemy's own; the
+	// player's input comes back after it.
+	[Fact]
+	public void EnemysExtraTurnWithNoCountIsItsOwn()
+	{
+		GameFieldObject field = StartAtInput();
+		EnemyAttackManager attacks = field.enemy_atk_manager;
+		int myturn = attacks.AttackID("myturn");
+		attacks.SetEnemyAttackStart(myturn, 0, "", ELEMENT.NONE, field.enemy_manager.enemy_list[0].GUID);
+		attacks.SetEnemyAttackEnd(myturn);
+
+		PlayTurn(field);
+
+		Assert.Equal(GameFieldObject.GAME_STATUS.INPUT, field.GameStatus);
+		Assert.Equal(0, attacks.ExtraTurn);
+	}
+
+	// A cannon step turned by an angle off the eight directions has no line: at its count it does
+	// not fire, the cannon goes on to its next step and the turn back to input.
+	[Fact]
+	public void CannonTurnedOffTheEightDirectionsDoesNotFire()
+	{
+		GameFieldObject field = StartAtInput();
+		MapData.Cannon cannon = new MapData.Cannon { posX = 3, posY = 4, type = 1 };
+		cannon.blocks.Add(new MapData.CannonBlock { turn = 1, rotate = 30 });
+		cannon.blocks.Add(new MapData.CannonBlock { turn = 2, rotate = 30 });
+		SingletonMonoBehaviour<GameSystem>.Instance.mapData.WaveSets[field.enemy_manager.EnemyWaveCount].cannons.Add(cannon);
+		SingletonMonoBehaviour<GameFieldStageGimmickManager>.Instance.cannons.WaveStart();
+
+		PlayTurn(field);
+
+		Assert.Equal(GameFieldObject.GAME_STATUS.INPUT, field.GameStatus);
+		Assert.Equal(1, cannon.blockIndex);
+		Assert.Equal(2, cannon.blocks[1].counter);
+	}
+
 	// A chain of 18 summons the stage's goddess; after the divers' attack her skill (generateGem,
 	// 5) turns five more gems of the board into the leader's colour.
 	[Fact]
@@ -137,6 +174,20 @@ public class BattleTests
 		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.BLOCK_CHECK, 300));
 		Assert.Equal(red + 5, RedGems());
 		Assert.True(EngineHost.RunUntil(() => field.GameStatus == GameFieldObject.GAME_STATUS.INPUT, 600));
+	}
+
+	// The same summon on a device whose numbers take a decimal comma: the banner still reads her
+	// rate (1.1) at its decimal point.
+	[Fact]
+	public void GoddessSummonedUnderADecimalCommaTurnsGemsToTheLeadersColour()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try {
+			GoddessSummonedByEighteenChainTurnsGemsToTheLeadersColour();
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	static int RedGems()

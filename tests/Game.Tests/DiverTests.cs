@@ -101,6 +101,34 @@ public class DiverTests
 		Assert.Equal("16/15", string.Join("/", Assert.Single(Sent(before, "/diver/evolve/multi/")).Split('/').Skip(5)));
 	}
 
+	// The check's detail of a diver not yet owned (the red diver's evolution) keeps the
+	// after-evolve text in its profile.
+	[Fact]
+	public void TheEvolveDetailKeepsTheAfterEvolveText()
+	{
+		OpenDiverMenu("menu_party_evolve");
+
+		Tap("icon3/faceicon");
+		Tap("evolve_check(Clone)/btn_detail");
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("diver_profile_window(Clone)") != null, 300), "no profile");
+		EngineHost.RunUntil(() => false, 10);
+		Assert.Equal(MessageData.Instance.Get("menu", "profile_text_after_evolve"),
+			GameObject.Find("diver_profile_window(Clone)").transform.Find("_pfInfo").GetComponent<UILabel>().text);
+	}
+
+	// An evolve that the server refuses shows the network error, not the evolution's event.
+	[Fact]
+	public void ARefusedEvolveShowsTheErrorAndNoEvent()
+	{
+		OpenDiverMenu("menu_party_evolve");
+		TestGame.SetReply("diver/evolve", "{\"RESULT\":-9999}");
+
+		Tap("icon3/faceicon");
+		Tap("evolve_check(Clone)/btn_ok");
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("common_popup_1btn(Clone)") != null, 300), "no error");
+		Assert.False(EngineHost.RunUntil(() => GameObject.Find("result_get_diver(Clone)") != null, 300), "an event");
+	}
+
 	// Job 15: the power-up root takes the base (the leader, 11, fourth in the divers' list) and a
 	// material (after the list's empty cell, the blue diver 14, whose estimate the check totals);
 	// OK powers it up, the event and the result follow. The parameter power-up takes the same base,
@@ -186,6 +214,17 @@ public class DiverTests
 		Tap("m_selectButton");
 		Assert.EndsWith("/1/42", Assert.Single(Sent(before, "/user/party/goddess/update/")));
 		Assert.Equal(42, SaveData.Data.partySets[0].goddess_inventory_id);
+	}
+
+	// The goddess list left without a choice keeps the shown party's goddess (1) for the battle,
+	// not the list's last goddess (99).
+	[Fact]
+	public void TheGoddessListKeepsThePartysGoddess()
+	{
+		OpenDiverMenu("menu_party_megami");
+
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(GoddessListIcon)).Length);
+		Assert.Equal(1, SaveData.Data.setGoddess);
 	}
 
 	// Job 13: on the shown party, the leader's slot takes diver 13 (the leader list's second
