@@ -259,7 +259,7 @@ public class BattleFamilyTests
 		Assert.True(sent.IndexOf(log) < sent.FindIndex(r => r.Path.StartsWith("/rankingstage/result/")));
 	}
 
-	// The diver screens' lookups from the master replies (job 48): the reinforce estimate of the
+	// The diver screens' lookups from the master replies: the reinforce estimate of the
 	// returning player's leader fed the blue diver reads the diver, exp and reinforce masters;
 	// the sale price and the planet's name read the diver and race masters.
 	[Fact]

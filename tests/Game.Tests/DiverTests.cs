@@ -33,7 +33,7 @@ public class DiverTests
 		return TestGame.Server.Requests.Skip(before).Select(r => r.Path).Where(p => p.StartsWith(path)).ToArray();
 	}
 
-	// Job 14: in the diver list's sell mode two divers are picked (the newest first: 14, a rare
+	// In the diver list's sell mode two divers are picked (the newest first: 14, a rare
 	// blue diver, then 13); OK and the two confirmations (the second for the rare one) sell them
 	// and the lists are fetched again. A diver's profile shows its rarity's particle and its
 	// skill's master values; its parameter reset sends the diver's inventory id.
@@ -72,7 +72,7 @@ public class DiverTests
 		Assert.False(Menu.MenuSubRoot.IsPopupActive());
 	}
 
-	// Job 16: the evolve screen's base list shows the player's divers and crystals; the red diver
+	// The evolve screen's base list shows the player's divers and crystals; the red diver
 	// at its level cap (13) is checked with its material, a blue diver out of the parties (14),
 	// and OK evolves it; the event and the new diver's profile follow, and the lists are fetched
 	// again. A crystal (a material card) opens the multi-evolve popup, whose OK evolves it with
@@ -129,7 +129,7 @@ public class DiverTests
 		Assert.False(EngineHost.RunUntil(() => GameObject.Find("result_get_diver(Clone)") != null, 300), "an event");
 	}
 
-	// Job 15: the power-up root takes the base (the leader, 11, fourth in the divers' list) and a
+	// The power-up root takes the base (the leader, 11, fourth in the divers' list) and a
 	// material (after the list's empty cell, the blue diver 14, whose estimate the check totals);
 	// OK powers it up, the event and the result follow. The parameter power-up takes the same base,
 	// resets its promote count from the check, and powers it up with the parameter crystal (17).
@@ -160,7 +160,7 @@ public class DiverTests
 		Assert.True(EngineHost.RunUntil(() => GameObject.Find("powerup_result(Clone)") != null, 600), "no parameter result");
 	}
 
-	// Job 17: the custom skill list's rows (the returning player's skills 31 and 32): a skill's
+	// The custom skill list's rows (the returning player's skills 31 and 32): a skill's
 	// window reinforces it, and sell mode sells the other. A diver's profile (13) equips a skill
 	// in its open slot, and its locked slot leads to the slot screen, whose material (14) opens it.
 	[Fact]
@@ -198,7 +198,7 @@ public class DiverTests
 		Assert.True(Menu.MenuSubRoot.IsPopupActive());
 	}
 
-	// Job 18: the parties' goddesses (1 on the first party, 99 on the second) are the player's, so
+	// The parties' goddesses (1 on the first party, 99 on the second) are the player's, so
 	// the diver menu shows the goddess button; the list shows both, the second's detail opens and
 	// setting it on the shown party sends the party's id and the goddess's inventory id.
 	[Fact]
@@ -227,7 +227,7 @@ public class DiverTests
 		Assert.Equal(1, SaveData.Data.setGoddess);
 	}
 
-	// Job 13: on the shown party, the leader's slot takes diver 13 (the leader list's second
+	// On the shown party, the leader's slot takes diver 13 (the leader list's second
 	// icon, after the current leader's masked one) and the third slot the blue diver 14; the
 	// element leaders take the red diver 11; the right arrow pages to the second party, whose
 	// leader's slot takes diver 14 and the screen stays on it; leaving the formation sends the

@@ -71,7 +71,7 @@ public class QuestTests
 			|| At(GameFieldObject.GAME_STATUS.POPUP_UI), 1200), "the turn did not end");
 	}
 
-	// Job 11: the quest tab's area shows its stage buttons, each for its own stage; the second
+	// The quest tab's area shows its stage buttons, each for its own stage; the second
 	// opens its info window, and OK checks the AP and the boxes (their sizes from the player info)
 	// and goes on to the briefing, which asks for the cooperators.
 	[Fact]
@@ -89,7 +89,7 @@ public class QuestTests
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<DiverSelect>());
 	}
 
-	// Job 12: the briefing hands the chosen helper (the cooperator, user 7, a blue diver) and the
+	// The briefing hands the chosen helper (the cooperator, user 7, a blue diver) and the
 	// party on to the stage's start, and the battle begins with the helper's diver last.
 	[Fact]
 	public void TheBriefingStartsTheStageWithThePartyAndTheHelper()
@@ -106,7 +106,7 @@ public class QuestTests
 		Assert.Equal(2, party.Diver(2).DiverID);
 	}
 
-	// Job 37: chains traced on stage 1's board with the player's drag break its gems and hit the
+	// Chains traced on stage 1's board with the player's drag break its gems and hit the
 	// enemy until it falls; the clear's tap sends the result and the result scene follows, and no
 	// part of the battle throws on the way.
 	[Fact]
@@ -132,7 +132,7 @@ public class QuestTests
 		Assert.Empty(thrown);
 	}
 
-	// Job 44: stage 3's enemy strikes the party down on its first turn; the continue popup and its
+	// Stage 3's enemy strikes the party down on its first turn; the continue popup and its
 	// reconfirmation use the continue item (ITEM_USE of its inventory row, 21), and the party is back
 	// whole at the board.
 	[Fact]
@@ -150,7 +150,7 @@ public class QuestTests
 		Assert.Equal(1, SaveData.FindItem(1004).ItemNum);
 	}
 
-	// Job 44: declining the continue and confirming the give-up ends the battle; the game over
+	// Declining the continue and confirming the give-up ends the battle; the game over
 	// popup's leave button returns to the menu and the suspended battle is gone.
 	[Fact]
 	public void AGivenUpBattleLeavesForTheMenu()
@@ -185,7 +185,7 @@ public class QuestTests
 		Frames(frames);
 	}
 
-	// Job 21: with the server's AP run out, the stage's OK opens the AP popup, whose yes uses the AP
+	// With the server's AP run out, the stage's OK opens the AP popup, whose yes uses the AP
 	// recovery item (ITEM_USE of its inventory row, 23, which the reply leaves at 0) and refreshes the
 	// AP; the AP-restored popup follows, and its OK goes on to the briefing.
 	[Fact]
@@ -207,7 +207,7 @@ public class QuestTests
 		Assert.Equal(0, SaveData.FindItem(1001).ItemNum);
 	}
 
-	// Job 21: with the diver box full and gems at hand, the box-full popup's extend and the
+	// With the diver box full and gems at hand, the box-full popup's extend and the
 	// purchase's yes buy more room (SHOP_DIVER_WAKU, purchase kind 2); the box takes the server's
 	// size and the briefing follows.
 	[Fact]
@@ -229,7 +229,7 @@ public class QuestTests
 		Assert.Equal(50, SaveData.Data.CardMax);
 	}
 
-	// Job 45: a battle left after its first turn is offered again by the title with the same data
+	// A battle left after its first turn is offered again by the title with the same data
 	// folder, and its yes goes back into the battle at the saved turn; won from there, it clears as
 	// stage 1's (the story clear event, no tutorial update).
 	[Fact]
