@@ -3,10 +3,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The jobs that rest on what the engine, ad and server stand-ins give: a placeholder's tween, the
-// app's pause, the debug setting, a rewarded video played to the end, and an image file from the
-// server.
-public class StandInJobTests
+// The battle's answers to what the engine stand-in gives: a placeholder's tween that ends and the
+// app's pause.
+public class BattleEngineEventTests
 {
 	// The next wave's background: the layer with the old picture shows and fades out, and the
 	// tween that the manager hooked when it woke hides it at the end.
