@@ -34,7 +34,7 @@ public static class Scenes
 
 	// The program's own classes that a screen's prefab holds at its root, by the path the code
 	// loads it from: the class that the code then gets, sends to or keeps in a field of that type.
-	// Screens that the first commit has no class for stay blank (see README).
+	// Screens with no class in the program stay blank (see README).
 	static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>
 	{
 		// MenuSubRoot's screens: home, quest map, rail map
