@@ -60,7 +60,7 @@ public class BattleFamilyTests
 
 	static long EnemyHp(GameFieldObject field)
 	{
-		return (long)field.enemy_manager.enemy_list[0].Hitpoint;
+		return field.enemy_manager.enemy_list[0].Hitpoint;
 	}
 
 	// The party leader's master row names leader skill 1 (chainAtk: a chain of five or more hits

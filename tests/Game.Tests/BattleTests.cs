@@ -117,7 +117,7 @@ public class BattleTests
 		EnemyAttackBlockBomb.bombInfo restored = Assert.Single(((EnemyAttackBlockBomb)resumed.enemy_atk_manager.eatkLists[bomb]).bombList);
 		Assert.Equal(uid, restored.uid);
 		Assert.Equal(1, restored.turn);
-		Assert.Equal(880L, (long)resumed.enemy_manager.enemy_list[0].Hitpoint);
+		Assert.Equal(880L, resumed.enemy_manager.enemy_list[0].Hitpoint);
 	}
 
 	// An enemy's extra turn with no count set (0) is one more phase of that enemy's own; the

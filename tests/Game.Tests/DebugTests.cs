@@ -70,10 +70,10 @@ public class DebugTests
 		SingletonMonoBehaviour<ServerClient>.Instance.DebugOption = true;
 
 		Assert.True(Scenes.Tap("btn_set_hp"));
-		Assert.Equal(10001, (int)party.MaxHitpoint);
+		Assert.Equal(10001, party.MaxHitpoint);
 		party.Hitpoint = 5;
 		Assert.True(Scenes.Tap("btn_heal_hp"));
-		Assert.Equal(10001, (int)party.Hitpoint);
+		Assert.Equal(10001, party.Hitpoint);
 		Assert.True(Scenes.Tap("btn_wave_add"));
 		Assert.True(Scenes.Tap("btn_wave_change"));
 		Assert.Equal(GameFieldObject.GAME_STATUS.ENEMY_WAVE_END, field.GameStatus);

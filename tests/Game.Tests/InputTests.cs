@@ -35,6 +35,6 @@ public class InputTests
 			Assert.DoesNotContain(gems.fieldBlocks[x, 0].uid, uids);
 		}
 		// Attack 100, 10% more for each gem past the first, on the stage's enemy of 1000.
-		Assert.Equal(880L, (long)field.enemy_manager.enemy_list[0].Hitpoint);
+		Assert.Equal(880L, field.enemy_manager.enemy_list[0].Hitpoint);
 	}
 }
