@@ -675,8 +675,7 @@ namespace UnityEngine
 		// A prefab standing in for one the game does not have: outside the scene until instantiated.
 		internal static GameObject AssetPlaceholder(string name)
 		{
-			var g = new GameObject(name) { placeholder = true, asset = true, keepOnLoad = true };
-			return g;
+			return new GameObject(name) { placeholder = true, asset = true, keepOnLoad = true };
 		}
 
 		// ---- Instantiate ----
