@@ -109,15 +109,15 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
         lifeChargeDelegateCount--;
 	}
 
-	public bool IsRange(int px, int py, bool excludeUpperColumn = false)
+	public bool IsRange(int px, int py, bool excludeTopRow = false)
 	{
-		int iex = excludeUpperColumn ? -1 : 0;
+		int topRowCut = excludeTopRow ? -1 : 0;
 
-		int ieh = GetValidBottomIndex();
+		int bottom = GetValidBottomIndex();
 
 		// Seven columns; rows run from the valid bottom up to 9, or to 8 when the top row is
 		// excluded.
-		if (px < 0 || px >= 7 || py < ieh || py >= 9 + iex)
+		if (px < 0 || px >= 7 || py < bottom || py >= 9 + topRowCut)
 		{
 			return false;
 		}
@@ -258,16 +258,16 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		int iy = (int)((py - gp.offset_y) / gp.bheight);
 
 		float rateH = gp.rateH;
-		int ieh = GetValidBottomIndex();
+		int bottom = GetValidBottomIndex();
 
 		//検索用周辺ブロック取得(とりあえず速度度外視で…)
-		List<BlockObject> ta = new List<BlockObject>();
+		List<BlockObject> candidates = new List<BlockObject>();
 		for( int y = iy - 1;y <= iy + 1;y++ )
 			for( int x = ix - 1;x <= ix + 1;x++ )
 			{	//範囲チェック
 				// Rows stop below 8, so the top row can never be traced, matching IsRange with
-				// excludeUpperColumn.
-				if( x >= 0 && x < 7 && y >= ieh && y < 8 )
+				// excludeTopRow.
+				if( x >= 0 && x < 7 && y >= bottom && y < 8 )
 				{
 					BlockObject bo = GemManager.fieldBlocks[x,y];
 					//選択リストに含まれないかどうか
@@ -279,11 +279,11 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
                         if ( SingletonMonoBehaviour<GameSystem>.Instance.InGameEvent == true )
                         {
                             if ( bo.Test(BlockObject.FIELD_STATUS.MARKED) == false ) {
-                                ta.Add(bo);
+                                candidates.Add(bo);
                             }
                         }
                         else {
-                            ta.Add(bo);
+                            candidates.Add(bo);
                         }
 					}
 				}
@@ -294,7 +294,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 
 		int index = -1;
 		float ld = this.BlockTouchDistL * rateH;
-		for( int i = 0;i < ta.Count;i++ )
+		for( int i = 0;i < candidates.Count;i++ )
 		{
 			bool isCntAttackReg = true;
 
@@ -302,18 +302,18 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 			if (isContinueMultiGaugeOnly)
 			{
 				// Once the trace holds only MULTI blocks, only further MULTI blocks may extend it.
-				isCntAttackReg = (ta[i].getElement() == ELEMENT.MULTI) ? true : false;
+				isCntAttackReg = (candidates[i].getElement() == ELEMENT.MULTI) ? true : false;
 			}
 
 
 			//最後の選択要素より左右上下に隣り合っているかどうか
-			if( is_link_block(ta[i])
-						&& !is_sellist_register_block(ta[i])	//選択したブロック以前に選択したブロックの物がまた選ばれる様にはならない
+			if( is_link_block(candidates[i])
+						&& !is_sellist_register_block(candidates[i])	//選択したブロック以前に選択したブロックの物がまた選ばれる様にはならない
 						&& isCntAttackReg						// 連続成立条件確認
 					)
 			{
 				//近い要素を選択
-				float d = Vector2.Distance(get_block_pos(ta[i].GetX(),ta[i].GetY()) , pos);
+				float d = Vector2.Distance(get_block_pos(candidates[i].GetX(),candidates[i].GetY()) , pos);
 
 				int dir = 0;
 
@@ -321,11 +321,11 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 				{
 					// The product of the x and y steps is ±1 only for a diagonal step from the
 					// previous block.
-					dir = (ta[i].GetX() - touchObjectOld.GetX())*(ta[i].GetY() - touchObjectOld.GetY());
+					dir = (candidates[i].GetX() - touchObjectOld.GetX())*(candidates[i].GetY() - touchObjectOld.GetY());
 
 					if( Mathf.Abs(dir) == 1 )
 					{
-						Vector2 a = get_block_pos(ta[i].GetX(),ta[i].GetY());
+						Vector2 a = get_block_pos(candidates[i].GetX(),candidates[i].GetY());
 						Vector2 b = get_block_pos(touchObjectOld.GetX(),touchObjectOld.GetY());
 						// For a diagonal step, distance is measured to a point partway from the
 						// previous block toward the candidate, so a touch near the shared corner
@@ -349,7 +349,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		// touching an unenclosed block
 		if (index >= 0)
 		{
-			BlockObject obj = ta[index];
+			BlockObject obj = candidates[index];
 
 			selList.Add(obj);
 
@@ -381,17 +381,17 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		// touching an enclosed block
 		index = -1;
 		ld = this.BlockTouchDistL * rateH;
-		for( int i = 0;i < ta.Count;i++ )
+		for( int i = 0;i < candidates.Count;i++ )
 		{
 			// Only the last BlockTouchCancelNum traced blocks can be touched to back up; z is
 			// their distance from the end.
-			int z = is_sellist_register_block_ridx( ta[i],this.BlockTouchCancelNum);
+			int z = is_sellist_register_block_ridx( candidates[i],this.BlockTouchCancelNum);
 
 			if( z >= 0 )
 			{
 				bool can_callback = true;
-				int ix1 = ta[i].GetX();
-				int iy1 = ta[i].GetY();
+				int ix1 = candidates[i].GetX();
+				int iy1 = candidates[i].GetY();
 				float dxx = Vector2.Distance(get_block_pos(ix1,iy1) , pos);
 
 				// The last two traced blocks need the tighter BlockTouchDistS radius, so a finger
@@ -414,36 +414,36 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 
 		if (index >= 0 && index >= 0)
 		{
-			BlockObject obj = ta[index];
+			BlockObject obj = candidates[index];
 
 			// Backing up needs at least two traced blocks.
 			if (selList.Count - 1 > 0)
 			{
 				// どこまで戻したら切れるか
-				int ic = 0;
-				for (ic = 0; ic < selList.Count; ic++)
+				int cutIndex = 0;
+				for (cutIndex = 0; cutIndex < selList.Count; cutIndex++)
 				{
-					if (selList[ic] == obj)
+					if (selList[cutIndex] == obj)
 					{
 						break;
 					}
 				}
 
 				{
-					int ix5 = selList.Count - (ic + 1);
-					for (int i = 0; i < ix5; i++)
+					int removeCount = selList.Count - (cutIndex + 1);
+					for (int i = 0; i < removeCount; i++)
 					{
-						BlockObject obj2 = selList[i + ic+1];
-						obj2.Clear(BlockObject.BLOCK_STATUS.BLOCK_CONNECT);
-						if ( obj2.combo_number != null && obj2.specialPow <= ComboCtx.ComboDefaultPow ) {
-							UnityEngine.Object.Destroy(obj2.combo_number);
-							obj2.combo_number = null;
+						BlockObject removed = selList[i + cutIndex+1];
+						removed.Clear(BlockObject.BLOCK_STATUS.BLOCK_CONNECT);
+						if ( removed.combo_number != null && removed.specialPow <= ComboCtx.ComboDefaultPow ) {
+							UnityEngine.Object.Destroy(removed.combo_number);
+							removed.combo_number = null;
 						}
 
-						if (i + ic+1 >= 1)
+						if (i + cutIndex+1 >= 1)
 						{
-							BlockObject obj3 = selList[i + ic+1];
-							BlockObject obj4 = selList[i + ic];
+							BlockObject obj3 = selList[i + cutIndex+1];
+							BlockObject obj4 = selList[i + cutIndex];
 							// Removed blocks get their link direction pointed back toward their
 							// predecessor, reversing the animation.
 							obj3.select_dx = obj4.GetX() - obj3.GetX();
@@ -454,7 +454,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 
 					// Everything after the touched block is dropped; the touched block becomes the
 					// chain end.
-					selList.RemoveRange(ic+1, ix5);
+					selList.RemoveRange(cutIndex+1, removeCount);
 
 					this.CalcBlockCombo();
 					touchObjectOld = obj;
@@ -506,9 +506,9 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 
 	int MultiTest()
 	{
-		int stv1 = 0;
-		int stv3 = 0;
-		int stv4 = 0;
+		int multiCount = 0;
+		int runLength = 0;
+		int longestRun = 0;
 		bool selected = false;
 		if (selList.Count > 0)
 		{
@@ -520,13 +520,13 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 				}
 				if (blockObj.getElement() == ELEMENT.MULTI)
 				{
-					stv1++;
-					stv3 = 0;
+					multiCount++;
+					runLength = 0;
 				}
 				else
 				{
-					stv3++;
-					stv4 = Mathf.Max(stv4, stv3);
+					runLength++;
+					longestRun = Mathf.Max(longestRun, runLength);
 				}
 			}
 		}
@@ -537,9 +537,9 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 
 		// Returns the count of full comboBlockNum groups in the longest non-MULTI run, and only
 		// when no MULTI block is traced. Example: run 7, comboBlockNum 3 gives 2.
-		if (stv4 >= comboBlockNum && stv1 <= 0)
+		if (longestRun >= comboBlockNum && multiCount <= 0)
 		{
-			return stv4 / comboBlockNum;
+			return longestRun / comboBlockNum;
 		}
 		return 0;
 	}
@@ -557,7 +557,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		return true;
 	}
 
-	bool Test18()
+	bool ReachesGoddess18Rule()
 	{
 		// 舞台専用女神の場合は18個ルールで発動しない
 		if (SingletonMonoBehaviour<GlobalParamObject>.Instance.SpecialStageType == BattleParam.SPECIAL_STAGE.NONE)

@@ -711,7 +711,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject> {
 			diverManager.diver_manager.ClearChargePointEstimate( false );
 			ComboCtx.All = false;
 			bool isPlayerSealGoddess = diverManager.diver_manager.IsCondition( DiverManager.PlayerCondition.SealGoddess );
-			if( Test18() && goddessManager.goddessSkill.SkillActive && SaveData.Data.bEnable18 && !b_used_skill && !isPlayerSealGoddess) {
+			if( ReachesGoddess18Rule() && goddessManager.goddessSkill.SkillActive && SaveData.Data.bEnable18 && !b_used_skill && !isPlayerSealGoddess) {
 				goddessManager.Appear( () => { } );
 			}
 			diverManager.diver_manager.ClearChargePoint();
