@@ -761,13 +761,13 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject> {
 						#region オーバーダイブスキル用
 						odSkillManager.Invoke<GenerateGem_LeaderElement_Base>( org_lastblock.uid );
 						int combo_pow = ComboCtx.ComboDefaultPow;
-						int exec1 = odSkillManager.Invoke<GenerateChainGem_FixedValue>( combo_pow );
-						if( exec1 > 0 ) {
-							combo_pow = exec1;
+						int fixedChainPow = odSkillManager.Invoke<GenerateChainGem_FixedValue>( combo_pow );
+						if( fixedChainPow > 0 ) {
+							combo_pow = fixedChainPow;
 						}
-						int exec2 = odSkillManager.Invoke<GenerateChainGem_PercentageValue>( combo_pow );
-						if( exec2 > 0 ) {
-							combo_pow = exec2;
+						int percentChainPow = odSkillManager.Invoke<GenerateChainGem_PercentageValue>( combo_pow );
+						if( percentChainPow > 0 ) {
+							combo_pow = percentChainPow;
 						}
 						org_lastblock.specialPow = combo_pow;
 						#endregion
@@ -901,23 +901,23 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject> {
 								int trgNum = combo_info.num - combo_info.blocks.Count( b => enemy_atk_manager.IsVoidField( b.GetX() , b.GetY() ) );	// y上限範囲外ブロック数
 								if( trgNum > 0 ) {
 									if( diverManager.skillBlockDeleteDiver.skill.SkillElement() == ELEMENT.LIFE ) {
-										CheckedLong pzyos_life;
+										CheckedLong comboHeal;
 										// A life-element field skill heals into the shared
 										// ChargePoint. Other field skills charge the skill diver,
 										// scaled by AttackPowerSkillRate.
-										pzyos_life = damageManager.CalcGemComboHeal( trgNum , (long)( diverManager.skillBlockDeleteDiver.Healpoint * diverManager.skillBlockDeleteDiver.skill.SkillElementPower() ) );
-										diverManager.diver_manager.ChargePoint += pzyos_life;
-										CreateEffectToLife( bx , by , pzyos_life , ELEMENT.LIFE , GameFieldEffectManager.EFFECT_ID.PTCL_A );
+										comboHeal = damageManager.CalcGemComboHeal( trgNum , (long)( diverManager.skillBlockDeleteDiver.Healpoint * diverManager.skillBlockDeleteDiver.skill.SkillElementPower() ) );
+										diverManager.diver_manager.ChargePoint += comboHeal;
+										CreateEffectToLife( bx , by , comboHeal , ELEMENT.LIFE , GameFieldEffectManager.EFFECT_ID.PTCL_A );
 									}
 									else {
-										CheckedLong pzyos;
-										pzyos = damageManager.CalcGemComboDamage( trgNum , damageManager.CalcAttackPower( diverManager.skillBlockDeleteDiver.Index ) );
+										CheckedLong comboDamage;
+										comboDamage = damageManager.CalcGemComboDamage( trgNum , damageManager.CalcAttackPower( diverManager.skillBlockDeleteDiver.Index ) );
 										if( diverManager.skillBlockDeleteDiver.AttackPowerSkillRate > 0 ) {
-											CreateEffectToDiver( bx , by , diverManager.diver_manager.DiverIndex( diverManager.skillBlockDeleteDiver ) , pzyos , DiverObject.ELEMENT_TYPE.MAIN );
+											CreateEffectToDiver( bx , by , diverManager.diver_manager.DiverIndex( diverManager.skillBlockDeleteDiver ) , comboDamage , DiverObject.ELEMENT_TYPE.MAIN );
 										}
-										CheckedLong pzy;
-										pzy = pzyos * diverManager.skillBlockDeleteDiver.AttackPowerSkillRate;
-										diverManager.skillBlockDeleteDiver.ChargePoint += pzy;
+										CheckedLong charge;
+										charge = comboDamage * diverManager.skillBlockDeleteDiver.AttackPowerSkillRate;
+										diverManager.skillBlockDeleteDiver.ChargePoint += charge;
 									}
 								}
 								else if( diverManager.skillBlockDeleteDiver.AttackPowerSkillRate > 1.0f ) {
@@ -927,7 +927,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject> {
 							else {
 								List<int> diver_index_main = new List<int>();
 								List<int> diver_index_sub = new List<int>();
-								List<int> tmp;
+								List<int> diverIndexes;
 
 								bool anyEle = IsCalcDamageAnyElement() && block.element.IsLessThanPurpleSub();
 								if( anyEle ) {
@@ -942,16 +942,16 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject> {
 
 								for( var tp = DiverObject.ELEMENT_TYPE.MAIN ; tp < DiverObject.ELEMENT_TYPE.MAX ; tp++ ) {
 									if( tp == DiverObject.ELEMENT_TYPE.MAIN ) {
-										tmp = diver_index_main;
+										diverIndexes = diver_index_main;
 									}
 									else {
-										tmp = diver_index_sub;
+										diverIndexes = diver_index_sub;
 									}
 
-									foreach( int tmp_di in tmp ) {
-										CheckedLong pzy = 0;
+									foreach( int diverIndex in diverIndexes ) {
+										CheckedLong damage = 0;
 										if( combo_info.num > 0 ) {
-											DiverObject dvobj = diverManager.diver_manager.Diver( tmp_di );
+											DiverObject dvobj = diverManager.diver_manager.Diver( diverIndex );
 											ELEMENT tmpEle = dvobj.GetElement( tp );
 
 											// 格納されたダメージ量を取得する
@@ -961,16 +961,16 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject> {
 												// The divisor is the all-combo count ccnt for
 												// any-element damage. Otherwise it is the count of
 												// the diver's own element.
-												int bunbo = anyEle ? ccnt : ComboCtx.ElementCount[ (int)tmpEle ];
+												int divisor = anyEle ? ccnt : ComboCtx.ElementCount[ (int)tmpEle ];
 												bool main = tp == 0 ? true : false;
-												pzy = damageManager.CalcDamagePerDiver( bunbo , tmp_di , false , main);
+												damage = damageManager.CalcDamagePerDiver( divisor , diverIndex , false , main);
 												// 炎属性特殊攻撃
-												pzy = damageManager.CalcExplosivePowerDamage( dvobj , pzy );
-												dvobj.SetChargePointTotalElement( tp , rtn_dmg + pzy );
+												damage = damageManager.CalcExplosivePowerDamage( dvobj , damage );
+												dvobj.SetChargePointTotalElement( tp , rtn_dmg + damage );
 											}
-											dvobj.SetChargePoint( tp , dvobj.GetChargePoint( tp ) + pzy );
+											dvobj.SetChargePoint( tp , dvobj.GetChargePoint( tp ) + damage );
 										}
-										CreateEffectToDiver( bx , by , tmp_di , pzy , tp );
+										CreateEffectToDiver( bx , by , diverIndex , damage , tp );
 									}
 								}
 							}
@@ -1115,13 +1115,13 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject> {
 				// charge is above zero.
 				if( CheckedLong.Zero < d.ChargePoint ) {
 					damageActive = true;
-					CheckedLong zyos = d.ChargePoint + d.ChargePointCombo;
-					AttackEnemy( d.Index , d.Element , zyos , ComboCtx.All , t );
+					CheckedLong attackPoint = d.ChargePoint + d.ChargePointCombo;
+					AttackEnemy( d.Index , d.Element , attackPoint , ComboCtx.All , t );
 				}
 				if( CheckedLong.Zero < d.ChargePointSub ) {
 					damageActive = true;
-					CheckedLong zyos = d.ChargePointSub + d.ChargePointComboSub;
-					AttackEnemy( d.Index , d.ElementSub , zyos , ComboCtx.All , t, false );
+					CheckedLong attackPoint = d.ChargePointSub + d.ChargePointComboSub;
+					AttackEnemy( d.Index , d.ElementSub , attackPoint , ComboCtx.All , t, false );
 				}
 			}
 
