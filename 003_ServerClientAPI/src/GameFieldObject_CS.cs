@@ -10,7 +10,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 	/// </summary>
 	public void Initialize(bool Reload = false)
 	{
-		var gwork = SingletonMonoBehaviour<GlobalParamObject>.Instance;
+		var globalParam = SingletonMonoBehaviour<GlobalParamObject>.Instance;
 
 		// 初期化
 		this.GameStatus = GAME_STATUS.NONE;
@@ -36,10 +36,10 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		// below.
 		Color? waveLabelColor = null;
 
-		if (gwork.SpecialStageType == 3)
+		if (globalParam.SpecialStageType == 3)
 		{
 
-			switch (gwork.SpecialRankingType)
+			switch (globalParam.SpecialRankingType)
 			{
 				// 全国ランキング.
 				case RankingType.EIGHTEEN:
@@ -57,7 +57,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 					                            {
 						                            "w", "r", "b", "g", "p"
 					                            };
-					switch ((ELEMENT)gwork.SpecialRankingAttribution)
+					switch ((ELEMENT)globalParam.SpecialRankingAttribution)
 					{
 						case ELEMENT.WHITE:
 							waveLabelColor = new Color(0.4392157f, 0.4392157f, 0.4392157f); // 112/255
@@ -94,7 +94,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 					UISprite rightLabel = waveRoot.transform.Find("wave_label_element").GetComponent<UISprite>();
 					rightLabel.gameObject.SetActive(true);
 					rightLabel.enabled = true;
-					rightLabel.spriteName = "label_03_" + ELEMENT_NAME[gwork.SpecialRankingAttribution];
+					rightLabel.spriteName = "label_03_" + ELEMENT_NAME[globalParam.SpecialRankingAttribution];
 					UIWidget rightAdjust = rightLabel.GetComponent<UIWidget>();
 					rightAdjust.MakePixelPerfect();
 				}
@@ -113,34 +113,34 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 
 
         // ステージロード.
-        if (gwork.SpecialStageType != 0)
+        if (globalParam.SpecialStageType != 0)
         {
-            if (gwork.SpecialStageType == 4)
+            if (globalParam.SpecialStageType == 4)
             {
                 // サブストーリー.
-                SingletonMonoBehaviour<RootController>.Instance.mapData.LoadFromNameSubstory("substory_stage_" + gwork.EventStageName);
+                SingletonMonoBehaviour<RootController>.Instance.mapData.LoadFromNameSubstory("substory_stage_" + globalParam.EventStageName);
             }
             else
             {
                 // イベントステージ.
-                SingletonMonoBehaviour<RootController>.Instance.mapData.LoadFromNameSp("stage_" + gwork.EventStageName);
+                SingletonMonoBehaviour<RootController>.Instance.mapData.LoadFromNameSp("stage_" + globalParam.EventStageName);
             }
         }
         else
         {
 		// Normal stages need stageInfo. Without it the scene goes back to "MpStage" and the rest
 		// of the setup is skipped.
-		if (gwork.stageInfo == null)
+		if (globalParam.stageInfo == null)
 		{
 			StartReady = false;
 			SingletonMonoBehaviour<RootViewController>.Instance.ChangeScene("MpStage", false);
 			return;
 		}
 
-		SingletonMonoBehaviour<RootController>.Instance.mapData.LoadFromName(gwork.stageInfo.set);
+		SingletonMonoBehaviour<RootController>.Instance.mapData.LoadFromName(globalParam.stageInfo.set);
 
 		// A stage id of 0 clears the saved selection, number and id alike.
-		if (gwork.stageInfo.stageId == 0)
+		if (globalParam.stageInfo.stageId == 0)
 		{
 			SaveData.SelectStageNo = 0;
 			SaveData.SelectStageId = 0;
@@ -178,83 +178,83 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
         {
 		// Boxes are rolled locally only when no server connection is active. Otherwise dropBoxs
 		// keeps whatever it already holds.
-		gwork.dropBoxs.Clear();
-		if (gwork.stageInfo != null)
+		globalParam.dropBoxs.Clear();
+		if (globalParam.stageInfo != null)
 		{
-			MapData.StageReward stageReward = gwork.stageInfo.reward;
+			MapData.StageReward stageReward = globalParam.stageInfo.reward;
 			if (stageReward != null)
 			{
 				// Random.Range(0, 100) on ints gives 0–99 and the test is >=. A rate of 30 drops
 				// on 31 of 100 rolls, a rate of 0 still drops on a roll of 0, and 99 or more
 				// always drops. Indices 0–3 stand for boxes 1–4.
 				if (stageReward.treasure_box1_drop_rate >= UnityEngine.Random.Range(0, 100))
-		            gwork.dropBoxs.Add(0);
+		            globalParam.dropBoxs.Add(0);
 				if (stageReward.treasure_box2_drop_rate >= UnityEngine.Random.Range(0, 100))
-					gwork.dropBoxs.Add(1);
+					globalParam.dropBoxs.Add(1);
 				if (stageReward.treasure_box3_drop_rate >= UnityEngine.Random.Range(0, 100))
-					gwork.dropBoxs.Add(2);
+					globalParam.dropBoxs.Add(2);
 				if (stageReward.treasure_box4_drop_rate >= UnityEngine.Random.Range(0, 100))
-					gwork.dropBoxs.Add(3);
+					globalParam.dropBoxs.Add(3);
 			}
 		}
         }
 
 		// ドロップボックスのイメージを決定.
-		if (gwork.stageInfo != null)
+		if (globalParam.stageInfo != null)
 		{
-			MapData.StageReward stageReward = gwork.stageInfo.reward;
+			MapData.StageReward stageReward = globalParam.stageInfo.reward;
 			if (stageReward != null)
 			{
-				gwork.dropBoxsImage.Clear();
-				foreach (int cnt in gwork.dropBoxs)
+				globalParam.dropBoxsImage.Clear();
+				foreach (int cnt in globalParam.dropBoxs)
 				{
 					// The roll above only adds 0–3, so entries of 10 or more can only be present
 					// when the list was filled before this method.
 					if (cnt >= 10)
 					{
-						gwork.dropBoxsImage.Add(10/* 全開封モード */);
+						globalParam.dropBoxsImage.Add(10/* 全開封モード */);
 						continue;
 					}
-					gwork.dropBoxsImage.Add(stageReward.treasureBoxIcon(cnt));
+					globalParam.dropBoxsImage.Add(stageReward.treasureBoxIcon(cnt));
 				}
 			}
 		}
 
 		// ドロップボックスのイメージを決定(SP用).
-		if (gwork.SpecialStageType != 0)
+		if (globalParam.SpecialStageType != 0)
 		{
 			// Special stages rebuild only the images, from the server start data; dropBoxs itself
 			// is left unchanged.
-			gwork.dropBoxsImage.Clear();
+			globalParam.dropBoxsImage.Clear();
 			//SP時のみ追加.
-			if (gwork.SpecialStageType == 3)
+			if (globalParam.SpecialStageType == 3)
 			{
 				//ランキング用.
 				if (SCAPI_GameStartRanking.Data.TREASURE_BOX1_DROP)
-					gwork.dropBoxsImage.Add(SCAPI_GameStartRanking.Data.REWARD_ITEM_DATAS.treasurebox1Reward.treasurebox_icon);
+					globalParam.dropBoxsImage.Add(SCAPI_GameStartRanking.Data.REWARD_ITEM_DATAS.treasurebox1Reward.treasurebox_icon);
 				if (SCAPI_GameStartRanking.Data.TREASURE_BOX2_DROP)
-					gwork.dropBoxsImage.Add(SCAPI_GameStartRanking.Data.REWARD_ITEM_DATAS.treasurebox2Reward.treasurebox_icon);
+					globalParam.dropBoxsImage.Add(SCAPI_GameStartRanking.Data.REWARD_ITEM_DATAS.treasurebox2Reward.treasurebox_icon);
 				if (SCAPI_GameStartRanking.Data.TREASURE_BOX3_DROP)
-					gwork.dropBoxsImage.Add(SCAPI_GameStartRanking.Data.REWARD_ITEM_DATAS.treasurebox3Reward.treasurebox_icon);
+					globalParam.dropBoxsImage.Add(SCAPI_GameStartRanking.Data.REWARD_ITEM_DATAS.treasurebox3Reward.treasurebox_icon);
 				if (SCAPI_GameStartRanking.Data.TREASURE_BOX4_DROP)
-					gwork.dropBoxsImage.Add(SCAPI_GameStartRanking.Data.REWARD_ITEM_DATAS.treasurebox4Reward.treasurebox_icon);
+					globalParam.dropBoxsImage.Add(SCAPI_GameStartRanking.Data.REWARD_ITEM_DATAS.treasurebox4Reward.treasurebox_icon);
 			}
 			else
 			{
 				//イベント用.
 				if (SCAPI_GameStart.Data.TREASURE_BOX1_DROP)
-					gwork.dropBoxsImage.Add(SCAPI_GameStart.Data.REWARD_ITEM_DATAS.treasurebox1Reward.treasurebox_icon);
+					globalParam.dropBoxsImage.Add(SCAPI_GameStart.Data.REWARD_ITEM_DATAS.treasurebox1Reward.treasurebox_icon);
 				if (SCAPI_GameStart.Data.TREASURE_BOX2_DROP)
-					gwork.dropBoxsImage.Add(SCAPI_GameStart.Data.REWARD_ITEM_DATAS.treasurebox2Reward.treasurebox_icon);
+					globalParam.dropBoxsImage.Add(SCAPI_GameStart.Data.REWARD_ITEM_DATAS.treasurebox2Reward.treasurebox_icon);
 				if (SCAPI_GameStart.Data.TREASURE_BOX3_DROP)
-					gwork.dropBoxsImage.Add(SCAPI_GameStart.Data.REWARD_ITEM_DATAS.treasurebox3Reward.treasurebox_icon);
+					globalParam.dropBoxsImage.Add(SCAPI_GameStart.Data.REWARD_ITEM_DATAS.treasurebox3Reward.treasurebox_icon);
 				if (SCAPI_GameStart.Data.TREASURE_BOX4_DROP)
-					gwork.dropBoxsImage.Add(SCAPI_GameStart.Data.REWARD_ITEM_DATAS.treasurebox4Reward.treasurebox_icon);
+					globalParam.dropBoxsImage.Add(SCAPI_GameStart.Data.REWARD_ITEM_DATAS.treasurebox4Reward.treasurebox_icon);
 			}
 		}
 
 		// 箱Drop確認
-		this.enemy_manager.DropEnemyCheck(gwork.dropBoxsImage);
+		this.enemy_manager.DropEnemyCheck(globalParam.dropBoxsImage);
 
 
 		// 各Divers情報取得.
@@ -273,7 +273,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		this.goddessManager.Initialize(goddessData);
 
 		// 敵のボイスをロード.
-		gwork.getElement.Clear();
+		globalParam.getElement.Clear();
 		// Voices are loaded for every enemy of every wave, so an enemy in several waves is loaded
 		// again each time. IDs missing from EnemySets are skipped.
 		foreach (MapData.WaveSet w in SingletonMonoBehaviour<RootController>.Instance.mapData.WaveSets)
@@ -311,7 +311,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		goddessManager.SetupVoice();
 
 		// 演出.
-		if (gwork.SpecialStageType == 0)
+		if (globalParam.SpecialStageType == 0)
 		{
 			// 演出あり.
 			if (!SaveData.IsClearStage(SaveData.SelectStageNo))
@@ -325,12 +325,12 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		else
 		{
 			// 演出あり.
-			bool notCleared = gwork.EventClearCount <= 0;
+			bool notCleared = globalParam.EventClearCount <= 0;
 
 			if (notCleared)
 			{
 				this.b_wave_event = true;
-				this.wave_event_id = gwork.EventStageID;
+				this.wave_event_id = globalParam.EventStageID;
 			}
 		}
 
@@ -338,13 +338,13 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		// SelectStageNo used above.
 		if (SingletonMonoBehaviour<GlobalParamObject>.Instance.isShowScenario)
 		{
-			if (gwork.SpecialStageType == 0)
+			if (globalParam.SpecialStageType == 0)
 			{
 				wave_event_id = SaveData.SelectStageId;
 			}
 			else
 			{
-				wave_event_id = gwork.EventStageID;
+				wave_event_id = globalParam.EventStageID;
 			}
 			b_wave_event = true;
 		}
@@ -370,14 +370,14 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 
 
 		// コンティニューカウント.
-		gwork.GameContinueCount = 0;
+		globalParam.GameContinueCount = 0;
 
 
 		// スコア.
 		SingletonMonoBehaviour<GameSystem>.Instance.playScore.InitScore();
 
 		// パズルスコア.
-        SCAPI_GameStart._CLIENT_COEFFICIENT cc = (gwork.SpecialStageType == 3) ?
+        SCAPI_GameStart._CLIENT_COEFFICIENT cc = (globalParam.SpecialStageType == 3) ?
                                                     SCAPI_GameStartRanking.Data.CLIENT_COEFFICIENT :
                                                     SCAPI_GameStart.Data.CLIENT_COEFFICIENT;
         // Ranking stages take their score coefficients from the ranking start data, all others
@@ -477,10 +477,10 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		GemManager.CreateField();
 
 		// マップに固定されている属性を適用
-		int numi = SingletonMonoBehaviour<GameSystem>.Instance.mapData.InitSets.Count;
+		int initSetCount = SingletonMonoBehaviour<GameSystem>.Instance.mapData.InitSets.Count;
 		// Runs after CreateField, so the fixed cells from the map are written over the freshly
 		// generated gems.
-		for (int j = 0; j < numi; j++)
+		for (int j = 0; j < initSetCount; j++)
 		{
 			int x = SingletonMonoBehaviour<GameSystem>.Instance.mapData.InitSets[j].x;
 			int y = SingletonMonoBehaviour<GameSystem>.Instance.mapData.InitSets[j].y;
