@@ -468,7 +468,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		// Expects children named "01" to "18" under the gauge. A missing one leaves trans null and
 		// throws. The widgets are appended group by group in child order, so an index into
 		// frame_gauge_w depends on that hierarchy.
-		for (int i = 1; i <= 18; ++i)
+		for (int i = 1; i <= MAX_FRAME_GAUGE_CONNECT_NUM; ++i)
 		{
 			Transform trans = frame_gauge.transform.Find(string.Format("{0:D2}", i));
 			for (int j = 0; j < trans.childCount; ++j)

@@ -117,7 +117,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 
 		// Seven columns; rows run from the valid bottom up to 9, or to 8 when the top row is
 		// excluded.
-		if (px < 0 || px >= 7 || py < bottom || py >= 9 + topRowCut)
+		if (px < 0 || px >= global.FIELD_W || py < bottom || py >= global.FIELD_H2 + topRowCut)
 		{
 			return false;
 		}
@@ -267,7 +267,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 			{	//範囲チェック
 				// Rows stop below 8, so the top row can never be traced, matching IsRange with
 				// excludeTopRow.
-				if( x >= 0 && x < 7 && y >= bottom && y < 8 )
+				if( x >= 0 && x < global.FIELD_W && y >= bottom && y < global.FIELD_H1 )
 				{
 					BlockObject bo = GemManager.fieldBlocks[x,y];
 					//選択リストに含まれないかどうか
@@ -498,9 +498,9 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 	void BreakGem_CheckItem( int x,int y )
 	{
 		if(
-			x < 0 || x >= 7
+			x < 0 || x >= global.FIELD_W
 			||
-			y < 0 || y >= 9
+			y < 0 || y >= global.FIELD_H2
 		)return;
 	}
 

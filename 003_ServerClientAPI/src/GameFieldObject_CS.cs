@@ -491,7 +491,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 		// メッシュを生成
 		MapData.FieldInfo info = SingletonMonoBehaviour<GameSystem>.Instance.mapData.Info;
 		// CreateBgMesh builds with the same 7 and 9, and both must match the size of fieldBlocks.
-		bgGrid.CreateMesh(ref GemManager.fieldBlocks, 7, 9);
+		bgGrid.CreateMesh(ref GemManager.fieldBlocks, global.FIELD_W, global.FIELD_H2);
         bgGrid.SetImage(SingletonMonoBehaviour<GameSystem>.Instance.mapData.Info.FrontImageName);
 		bgGrid.SetImage(info.FrontImageName);
 
@@ -520,7 +520,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 
 	public void CreateBgMesh()
 	{
-		bgGrid.CreateMesh(ref GemManager.fieldBlocks, 7, 9);
+		bgGrid.CreateMesh(ref GemManager.fieldBlocks, global.FIELD_W, global.FIELD_H2);
 		bgGrid.ReBuild();
 	}
 	/// <summary>

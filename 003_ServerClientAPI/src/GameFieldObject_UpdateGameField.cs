@@ -677,7 +677,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject> {
 								int py = (int)( ( pos.y - gp.offset_y ) / gp.bheight );
 								int bottom_index = GetValidBottomIndex();
 
-								if( px >= 0 && px < 7 && py >= bottom_index && py < 8 ) {
+								if( px >= 0 && px < global.FIELD_W && py >= bottom_index && py < global.FIELD_H1 ) {
 									BlockObject block = GemManager.fieldBlocks[px , py];
 									TrapUtil.TRAP_TYPE tp = TrapUtil.GetTrapType( px , py , block );
 									if( tp != TrapUtil.TRAP_TYPE.NONE ) {
