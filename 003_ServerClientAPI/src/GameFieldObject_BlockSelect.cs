@@ -69,7 +69,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
             }
 
 			{
-				int guard_rate = odSkillManager.Invoke<DamageMitigate_Base>((int)param);
+				int guard_rate = odSkillManager.Invoke<DamageMitigate_Base>(param);
 				float rate = (float)guard_rate / 100f;
 				// Example: 1000 damage with guard_rate 30 subtracts 300, leaving 700.
 				int pow_diff = (int)(point * rate);
@@ -470,9 +470,7 @@ public partial class GameFieldObject : SingletonMonoBehaviour<GameFieldObject>
 	public Vector2 get_block_pos(int x,int y)
 	{
 		//ローカルポジション
-		Vector2 pos = new Vector2(gp.offset_x + x * gp.bwidth + gp.bwidth / 2f, gp.offset_y + y * gp.bheight + gp.bheight / 2f);
-
-		return pos;
+		return new Vector2(gp.offset_x + x * gp.bwidth + gp.bwidth / 2f, gp.offset_y + y * gp.bheight + gp.bheight / 2f);
 	}
 
 	public Vector3 get_block_pos_3d(int x,int y,float dist)
