@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Green variant; there are only four here, with no Blue class.
+/// Green variant; this file holds four of the five, and Blue has its own file.
 /// </summary>
 public class DiverStatusUP_PercentageValue_AttackElement_Green : DiverStatusUP_PercentageValue_AttackElement
 {
