@@ -106,11 +106,10 @@ public class RankingReward : MonoBehaviour {
 	
 	void initTermMsg()
 	{
-		// Despite the names, both values are converted to local time before formatting.
-		System.DateTime startUTC = SingletonMonoBehaviour<ServerClient>.Instance.GetTimeLocalTime(SingletonMonoBehaviour<GlobalParamObject>.Instance.RankingStartAt);
-		System.DateTime endUTC = SingletonMonoBehaviour<ServerClient>.Instance.GetTimeLocalTime(SingletonMonoBehaviour<GlobalParamObject>.Instance.RankingEndAt);
+		System.DateTime startLocal = SingletonMonoBehaviour<ServerClient>.Instance.GetTimeLocalTime(SingletonMonoBehaviour<GlobalParamObject>.Instance.RankingStartAt);
+		System.DateTime endLocal = SingletonMonoBehaviour<ServerClient>.Instance.GetTimeLocalTime(SingletonMonoBehaviour<GlobalParamObject>.Instance.RankingEndAt);
 		// Only the end shows hour and minute, e.g. "3/1～3/15 23:59".
-		string strTerm = string.Format("{0}/{1}～{2}/{3} {4:00}:{5:00}", startUTC.Month, startUTC.Day, endUTC.Month, endUTC.Day, endUTC.Hour, endUTC.Minute );
+		string strTerm = string.Format("{0}/{1}～{2}/{3} {4:00}:{5:00}", startLocal.Month, startLocal.Day, endLocal.Month, endLocal.Day, endLocal.Hour, endLocal.Minute );
 		_lblRankingTerm.text = string.Format(SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "special_reward_term"),  strTerm);
 	}
 	
