@@ -126,27 +126,27 @@ public class GachaItem : MonoBehaviour
 		if (this.gachaInfo.data.gacha_banner_parts != null && this.gachaInfo.data.gacha_banner_parts.Count > 0)
 		{
 			Vector4 finalClipRegion = this.bannerPartsBase.finalClipRegion;
-			foreach (ServerClientAPI.ResponseData.GachaDataBannerParts current in this.gachaInfo.data.gacha_banner_parts)
+			foreach (ServerClientAPI.ResponseData.GachaDataBannerParts part in this.gachaInfo.data.gacha_banner_parts)
 			{
-				GameObject gameObject = NGUITools.AddChild(this.bannerPartsBase.gameObject, this.bannerParts);
-				gameObject.SetActive(true);
-				if (!string.IsNullOrEmpty(current.url))
+				GameObject bannerPart = NGUITools.AddChild(this.bannerPartsBase.gameObject, this.bannerParts);
+				bannerPart.SetActive(true);
+				if (!string.IsNullOrEmpty(part.url))
 				{
-					SingletonMonoBehaviour<WebFileManager>.Instance.Texture(gameObject, null, current.url, current.isDiver ? WebFileManager.TYPE.DIVER : WebFileManager.TYPE.BANNER);
-					UITexture component = gameObject.GetComponent<UITexture>();
-					if (component != null)
+					SingletonMonoBehaviour<WebFileManager>.Instance.Texture(bannerPart, null, part.url, part.isDiver ? WebFileManager.TYPE.DIVER : WebFileManager.TYPE.BANNER);
+					UITexture texture = bannerPart.GetComponent<UITexture>();
+					if (texture != null)
 					{
-						SingletonMonoBehaviour<RootController>.Instance.StartCoroutine(this.LoadTextureCoroutine(component, current));
+						SingletonMonoBehaviour<RootController>.Instance.StartCoroutine(this.LoadTextureCoroutine(texture, part));
 					}
 				}
-				if (current.isShowLimitDate)
+				if (part.isShowLimitDate)
 				{
-					GachaItemBannerLimitDate component2 = gameObject.GetComponent<GachaItemBannerLimitDate>();
-					component2.SetString(this.gachaInfo.data.gacha_end_at);
+					GachaItemBannerLimitDate limitDate = bannerPart.GetComponent<GachaItemBannerLimitDate>();
+					limitDate.SetString(this.gachaInfo.data.gacha_end_at);
 					// Server coordinates are turned into local ones by shifting the origin by
 					// (275, 260) and flipping y, e.g. (300, 200) becomes (25, 60).
-					component2.transform.localPosition = new Vector3((float)(current.x - 275), (float)((current.y - 260) * -1), 0f);
-					component2.SetDepth(current.priority);
+					limitDate.transform.localPosition = new Vector3((float)(part.x - 275), (float)((part.y - 260) * -1), 0f);
+					limitDate.SetDepth(part.priority);
 				}
 			}
 		}
@@ -154,9 +154,9 @@ public class GachaItem : MonoBehaviour
 		{
 			SingletonMonoBehaviour<WebFileManager>.Instance.Texture(base.gameObject, "banners/banner", info.data.gacha_banner_url, WebFileManager.TYPE.BANNER);
 		}
-		ButtonObject component3 = base.gameObject.transform.Find("banners/banner").gameObject.GetComponent<ButtonObject>();
-		component3.callBackParam = 0;
-		component3.callBack = new ButtonObject.callbackButton(this.selectBanner);
+		ButtonObject bannerButton = base.gameObject.transform.Find("banners/banner").gameObject.GetComponent<ButtonObject>();
+		bannerButton.callBackParam = 0;
+		bannerButton.callBack = new ButtonObject.callbackButton(this.selectBanner);
 		this.UpdateRemainingCount();
 		// Buttons and the step gauge are built only while active; UpdateRemainingCount above may
 		// have just hidden the item when no draws remain.
@@ -236,15 +236,15 @@ public class GachaItem : MonoBehaviour
 			string gacha_button_color = this.gachaInfo.data.gacha_button_color;
 			for (int i = 0; i < this.listButtons.Count; i++)
 			{
-				GameObject gameObject = this.listButtons[i];
+				GameObject button = this.listButtons[i];
 				if (string.IsNullOrEmpty(gacha_button_color))
 				{
-					MenuUtil.SpriteName(gameObject, null, this.eType.GetAlias());
+					MenuUtil.SpriteName(button, null, this.eType.GetAlias());
 				}
 				else
 				{
-					gameObject.GetComponent<UISprite>().enabled = false;
-					Transform transform = gameObject.transform.Find("ColorButton");
+					button.GetComponent<UISprite>().enabled = false;
+					Transform transform = button.transform.Find("ColorButton");
 					transform.gameObject.SetActive(true);
 					// Gray is the fallback, but TryParseHtmlString sets its out value even when
 					// parsing fails.
@@ -253,11 +253,11 @@ public class GachaItem : MonoBehaviour
 					{
 						transform.GetComponent<UISprite>().color = black;
 					}
-					Transform transform2 = gameObject.transform.Find("ColorButtonFrame");
+					Transform transform2 = button.transform.Find("ColorButtonFrame");
 					transform2.gameObject.SetActive(true);
 				}
-				MenuUtil.SpriteName(gameObject, "Table/img/grm_img", this.getGachaIcon(i));
-				UIButton component = gameObject.GetComponent<UIButton>();
+				MenuUtil.SpriteName(button, "Table/img/grm_img", this.getGachaIcon(i));
+				UIButton component = button.GetComponent<UIButton>();
 				component.normalSprite = null;
 				if (this.gachaInfo.data.non_free_gem_flag == 1)
 				{
@@ -275,11 +275,11 @@ public class GachaItem : MonoBehaviour
 				// a multi draw.
 				string key = ((i != 0) || (this.gachaInfo.data.gacha_multiple_only_flag != 0)) ? "gr_btn_multi" : "gr_btn_once";
 				// Type 6 offers keep their labels under the "ticket" child.
-				MenuUtil.LabelText(gameObject, (this.gachaInfo.data.gacha_type != 6) ? "time_txt" : "ticket/time_txt", string.Format(instance.Get("menu", key), this.getCount(i)), false);
-				MenuUtil.LabelText(gameObject, (this.gachaInfo.data.gacha_type != 6) ? "Table/info_txt" : "ticket/info_txt", string.Format(instance.Get("menu", this.getValueText(i)), this.getPrice(i)), false);
+				MenuUtil.LabelText(button, (this.gachaInfo.data.gacha_type != 6) ? "time_txt" : "ticket/time_txt", string.Format(instance.Get("menu", key), this.getCount(i)), false);
+				MenuUtil.LabelText(button, (this.gachaInfo.data.gacha_type != 6) ? "Table/info_txt" : "ticket/info_txt", string.Format(instance.Get("menu", this.getValueText(i)), this.getPrice(i)), false);
 				int master_id = (!this.root.isTutorial()) ? this.gachaInfo.data.id : this.root.getTutorialID();
 				GachaRoot.ButtonInfo item = this.setButtonInfo(master_id, this.getPoint(i), this.getPrice(i), i, this.getPointType(i), SaveData.IsCardMax(true, this.getCount(i)), this.getCount(i), this.gachaInfo.data.gacha_type, this.gachaInfo.data.gacha_ticket_name, this.gachaInfo.data.non_free_gem_flag, this.gachaInfo.data.seq);
-				this.checkAccess(i, gameObject);
+				this.checkAccess(i, button);
 				this.listButtonsInfo.Add(item);
 			}
 		}
@@ -294,16 +294,16 @@ public class GachaItem : MonoBehaviour
 			MenuUtil.Active(this.listButtons[index], "ticket", true);
 			if (!string.IsNullOrEmpty(this.gachaInfo.data.gacha_button_color))
 			{
-				GameObject gameObject = this.listButtons[index].transform.Find("ticket").gameObject;
-				gameObject.GetComponent<UISprite>().enabled = false;
-				Transform transform = gameObject.transform.Find("ColorButton");
+				GameObject ticket = this.listButtons[index].transform.Find("ticket").gameObject;
+				ticket.GetComponent<UISprite>().enabled = false;
+				Transform transform = ticket.transform.Find("ColorButton");
 				transform.gameObject.SetActive(true);
 				Color black = Color.gray;
 				if (ColorUtility.TryParseHtmlString(this.gachaInfo.data.gacha_button_color, out black))
 				{
 					transform.GetComponent<UISprite>().color = black;
 				}
-				Transform transform2 = gameObject.transform.Find("ColorButtonFrame");
+				Transform transform2 = ticket.transform.Find("ColorButtonFrame");
 				transform2.gameObject.SetActive(true);
 			}
 			this.listButtons[index].transform.Find("ticket/gacha_ticket/bg").GetComponent<UISprite>().color = SaveData.GetIconSpriteColor(this.gachaInfo.data.gacha_ticket_icon);
@@ -318,7 +318,7 @@ public class GachaItem : MonoBehaviour
 
 	private void checkAccess(int i, GameObject g)
 	{
-		bool flag = this.getPoint(i) >= this.getPrice(i);
+		bool affordable = this.getPoint(i) >= this.getPrice(i);
 		// Greying out applies only to types 1 and 3 and ticket-only offers; other buttons stay
 		// normal even when unaffordable.
 		if (this.gachaInfo.data.gacha_type == 1 || this.gachaInfo.data.gacha_type == 3 || 0 < this.gachaInfo.data.gacha_ticket_only_flag)
@@ -329,16 +329,16 @@ public class GachaItem : MonoBehaviour
 				// 10-draw priced at ten times the per-draw price.
 				if (this.getPoint(i) < this.getPrice(i) || 2 > this.getCount(i))
 				{
-					flag = false;
-					int num = 10;
-					MenuUtil.LabelText(g, (this.gachaInfo.data.gacha_type != 6) ? "time_txt" : "ticket/time_txt", string.Format(SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "gr_btn_multi"), num), false);
-					MenuUtil.LabelText(g, (this.gachaInfo.data.gacha_type != 6) ? "Table/info_txt" : "ticket/info_txt", string.Format(SingletonMonoBehaviour<MessageData>.Instance.Get("menu", this.getValueText(i)), this.getPrice(i) * num), false);
+					affordable = false;
+					int multiDrawCount = 10;
+					MenuUtil.LabelText(g, (this.gachaInfo.data.gacha_type != 6) ? "time_txt" : "ticket/time_txt", string.Format(SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "gr_btn_multi"), multiDrawCount), false);
+					MenuUtil.LabelText(g, (this.gachaInfo.data.gacha_type != 6) ? "Table/info_txt" : "ticket/info_txt", string.Format(SingletonMonoBehaviour<MessageData>.Instance.Get("menu", this.getValueText(i)), this.getPrice(i) * multiDrawCount), false);
 				}
 			}
-			if (!flag)
+			if (!affordable)
 			{
 				MenuUtil.SpriteName(this.listButtons[i], null, GachaItem.Type.None.GetAlias());
-				MenuUtil.Active(this.listButtons[i], "shadow", !flag);
+				MenuUtil.Active(this.listButtons[i], "shadow", !affordable);
 				if (0 < this.gachaInfo.data.gacha_ticket_only_flag)
 				{
 					MenuUtil.SpriteName(this.listButtons[i], null, GachaItem.Type.None.GetAlias());
@@ -346,8 +346,8 @@ public class GachaItem : MonoBehaviour
 				}
 			}
 		}
-		MenuUtil.Active(this.listButtons[i], "light", flag);
-		MenuUtil.Active(this.listButtons[i], "light2", flag);
+		MenuUtil.Active(this.listButtons[i], "light", affordable);
+		MenuUtil.Active(this.listButtons[i], "light2", affordable);
 	}
 
 	private void checkSale(int i)
@@ -388,10 +388,10 @@ public class GachaItem : MonoBehaviour
 
 	private int getPoint(int i)
 	{
-		int num = SaveData.Data.GiftPoint + SaveData.Data.BuyPoint;
+		int points = SaveData.Data.GiftPoint + SaveData.Data.BuyPoint;
 		if (0 < this.gachaInfo.data.gacha_ticket_usable && (0 < this.gachaInfo.data.gacha_ticket_only_flag || 0 < this.gachaInfo.data.user_ticket_amount))
 		{
-			num = this.gachaInfo.data.user_ticket_amount;
+			points = this.gachaInfo.data.user_ticket_amount;
 		}
 		// A paid-gems-only offer counts bought gems alone and overrides the ticket and point
 		// balances.
@@ -402,9 +402,9 @@ public class GachaItem : MonoBehaviour
 		// Types 1 and 3 are paid in draw points.
 		if (this.gachaInfo.data.gacha_type == 1 || this.gachaInfo.data.gacha_type == 3)
 		{
-			num = SaveData.Data.GachaPoint;
+			points = SaveData.Data.GachaPoint;
 		}
-		return num;
+		return points;
 	}
 
 	private int getCount(int i)
@@ -414,81 +414,81 @@ public class GachaItem : MonoBehaviour
 		{
 			return 1;
 		}
-		int num = this.gachaInfo.data.gacha_play_count_multiple;
+		int count = this.gachaInfo.data.gacha_play_count_multiple;
 		if (this.gachaInfo.data.gacha_type == 1 || this.gachaInfo.data.gacha_type == 3)
 		{
 			// For point draws the multi count is capped by what the player can afford, at least 1,
 			// e.g. 250 points at 100 each gives 2 of a 10-draw.
-			int num2 = this.getPoint(i) / this.gachaInfo.data.gacha_play_price_once;
+			int countByPoints = this.getPoint(i) / this.gachaInfo.data.gacha_play_price_once;
 			// Keeps the count at 1 when the player cannot afford even one draw, so the button
 			// still shows a count.
-			if (num2 == 0)
+			if (countByPoints == 0)
 			{
-				num2 = 1;
+				countByPoints = 1;
 			}
-			if (num2 < num)
+			if (countByPoints < count)
 			{
-				num = num2;
+				count = countByPoints;
 			}
 		}
 		if (this.gachaInfo.data.gacha_type == 6)
 		{
-			int num3 = this.getPoint(i) / this.gachaInfo.data.gacha_ticket_amount;
-			if (num3 == 0)
+			int countByTickets = this.getPoint(i) / this.gachaInfo.data.gacha_ticket_amount;
+			if (countByTickets == 0)
 			{
-				num3 = 1;
+				countByTickets = 1;
 			}
-			if (num3 < num)
+			if (countByTickets < count)
 			{
-				num = num3;
+				count = countByTickets;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	private int getPrice(int i)
 	{
-		int num = 0;
+		int price = 0;
 		if (i == 0 && this.gachaInfo.data.gacha_multiple_only_flag == 0)
 		{
-			num = this.gachaInfo.data.gacha_play_price_once;
+			price = this.gachaInfo.data.gacha_play_price_once;
 			if (0 < this.gachaInfo.data.gacha_ticket_usable && (0 < this.gachaInfo.data.gacha_ticket_only_flag || 0 < this.gachaInfo.data.user_ticket_amount))
 			{
-				num = this.gachaInfo.data.gacha_ticket_amount;
+				price = this.gachaInfo.data.gacha_ticket_amount;
 			}
 			else
 			{
 				if (!this.root.isTutorial() && 0 < this.gachaInfo.data.gacha_first_play_once_sale_flag && this.gachaInfo.data.isFirstPlayOnce)
 				{
-					num = this.gachaInfo.data.gacha_play_price_once_first_sale;
+					price = this.gachaInfo.data.gacha_play_price_once_first_sale;
 				}
 			}
 		}
 		else
 		{
-			num = this.gachaInfo.data.gacha_play_price_multiple;
+			price = this.gachaInfo.data.gacha_play_price_multiple;
 			if (this.gachaInfo.data.gacha_type == 1 || this.gachaInfo.data.gacha_type == 3)
 			{
 				// Point-draw multi price follows the affordable count, e.g. 2 draws at 100 costs
 				// 200.
-				num = this.getCount(i) * this.gachaInfo.data.gacha_play_price_once;
+				price = this.getCount(i) * this.gachaInfo.data.gacha_play_price_once;
 			}
 			else
 			{
 				if (0 < this.gachaInfo.data.gacha_ticket_usable && (0 < this.gachaInfo.data.gacha_ticket_only_flag || 0 < this.gachaInfo.data.user_ticket_amount))
 				{
-					num = this.getCount(i) * this.gachaInfo.data.gacha_ticket_amount;
+					price = this.getCount(i) * this.gachaInfo.data.gacha_ticket_amount;
 				}
 				else
 				{
 					if (!this.root.isTutorial() && 0 < this.gachaInfo.data.gacha_first_play_multiple_sale_flag && this.gachaInfo.data.isFirstPlayMultiple)
 					{
-						num = this.gachaInfo.data.gacha_play_price_multiple_first_sale;
+						price = this.gachaInfo.data.gacha_play_price_multiple_first_sale;
 					}
 				}
 			}
 		}
-		return num;
+		return price;
 	}
 
 	private string getGachaIcon(int index)
