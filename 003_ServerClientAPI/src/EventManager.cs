@@ -924,21 +924,21 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 	/// </summary>
 	/// <returns>The top window trigger game object.</returns>
 	private GameObject infoTopWindowTrigger () {
-		GameObject gameObject = null;
+		GameObject infoTop = null;
 		GameObject topCenter = GameObject.Find("Panel_Center_Center");
 		if ( topCenter != null ) {
 			// Reuses the copy made by an earlier call, found by its clone name, so only one exists
 			// under the panel. Returns null when the panel is missing.
 			Transform infoTransform = topCenter.transform.Find("tr_top_text_root(Clone)");
 			if ( infoTransform != null ) {
-				gameObject = (infoTransform as Transform).gameObject;
+				infoTop = (infoTransform as Transform).gameObject;
 			} else {
 				GameObject prefab = Resources.Load("event/tr_top_text_root") as GameObject;
-				gameObject = NGUITools.AddChild(topCenter, prefab);
-				MenuUtil.SetLayer(gameObject, prefab.layer);
+				infoTop = NGUITools.AddChild(topCenter, prefab);
+				MenuUtil.SetLayer(infoTop, prefab.layer);
 			}
 		}
-		return gameObject;
+		return infoTop;
 	}
 
 	/// <summary>

@@ -56,12 +56,12 @@ public class GachaHeader : MonoBehaviour
 
 	private void initBackButton()
 	{
-		GameObject gameObject = base.gameObject.transform.Find("btn_back").gameObject;
+		GameObject backButton = base.gameObject.transform.Find("btn_back").gameObject;
 		// Find returns null when the child is missing, so reading .gameObject on the line above
 		// fails first and this check never guards that case.
-		if (gameObject != null)
+		if (backButton != null)
 		{
-			ButtonObject component = gameObject.GetComponent<ButtonObject>();
+			ButtonObject component = backButton.GetComponent<ButtonObject>();
 			if (component != null)
 			{
 				component.callBack = new ButtonObject.callbackButton(this.selectCallback);

@@ -37,14 +37,14 @@ public class GachaPageControl : MonoBehaviour
 		{
 			if (obj.transform.GetChild(i).gameObject.activeSelf)
 			{
-				GameObject gameObject = NGUITools.AddChild(base.gameObject, this.indicator);
-				this.listIndicator.Add(gameObject);
-				gameObject.SetActive(true);
+				GameObject pageIndicator = NGUITools.AddChild(base.gameObject, this.indicator);
+				this.listIndicator.Add(pageIndicator);
+				pageIndicator.SetActive(true);
 				// Uses the child index, so the first indicator is highlighted only when child 0 is
 				// active.
 				if (i == 0)
 				{
-					MenuUtil.SpriteName(gameObject, null, GachaPageControl.States.Enabled.GetAlias());
+					MenuUtil.SpriteName(pageIndicator, null, GachaPageControl.States.Enabled.GetAlias());
 				}
 			}
 		}
@@ -58,9 +58,9 @@ public class GachaPageControl : MonoBehaviour
 		}
 		for (int i = 0; i < this.maxPage; i++)
 		{
-			GameObject gameObject = this.listIndicator[i];
-			int num = -10 * (this.maxPage - 1);
-			gameObject.transform.localPosition = new Vector3((float)(num + i * GachaPageControl.gap), 0f, 0f);
+			GameObject pageIndicator = this.listIndicator[i];
+			int firstX = -10 * (this.maxPage - 1);
+			pageIndicator.transform.localPosition = new Vector3((float)(firstX + i * GachaPageControl.gap), 0f, 0f);
 		}
 		return this.maxPage;
 	}

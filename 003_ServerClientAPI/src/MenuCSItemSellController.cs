@@ -165,8 +165,8 @@ public class MenuCSItemSellController : MonoBehaviour
 		Menu.MenuSubRoot.BlockTouch = true;
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
 		Menu.MenuSubRoot.OpenPopup(5, null, false);
-		GameObject gameObject = GameObject.Find("common_popup_2btn(Clone)").gameObject;
-		ButtonObject buttonObject = gameObject.transform.Find("pos/btn_yes").GetComponent<ButtonObject>();
+		GameObject popup = GameObject.Find("common_popup_2btn(Clone)").gameObject;
+		ButtonObject buttonObject = popup.transform.Find("pos/btn_yes").GetComponent<ButtonObject>();
 		if (buttonObject != null)
 		{
 			buttonObject.callBack = delegate
@@ -175,7 +175,7 @@ public class MenuCSItemSellController : MonoBehaviour
 				MakeSell();
 			};
 		}
-		ButtonObject buttonObject2 = gameObject.transform.Find("pos/btn_no").GetComponent<ButtonObject>();
+		ButtonObject buttonObject2 = popup.transform.Find("pos/btn_no").GetComponent<ButtonObject>();
 		if (buttonObject2 != null)
 		{
 			buttonObject2.enableBack();
@@ -186,8 +186,8 @@ public class MenuCSItemSellController : MonoBehaviour
 				Menu.MenuSubRoot.ClosePopup();
 			};
 		}
-		gameObject.LabelText("pos/title_txt", SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "dv_sell"));
-		PopupSubExchange component = NGUITools.AddChild(gameObject.transform.Find("pos").gameObject, _prefabSubExchange).GetComponent<PopupSubExchange>();
+		popup.LabelText("pos/title_txt", SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "dv_sell"));
+		PopupSubExchange component = NGUITools.AddChild(popup.transform.Find("pos").gameObject, _prefabSubExchange).GetComponent<PopupSubExchange>();
 		component.setText(SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "cs_sell_info"));
 		component.setCoin(_totalGold);
 		component.setPoint(_totalPoint);

@@ -182,8 +182,8 @@ public class MenuDiverSellController : MonoBehaviour
 		Menu.MenuSubRoot.OpenPopup(5, null, false);
 		// The popup is found by its instantiated name, so OpenPopup must have created it before
 		// this lookup.
-		GameObject gameObject = GameObject.Find("common_popup_2btn(Clone)").gameObject;
-		ButtonObject component = gameObject.transform.Find("pos/btn_yes").GetComponent<ButtonObject>();
+		GameObject popup = GameObject.Find("common_popup_2btn(Clone)").gameObject;
+		ButtonObject component = popup.transform.Find("pos/btn_yes").GetComponent<ButtonObject>();
 		if (component != null)
 		{
 			component.callBack = delegate(int res, int pressed)
@@ -194,7 +194,7 @@ public class MenuDiverSellController : MonoBehaviour
 				base.StartCoroutine(this.CheckRarityInSellList());
 			};
 		}
-		component = gameObject.transform.Find("pos/btn_no").GetComponent<ButtonObject>();
+		component = popup.transform.Find("pos/btn_no").GetComponent<ButtonObject>();
 		if (component != null)
 		{
 			component.enableBack();
@@ -205,8 +205,8 @@ public class MenuDiverSellController : MonoBehaviour
 				Menu.MenuSubRoot.ClosePopup();
 			};
 		}
-		MenuUtil.LabelText(gameObject, "pos/title_txt", SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "dv_sell"), false);
-		PopupSubExchange component2 = NGUITools.AddChild(gameObject.transform.Find("pos").gameObject, this._prefabSubExchange).GetComponent<PopupSubExchange>();
+		MenuUtil.LabelText(popup, "pos/title_txt", SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "dv_sell"), false);
+		PopupSubExchange component2 = NGUITools.AddChild(popup.transform.Find("pos").gameObject, this._prefabSubExchange).GetComponent<PopupSubExchange>();
 		component2.setText(SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "dv_sell_info"));
 		component2.setCoin(this._totalGold);
 		component2.setPoint(this._totalPoint);
@@ -236,8 +236,8 @@ public class MenuDiverSellController : MonoBehaviour
 	{
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
 		Menu.MenuSubRoot.OpenPopup(5, null, false);
-		GameObject gameObject = GameObject.Find("common_popup_2btn(Clone)").gameObject;
-		ButtonObject component = gameObject.transform.Find("pos/btn_yes").GetComponent<ButtonObject>();
+		GameObject popup = GameObject.Find("common_popup_2btn(Clone)").gameObject;
+		ButtonObject component = popup.transform.Find("pos/btn_yes").GetComponent<ButtonObject>();
 		if (component != null)
 		{
 			component.callBack = delegate(int res, int pressed)
@@ -246,7 +246,7 @@ public class MenuDiverSellController : MonoBehaviour
 				MakeSell();
 			};
 		}
-		component = gameObject.transform.Find("pos/btn_no").GetComponent<ButtonObject>();
+		component = popup.transform.Find("pos/btn_no").GetComponent<ButtonObject>();
 		if (component != null)
 		{
 			component.enableBack();
@@ -257,8 +257,8 @@ public class MenuDiverSellController : MonoBehaviour
 				Menu.MenuSubRoot.ClosePopup();
 			};
 		}
-		MenuUtil.LabelText(gameObject, "pos/title_txt", SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "dv_sell"), false);
-		PopupSubExchange component2 = NGUITools.AddChild(gameObject.transform.Find("pos").gameObject, this._prefabSubExchange).GetComponent<PopupSubExchange>();
+		MenuUtil.LabelText(popup, "pos/title_txt", SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "dv_sell"), false);
+		PopupSubExchange component2 = NGUITools.AddChild(popup.transform.Find("pos").gameObject, this._prefabSubExchange).GetComponent<PopupSubExchange>();
 		component2.setText(SingletonMonoBehaviour<MessageData>.Instance.Get("menu", "dv_sell_info_lv"));
 		component2.setCoin(this._totalGold);
 		component2.setPoint(this._totalPoint);

@@ -119,10 +119,10 @@ public class MenuNewCSItemList : MonoBehaviour
 
 	public void CallBackCSItemProfile(int iid)
 	{
-		GameObject gameObject = NGUITools.AddChild(base.gameObject, _prefabPopupCsItem);
-		gameObject.SetLayer(_prefabPopupCsItem.layer);
+		GameObject popup = NGUITools.AddChild(base.gameObject, _prefabPopupCsItem);
+		popup.SetLayer(_prefabPopupCsItem.layer);
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
-		CustomSkillProfileWindow component = gameObject.GetComponent<CustomSkillProfileWindow>();
+		CustomSkillProfileWindow component = popup.GetComponent<CustomSkillProfileWindow>();
 		PresetCSItemData itemWithItemID = Menu.MenuSubRoot.DiverScrollView.GetItemWithItemID(iid);
 		// Assumes the scroll view still holds the item; a null result here throws.
 		component.SetPopup(itemWithItemID.id, itemWithItemID.did);
