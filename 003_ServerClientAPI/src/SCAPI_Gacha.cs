@@ -48,34 +48,34 @@ public class SCAPI_Gacha : SCAPI_Base
 	private void shuffle()
 	{
 		List<GetDiverInfos> list = new List<GetDiverInfos>();
-		int num = SCAPI_Gacha.Data.GET_DIVER_INFOS.Count;
+		int total = SCAPI_Gacha.Data.GET_DIVER_INFOS.Count;
 		int currentID = -1;
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < total; i++)
 		{
 			int count = SCAPI_Gacha.Data.GET_DIVER_INFOS.Count;
-			int num2 = UnityEngine.Random.Range(0, count - 1);
-			bool flag = false;
+			int start = UnityEngine.Random.Range(0, count - 1);
+			bool placed = false;
 			for (int j = 0; j < SCAPI_Gacha.Data.GET_DIVER_INFOS.Count; j++)
 			{
-				int index = (num2 + j) % count;
+				int index = (start + j) % count;
 				GetDiverInfos getDiverInfos = SCAPI_Gacha.Data.GET_DIVER_INFOS[index];
 				if (getDiverInfos.diver_id != currentID)
 				{
 					currentID = getDiverInfos.diver_id;
 					list.Add(getDiverInfos);
 					SCAPI_Gacha.Data.GET_DIVER_INFOS.Remove(getDiverInfos);
-					flag = true;
+					placed = true;
 					break;
 				}
 			}
 			// Every remaining entry has the previous diver_id, so the first one is taken. A repeat
 			// happens only in this case.
-			if (!flag)
+			if (!placed)
 			{
-				GetDiverInfos getDiverInfos2 = SCAPI_Gacha.Data.GET_DIVER_INFOS[0];
-				currentID = getDiverInfos2.diver_id;
-				list.Add(getDiverInfos2);
-				SCAPI_Gacha.Data.GET_DIVER_INFOS.Remove(getDiverInfos2);
+				GetDiverInfos first = SCAPI_Gacha.Data.GET_DIVER_INFOS[0];
+				currentID = first.diver_id;
+				list.Add(first);
+				SCAPI_Gacha.Data.GET_DIVER_INFOS.Remove(first);
 			}
 		}
 		SCAPI_Gacha.Data.GET_DIVER_INFOS.Clear();
