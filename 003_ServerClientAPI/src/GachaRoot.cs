@@ -447,8 +447,8 @@ public class GachaRoot : MonoBehaviour
 				// Plays left = limit - once count - multiple count * multiple size. For example 30
 				// - 2 - 1*10 = 18, so the gacha is listed. At 0 or below it is dropped from the
 				// premium tab. A limit of 0 means no limit and is handled by the branch above.
-				int num = gachaInfo.data.gacha_play_limit_count - gachaInfo.data.gachaPlayCountOnce - gachaInfo.data.gacha_play_count_multiple * gachaInfo.data.gachaPlayCountMultiple ;
-				if( num > 0 )
+				int playsLeft = gachaInfo.data.gacha_play_limit_count - gachaInfo.data.gachaPlayCountOnce - gachaInfo.data.gacha_play_count_multiple * gachaInfo.data.gachaPlayCountMultiple ;
+				if( playsLeft > 0 )
 				{
 					listGachaRare.Add( gachaInfo );
 				}
@@ -1945,9 +1945,9 @@ public class GachaRoot : MonoBehaviour
 				}
 			} else if( param >= 10000 && param < 20000 ) {
 				// バナー情報
-				int num = param - 10000;
-				if( this.banners[num] != "error" ) {
-					Menu.MenuSubRoot.OpenPopup( 15, banners[num], true );
+				int bannerIndex = param - 10000;
+				if( this.banners[bannerIndex] != "error" ) {
+					Menu.MenuSubRoot.OpenPopup( 15, banners[bannerIndex], true );
 				}
 			}
 		} else if( param >= 20000 && param < 30000 ) {

@@ -95,14 +95,14 @@ public class MenuCSItemOpenSlot : MonoBehaviour
 		SingletonMonoBehaviour<MenuDiverInventory>.Instance.updateDiverInventory(list);
 		cellInfoList.Clear();
 		List<int> releaseIDList = new List<int>();
-		int num = 0;
+		int overlapLimit = 0;
 		if (0 < Menu.MenuSubRoot.DiverScrollView.CurrentItem)
 		{
 			SaveData.DiverInfo diverInfoDiverInventoryId = SaveData.GetDiverInfoDiverInventoryId(baseInventoryID);
 			if (diverInfoDiverInventoryId != null && SingletonMonoBehaviour<RootController>.Instance.diverData.DiverSets.ContainsKey(diverInfoDiverInventoryId.DiverID))
 			{
 				DiversData.DiverData diverData = SingletonMonoBehaviour<RootController>.Instance.diverData.DiverSets[diverInfoDiverInventoryId.DiverID];
-				num = diverData.overlap_reinforce_limit_count;
+				overlapLimit = diverData.overlap_reinforce_limit_count;
 				releaseIDList = diverData.custom_skill_slot_release_card_ids;
 			}
 		}

@@ -1188,12 +1188,12 @@ public class MenuDCShopRoot : MonoBehaviour
 
 	private bool isScreen( string tag )
 	{
-		int num = 0;
+		int menuType = 0;
 		if( tag == "shop_select" ) {
-			num = (int)Menu.MENU_TYPE.SHOP_SELECT;
+			menuType = (int)Menu.MENU_TYPE.SHOP_SELECT;
 		}
 		
-		return Menu.MenuSubRoot.IsMenuTask( num );
+		return Menu.MenuSubRoot.IsMenuTask( menuType );
 	}
 
 	// 同期待ち表示のオンオフ

@@ -29,22 +29,22 @@ public class MenuScenarioGalleryDetailView : MonoBehaviour {
 		MenuUtil.TextureASync( _charObj, "character_image", string.Format( "chB_{0:D4}", charaId), null, ".png");
 		// ボタン
 		initBackButton();
-		int num = 0;
+		int slot = 0;
 		// The opening button always takes slot 0, is always shown as cleared, and reads its title
 		// from grade entry 0.
 		createButton(_openingButton, SingletonMonoBehaviour<GlobalParamObject>.Instance.EventStageID, 0, 0, true);
-		num ++;
+		slot ++;
 		List<SCAPI_ScenarioGalleryDetail._SCENARIO_GRADE_LIST> gradeList = SCAPI_ScenarioGalleryDetail.Data.SCENARIO_GRADE_LIST;
 		for (int i = 0; i < gradeList.Count; i++)
 		{
-			// Only grades for which EventManager.Start returns true get a button. Because num
+			// Only grades for which EventManager.Start returns true get a button. Because slot
 			// counts only those, skipped grades leave no gaps in the column.
 			if(SingletonMonoBehaviour<EventManager>.Instance.Start("dive_special", gradeList[i].stage_id, 0, 0, false))
 			{
-				// The slot (num) and the grade index (i) differ once a grade is skipped, so both
+				// The slot and the grade index (i) differ once a grade is skipped, so both
 				// are passed. The index picks the text and the slot picks the position.
-				createButton(_storyButton, gradeList[i].stage_id, num, i, 0 < gradeList[i].stage_clear_count);
-				num ++;
+				createButton(_storyButton, gradeList[i].stage_id, slot, i, 0 < gradeList[i].stage_clear_count);
+				slot ++;
 			}
 		}
 		_scrollView.ResetPosition();

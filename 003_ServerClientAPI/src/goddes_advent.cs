@@ -115,27 +115,27 @@ public class goddes_advent : MonoBehaviour {
   
   UISprite digitSprite;
   
-  int num = 0;
+  int digit = 0;
   
   // Expects digitList to hold at least three sprites: hundreds, tens, ones in that order.
   if(100 <= turnCount ){
    digitSprite = this.digitList[0];
-   num = (turnCount / 100) % 10;
+   digit = (turnCount / 100) % 10;
    digitSprite.gameObject.SetActive(true);
-   digitSprite.spriteName = this.GetElementRateLowerSpriteName( num );
+   digitSprite.spriteName = this.GetElementRateLowerSpriteName( digit );
   }
   
   if(10 <= turnCount){
    digitSprite = this.digitList[1];
-   num = (turnCount / 10) % 10;
+   digit = (turnCount / 10) % 10;
    digitSprite.gameObject.SetActive(true);
-   digitSprite.spriteName = this.GetElementRateLowerSpriteName( num );
+   digitSprite.spriteName = this.GetElementRateLowerSpriteName( digit );
   }
   
   digitSprite = this.digitList[2];
-  num = (turnCount) % 10;
+  digit = (turnCount) % 10;
   digitSprite.gameObject.SetActive(true);
-  digitSprite.spriteName = this.GetElementRateLowerSpriteName( num );
+  digitSprite.spriteName = this.GetElementRateLowerSpriteName( digit );
  }
 
 
