@@ -700,7 +700,7 @@ public class MenuDCShopRoot : MonoBehaviour
 		return true;
 	}
 
-	private void ChackBuyNextScene()
+	private void CheckBuyNextScene()
 	{
 		Destroy( popupObject );
 		popupObject = null;
@@ -748,7 +748,7 @@ public class MenuDCShopRoot : MonoBehaviour
 			break;
 
 		case 3:
-			ChackBuyNextScene();
+			CheckBuyNextScene();
 			break;
 		}
 	}
