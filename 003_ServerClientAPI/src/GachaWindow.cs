@@ -110,7 +110,7 @@ public class GachaWindow : MonoBehaviour
 		if (_objGrid.transform.childCount > listItems.Count)
 		{
 			GachaItem[] _items = _objGrid.transform.GetComponentsInChildren<GachaItem>();
-			UIWrapContent nwc = _objGrid.GetComponent<UIWrapContent>();
+			UIWrapContent wrap = _objGrid.GetComponent<UIWrapContent>();
 			for (int i = listItems.Count; i < _items.Length; i++)
 			{
 				//下部に存在するゴミアイテムを安全に削除する為にDestroyImmediateを使用
@@ -118,7 +118,7 @@ public class GachaWindow : MonoBehaviour
 				NGUITools.DestroyImmediate(_items[i].gameObject);
 				// The wrap content and the page indicator are refreshed after each removal so
 				// neither keeps pointing at a removed child.
-				nwc.SortBasedOnScrollMovement();
+				wrap.SortBasedOnScrollMovement();
 				onScrollFinished();
 			}
 			_objGrid.repositionNow = true;
@@ -281,13 +281,13 @@ public class GachaWindow : MonoBehaviour
 
 		_objGrid.repositionNow = true;
 
-		var nwc = _objGrid.GetComponent<UIWrapContent>();
-		nwc.SortBasedOnScrollMovement();
+		var wrap = _objGrid.GetComponent<UIWrapContent>();
+		wrap.SortBasedOnScrollMovement();
 
-		var ucoc = _objGrid.GetComponent<UICenterOnChild>();
+		var centerOnChild = _objGrid.GetComponent<UICenterOnChild>();
 		// The center callback is wired only after the first page sync, so the setup frames do not
 		// trigger it.
-		ucoc.onFinished = onScrollFinished;
+		centerOnChild.onFinished = onScrollFinished;
 		yield return null;
 		transform.Find("pos/scroll_offset/scroll").GetComponent<UIPanel>().alpha = 1;
 	}
@@ -492,15 +492,15 @@ public class GachaWindow : MonoBehaviour
 	/// <summary>
 	/// ページ移動中
 	/// </summary>
-	/// <param name="rigth">右に移動？</param>
+	/// <param name="right">右に移動？</param>
 	/// <returns>The move doing.</returns>
-	IEnumerator ScrollMoveDoing(bool rigth)
+	IEnumerator ScrollMoveDoing(bool right)
 	{
 		// 移動すべきPositionの値
 		int targetValue = pageTempCount * -pWidth;
 		// スピード
 		float speed = 50f;
-		if (rigth)
+		if (right)
 		{
 			speed *= -1;
 		}
@@ -529,11 +529,11 @@ public class GachaWindow : MonoBehaviour
 
 			// Stops once past the target, so the view may overshoot by up to 50 until
 			// ResetScrollPos snaps it back.
-			if (rigth && pos.x < targetValue)
+			if (right && pos.x < targetValue)
 			{
 				break;
 			}
-			else if (rigth == false && pos.x > targetValue)
+			else if (right == false && pos.x > targetValue)
 			{
 				break;
 			}
