@@ -761,21 +761,21 @@ public class MenuEvolveRoot : MonoBehaviour
 		if ( !bAfter ) {
 			for(int i=1; i<=8; i++)
 			{
-				string ttt = target + string.Format("/lv_{0:D2}",i);
+				string levelPath = target + string.Format("/lv_{0:D2}",i);
 				if ( i <= divData.evolve_num ) {
-					MenuUtil.Active( obj, ttt, true );
+					MenuUtil.Active( obj, levelPath, true );
 
 					if ( i == divData.evolve_num_status ) {
-						MenuUtil.Active( obj, ttt+"/on", true );
-						MenuUtil.Active( obj, ttt+"/off", false );
+						MenuUtil.Active( obj, levelPath+"/on", true );
+						MenuUtil.Active( obj, levelPath+"/off", false );
 					} else {
-						MenuUtil.Active( obj, ttt+"/on", false );
-						MenuUtil.Active( obj, ttt+"/off", true );
+						MenuUtil.Active( obj, levelPath+"/on", false );
+						MenuUtil.Active( obj, levelPath+"/off", true );
 					}
 				}
 				else
 				{
-					MenuUtil.Active( obj, ttt, false );
+					MenuUtil.Active( obj, levelPath, false );
 				}
 			}
 		}
@@ -783,21 +783,21 @@ public class MenuEvolveRoot : MonoBehaviour
 		{
 			for(int i=1; i<=8; i++)
 			{
-				string ttt = target + string.Format("/lv_{0:D2}",i);
+				string levelPath = target + string.Format("/lv_{0:D2}",i);
 				if ( i > 8-divData.evolve_num ) {
-					MenuUtil.Active( obj, ttt, true );
+					MenuUtil.Active( obj, levelPath, true );
 
 					if ( (i - (8 - divData.evolve_num)) == divData.evolve_num_status ) {
-						MenuUtil.Active( obj, ttt+"/on", true );
-						MenuUtil.Active( obj, ttt+"/off", false );
+						MenuUtil.Active( obj, levelPath+"/on", true );
+						MenuUtil.Active( obj, levelPath+"/off", false );
 					} else {
-						MenuUtil.Active( obj, ttt+"/on", false );
-						MenuUtil.Active( obj, ttt+"/off", true );
+						MenuUtil.Active( obj, levelPath+"/on", false );
+						MenuUtil.Active( obj, levelPath+"/off", true );
 					}
 				}
 				else
 				{
-					MenuUtil.Active( obj, ttt, false );
+					MenuUtil.Active( obj, levelPath, false );
 				}
 			}
 		}

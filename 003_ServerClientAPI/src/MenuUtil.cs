@@ -81,8 +81,8 @@ public class MenuUtil
 					// Integer interpolation multiplies before dividing, so the fraction truncates
 					// toward srcNumber. Example: src 100, dst 400, frameMax 30, frame 10 gives 100
 					// + 300*10/30 = 200. The last frame always lands exactly on dstNumber.
-					long dmy = c.srcNumber + (c.dstNumber-c.srcNumber) * c.frame/c.frameMax;
-					c.label.text = dmy.ToString("n0");
+					long shown = c.srcNumber + (c.dstNumber-c.srcNumber) * c.frame/c.frameMax;
+					c.label.text = shown.ToString("n0");
 
 					if(c.frame>=c.frameMax){
 						// A finished entry is not removed here. Clearing the target makes the null
@@ -211,9 +211,9 @@ public class MenuUtil
 		if(tag == null){
 			l = obj.GetComponent<UILabel>();
 		}else{
-        	Transform dmy = obj.transform.Find(tag);
-			if(dmy != null){
-				l = dmy.GetComponent<UILabel>();
+        	Transform child = obj.transform.Find(tag);
+			if(child != null){
+				l = child.GetComponent<UILabel>();
 			}
 		}
         if(l!=null)
@@ -237,10 +237,10 @@ public class MenuUtil
         }
         else
         {
-            Transform dmy = obj.transform.Find(tag);
-            if (dmy != null)
+            Transform child = obj.transform.Find(tag);
+            if (child != null)
             {
-                l = dmy.GetComponent<UILabel>();
+                l = child.GetComponent<UILabel>();
             }
         }
         if (l != null)
@@ -392,9 +392,9 @@ public class MenuUtil
 
     public static void WidgetColor(GameObject obj, string tag, Color col)
     {
-	    Transform dmy = obj.transform.Find(tag);
-	    if(dmy != null){
-		    UIWidget w = dmy.GetComponent<UIWidget>();
+	    Transform child = obj.transform.Find(tag);
+	    if(child != null){
+		    UIWidget w = child.GetComponent<UIWidget>();
 			if (w != null)
 			{
 			    w.color = col;
@@ -407,13 +407,13 @@ public class MenuUtil
 
     public static void WidgetColor(GameObject obj, string tag, Color scol, Color dcol, int frame = 0)
     {
-        GameObject dmy = obj;
+        GameObject target = obj;
 
         if (tag != null)
         {
-            dmy = obj.transform.Find(tag).gameObject;
+            target = obj.transform.Find(tag).gameObject;
         }
-		UIWidget w = dmy.GetComponent<UIWidget>();
+		UIWidget w = target.GetComponent<UIWidget>();
 		countUp c = new countUp();
 		// The start colour is applied at once, so the widget does not show its old colour until
 		// the first Update.
@@ -431,59 +431,59 @@ public class MenuUtil
     ///////////////////////////////////////////////////////////////////
     public static void ColliderSize(GameObject obj, string tag, int width, int height)
     {
-        GameObject dmy = obj;
+        GameObject target = obj;
 
         if (tag != null)
         {
-	        Transform dmy2 = dmy.transform.Find(tag);
-	        if(dmy2 == null){
+	        Transform child = target.transform.Find(tag);
+	        if(child == null){
 		        return;
 	        }
-	        dmy = dmy2.gameObject;
+	        target = child.gameObject;
         }
-        BoxCollider c = dmy.GetComponent<BoxCollider>();
+        BoxCollider c = target.GetComponent<BoxCollider>();
         // Assigning a Vector2 makes z equal 0.
         c.size = new Vector2(width, height);
     }
 
     public static void WidgetSize(GameObject obj, string tag, int width, int height)
     {
-        GameObject dmy = obj;
+        GameObject target = obj;
 
         if (tag != null)
         {
-	        Transform dmy2 = dmy.transform.Find(tag);
-	        if(dmy2 == null){
+	        Transform child = target.transform.Find(tag);
+	        if(child == null){
 		        return;
 	        }
-	        dmy = dmy2.gameObject;
+	        target = child.gameObject;
         }
-        UIWidget w = dmy.GetComponent<UIWidget>();
+        UIWidget w = target.GetComponent<UIWidget>();
         w.SetDimensions(width, height);
     }
 
     public static void Scale(GameObject obj, string tag, float sx, float sy)
     {
-        GameObject dmy = obj;
+        GameObject target = obj;
 
         if (tag != null)
         {
-            dmy = obj.transform.Find(tag).gameObject;
+            target = obj.transform.Find(tag).gameObject;
         }
         // localScale is a Vector3, so z scale becomes 0.
-        dmy.transform.localScale = new Vector2(sx, sy);
+        target.transform.localScale = new Vector2(sx, sy);
     }
 
     public static void Position(GameObject obj, string tag, float px, float py)
     {
-        GameObject dmy = obj;
+        GameObject target = obj;
 
         if (tag != null)
         {
-            dmy = obj.transform.Find(tag).gameObject;
+            target = obj.transform.Find(tag).gameObject;
         }
         // z position becomes 0.
-        dmy.transform.localPosition = new Vector2(px, py);
+        target.transform.localPosition = new Vector2(px, py);
     }
 
     /// <summary>
@@ -493,9 +493,9 @@ public class MenuUtil
     {
         if (tag != null)
         {
-            Transform dmy = obj.transform.Find(tag);
-            if(dmy != null){
-	            obj = dmy.gameObject;
+            Transform child = obj.transform.Find(tag);
+            if(child != null){
+	            obj = child.gameObject;
 			}else{
 	            obj = null;
 			}
@@ -590,19 +590,19 @@ public class MenuUtil
         // root is included. Only active objects are returned.
         Transform[] t = obj.transform.GetComponentsInChildren<Transform>();
 
-        foreach (Transform dmy in t)
+        foreach (Transform child in t)
         {
             if (tag == null)
             {
-                UIWidget g = dmy.gameObject.GetComponent<UIWidget>();
+                UIWidget g = child.gameObject.GetComponent<UIWidget>();
                 if (g != null)
                 {
                     g.color = col;
                 }
             }
-            else if (dmy.gameObject.ToString().StartsWith(tag))
+            else if (child.gameObject.ToString().StartsWith(tag))
             {
-                UIWidget g = dmy.gameObject.GetComponent<UIWidget>();
+                UIWidget g = child.gameObject.GetComponent<UIWidget>();
                 if (g != null)
                 {
                     g.color = col;
@@ -620,9 +620,9 @@ public class MenuUtil
         // layer is left unchanged.
         Transform[] t = obj.transform.GetComponentsInChildren<Transform>();
 
-        foreach (Transform dmy in t)
+        foreach (Transform child in t)
         {
-            dmy.gameObject.layer = layer;
+            child.gameObject.layer = layer;
 		}
     }
 
@@ -700,9 +700,9 @@ public class MenuUtil
     {
 		UIPanel panel = null;
 		if(tag != null){
-			Transform dmy = obj.transform.Find(tag);
-			if(dmy != null){
-				panel = dmy.GetComponent<UIPanel>();
+			Transform child = obj.transform.Find(tag);
+			if(child != null){
+				panel = child.GetComponent<UIPanel>();
 			}
 		}else{
 			panel = obj.GetComponent<UIPanel>();
@@ -717,9 +717,9 @@ public class MenuUtil
     {
 		UIPanel panel = null;
 		if(tag != null){
-			Transform dmy = obj.transform.Find(tag);
-			if(dmy != null){
-				panel = dmy.GetComponent<UIPanel>();
+			Transform child = obj.transform.Find(tag);
+			if(child != null){
+				panel = child.GetComponent<UIPanel>();
 			}
 		}else{
 			panel = obj.GetComponent<UIPanel>();
@@ -946,22 +946,22 @@ public class MenuUtil
     {
         if (dd != null)
         {
-            Transform dmy = obj.transform.Find(tag);
-            if (dmy != null && type != null)
+            Transform child = obj.transform.Find(tag);
+            if (child != null && type != null)
             {
                 // Unknown type strings leave the position unchanged; diverget and skill_cutin also
                 // reset x to 0.
                 if (type == "home")
                 {
-                    dmy.gameObject.transform.localPosition = new Vector2(dd.offset_home_w, dd.offset_home_h);
+                    child.gameObject.transform.localPosition = new Vector2(dd.offset_home_w, dd.offset_home_h);
                 }
                 else if (type == "diverget")
                 {
-                    dmy.gameObject.transform.localPosition = new Vector2(0, dd.offset_diverget_h);
+                    child.gameObject.transform.localPosition = new Vector2(0, dd.offset_diverget_h);
                 }
                 else if (type == "skill_cutin")
                 {
-                    dmy.gameObject.transform.localPosition = new Vector2(0, dd.offset_skill_cutin_h);
+                    child.gameObject.transform.localPosition = new Vector2(0, dd.offset_skill_cutin_h);
                 }
             }
         }
@@ -1039,15 +1039,15 @@ public class MenuUtil
         if (tag == null)
         {
             MenuUtil.LabelTextColor(obj, "value", index.ToString(), col);
-            string dmy2 = string.Format("/{0}", max);
-            MenuUtil.LabelTextColor(obj, "value_max", dmy2, col);
+            string maxText = string.Format("/{0}", max);
+            MenuUtil.LabelTextColor(obj, "value_max", maxText, col);
         }
         else
         {
-            GameObject dmy = obj.transform.Find(tag).gameObject;
-            MenuUtil.LabelTextColor(dmy, "value", index.ToString(), col);
-            string dmy2 = string.Format("/{0}", max);
-            MenuUtil.LabelTextColor(dmy, "value_max", dmy2, col);
+            GameObject child = obj.transform.Find(tag).gameObject;
+            MenuUtil.LabelTextColor(child, "value", index.ToString(), col);
+            string maxText = string.Format("/{0}", max);
+            MenuUtil.LabelTextColor(child, "value_max", maxText, col);
         }
     }
 
