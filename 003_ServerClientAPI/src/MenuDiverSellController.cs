@@ -83,7 +83,7 @@ public class MenuDiverSellController : MonoBehaviour
 			}
 			this._sellDiverList.Remove(iid);
 		}
-		else if (50 > this._sellDiverList.Count)
+		else if (MAX_SELL_COUNT > this._sellDiverList.Count)
 		{
 			this._sellDiverList.Add(iid);
 		}
@@ -121,7 +121,7 @@ public class MenuDiverSellController : MonoBehaviour
 	private void UpdateCount(int cnt)
 	{
 		// Shows, e.g., "12/50".
-		this._lblCount.text = string.Format("{0}/{1}", cnt, 50);
+		this._lblCount.text = string.Format("{0}/{1}", cnt, MAX_SELL_COUNT);
 	}
 
 	private void UpdateButton(bool flag)

@@ -107,13 +107,13 @@ public class MenuNewDiversList : MonoBehaviour
 		this._sellController.ResetSellList();
 		if (this._isSellMode)
 		{
-			TweenScale.Begin(this._toSellBtn, 0.2f, new Vector3(1f, 0f, 1f));
-			TweenScale.Begin(this._sellController.gameObject, 0.2f, Vector3.one);
+			TweenScale.Begin(this._toSellBtn, _animationSpeed, new Vector3(1f, 0f, 1f));
+			TweenScale.Begin(this._sellController.gameObject, _animationSpeed, Vector3.one);
 		}
 		else
 		{
-			TweenScale.Begin(this._toSellBtn, 0.2f, Vector3.one);
-			TweenScale.Begin(this._sellController.gameObject, 0.2f, new Vector3(1f, 0f, 1f));
+			TweenScale.Begin(this._toSellBtn, _animationSpeed, Vector3.one);
+			TweenScale.Begin(this._sellController.gameObject, _animationSpeed, new Vector3(1f, 0f, 1f));
 		}
 	}
 

@@ -169,7 +169,7 @@ public class goddes_advent : MonoBehaviour {
    lowerDigit.gameObject.SetActive( false );
   }
   else {
-   upperDigit.localPosition = new Vector3(212, upperDigit.localPosition.y, upperDigit.localPosition.z);
+   upperDigit.localPosition = new Vector3(GODDES_RATE_POSITION_X, upperDigit.localPosition.y, upperDigit.localPosition.z);
    dot.gameObject.SetActive( true );
    lowerDigit.gameObject.SetActive( true );
   }
