@@ -198,7 +198,7 @@ public class CustomSkillWindow : MonoBehaviour
 	{
         Menu.MenuSubRoot.ClosePopup();
         // Switches to the diver menu and selects this diver there, where slots are unlocked.
-        Menu.MenuSubRoot.ChangeMenu(102, false, 20, null);
+        Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_NEW_CSOPENSLOT, false, 20, null);
         Menu.MenuSubRoot.DiverScrollView.CurrentItem = diverInventoryID;
 
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();

@@ -106,13 +106,13 @@ public class GachaHeader : MonoBehaviour
 
 	public void selectCallback(int idx, int param)
 	{
-		Menu.MenuSubRoot.ChangeMenu(41, true, 20, null);
+		Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.HOME_ROOT, true, 20, null);
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("Result", 1);
 	}
 
 	public void onButtonShop()
 	{
-		Menu.MenuSubRoot.ChangeMenu(38, false, 20, null);
+		Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.SHOP_ROOT, false, 20, null);
 		Menu.Instance.bShopDCMode = true;
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("Result", 0);
 	}

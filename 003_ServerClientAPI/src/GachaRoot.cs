@@ -2034,7 +2034,7 @@ public class GachaRoot : MonoBehaviour
 			this.Seq = ( int )GACHA_SEQ.LOADVIEW;
 		} else if( tag == "select" ) {
 
-			Menu.MenuSubRoot.ChangeMenu( 19, false, 20 );
+			Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.GACHA_SELECT, false, 20 );
 			Menu.Instance.ActiveFooter( true );
 			this.Seq = ( int )GACHA_SEQ.SELECT;
 		} else if( tag == "popup" ) {
@@ -2044,27 +2044,27 @@ public class GachaRoot : MonoBehaviour
 		} else if( tag == "in_event" ) {
 			this.Seq = ( int )GACHA_SEQ.IN_EVENT;
 
-			Menu.MenuSubRoot.ChangeMenu( 21, false, 20 );
+			Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.GACHA_IN_ROOT, false, 20 );
 			Menu.Instance.ActiveFooter( false );
 		} else if( tag == "go_to_shop" ) {
 			// The shop opens in DC mode, and this screen ends (END) because its menu is replaced.
-			Menu.MenuSubRoot.ChangeMenu( 38, false, 20);
+			Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.SHOP_ROOT, false, 20);
 			Menu.Instance.bShopDCMode = true;
 			
 			this.SubSeq = 0;
 			this.Seq = ( int )GACHA_SEQ.END;
 		} else if( tag == "go_to_powerup") { 
 			//DIVER整理
-			Menu.MenuSubRoot.ChangeMenu(2,false,20);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.POWERUP_ROOT,false,20);
 			this.Seq = ( int )GACHA_SEQ.END;
 		} else if( tag == "go_to_diverview") { 
 			//DIVER一覧画面への移動
-			Menu.MenuSubRoot.ChangeMenu(100,false,20);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_NEW_DIVERLIST,false,20);
 			Menu.Instance.bDiversViewSellMode = true;
 			this.Seq = ( int )GACHA_SEQ.END;
 		} else if( tag == "back_to_home") { 
 			//ホーム画面に戻る
-			Menu.MenuSubRoot.ChangeMenu(41,false,20);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.HOME_ROOT,false,20);
 			this.SubSeq = 0;
 			this.Seq = ( int )GACHA_SEQ.END;
 		}

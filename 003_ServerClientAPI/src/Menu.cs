@@ -309,7 +309,7 @@ public class Menu : MonoBehaviour {
 		// ホーム
 		case MENU_ID.HOME:
 			tag = "home";
-			MenuSubRoot.ChangeMenu(41);
+			MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.HOME_ROOT);
 			ActiveHeader(true);
 			ActiveFooterTab(FooterRoot.TAB_ID.TAB_HOME);
 			break;
@@ -330,11 +330,11 @@ public class Menu : MonoBehaviour {
 
             if (SaveData.Data.showEpisodeId == 1)
             {
-                MenuSubRoot.ChangeMenu(0);
+                MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MAP_SELECT);
             }
             else
             {
-                MenuSubRoot.ChangeMenu(90);
+                MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_RAILMAP_EP2_ROOT);
             }
 			ActiveHeader(true);
 			ActiveFooterTab(FooterRoot.TAB_ID.TAB_QUEST);
@@ -343,42 +343,42 @@ public class Menu : MonoBehaviour {
 		// 派遣
 		case MENU_ID.DIVER:
 			tag = "party";
-			MenuSubRoot.ChangeMenu(1);
+			MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.PARTY_SELECT);
 			ActiveHeader(false);
 			ActiveFooterTab(FooterRoot.TAB_ID.TAB_DIVER);
 			break;
 		// 交換所
 		case MENU_ID.GACHA:
 			tag = "gacha";
-			MenuSubRoot.ChangeMenu(18);
+			MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.GACHA_ROOT);
 			ActiveHeader(false);
 			ActiveFooterTab(FooterRoot.TAB_ID.TAB_GACHA);
 			break;
 		// 追加学生達
 		case MENU_ID.FRIEND:
 			tag = "friend";
-			MenuSubRoot.ChangeMenu(33);
+			MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.FRIEND_LIST);
 			ActiveHeader(false);
 			ActiveFooterTab(FooterRoot.TAB_ID.TAB_FRIEND);
 			break;
 		//追加学生達（招待状受け取り）
 		case MENU_ID.FRIEND_INVITE:
 			tag = "friend_invite";
-			MenuSubRoot.ChangeMenu(35);
+			MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.FRIEND_INVITE);
 			ActiveHeader(false);
 			ActiveFooterTab(FooterRoot.TAB_ID.TAB_FRIEND);
 			break;
 		// ショップ
 		case MENU_ID.SHOP:
 			tag = "shop";
-			MenuSubRoot.ChangeMenu(38);
+			MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.SHOP_ROOT);
 			ActiveHeader(false);
 			ActiveFooterTab(FooterRoot.TAB_ID.TAB_SHOP);
 			break;
 		// その他
 		case MENU_ID.MENU:
 			tag = "menu";
-			MenuSubRoot.ChangeMenu(43);
+			MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_SELECT);
 			ActiveHeader(false);
 			ActiveFooterTab(FooterRoot.TAB_ID.TAB_MENU);
 			break;

@@ -72,7 +72,7 @@ public class MenuCSItemOpenSlot : MonoBehaviour
 		{
 			backButton.callBack = delegate
 			{
-				Menu.MenuSubRoot.ChangeMenu(100, false, 20);
+				Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_NEW_DIVERLIST, false, 20);
 				SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysNG();
 			};
 			backButton.enableBack();
@@ -279,7 +279,7 @@ public class MenuCSItemOpenSlot : MonoBehaviour
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
 		Menu.MenuSubRoot.ClosePopup();
 		yield return new WaitForSeconds(0.1f);
-		Menu.MenuSubRoot.ChangeMenu(100, false, 20);
+		Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_NEW_DIVERLIST, false, 20);
 		yield return new WaitForSeconds(0.3f);
 		Menu.MenuSubRoot.OpenProfileUserInventoryID_AddPowerup(baseInventoryID, 100);
 		yield return null;

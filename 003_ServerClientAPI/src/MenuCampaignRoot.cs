@@ -172,6 +172,6 @@ public class MenuCampaignRoot : MonoBehaviour
 	public void OnClickBackButton()
 	{
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysNG();
-		Menu.MenuSubRoot.ChangeMenu( 43 );
+		Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.MENU_SELECT );
 	}
 }

@@ -40,7 +40,7 @@ public class MenuChallengeRoot : MonoBehaviour
     // sound.
     this.m_backButton.callBack = new ButtonObject.callbackButton((int _, int __) =>
     {
-      Menu.MenuSubRoot.ChangeMenu(53, false, 20, null);
+      Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_SPECIAL_ROOT, false, 20, null);
       SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
     });
     this.m_backButton.enableBack();

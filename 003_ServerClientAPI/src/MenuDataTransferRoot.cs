@@ -296,7 +296,7 @@ public class MenuDataTransferRoot : MonoBehaviour {
 	private void ChangeScreen(string tag){
 		if(Seq==(int)SEQ.WAITE){return;}
 		if( tag == "back_to_menu" ){
-			Menu.MenuSubRoot.ChangeMenu(43);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_SELECT);
 			// Update has no case for END, so this object stops advancing.
 			Seq = (int)SEQ.END;
 			SubSeq = 0;

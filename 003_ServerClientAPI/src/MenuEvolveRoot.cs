@@ -2074,7 +2074,7 @@ public class MenuEvolveRoot : MonoBehaviour
 			return;
 		}
 		if ( tag == "base_select" ) {		/** 合体素材選択画面 */
-			Menu.MenuSubRoot.ChangeMenu( 13/* 合体素材はダイバー一覧になる */ );
+			Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.EVOLVE_BASE_SELECT/* 合体素材はダイバー一覧になる */ );
 
 			SubSeq				= 0;
 			Seq					= (int)EVOLVE_SEQ.BASE_SELECT;
@@ -2089,7 +2089,7 @@ public class MenuEvolveRoot : MonoBehaviour
 			else
 			{
 				Menu.MenuSubRoot.DiverScrollView.Hide();
-				Menu.MenuSubRoot.ChangeMenu( 14 /* 進化確認 */ );
+				Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.EVOLVE_CHECK /* 進化確認 */ );
 				Seq						= (int)EVOLVE_SEQ.BASE_CHECK;
 			}
 			SubSeq					= 0;
@@ -2105,18 +2105,18 @@ public class MenuEvolveRoot : MonoBehaviour
 			SubSeq = 0;
 			Seq    = (int)EVOLVE_SEQ.DETAIL;
 		} else if ( tag == "event" ) {			/** 進化演出 */
-			Menu.MenuSubRoot.ChangeMenu( 16 /* 進化後獲得ダイバー */ );
+			Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.EVOLVE_EVENT /* 進化後獲得ダイバー */ );
 
 			SubSeq = 0;
 			evolveEventSubSeq = EvolveEvent_SubSeq.Init;
 			Seq    = (int)EVOLVE_SEQ.EVENT;
 		} else if ( tag == "result" ) {			/** 進化完了 */
-			Menu.MenuSubRoot.ChangeMenu( 17 /* 進化完了 */ );
+			Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.EVOLVE_RESULT /* 進化完了 */ );
 
 			SubSeq = 0;
 			Seq    = (int)EVOLVE_SEQ.RESULT;
 		} else if ( tag == "back_to_party" ) {	/** なにもせずにパーティ編成に戻る */
-			Menu.MenuSubRoot.ChangeMenu( 1 /* ダイバー編成に遷移 */ );
+			Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.PARTY_SELECT /* ダイバー編成に遷移 */ );
 
 			SubSeq         = 0;
 			Seq            = (int)EVOLVE_SEQ.END;

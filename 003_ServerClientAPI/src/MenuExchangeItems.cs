@@ -243,7 +243,7 @@ public class MenuExchangeItems : MonoBehaviour
     #region button action
     public void OnBackButton(int idx, int param)
     {
-        Menu.MenuSubRoot.ChangeMenu(41, false, 20, null);
+        Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.HOME_ROOT, false, 20, null);
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("Result", 1);
     }
 
@@ -263,7 +263,7 @@ public class MenuExchangeItems : MonoBehaviour
         // filtering.
         if (this.toggleExchangeType.indexValue == 0)
         {
-            Menu.MenuSubRoot.ChangeMenu(38, false, 20, null);
+            Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.SHOP_ROOT, false, 20, null);
             return;
         }
         exchangeType = (ExchangeType)toggleExchangeType.indexValue;

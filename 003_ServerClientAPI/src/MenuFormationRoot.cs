@@ -1327,7 +1327,7 @@ public class MenuFormationRoot : MonoBehaviour
 			}
 			else if( param == 1 )
 			{
-				Menu.MenuSubRoot.ChangeMenu(23, false, 20, null);
+				Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.GODDESS_ROOT, false, 20, null);
 				Menu.Instance.m_SceneTransition = Menu.SceneTransition.TeamFormation; 
 				SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
 			}
@@ -1506,7 +1506,7 @@ public class MenuFormationRoot : MonoBehaviour
 		{
 			ActivePartyOutHide(PartyIndex);
 			// メニューの移行処理の変更
-			Menu.MenuSubRoot.ChangeMenu(1, false, 20, null);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.PARTY_SELECT, false, 20, null);
 			SubSeq = 0;
 			// END: none of the Update branches handle this value.
 			Seq = 999999;
@@ -1515,14 +1515,14 @@ public class MenuFormationRoot : MonoBehaviour
 		else if( tag == "diver_select" )
 		{
 			ActivePartyOutHide(PartyIndex);
-			Menu.MenuSubRoot.ChangeMenu(11, false, 20, null);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.FORMATION_DIVER_SELECT, false, 20, null);
 			SubSeq = 0;
 			Seq = (int)FORMATION_SEQ.DIVER_SELECT;
 		}
 		else if( tag == "formation_check" )
 		{
 			// メニューの移行処理の変更
-			Menu.MenuSubRoot.ChangeMenu(9, false, 20, null);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.FORMATION_CHECK, false, 20, null);
 			SubSeq = 0;
 			Seq = (int)FORMATION_SEQ.CHECK;
 		}
@@ -1534,7 +1534,7 @@ public class MenuFormationRoot : MonoBehaviour
 		else if( tag == "leader_select" )
 		{
 			// メニューの移行処理の変更
-			Menu.MenuSubRoot.ChangeMenu(10, false, 20, null);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.FORMATION_LEADER_SELECT, false, 20, null);
 			SubSeq = 0;
 			Seq = (int)FORMATION_SEQ.FORMATION_LEADER_SELECT;
 		}

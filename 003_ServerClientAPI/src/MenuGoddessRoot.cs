@@ -239,13 +239,13 @@ public class MenuGoddessRoot : MonoBehaviour
 				m_isVoiceReset = Menu.Instance.m_SceneTransition == Menu.SceneTransition.Normal;
 				ChangeScreen(true);
 			} else {
-				Menu.MenuSubRoot.ChangeMenu(24, false, 20);
+				Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.GODDESS_SELECT, false, 20);
 			}
 
 			SubSeq = 0;
 			Seq = (int)GODDESS_SEQ.SELECT;
 		} else if (tag == "check") {
-			Menu.MenuSubRoot.ChangeMenu(25, false, 20);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.GODDESS_PROFILE, false, 20);
 			SubSeq = 0;
 			Seq = (int)GODDESS_SEQ.CHECK;
 		} else if (tag == "back_to_party") {
@@ -262,17 +262,17 @@ public class MenuGoddessRoot : MonoBehaviour
 		{
 		case Menu.SceneTransition.DiveFormation:
 			m.ActiveFooterTab( FooterRoot.TAB_ID.TAB_QUEST );
-			Menu.MenuSubRoot.ChangeMenu(28, false, 20);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.BRIEFING_PARTY_CHECK, false, 20);
 			break;
 		case Menu.SceneTransition.TeamFormation:
 			m.m_SceneTransition = Menu.SceneTransition.Normal;
-			Menu.MenuSubRoot.ChangeMenu(8, false, 20);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.FORMATION_ROOT, false, 20);
 			break;
 		default:
 			if(isCancel){
-				Menu.MenuSubRoot.ChangeMenu(24, false, 20);
+				Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.GODDESS_SELECT, false, 20);
 			}else{
-				Menu.MenuSubRoot.ChangeMenu(1, false, 20);
+				Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.PARTY_SELECT, false, 20);
 			}
 			break;
 		}

@@ -52,7 +52,7 @@ public class MenuNewCSItemList : MonoBehaviour
 		{
 			_backButton.callBack = delegate
 			{
-				Menu.MenuSubRoot.ChangeMenu(1);
+				Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.PARTY_SELECT);
 				SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysNG();
 			};
 			_backButton.enableBack();

@@ -48,7 +48,7 @@ public class MenuNewDiversList : MonoBehaviour
 		{
 			this._backButton.callBack = delegate(int _, int __)
 			{
-				Menu.MenuSubRoot.ChangeMenu(1, false, 20, null);
+				Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.PARTY_SELECT, false, 20, null);
 				SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysNG();
 			};
 			this._backButton.enableBack();

@@ -444,7 +444,7 @@ public class MenuSpecialTop : MonoBehaviour
 	/// </summary>
 	private void QuestToNormal()
 	{
-		Menu.MenuSubRoot.ChangeMenu( 0, false, 20, null );
+		Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.MAP_SELECT, false, 20, null );
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
 	}
 
@@ -546,7 +546,7 @@ public class MenuSpecialTop : MonoBehaviour
 	public void QuestToDreamMasters()
 	{
 		if( SingletonMonoBehaviour<ServerClient>.Instance.IsBusy() ) return;
-		Menu.MenuSubRoot.ChangeMenu( 56, false, 20, null );
+		Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.MENU_SPECIAL_RANKING_ROOT, false, 20, null );
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
 	}
 

@@ -1107,7 +1107,7 @@ public class MenuStageSelect : MonoBehaviour {
                 if (SingletonMonoBehaviour<MenuSystem>.Instance.IsPressBackKey_Android())
                 {	/* デバイスの戻るボタン */
                     SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
-                    Menu.MenuSubRoot.ChangeMenu(41, false, 20);
+                    Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.HOME_ROOT, false, 20);
                     bLock = true;
                     Seq = (int)MAP_SEQ.END;
                     SubSeq = 0;
@@ -2056,9 +2056,9 @@ public class MenuStageSelect : MonoBehaviour {
             setStageInfo();
             // The tutorial state picks which briefing menu opens.
             if (SaveData.Data.bTutorialEnd) {
-                Menu.MenuSubRoot.ChangeMenu(27, false, 20);
+                Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.BRIEFING_FRIEND_SELECT, false, 20);
             } else {
-                Menu.MenuSubRoot.ChangeMenu(28, false, 20);
+                Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.BRIEFING_PARTY_CHECK, false, 20);
             }
             bLock = true;
             Seq = (int)MAP_SEQ.END;
@@ -2092,21 +2092,21 @@ public class MenuStageSelect : MonoBehaviour {
         }
         else if (tag == "go_to_shop")
         {
-            Menu.MenuSubRoot.ChangeMenu(38, false, 20);
+            Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.SHOP_ROOT, false, 20);
             bLock = true;
             Seq = (int)MAP_SEQ.END;
             SubSeq = 0;
         }
         else if (tag == "go_to_powerup")
         {
-            Menu.MenuSubRoot.ChangeMenu(2, false, 20);
+            Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.POWERUP_ROOT, false, 20);
             bLock = true;
             Seq = (int)MAP_SEQ.END;
             SubSeq = 0;
         }
         else if (tag == "go_to_diverview")
         {
-            Menu.MenuSubRoot.ChangeMenu(100, false, 20);
+            Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_NEW_DIVERLIST, false, 20);
             Menu.Instance.bDiversViewSellMode = true;
             bLock = true;
             Seq = (int)MAP_SEQ.END;
@@ -2114,7 +2114,7 @@ public class MenuStageSelect : MonoBehaviour {
         }
         else if (tag == "back_home")
         {
-            Menu.MenuSubRoot.ChangeMenu(41, false, 20);
+            Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.HOME_ROOT, false, 20);
             bLock = true;
             Seq = (int)MAP_SEQ.END;
             SubSeq = 0;
@@ -2122,7 +2122,7 @@ public class MenuStageSelect : MonoBehaviour {
         else if (tag == "go_to_special")
         {
             m_global.ClearStageInfo();
-            Menu.MenuSubRoot.ChangeMenu(53, false, 20);
+            Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_SPECIAL_ROOT, false, 20);
             bLock = true;
             Seq = (int)MAP_SEQ.END;
             SubSeq = 0;
@@ -2131,7 +2131,7 @@ public class MenuStageSelect : MonoBehaviour {
         {
             // The ranking screen receives the current stageNo.
             m_global.ScoreRankingStageNo = stageNo;
-            Menu.MenuSubRoot.ChangeMenu(56, false, 20);
+            Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_SPECIAL_RANKING_ROOT, false, 20);
             bLock = true;
             Seq = (int)MAP_SEQ.END;
             SubSeq = 0;
@@ -2557,7 +2557,7 @@ public class MenuStageSelect : MonoBehaviour {
         // Waits until both requests finish before the menu changes.
         yield return StartCoroutine(WaitAPIBusy());
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("Disappear", 3);
-        Menu.MenuSubRoot.ChangeMenu(90, false, 20);
+        Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_RAILMAP_EP2_ROOT, false, 20);
     }
 
     IEnumerator WaitAPIBusy() {

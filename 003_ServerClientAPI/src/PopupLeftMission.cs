@@ -103,7 +103,7 @@ public class PopupLeftMission : MonoBehaviour {
 		yield return new WaitForSeconds(0.3f);
 
 		//詳細表示
-		Menu.MenuSubRoot.ChangeMenu(74, false, 20, null);
+		Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_MISSION, false, 20, null);
 
 		yield return null;
 	}

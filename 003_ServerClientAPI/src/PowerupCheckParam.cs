@@ -197,7 +197,7 @@ public class PowerupCheckParam : MonoBehaviour {
         // Short pause so the closing popup can finish before the menu switches to the shop.
         yield return new WaitForSeconds(0.2f);
 		//go to shop menu
-		Menu.MenuSubRoot.ChangeMenu(38,false,20, null);
+		Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.SHOP_ROOT,false,20, null);
 		//chage dc mode
 		Menu.Instance.bShopDCMode = true;
 		yield return null;

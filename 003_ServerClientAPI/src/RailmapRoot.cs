@@ -209,7 +209,7 @@ public class RailmapRoot : MonoBehaviour
             railmapStageInfo == null)
         {
             SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
-            Menu.MenuSubRoot.ChangeMenu(41);
+            Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.HOME_ROOT);
         }
 
         if (callLoginBonusCheckUpdateMethod)
@@ -889,7 +889,7 @@ public class RailmapRoot : MonoBehaviour
             railmapStageInfo.ClearFriendRanking();
             Menu.Instance.ActiveHeader(false);
 
-            Menu.MenuSubRoot.ChangeMenu(27, false);
+            Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.BRIEFING_FRIEND_SELECT, false);
         }
     }
 
@@ -1112,12 +1112,12 @@ public class RailmapRoot : MonoBehaviour
             () => // 強化
             {
                 CloseCommonPopup();
-                Menu.MenuSubRoot.ChangeMenu(2);
+                Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.POWERUP_ROOT);
             },
             () => // 売却
             {
                 CloseCommonPopup();
-                Menu.MenuSubRoot.ChangeMenu(100);
+                Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_NEW_DIVERLIST);
                 Menu.Instance.bDiversViewSellMode = true; // 一覧を売却状態にする
             },
             () => // 閉じる
@@ -1184,7 +1184,7 @@ public class RailmapRoot : MonoBehaviour
                 () =>
                 {
                     CloseCommonPopup();
-                    Menu.MenuSubRoot.ChangeMenu(38); // ドロップの追加へ
+                    Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.SHOP_ROOT); // ドロップの追加へ
                 },
                 () =>
                 {
@@ -1305,7 +1305,7 @@ public class RailmapRoot : MonoBehaviour
                 () =>
                 {
                     CloseCommonPopup();
-                    Menu.MenuSubRoot.ChangeMenu(38); // ドロップの追加へ
+                    Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.SHOP_ROOT); // ドロップの追加へ
                 },
                 () =>
                 {
@@ -1381,6 +1381,6 @@ public class RailmapRoot : MonoBehaviour
         yield return StartCoroutine(WaitAPIBusy());
 
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("Menu", 24);
-        Menu.MenuSubRoot.ChangeMenu(0);
+        Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MAP_SELECT);
     }
 }

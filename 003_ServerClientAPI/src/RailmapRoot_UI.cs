@@ -169,7 +169,7 @@ public class RailmapRoot_UI : MonoBehaviour
 		// 移動を無効化
 		animator.SetBool("hideMenu", true);
 		//　特別プレイ画面
-		Menu.MenuSubRoot.ChangeMenu(53, false);
+		Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_SPECIAL_ROOT, false);
 		SoundManager.Instance.PlaySE_ButtonSysOK();
 	}
 
@@ -190,7 +190,7 @@ public class RailmapRoot_UI : MonoBehaviour
 			// 移動を無効化
 			animator.SetBool("hideMenu", true);
 			// ドリームマスターズ
-			Menu.MenuSubRoot.ChangeMenu(56, false);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_SPECIAL_RANKING_ROOT, false);
 			SoundManager.Instance.PlaySE_ButtonSysOK();
 		}
 	}

@@ -1159,7 +1159,7 @@ public class RankingDetail : MenuSpecialRankingBase
             while (this.menuPopup.Object != null) {
                 yield return null;
             }
-            Menu.MenuSubRoot.ChangeMenu(2, false, 20);
+            Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.POWERUP_ROOT, false, 20);
         }
 
         /// <summary>
@@ -1173,7 +1173,7 @@ public class RankingDetail : MenuSpecialRankingBase
             while (this.menuPopup.Object != null) {
                 yield return null;
             }
-            Menu.MenuSubRoot.ChangeMenu(100, false, 20);
+            Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_NEW_DIVERLIST, false, 20);
             // The flag is set after ChangeMenu; the diver list is expected to read it when it
             // opens.
             Menu.Instance.bDiversViewSellMode = true; // ダイバー一覧を売るモードで開く
@@ -1215,7 +1215,7 @@ public class RankingDetail : MenuSpecialRankingBase
                 yield return null;
             }
 
-            Menu.MenuSubRoot.ChangeMenu(38, false, 20);
+            Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.SHOP_ROOT, false, 20);
             // Same ordering as the sell path: the shop opens in coin mode from this flag.
             Menu.Instance.bShopDCMode = true;
         }
