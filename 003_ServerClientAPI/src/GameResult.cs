@@ -18,9 +18,7 @@ public class SCAPI_GameResult : SCAPI_Base
 		}
 		
 		int easyKey = keyInt ^ rnd;
-		long encrypted = value ^ easyKey;
-		
-		return encrypted;
+		return value ^ easyKey;
 	}
 
 	static protected ServerClientAPI.ResponseData.GameResult.BodyData bodyData = new ServerClientAPI.ResponseData.GameResult.BodyData();

@@ -194,8 +194,7 @@ public class MenuGalleryView : MonoBehaviour
         int x = num % grid_x;
         int y = num / grid_x;
  
-        Vector3 v = new Vector3(x * grid_dx + grid_sx, y * grid_dy + grid_sy, 0.0f);
-        return v ;
+        return new Vector3(x * grid_dx + grid_sx, y * grid_dy + grid_sy, 0.0f);
     }
 
     // テーブル生成

@@ -592,8 +592,7 @@ public class Railmap_Ep2 : MonoBehaviour
         // Maps the stage's y to a scroll value, 1 at the bottom: with view 800, rails 3000 in
         // total and the stage at y 400, 1 - (400-400)/(3000-800) = 1. The result is not clamped,
         // and it divides by zero when the rails are exactly as tall as the view.
-        var call = 1f - ((symbol.transform.localPosition.y - diameter) / (areaData.railList.Sum(x => x.height) - panelSize));
-        return call;
+        return 1f - ((symbol.transform.localPosition.y - diameter) / (areaData.railList.Sum(x => x.height) - panelSize));
     }
 
     void SetMapPosition(float position)
