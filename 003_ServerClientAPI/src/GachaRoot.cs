@@ -1269,7 +1269,7 @@ public class GachaRoot : MonoBehaviour
 		}
 		
 		// Waits 60 frames before the result accepts touches again.
-		SetWait( ( int )Seq, 60 );
+		SetWait( Seq, 60 );
 	}
 	
 	private void setResultDiverList()
@@ -1393,7 +1393,7 @@ public class GachaRoot : MonoBehaviour
 		// SE変更
 		if( total < 3 ) {
 			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("gacha_result_normal", false);
-		} else if( total < (int)4 ) {
+		} else if( total < 4 ) {
 			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("gacha_result_rare", false);
 		} else {
 			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("gacha_result_superrare", false);
@@ -1402,7 +1402,7 @@ public class GachaRoot : MonoBehaviour
 		// Added to objects so releaseObjects destroys the icon root along with the result window.
 		this.objects.Add( icons.gameObject );
 		
-		SetWait( ( int )Seq, 60 );
+		SetWait( Seq, 60 );
 	}
 
 	private bool nextResultDiver()
@@ -1588,7 +1588,7 @@ public class GachaRoot : MonoBehaviour
 					
 					detail.callBack = selectCallbackDetail;
 					
-					SetWait( ( int )Seq, 20 );
+					SetWait( Seq, 20 );
 					
 					// Marks the diver as seen after opening its profile, so it is not shown again.
 					SaveData.UpdateGetDiverList( getDiverID );
@@ -1618,7 +1618,7 @@ public class GachaRoot : MonoBehaviour
 				if( bTouch == true )
 				{
 					this.SubSeq = 10;
-					SetWait( ( int )Seq, 30 );
+					SetWait( Seq, 30 );
 					bTouch = false;
 				}
 				break;

@@ -77,7 +77,7 @@ public class MenuEvolveRoot : MonoBehaviour
 		~MaterialInfo()
 		{
 		}
-		public void Set(int index, int id, long inventoryid = (long)-1)
+		public void Set(int index, int id, long inventoryid = -1)
 		{
 			diverIndex			= index;
 			diverID				= id;
@@ -468,7 +468,7 @@ public class MenuEvolveRoot : MonoBehaviour
 		int diverindex	= getIndexFromInventoryID(inventoryID);
 		if ( isEvolve(diversID[diverindex]) || isGemEvolve(diversID[diverindex]) ) {
 			// Clearing this sends Back to base_select instead of the party screen's menu.
-			BaseDiverIndex		= (int)-1;
+			BaseDiverIndex		= -1;
 			baseIndex			= diverindex;
 
 			ChangeScreen( "base_check" );
@@ -592,7 +592,7 @@ public class MenuEvolveRoot : MonoBehaviour
 
 			for(int i=0; i<materials.Count; i++)
 			{
-				if ( materials[i].diverIndex == (int)-1 )
+				if ( materials[i].diverIndex == -1 )
 				{
 					continue;
 				}
@@ -679,7 +679,7 @@ public class MenuEvolveRoot : MonoBehaviour
 
 			for(int i=0; i<materials.Count; i++)
 			{
-				if ( materials[i].diverIndex == (int)-1 )
+				if ( materials[i].diverIndex == -1 )
 				{
 					continue;
 				}
@@ -834,10 +834,10 @@ public class MenuEvolveRoot : MonoBehaviour
 
 				// A slot no owned diver fills is greyed. A filled slot is marked and greyed when
 				// its diver is locked.
-				if ( minfo.diverIndex == (int)-1 ) {
+				if ( minfo.diverIndex == -1 ) {
 					faceIcon.SetActiveNotUse(true);
 				}
-				else if ( minfo.diverInventoryID != (long)(-1) ) {
+				else if ( minfo.diverInventoryID != -1 ) {
 					SaveData.DiverInfo	diverInfo = SaveData.GetDiverInfoDiverInventoryId(minfo.diverInventoryID);
 
 					faceIcon.SetActiveLock(diverInfo.bLock);
@@ -864,7 +864,7 @@ public class MenuEvolveRoot : MonoBehaviour
 			// （進化）情報をサーバからクライアントへ
 			for(int i=0; i<materials.Count; i++)
 			{
-				if ( materials[i].diverIndex == (int)-1 )
+				if ( materials[i].diverIndex == -1 )
 				{
 					continue;
 				}
@@ -1353,7 +1353,7 @@ public class MenuEvolveRoot : MonoBehaviour
 				newDiverInfo.Level = apiData.NEW_DIVER.diver_level;
 				newDiverInfo.Exp = apiData.NEW_DIVER.diver_exp;
 				newDiverInfo.SkillLevel = apiData.NEW_DIVER.diver_skill_level;
-				newDiverInfo.Flag = (int)0;
+				newDiverInfo.Flag = 0;
 
 				newDiverInfo.hp = apiData.NEW_DIVER.diver_base_life;
 				newDiverInfo.atk = apiData.NEW_DIVER.diver_base_attack;
@@ -1363,9 +1363,9 @@ public class MenuEvolveRoot : MonoBehaviour
 				newDiverInfo.diver_attack_promote = apiData.NEW_DIVER.diver_attack_promote;
 				newDiverInfo.diver_heal_promote = apiData.NEW_DIVER.diver_heal_promote;
 
-				newDiverInfo.diver_param_promote_count = (int)0;
-				newDiverInfo.diver_param_promote_reset_count = (int)0;
-				newDiverInfo.param_promote_limit_count = (int)0;
+				newDiverInfo.diver_param_promote_count = 0;
+				newDiverInfo.diver_param_promote_reset_count = 0;
+				newDiverInfo.param_promote_limit_count = 0;
 
 				newDiverInfo.overlap_count = apiData.NEW_DIVER.diver_overlap_reinforce_count;
 				newDiverInfo.diver_max_level = apiData.NEW_DIVER.diver_max_level;
@@ -1608,7 +1608,7 @@ public class MenuEvolveRoot : MonoBehaviour
 		for(int i=0; i<5; i++)
 		{
 			int	card	= divData.evolve_card[i];
-			if ( card != 0 && materials[i].diverIndex == (int)-1 ) {
+			if ( card != 0 && materials[i].diverIndex == -1 ) {
 				return	false;
 			}
 		}
@@ -1628,7 +1628,7 @@ public class MenuEvolveRoot : MonoBehaviour
 		for(int i=0; i<5; i++)
 		{
 			int	card	= evolve_gem_card[i];
-			if ( card != 0 && materials[i].diverIndex == (int)-1 ) {
+			if ( card != 0 && materials[i].diverIndex == -1 ) {
 				return	false;
 			}
 		}
@@ -1807,7 +1807,7 @@ public class MenuEvolveRoot : MonoBehaviour
 	/// </summary>
 	private	int		getIndexFromInventoryID(int inventoryid)
 	{
-		if ( inventoryid == (int)0 ) {
+		if ( inventoryid == 0 ) {
 			return -1;
 		}
 		for(int i=0; i<diversID.Count; i++)
@@ -1872,7 +1872,7 @@ public class MenuEvolveRoot : MonoBehaviour
 			}
 			if ( param == (int)MenuDefine.DiverSelectButtonVal.RETURN ) {
 				//パーティ編成からきていたら
-				if ( BaseDiverIndex != (int)-1 ) {
+				if ( BaseDiverIndex != -1 ) {
 					BaseDiverIndex		= -1;
 					Menu.MenuSubRoot.ChangeMenu( BaseDiverIndexPrevMenu );
 				}
@@ -1892,7 +1892,7 @@ public class MenuEvolveRoot : MonoBehaviour
 			}
 			if ( param == (int)MenuDefine.EvolveCheckButton.BACK ) {
 				//パーティ編成からきていたら
-				if ( BaseDiverIndex != (int)-1 ) {
+				if ( BaseDiverIndex != -1 ) {
 					BaseDiverIndex		= -1;
 					Menu.MenuSubRoot.ChangeMenu( BaseDiverIndexPrevMenu );
 				}
@@ -2024,7 +2024,7 @@ public class MenuEvolveRoot : MonoBehaviour
 
 				if ( materials[matrial_index].diverID != 0 ) {
 					bool becannot	= false;
-					if ( materials[matrial_index].diverIndex != (int)-1 ) {
+					if ( materials[matrial_index].diverIndex != -1 ) {
 						if ( Menu.MenuSubRoot.OpenProfileUserIndex( diversID[materials[matrial_index].diverIndex], false, false, callBackProfile ) ) {
 							SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
 						}
