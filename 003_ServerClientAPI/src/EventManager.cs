@@ -778,7 +778,7 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 				if (info.obj != null) {
 					Transform transform = info.obj.transform.Find(info.tag) ;
 					if (transform != null) {
-						(transform as Transform).gameObject.SetActive(false);(transform as Transform).localScale = new Vector3(1,1,1);(transform as Transform).gameObject.SetActive(true);
+						transform.gameObject.SetActive(false);transform.localScale = new Vector3(1,1,1);transform.gameObject.SetActive(true);
 					}
 				}
 				this.refreshDataList.Remove(info);
@@ -931,7 +931,7 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 			// under the panel. Returns null when the panel is missing.
 			Transform infoTransform = topCenter.transform.Find("tr_top_text_root(Clone)");
 			if ( infoTransform != null ) {
-				infoTop = (infoTransform as Transform).gameObject;
+				infoTop = infoTransform.gameObject;
 			} else {
 				GameObject prefab = Resources.Load("event/tr_top_text_root") as GameObject;
 				infoTop = NGUITools.AddChild(topCenter, prefab);
@@ -1009,14 +1009,14 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 						// FullSizeEvent calls these to clear the left or right portrait textures,
 						// including bloom and face.
 						script.cal01state03Callback = () => {
-							(eventObject.transform.Find(LEFT_CHARACTER_IMAGE_PATH) as Transform).GetComponent<UITexture>().mainTexture = null;
-							(eventObject.transform.Find(LEFT_CHARACTER_BLOOM_IMAGE_PATH) as Transform).GetComponent<UITexture>().mainTexture = null;
-							(eventObject.transform.Find(LEFT_CHARACTER_FACE_IMAGE_PATH) as Transform).GetComponent<UITexture>().mainTexture = null;
+							eventObject.transform.Find(LEFT_CHARACTER_IMAGE_PATH).GetComponent<UITexture>().mainTexture = null;
+							eventObject.transform.Find(LEFT_CHARACTER_BLOOM_IMAGE_PATH).GetComponent<UITexture>().mainTexture = null;
+							eventObject.transform.Find(LEFT_CHARACTER_FACE_IMAGE_PATH).GetComponent<UITexture>().mainTexture = null;
 						};
 						script.cal02state03Callback = () => {
-							(eventObject.transform.Find(RIGHT_CHARACTER_IMAGE_PATH) as Transform).GetComponent<UITexture>().mainTexture = null;
-							(eventObject.transform.Find(RIGHT_CHARACTER_BLOOM_IMAGE_PATH) as Transform).GetComponent<UITexture>().mainTexture = null;
-							(eventObject.transform.Find(RIGHT_CHARACTER_FACE_IMAGE_PATH) as Transform).GetComponent<UITexture>().mainTexture = null;
+							eventObject.transform.Find(RIGHT_CHARACTER_IMAGE_PATH).GetComponent<UITexture>().mainTexture = null;
+							eventObject.transform.Find(RIGHT_CHARACTER_BLOOM_IMAGE_PATH).GetComponent<UITexture>().mainTexture = null;
+							eventObject.transform.Find(RIGHT_CHARACTER_FACE_IMAGE_PATH).GetComponent<UITexture>().mainTexture = null;
 						};
 					}
 				}
@@ -2065,7 +2065,7 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 				// The face loads after the base, and all three textures are assigned only once
 				// both are ready, so body and face appear together.
 				GameResourceManager.Instance.LoadTexture( eventImage.Base, () => {
-					Transform faceTransform = (eventObject.transform.Find(LEFT_CHARACTER_FACE_IMAGE_PATH) as Transform);
+					Transform faceTransform = eventObject.transform.Find(LEFT_CHARACTER_FACE_IMAGE_PATH);
 					if ( eventImage.Face.Name != null ) {
 						GameResourceManager.Instance.LoadTexture( eventImage.Face.Name, () => {
 							GameResourceManager.Instance.Texture( eventObject, LEFT_CHARACTER_IMAGE_PATH, eventImage.Base );
@@ -2106,7 +2106,7 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 			EventImageData eventImage = eventImageList[value];
 			if ( eventImage != null ) {
 				GameResourceManager.Instance.LoadTexture( eventImage.Base, () => {
-					Transform faceTransform = (eventObject.transform.Find(RIGHT_CHARACTER_FACE_IMAGE_PATH) as Transform);
+					Transform faceTransform = eventObject.transform.Find(RIGHT_CHARACTER_FACE_IMAGE_PATH);
 					if ( eventImage.Face.Name != null ) {
 						GameResourceManager.Instance.LoadTexture( eventImage.Face.Name, () => {
 							GameResourceManager.Instance.Texture( eventObject, RIGHT_CHARACTER_IMAGE_PATH, eventImage.Base );
@@ -2141,8 +2141,8 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 		yield return new WaitForSeconds(1f);
 
 		if(eventObject != null) {
-			(eventObject.transform.Find(LEFT_CHARACTER_IMAGE_PANEL) as Transform).GetComponent<UIPanel>().Refresh();
-			(eventObject.transform.Find(RIGHT_CHARACTER_IMAGE_PANEL) as Transform).GetComponent<UIPanel>().Refresh();
+			eventObject.transform.Find(LEFT_CHARACTER_IMAGE_PANEL).GetComponent<UIPanel>().Refresh();
+			eventObject.transform.Find(RIGHT_CHARACTER_IMAGE_PANEL).GetComponent<UIPanel>().Refresh();
 		}
 	}
 
@@ -2455,7 +2455,7 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 		}
 		
 		string[] action = value.Split(':');
-		GameObject obj = (gameObject.transform.Find("pointer/tr_pointer_02") as Transform).gameObject;
+		GameObject obj = gameObject.transform.Find("pointer/tr_pointer_02").gameObject;
 
 		if(obj != null){
 
@@ -2519,7 +2519,7 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 			// 座標リセット.
 			int x = int.Parse(action[ 2 ]);
 			int y = int.Parse(action[ 3 ]);
-			(gameObject.transform.Find(EFFECT_IMAGE_PATH) as Transform).gameObject.transform.localPosition = new Vector2( x, y );
+			gameObject.transform.Find(EFFECT_IMAGE_PATH).gameObject.transform.localPosition = new Vector2( x, y );
 			
 			// Shake開始
 			MenuUtil.SetBool  (gameObject, null, "ShakeEffect" , bActive  );
@@ -2613,14 +2613,14 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 		scrollUpdate ();
 		// Left lines alternate between two frames. Index 0 uses ev_Message_01 with cal_01_msg_a,
 		// index 1 uses ev_Message_02 with cal_01_msg_b, and the index flips after each line.
-		GameObject textObj = this.textWriteIndexL == 0 ? (eventObject.transform.Find("messeage_root/Cal_01_ms/ev_Message_01/ev_frame/ev_Message_Label") as Transform).gameObject : (eventObject.transform.Find("messeage_root/Cal_01_ms/ev_Message_02/ev_frame/ev_Message_Label") as Transform).gameObject;
+		GameObject textObj = this.textWriteIndexL == 0 ? eventObject.transform.Find("messeage_root/Cal_01_ms/ev_Message_01/ev_frame/ev_Message_Label").gameObject : eventObject.transform.Find("messeage_root/Cal_01_ms/ev_Message_02/ev_frame/ev_Message_Label").gameObject;
 		// value is looked up as a message id and used as the text itself when no message is found.
 		textObj.GetComponent<TypewriterEffectEx>().Reset (SingletonMonoBehaviour<MessageData>.Instance.GetEx (value) ?? value);
 
 		string scrollId = this.textWriteIndexL == 0 ? "cal_01_msg_a" : "cal_01_msg_b";
 		MenuUtil.SetInteger  	(eventObject, null, scrollId, 1);
 		
-		GameObject end = this.textWriteIndexL == 0 ? (eventObject.transform.Find("messeage_root/Cal_01_ms/ev_Message_01/ev_frame/ev_Message_end") as Transform).gameObject : (eventObject.transform.Find("messeage_root/Cal_01_ms/ev_Message_02/ev_frame/ev_Message_end") as Transform).gameObject; 
+		GameObject end = this.textWriteIndexL == 0 ? eventObject.transform.Find("messeage_root/Cal_01_ms/ev_Message_01/ev_frame/ev_Message_end").gameObject : eventObject.transform.Find("messeage_root/Cal_01_ms/ev_Message_02/ev_frame/ev_Message_end").gameObject; 
 		add_scroll (scrollId, textObj, end);
 		
 		if ( this.textWriteIndexL == 0 )
@@ -2649,8 +2649,8 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 		// The speaking side's portrait panel gets depth 51 and the other side 50, so the speaker
 		// is drawn in front.
 		if(eventObject.name.Contains("FullSize_Event_prefab")){
-			(eventObject.transform.Find(LEFT_CHARACTER_IMAGE_PANEL) as Transform).GetComponent<UIPanel>().depth = CHARACTER_PRIORITY_FRONT;
-			(eventObject.transform.Find(RIGHT_CHARACTER_IMAGE_PANEL) as Transform).GetComponent<UIPanel>().depth = CHARACTER_PRIORITY_DEFAULT;
+			eventObject.transform.Find(LEFT_CHARACTER_IMAGE_PANEL).GetComponent<UIPanel>().depth = CHARACTER_PRIORITY_FRONT;
+			eventObject.transform.Find(RIGHT_CHARACTER_IMAGE_PANEL).GetComponent<UIPanel>().depth = CHARACTER_PRIORITY_DEFAULT;
 		}
 
 		//交互の入れ替え処理
@@ -2662,13 +2662,13 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 	/// <param name="value"></param>
 	private void TextTag_Action_R (string value ) {
 		scrollUpdate ()	;
-		GameObject textObj = this.textWriteIndexR == 0 ? (eventObject.transform.Find("messeage_root/Cal_02_ms/ev_Message_01/ev_frame/ev_Message_Label") as Transform).gameObject : (eventObject.transform.Find("messeage_root/Cal_02_ms/ev_Message_02/ev_frame/ev_Message_Label") as Transform).gameObject;
+		GameObject textObj = this.textWriteIndexR == 0 ? eventObject.transform.Find("messeage_root/Cal_02_ms/ev_Message_01/ev_frame/ev_Message_Label").gameObject : eventObject.transform.Find("messeage_root/Cal_02_ms/ev_Message_02/ev_frame/ev_Message_Label").gameObject;
 		textObj.GetComponent<TypewriterEffectEx>().Reset (SingletonMonoBehaviour<MessageData>.Instance.GetEx (value) ?? value);
 
 		string scrollId = this.textWriteIndexR == 0 ? "cal_02_msg_a" : "cal_02_msg_b";
 		MenuUtil.SetInteger  	(eventObject, null, scrollId, 1);
 
-		GameObject end = this.textWriteIndexR == 0 ? (eventObject.transform.Find("messeage_root/Cal_02_ms/ev_Message_01/ev_frame/ev_Message_end") as Transform).gameObject : (eventObject.transform.Find("messeage_root/Cal_02_ms/ev_Message_02/ev_frame/ev_Message_end") as Transform).gameObject; 
+		GameObject end = this.textWriteIndexR == 0 ? eventObject.transform.Find("messeage_root/Cal_02_ms/ev_Message_01/ev_frame/ev_Message_end").gameObject : eventObject.transform.Find("messeage_root/Cal_02_ms/ev_Message_02/ev_frame/ev_Message_end").gameObject; 
 		add_scroll (scrollId, textObj, end);
 		
 		if ( this.textWriteIndexR == 0 )
@@ -2693,8 +2693,8 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 		MenuUtil.SetBool  (eventObject, null, "cal_01_talking", false);
 		MenuUtil.SetBool  (eventObject, null, "cal_02_talking", true);
 		if(eventObject.name.Contains("FullSize_Event_prefab")){
-			(eventObject.transform.Find(LEFT_CHARACTER_IMAGE_PANEL) as Transform).GetComponent<UIPanel>().depth = CHARACTER_PRIORITY_DEFAULT;
-			(eventObject.transform.Find(RIGHT_CHARACTER_IMAGE_PANEL) as Transform).GetComponent<UIPanel>().depth = CHARACTER_PRIORITY_FRONT;
+			eventObject.transform.Find(LEFT_CHARACTER_IMAGE_PANEL).GetComponent<UIPanel>().depth = CHARACTER_PRIORITY_DEFAULT;
+			eventObject.transform.Find(RIGHT_CHARACTER_IMAGE_PANEL).GetComponent<UIPanel>().depth = CHARACTER_PRIORITY_FRONT;
 		}
 
 		//交互の入れ替え処理
@@ -2789,19 +2789,19 @@ public partial class EventManager : SingletonMonoBehaviour<EventManager>
 		string[] num = value.Split(':');
 		int x = int.Parse(num[1]);
 		int y = int.Parse(num[2]);
-		(eventObject.transform.Find(LEFT_CHARACTER_IMAGE_PANEL) as Transform).gameObject.transform.localPosition = new Vector2(x, y);
+		eventObject.transform.Find(LEFT_CHARACTER_IMAGE_PANEL).gameObject.transform.localPosition = new Vector2(x, y);
 	}
 	private void PosTag_Action_R (string value ) {
 		string[] num = value.Split(':');
 		int x = int.Parse(num[1]);
 		int y = int.Parse(num[2]);
-		(eventObject.transform.Find(RIGHT_CHARACTER_IMAGE_PANEL) as Transform).gameObject.transform.localPosition = new Vector2(x, y);
+		eventObject.transform.Find(RIGHT_CHARACTER_IMAGE_PANEL).gameObject.transform.localPosition = new Vector2(x, y);
 	}
 	private void PosTag_Action_M (string value ) {
 		string[] num = value.Split(':');
 		int x = int.Parse(num[1]);
 		int y = int.Parse(num[2]);
-		(eventObject.transform.Find("messeage_root") as Transform).gameObject.transform.localPosition = new Vector2(x, y);
+		eventObject.transform.Find("messeage_root").gameObject.transform.localPosition = new Vector2(x, y);
 	}
 	private void PosTag_Action_P (string value ) {
 		string[] num = value.Split(':');

@@ -34,7 +34,7 @@ public class MenuCampaignRoot : MonoBehaviour
     // ボタンの表示設定
     private void Awake()
     {
-        ButtonObject btn_up = this.gameObject.transform.Find("btn_back").GetComponent<ButtonObject>() as ButtonObject;
+        ButtonObject btn_up = this.gameObject.transform.Find("btn_back").GetComponent<ButtonObject>();
         btn_up.callBack= delegate(int num, int param){
 					Menu.Instance.ChangeMenu(Menu.MENU_ID.MENU);
 				};

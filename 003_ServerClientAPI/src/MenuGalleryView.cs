@@ -97,8 +97,8 @@ public class MenuGalleryView : MonoBehaviour
     private void InitGallerySelect()
     {
         ButtonObject buttonObj;
-        GameObject rootobj = (GameObject)this.gameObject;
-        GameObject obj = (GameObject)(rootobj.transform.Find("scroll_offset/scroll")).gameObject;
+        GameObject rootobj = this.gameObject;
+        GameObject obj = rootobj.transform.Find("scroll_offset/scroll").gameObject;
 
         buttonObj = rootobj.transform.Find("btn_back").GetComponent<ButtonObject>();
         if (buttonObj != null)
@@ -132,7 +132,7 @@ public class MenuGalleryView : MonoBehaviour
         }
 
         //--- ダイバー登録
-        GameObject sideScrollRoot = (GameObject)GameObject.Find("menu_sub_root/scroll_side");
+        GameObject sideScrollRoot = GameObject.Find("menu_sub_root/scroll_side");
         if (sideScrollRoot != null)
         {
 	        DiverProfileScroller sideScrollCtl = sideScrollRoot.GetComponent<DiverProfileScroller>();
