@@ -68,11 +68,11 @@ public class FaceIconSimpleObject : MonoBehaviour
 
 	public void HideFrames()
 	{
-		((Component)m_attribute).gameObject.SetActive(false);
-		((Component)m_attributeSub).gameObject.SetActive(false);
-		((Component)m_frame).gameObject.SetActive(false);
-		((Component)m_rareFrame).gameObject.SetActive(false);
-		((Component)m_attributeBg).gameObject.SetActive(false);
+		m_attribute.gameObject.SetActive(false);
+		m_attributeSub.gameObject.SetActive(false);
+		m_frame.gameObject.SetActive(false);
+		m_rareFrame.gameObject.SetActive(false);
+		m_attributeBg.gameObject.SetActive(false);
 	}
 
 	public void MakeCustomSkillItem(int sid)
@@ -95,10 +95,10 @@ public class FaceIconSimpleObject : MonoBehaviour
 		// The empty slot loads picture id 0, named "chF_0000" by the four-digit padding, and keeps
 		// only the frame, set to its "x" variant.
 		SetFaceIcon(0);
-		((Component)m_attribute).gameObject.SetActive(false);
-		((Component)m_attributeSub).gameObject.SetActive(false);
+		m_attribute.gameObject.SetActive(false);
+		m_attributeSub.gameObject.SetActive(false);
 		m_frame.spriteName = "atb_frame_x";
-		((Component)m_rareFrame).gameObject.SetActive(false);
-		((Component)m_attributeBg).gameObject.SetActive(false);
+		m_rareFrame.gameObject.SetActive(false);
+		m_attributeBg.gameObject.SetActive(false);
 	}
 }

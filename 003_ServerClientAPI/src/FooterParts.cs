@@ -23,12 +23,12 @@ public class FooterParts : MonoBehaviour
 		int num = ((value <= 99) ? value : 99);
 		if (0 < num)
 		{
-			((Component)badgeLabel).gameObject.SetActive(true);
+			badgeLabel.gameObject.SetActive(true);
 			badgeLabel.text = num.ToString();
 		}
 		else
 		{
-			((Component)badgeLabel).gameObject.SetActive(false);
+			badgeLabel.gameObject.SetActive(false);
 		}
 	}
 
@@ -37,11 +37,11 @@ public class FooterParts : MonoBehaviour
 		// Null or empty text hides the caption rather than showing a blank label.
 		if (string.IsNullOrEmpty(str))
 		{
-			((Component)animLabel).gameObject.SetActive(false);
+			animLabel.gameObject.SetActive(false);
 		}
 		else
 		{
-			((Component)animLabel).gameObject.SetActive(true);
+			animLabel.gameObject.SetActive(true);
 			animLabel.text = str;
 		}
 	}
@@ -56,8 +56,8 @@ public class FooterParts : MonoBehaviour
 	/// </summary>
 	public void OverrideImage(Texture texture)
 	{
-		((Behaviour)sprite).enabled = false;
-		((Behaviour)this.texture).enabled = true;
+		sprite.enabled = false;
+		this.texture.enabled = true;
 		this.texture.mainTexture = texture;
 	}
 }
