@@ -669,7 +669,7 @@ public class MenuSystem : SingletonMonoBehaviour<MenuSystem>
 	public bool IsForeground( GameObject button ) {
 		if( buttonList.Count > 0 ) {
 			// レイヤーが一番高いやつをターゲットにする
-			int forward = (int)buttonList.Where( b => ( b != null ) ).Max( b => b.layer );
+			int forward = buttonList.Where( b => ( b != null ) ).Max( b => b.layer );
 			if( button.layer == forward ) {
 				if( buttonList.Where( b => ( b != null ) ).Last( b => b.layer == forward ) == button ) {
 					return true;

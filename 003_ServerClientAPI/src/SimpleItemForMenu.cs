@@ -349,7 +349,7 @@ public class SimpleItemForMenu : MonoBehaviour
 		case ITEM_CATRGOTY.GEM:
 		case ITEM_CATRGOTY.COIN:
 		case ITEM_CATRGOTY.DIVER_POINT:
-			setItem((int)info.item_category, info.item_icon);
+			setItem(info.item_category, info.item_icon);
 			break;
 		case ITEM_CATRGOTY.DIVER_CARD:
 			setDiver(info.item_id);
@@ -376,7 +376,7 @@ public class SimpleItemForMenu : MonoBehaviour
 		case ITEM_CATRGOTY.GEM:
 		case ITEM_CATRGOTY.COIN:
 		case ITEM_CATRGOTY.DIVER_POINT:
-			setItem((int)info.reward_category, info.reward_item_icon);
+			setItem(info.reward_category, info.reward_item_icon);
 			break;
 		case ITEM_CATRGOTY.DIVER_CARD:
 			setDiver(info.diver_info.id);

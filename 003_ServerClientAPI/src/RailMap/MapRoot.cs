@@ -52,7 +52,7 @@ namespace RailMap {
         /// The heights are read as they are now, so after SetResize this returns the resized total.
         /// </summary>
         public int GetHeight() {
-            return m_backgrounds.Select(_texture => (int)_texture.height).Sum();
+            return m_backgrounds.Select(_texture => _texture.height).Sum();
         }
 
         public GameObject GetGoddess() {
