@@ -67,7 +67,7 @@ public class HeaderRoot : MonoBehaviour
 		if (SaveData.Data.rankupNowExp < SaveData.Data.rankupNextExp)
 		{
 			rankGauge.fillAmount = (float)(SaveData.Data.Exp - SaveData.Data.rankupNowExp) /
-				(float)(SaveData.Data.rankupNextExp - SaveData.Data.rankupNowExp);
+				(SaveData.Data.rankupNextExp - SaveData.Data.rankupNowExp);
 		}
 		else
 		{
@@ -95,7 +95,7 @@ public class HeaderRoot : MonoBehaviour
 
 		apNumLabel.text = SaveData.Data.ap.ToString() + "/" + SaveData.Data.apMax.ToString();
 		// apMax of 0 would give NaN or infinity here.
-		apGauge.fillAmount = (float)SaveData.Data.ap / (float)SaveData.Data.apMax;
+		apGauge.fillAmount = (float)SaveData.Data.ap / SaveData.Data.apMax;
 
 		// 有料＋無料ポイント表示
 		dcLabel.text = (SaveData.Data.BuyPoint + SaveData.Data.GiftPoint).ToString();

@@ -1885,7 +1885,7 @@ public class MenuSpecialRoot : MonoBehaviour {
 						if (condition.complete_count > 0) {
 							GameObject goProgress = MenuUtil.Active(lvl, "condition_progress", true);
 							UISprite goProgressSprite = goProgress.GetComponent<UISprite>();
-							goProgressSprite.fillAmount = (float)condition.current_count / (float)condition.complete_count;
+							goProgressSprite.fillAmount = (float)condition.current_count / condition.complete_count;
 						}
 					}
 					MenuUtil.Active(lvl, "conditions", true);
@@ -2469,7 +2469,7 @@ public class MenuSpecialRoot : MonoBehaviour {
             } else if( stage._index != 0 ) { // 一番最初じゃない
                 // The drag amount is the index of the first cleared level over the level count:
                 // index 2 of 8 gives 0.25.
-                parts.m_scrollView.SetDragAmount(0f, (float)stage._index / (float)einfo.levels.Count, false);
+                parts.m_scrollView.SetDragAmount(0f, (float)stage._index / einfo.levels.Count, false);
             }
         }
         selectLevel = 0;
@@ -2492,7 +2492,7 @@ public class MenuSpecialRoot : MonoBehaviour {
 				GameObject goProgress = MenuUtil.Active(lvl, "condition_progress", true);
 				UISprite goProgressSprite = goProgress.GetComponent<UISprite>();
 				// The gauge is the share of conditions met: 2 of 4 gives 0.5.
-				goProgressSprite.fillAmount = (float)eventInfo.levels[index].stageUnlockConditionStatus.Count(s => s.cond_clear) / (float)eventInfo.levels[index].stageUnlockConditionStatus.Count;
+				goProgressSprite.fillAmount = (float)eventInfo.levels[index].stageUnlockConditionStatus.Count(s => s.cond_clear) / eventInfo.levels[index].stageUnlockConditionStatus.Count;
 				
 				MenuUtil.Active(lvl, "conditions", true);
 				

@@ -1060,7 +1060,7 @@ public class MenuStageSelect : MonoBehaviour {
                         // 0.
                         Vector3 pos = Vector3.Lerp(
                             posList[stage.StageNo].transform.position, posList[stage.StageNo - 1].transform.position,
-                            (float)WaitCount / (float)WaitCountMax);
+                            (float)WaitCount / WaitCountMax);
                         pos.x += -0.1f;
                         cursor.transform.position = pos;
                     }

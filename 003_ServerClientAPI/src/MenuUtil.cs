@@ -120,7 +120,7 @@ public class MenuUtil
 				}
 				{
 					c.frame++;
-					c.widget.color = Color.Lerp(c.scol, c.dcol, (float)c.frame/(float)c.frameMax);
+					c.widget.color = Color.Lerp(c.scol, c.dcol, (float)c.frame/c.frameMax);
 					if(c.frame>=c.frameMax){
 						c.widget = null;
 					}
@@ -136,7 +136,7 @@ public class MenuUtil
         // seconds.
         if (blink_count <= blink_change_time)
         {
-            float rate = (float)blink_count / (float)blink_change_time;
+            float rate = (float)blink_count / blink_change_time;
             BlinkColor.a = rate;
             // BlinkColor2 never drops below 0.1 alpha, while BlinkColor goes fully transparent.
             BlinkColor2.a = Mathf.Lerp(0.1f, 1f, rate);
@@ -150,7 +150,7 @@ public class MenuUtil
         {
             float rate;
             // Example: count 76 gives 1 - 1/25 = 0.96, and count 100 gives 0.
-            rate = 1.0f - (float)(blink_count - (blink_change_time + blink_disp_time)) / (float)blink_change_time;
+            rate = 1.0f - (float)(blink_count - (blink_change_time + blink_disp_time)) / blink_change_time;
             BlinkColor.a = rate;
             BlinkColor2.a = Mathf.Lerp(0.1f, 1f, rate);
         }

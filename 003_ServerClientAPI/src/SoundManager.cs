@@ -497,7 +497,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
                     Tempo[i] = false;
                 }
 
-                TempoRate[i] = (float)beat / (float)TempoTime[i];
+                TempoRate[i] = (float)beat / TempoTime[i];
             }
             Tempo[0] = true;
         }
@@ -647,7 +647,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
                     // Volume is the fade ratio times the saved setting, ducked for voices and
                     // effects seen playing this frame. Example: count 60 of 120 at setting 0.8
                     // gives 0.4, 0.2 with a voice playing, and 0.16 with an effect as well.
-                    cue.source.volume = (float)cue.count / (float)cue.countMax * ref_Volume_BGM;
+                    cue.source.volume = (float)cue.count / cue.countMax * ref_Volume_BGM;
                     if (bIsVoice)
                     {
                         cue.source.volume *= 0.5f;

@@ -116,7 +116,7 @@ public class UnZipThreadManager : MonoBehaviour
                     {
                         // Progress counts files written, not bytes, so 3 of 4 files gives 0.75
                         // however large each file is.
-                        Progress = (float)progressFileCount / (float)totalFileCount;
+                        Progress = (float)progressFileCount / totalFileCount;
                     }
                 }
             }

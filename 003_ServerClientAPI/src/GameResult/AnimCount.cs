@@ -139,7 +139,7 @@ namespace GameResult
 					
                     // The step is truncated, e.g. Add 10 over 3 frames steps 3 per frame; the last
                     // frame snaps to the exact total.
-                    dispNow += (int)((float)Add / (float)CountMax);
+                    dispNow += (int)((float)Add / CountMax);
                         if (this.useNextRange && dispNow >= dispMax && (int)dispMax != (int)dispMin)
                         {
                             dispNow = (dispNow - dispMin) % (dispMax - dispMin) + dispMin;
