@@ -56,12 +56,12 @@ public class GachaHeader : MonoBehaviour
 
 	private void initBackButton()
 	{
-		GameObject gameObject = base.gameObject.transform.Find("btn_back").gameObject;
+		GameObject backButton = base.gameObject.transform.Find("btn_back").gameObject;
 		// Find returns null when the child is missing, so reading .gameObject on the line above
 		// fails first and this check never guards that case.
-		if (gameObject != null)
+		if (backButton != null)
 		{
-			ButtonObject component = gameObject.GetComponent<ButtonObject>();
+			ButtonObject component = backButton.GetComponent<ButtonObject>();
 			if (component != null)
 			{
 				component.callBack = new ButtonObject.callbackButton(this.selectCallback);
@@ -106,13 +106,13 @@ public class GachaHeader : MonoBehaviour
 
 	public void selectCallback(int idx, int param)
 	{
-		Menu.MenuSubRoot.ChangeMenu(41, true, 20, null);
+		Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.HOME_ROOT, true, 20, null);
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("Result", 1);
 	}
 
 	public void onButtonShop()
 	{
-		Menu.MenuSubRoot.ChangeMenu(38, false, 20, null);
+		Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.SHOP_ROOT, false, 20, null);
 		Menu.Instance.bShopDCMode = true;
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("Result", 0);
 	}

@@ -447,8 +447,8 @@ public class GachaRoot : MonoBehaviour
 				// Plays left = limit - once count - multiple count * multiple size. For example 30
 				// - 2 - 1*10 = 18, so the gacha is listed. At 0 or below it is dropped from the
 				// premium tab. A limit of 0 means no limit and is handled by the branch above.
-				int num = gachaInfo.data.gacha_play_limit_count - gachaInfo.data.gachaPlayCountOnce - gachaInfo.data.gacha_play_count_multiple * gachaInfo.data.gachaPlayCountMultiple ;
-				if( num > 0 )
+				int playsLeft = gachaInfo.data.gacha_play_limit_count - gachaInfo.data.gachaPlayCountOnce - gachaInfo.data.gacha_play_count_multiple * gachaInfo.data.gachaPlayCountMultiple ;
+				if( playsLeft > 0 )
 				{
 					listGachaRare.Add( gachaInfo );
 				}
@@ -1269,7 +1269,7 @@ public class GachaRoot : MonoBehaviour
 		}
 		
 		// Waits 60 frames before the result accepts touches again.
-		SetWait( ( int )Seq, 60 );
+		SetWait( Seq, 60 );
 	}
 	
 	private void setResultDiverList()
@@ -1393,7 +1393,7 @@ public class GachaRoot : MonoBehaviour
 		// SE変更
 		if( total < 3 ) {
 			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("gacha_result_normal", false);
-		} else if( total < (int)4 ) {
+		} else if( total < 4 ) {
 			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("gacha_result_rare", false);
 		} else {
 			SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("gacha_result_superrare", false);
@@ -1402,7 +1402,7 @@ public class GachaRoot : MonoBehaviour
 		// Added to objects so releaseObjects destroys the icon root along with the result window.
 		this.objects.Add( icons.gameObject );
 		
-		SetWait( ( int )Seq, 60 );
+		SetWait( Seq, 60 );
 	}
 
 	private bool nextResultDiver()
@@ -1588,7 +1588,7 @@ public class GachaRoot : MonoBehaviour
 					
 					detail.callBack = selectCallbackDetail;
 					
-					SetWait( ( int )Seq, 20 );
+					SetWait( Seq, 20 );
 					
 					// Marks the diver as seen after opening its profile, so it is not shown again.
 					SaveData.UpdateGetDiverList( getDiverID );
@@ -1618,7 +1618,7 @@ public class GachaRoot : MonoBehaviour
 				if( bTouch == true )
 				{
 					this.SubSeq = 10;
-					SetWait( ( int )Seq, 30 );
+					SetWait( Seq, 30 );
 					bTouch = false;
 				}
 				break;
@@ -1945,9 +1945,9 @@ public class GachaRoot : MonoBehaviour
 				}
 			} else if( param >= 10000 && param < 20000 ) {
 				// バナー情報
-				int num = param - 10000;
-				if( this.banners[num] != "error" ) {
-					Menu.MenuSubRoot.OpenPopup( 15, banners[num], true );
+				int bannerIndex = param - 10000;
+				if( this.banners[bannerIndex] != "error" ) {
+					Menu.MenuSubRoot.OpenPopup( 15, banners[bannerIndex], true );
 				}
 			}
 		} else if( param >= 20000 && param < 30000 ) {
@@ -2034,7 +2034,7 @@ public class GachaRoot : MonoBehaviour
 			this.Seq = ( int )GACHA_SEQ.LOADVIEW;
 		} else if( tag == "select" ) {
 
-			Menu.MenuSubRoot.ChangeMenu( 19, false, 20 );
+			Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.GACHA_SELECT, false, 20 );
 			Menu.Instance.ActiveFooter( true );
 			this.Seq = ( int )GACHA_SEQ.SELECT;
 		} else if( tag == "popup" ) {
@@ -2044,27 +2044,27 @@ public class GachaRoot : MonoBehaviour
 		} else if( tag == "in_event" ) {
 			this.Seq = ( int )GACHA_SEQ.IN_EVENT;
 
-			Menu.MenuSubRoot.ChangeMenu( 21, false, 20 );
+			Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.GACHA_IN_ROOT, false, 20 );
 			Menu.Instance.ActiveFooter( false );
 		} else if( tag == "go_to_shop" ) {
 			// The shop opens in DC mode, and this screen ends (END) because its menu is replaced.
-			Menu.MenuSubRoot.ChangeMenu( 38, false, 20);
+			Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.SHOP_ROOT, false, 20);
 			Menu.Instance.bShopDCMode = true;
 			
 			this.SubSeq = 0;
 			this.Seq = ( int )GACHA_SEQ.END;
 		} else if( tag == "go_to_powerup") { 
 			//DIVER整理
-			Menu.MenuSubRoot.ChangeMenu(2,false,20);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.POWERUP_ROOT,false,20);
 			this.Seq = ( int )GACHA_SEQ.END;
 		} else if( tag == "go_to_diverview") { 
 			//DIVER一覧画面への移動
-			Menu.MenuSubRoot.ChangeMenu(100,false,20);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_NEW_DIVERLIST,false,20);
 			Menu.Instance.bDiversViewSellMode = true;
 			this.Seq = ( int )GACHA_SEQ.END;
 		} else if( tag == "back_to_home") { 
 			//ホーム画面に戻る
-			Menu.MenuSubRoot.ChangeMenu(41,false,20);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.HOME_ROOT,false,20);
 			this.SubSeq = 0;
 			this.Seq = ( int )GACHA_SEQ.END;
 		}

@@ -72,7 +72,7 @@ public class MenuCSItemOpenSlot : MonoBehaviour
 		{
 			backButton.callBack = delegate
 			{
-				Menu.MenuSubRoot.ChangeMenu(100, false, 20);
+				Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_NEW_DIVERLIST, false, 20);
 				SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysNG();
 			};
 			backButton.enableBack();
@@ -95,14 +95,14 @@ public class MenuCSItemOpenSlot : MonoBehaviour
 		SingletonMonoBehaviour<MenuDiverInventory>.Instance.updateDiverInventory(list);
 		cellInfoList.Clear();
 		List<int> releaseIDList = new List<int>();
-		int num = 0;
+		int overlapLimit = 0;
 		if (0 < Menu.MenuSubRoot.DiverScrollView.CurrentItem)
 		{
 			SaveData.DiverInfo diverInfoDiverInventoryId = SaveData.GetDiverInfoDiverInventoryId(baseInventoryID);
 			if (diverInfoDiverInventoryId != null && SingletonMonoBehaviour<RootController>.Instance.diverData.DiverSets.ContainsKey(diverInfoDiverInventoryId.DiverID))
 			{
 				DiversData.DiverData diverData = SingletonMonoBehaviour<RootController>.Instance.diverData.DiverSets[diverInfoDiverInventoryId.DiverID];
-				num = diverData.overlap_reinforce_limit_count;
+				overlapLimit = diverData.overlap_reinforce_limit_count;
 				releaseIDList = diverData.custom_skill_slot_release_card_ids;
 			}
 		}
@@ -279,7 +279,7 @@ public class MenuCSItemOpenSlot : MonoBehaviour
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
 		Menu.MenuSubRoot.ClosePopup();
 		yield return new WaitForSeconds(0.1f);
-		Menu.MenuSubRoot.ChangeMenu(100, false, 20);
+		Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_NEW_DIVERLIST, false, 20);
 		yield return new WaitForSeconds(0.3f);
 		Menu.MenuSubRoot.OpenProfileUserInventoryID_AddPowerup(baseInventoryID, 100);
 		yield return null;
