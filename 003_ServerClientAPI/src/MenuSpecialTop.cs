@@ -546,7 +546,7 @@ public class MenuSpecialTop : MonoBehaviour
 	public void QuestToDreamMasters()
 	{
 		if( SingletonMonoBehaviour<ServerClient>.Instance.IsBusy() ) return;
-		Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.MENU_SPECIAL_RANKING_ROOT, false, 20, null );
+		Menu.MenuSubRoot.ChangeMenu( (int)Constant.SUB_MENU.MENU_DREAM_MASTERS_LIST, false, 20, null );
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
 	}
 

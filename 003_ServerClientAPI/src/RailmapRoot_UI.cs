@@ -190,7 +190,7 @@ public class RailmapRoot_UI : MonoBehaviour
 			// 移動を無効化
 			animator.SetBool("hideMenu", true);
 			// ドリームマスターズ
-			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_SPECIAL_RANKING_ROOT, false);
+			Menu.MenuSubRoot.ChangeMenu((int)Constant.SUB_MENU.MENU_DREAM_MASTERS_LIST, false);
 			SoundManager.Instance.PlaySE_ButtonSysOK();
 		}
 	}
