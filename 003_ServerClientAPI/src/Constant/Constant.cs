@@ -79,8 +79,8 @@ namespace Constant
         MENU_SCORE_RANKING_HEADER_OLD,
         MENU_SCORE_RANKING_RANKINGLIST,
         /// <summary>
-        /// Pinned at 67. The implicit count from 47 also reaches 67, and pinning it keeps the
-        /// members that follow stable.
+        /// Pinned at 67; the count from 47 stops at 65 above, so 66 is unused, and the members
+        /// that follow count on from 67.
         /// </summary>
         MENU_SCORE_RANKING_RANKINGLIST_OLD = 67,
         MENU_SCORE_RANKING_REWARD,
