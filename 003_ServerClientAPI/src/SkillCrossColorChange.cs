@@ -142,18 +142,16 @@ public class SkillCrossColorChange : SkillRectColorChange {
 			
 			//押した位置を座標に変換
 			Vector2 p = SingletonMonoBehaviour<GameSystem>.Instance.param.getScreenToBlockPos( Input.mousePosition );
-			// The first coordinate comes from p.x and is checked against 0..6. The second comes
-			// from p.y and is checked against 0..7.
-			int by = (int)p.x;
-			int bx = (int)p.y;
-			int w = 6;
-			int h = 7;
+			int x = (int)p.x;
+			int y = (int)p.y;
+			int maxX = FIELD_W - 1;
+			int maxY = FIELD_H1 - 1;
 			
 			//タッチ範囲内なら
-			if( 0 <= by && by <= w && 0 <= bx && bx <= h ) {
+			if( 0 <= x && x <= maxX && 0 <= y && y <= maxY ) {
 				
 				//ブロック取得
-				BlockObject block = getBlock( by , bx );
+				BlockObject block = getBlock( x , y );
 				
 				//有効なブロックなら
 				if( block.IsBlock() ) {
@@ -165,7 +163,7 @@ public class SkillCrossColorChange : SkillRectColorChange {
 						// first tap only selects it and previews the cross.
 						b_skill_ready = true;
 						b_Lock = true;
-						setTouchIconBlockPos( by , bx , false );
+						setTouchIconBlockPos( x , y , false );
 						
 						//強調演出中止
 						hideTouchNg();
@@ -193,7 +191,7 @@ public class SkillCrossColorChange : SkillRectColorChange {
 						}
 						
 						//タッチ位置はリキャストアイコン
-						setTouchIconBlockPos( by , bx , true );
+						setTouchIconBlockPos( x , y , true );
 						
 						//以前選択していたブロック選択解除
 						releaseSelBlock();
@@ -212,15 +210,15 @@ public class SkillCrossColorChange : SkillRectColorChange {
 		if( b_Touch ) {
 			
 			Vector2 p = SingletonMonoBehaviour<GameSystem>.Instance.param.getScreenToBlockPos( Input.mousePosition );
-			int by = (int)p.x;
-			int bx = (int)p.y;
+			int x = (int)p.x;
+			int y = (int)p.y;
 			
 			// While the button is held, moving onto another block drops the selection. Releasing
 			// there then selects that block instead of confirming.
-			if( 0 <= by && 0 <= bx ) {
+			if( 0 <= x && 0 <= y ) {
 				
 				//ブロック取得
-				BlockObject block = getBlock( by , bx );
+				BlockObject block = getBlock( x , y );
 				
 				//違うブロックが指定されたら解除
 				if( sel_block != block ) {
