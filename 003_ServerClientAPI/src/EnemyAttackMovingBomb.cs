@@ -350,11 +350,8 @@ public class EnemyAttackMovingBomb : EnemyAttack {
 
     bool isRange(int x, int y) {
         int bottom = GameSystem.Instance.field.GetValidBottomIndex();
-        // Despite the names, x is limited to 0..6 and y to bottom..7.
-        int MAX_ROW = 7;
-        int MAX_COL = 9;
 
-        if (x < 0 || x >= MAX_ROW || y < bottom || y >= MAX_COL - 1) {
+        if (x < 0 || x >= global.FIELD_W || y < bottom || y >= global.FIELD_H2 - 1) {
             return false;
         }
         return true;
