@@ -1439,11 +1439,11 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	
 		int width = 7;
 		int height = 9;
-		int a = UnityEngine.Random.Range(0, width - 1);
+		int startX = UnityEngine.Random.Range(0, width - 1);
 		for (int j = 0; j < height - 1; j++)
 		for(int i = 0; i < width; i++)
 		{
-			int x = (a + i) % width;
+			int x = (startX + i) % width;
 			if(fieldBlocks [x, j].findFlag == -1)
 			{
 				blockList.Clear();
@@ -1474,14 +1474,14 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 		int height = 9;
 		// Picks a random start. It then scans all 7x8 visible cells once, wrapping around, so
 		// every cell is checked from an offset.
-		int a = UnityEngine.Random.Range(0, width - 1);
-		int b = UnityEngine.Random.Range(0, height - 2);
+		int startX = UnityEngine.Random.Range(0, width - 1);
+		int startY = UnityEngine.Random.Range(0, height - 2);
 		
 		for(int j = 0; j < height - 1; j++)
 		for(int i = 0; i < width; i++)
 		{
-			px = (a + i) % width;
-			py = (b + j) % (height - 1);
+			px = (startX + i) % width;
+			py = (startY + j) % (height - 1);
 			
 			if(fieldBlocks[px,py].Equal(status))
 				return true;
@@ -1494,14 +1494,14 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	{
 		int width = 7;
 		int height = 9;
-		int a = UnityEngine.Random.Range(0, width - 1);
-		int b = UnityEngine.Random.Range(0, height - 2);
+		int startX = UnityEngine.Random.Range(0, width - 1);
+		int startY = UnityEngine.Random.Range(0, height - 2);
 
 		for(int j = 0; j < height - 1; j++)
 		for(int i = 0; i < width; i++)
 		{
-			px = (a + i) % width;
-			py = (b + j) % (height - 1);
+			px = (startX + i) % width;
+			py = (startY + j) % (height - 1);
 
 			// findFlag 0 marks the cell as taken, so repeated calls after RandomPosStatusStart
 			// return distinct cells.
@@ -1518,14 +1518,14 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	{
 		int width = 7;
 		int height = 9;
-		int a = UnityEngine.Random.Range(0, width - 1);
-		int b = UnityEngine.Random.Range(0, height - 2);
+		int startX = UnityEngine.Random.Range(0, width - 1);
+		int startY = UnityEngine.Random.Range(0, height - 2);
 		
 		for(int j = 0; j < height - 1; j++)
 		for(int i = 0; i < width; i++)
 		{
-			px = (a + i) % width;
-			py = (b + j) % (height - 1);
+			px = (startX + i) % width;
+			py = (startY + j) % (height - 1);
 			
 			if(!is_ignore_multi && ElementUtil.IsMulti(fieldBlocks[px,py].getElement()))
 				continue;
@@ -1543,14 +1543,14 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	{
 		int width = 7;
 		int height = 9;
-		int a = UnityEngine.Random.Range(0, width - 1);
-		int b = UnityEngine.Random.Range(0, height - 2);
+		int startX = UnityEngine.Random.Range(0, width - 1);
+		int startY = UnityEngine.Random.Range(0, height - 2);
 		
 		for(int j = 0; j < height - 1; j++)
 		for(int i = 0; i < width; i++)
 		{
-			px = (a + i) % width;
-			py = (b + j) % (height - 1);
+			px = (startX + i) % width;
+			py = (startY + j) % (height - 1);
 			
 			
 			if(fieldBlocks[px,py].Equal(status) && fieldBlocks[px,py].findFlag < 0 && 
@@ -1575,14 +1575,14 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	{
 		int width = 7;
 		int height = 9;
-		int a = UnityEngine.Random.Range(0, width - 1);
-		int b = UnityEngine.Random.Range(0, height - 2);
+		int startX = UnityEngine.Random.Range(0, width - 1);
+		int startY = UnityEngine.Random.Range(0, height - 2);
 
 		for(int j = 0; j < height - 1; j++)
 		for(int i = 0; i < width; i++)
 		{
-			px = (a + i) % width;
-			py = (b + j) % (height - 1);
+			px = (startX + i) % width;
+			py = (startY + j) % (height - 1);
 
 			if(
 				elem == ELEMENT.ANY ||
@@ -1613,15 +1613,15 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	{
 		int width = 7;
 		int height = 9;
-		int a = UnityEngine.Random.Range(0, width - 1);// Random.Range(0,6) 0 - 5 の ランダムウェイト
-		int b = UnityEngine.Random.Range(0, height - 2);
+		int startX = UnityEngine.Random.Range(0, width - 1);// Random.Range(0,6) 0 - 5 の ランダムウェイト
+		int startY = UnityEngine.Random.Range(0, height - 2);
 		
 		for(int j = 0; j < height-1; j++)
 		{
 			for(int i = 0; i < width; i++)
 			{
-				px = (a + i) % width;
-				py = (b + j) % (height - 1);
+				px = (startX + i) % width;
+				py = (startY + j) % (height - 1);
 				
 				if(
 					elem == ELEMENT.ANY ||
