@@ -98,17 +98,17 @@ public class Cannons
 			// restarts its pattern each time the wave is set up.
 			cannon.data.blockIndex = 0;
 			GameObject original = Resources.Load("INGame/Gem_Cannon") as GameObject;
-			GameObject gameObject = NGUITools.AddChild(SingletonMonoBehaviour<GameSystem>.Instance.Panel_BottomLeft, original);
+			GameObject cannonObject = NGUITools.AddChild(SingletonMonoBehaviour<GameSystem>.Instance.Panel_BottomLeft, original);
 			Vector2 localPosition = SingletonMonoBehaviour<GameFieldParam>.Instance.getLocalPosition(cannon.data.posX, cannon.data.posY);
-			gameObject.transform.localPosition = (Vector3)localPosition;
-			MenuUtil.SetLayer(gameObject, original);
-			gameObject.transform.Find("in").gameObject.SetActive(true);
+			cannonObject.transform.localPosition = (Vector3)localPosition;
+			MenuUtil.SetLayer(cannonObject, original);
+			cannonObject.transform.Find("in").gameObject.SetActive(true);
 			if (!seAppear)
 			{
 				SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("ene_heavy_appear", true);
 				seAppear = true;
 			}
-			cannon.go = gameObject;
+			cannon.go = cannonObject;
 			// Clears any attack marker and the gem on the cannon's cell before the cell becomes a
 			// cannon block, so it holds no gem.
 			SingletonMonoBehaviour<GameSystem>.Instance.enemy_atk_manager.ClearEnemyAttackBlock(cannon.data.posX, cannon.data.posY, null);
@@ -181,11 +181,11 @@ public class Cannons
 		foreach (Cannons.Cannon current in cannons)
 		{
 			GameObject original = Resources.Load("INGame/Gem_Cannon") as GameObject;
-			GameObject gameObject = NGUITools.AddChild(SingletonMonoBehaviour<GameSystem>.Instance.Panel_BottomLeft, original);
+			GameObject cannonObject = NGUITools.AddChild(SingletonMonoBehaviour<GameSystem>.Instance.Panel_BottomLeft, original);
 			Vector2 localPosition = SingletonMonoBehaviour<GameFieldParam>.Instance.getLocalPosition(current.data.posX, current.data.posY);
-			gameObject.transform.localPosition = (Vector3)localPosition;
-			MenuUtil.SetLayer(gameObject, original);
-			current.go = gameObject;
+			cannonObject.transform.localPosition = (Vector3)localPosition;
+			MenuUtil.SetLayer(cannonObject, original);
+			current.go = cannonObject;
 			blockInit(current, true);
 		}
 	}

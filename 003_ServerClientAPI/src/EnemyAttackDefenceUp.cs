@@ -66,13 +66,13 @@ public class EnemyAttackDefenceUp : EnemyAttackTurnStrength
         base.SetBuffIcon(enemyGUID);
 
         int index = SingletonMonoBehaviour<EnemyManager>.Instance.GetEnemyIndex(enemyGUID);
-        var gameObject = GetBuffIcon(index);
-        if (gameObject != null)
+        var buffIcon = GetBuffIcon(index);
+        if (buffIcon != null)
         {
             // ターン数を表示する
-            MenuUtil.LabelText(gameObject, "Count", turn.ToString());
+            MenuUtil.LabelText(buffIcon, "Count", turn.ToString());
 
-            var sprite = gameObject.GetComponentInChildren<UISprite>();
+            var sprite = buffIcon.GetComponentInChildren<UISprite>();
             // Icon size: power below 40 is small, 40–79 is medium, 80 and up is large.
             if (damage < 40)
             {
@@ -92,8 +92,8 @@ public class EnemyAttackDefenceUp : EnemyAttackTurnStrength
     protected override void OnTurnCount(int enemyGUID, int turn)
     {
         int index = SingletonMonoBehaviour<EnemyManager>.Instance.GetEnemyIndex(enemyGUID);
-        var gameObject = GetBuffIcon(index);
-        MenuUtil.LabelText(gameObject, "Count", turn.ToString());
+        var buffIcon = GetBuffIcon(index);
+        MenuUtil.LabelText(buffIcon, "Count", turn.ToString());
     }
 
     public override void Restore()
@@ -106,8 +106,8 @@ public class EnemyAttackDefenceUp : EnemyAttackTurnStrength
             // Uses the enemyGUID field rather than info.enemyGUID, and only the first buff's turn
             // count is shown.
             int index = SingletonMonoBehaviour<EnemyManager>.Instance.GetEnemyIndex(enemyGUID);
-            var gameObject = GetBuffIcon(index);
-            MenuUtil.LabelText(gameObject, "Count", info.turnCount.ToString());
+            var buffIcon = GetBuffIcon(index);
+            MenuUtil.LabelText(buffIcon, "Count", info.turnCount.ToString());
         }
     }
     #endregion
