@@ -326,10 +326,10 @@ public class Cannons
 						}
 					};
 				}
-				int num;
-				if (changeParamKinds.TryGetValue(changeParam, out num))
+				int kind;
+				if (changeParamKinds.TryGetValue(changeParam, out kind))
 				{
-					switch (num)
+					switch (kind)
 					{
 					case 0:
 						strokeTargets.Add(targets[i]);
@@ -481,17 +481,17 @@ public class Cannons
 	private List<BlockObject> getTargets(Cannons.Cannon cannon)
 	{
 		List<BlockObject> list = new List<BlockObject>();
-		int num = cannon.data.posX;
-		int num2 = cannon.data.posY;
-		int num3 = getNextX(cannon.data.blocks[cannon.data.blockIndex].rotate);
-		int num4 = getNextY(cannon.data.blocks[cannon.data.blockIndex].rotate);
-		num += num3;
-		num2 += num4;
-		while ((num3 != 0 || num4 != 0) && isRange(num, num2))
+		int x = cannon.data.posX;
+		int y = cannon.data.posY;
+		int dx = getNextX(cannon.data.blocks[cannon.data.blockIndex].rotate);
+		int dy = getNextY(cannon.data.blocks[cannon.data.blockIndex].rotate);
+		x += dx;
+		y += dy;
+		while ((dx != 0 || dy != 0) && isRange(x, y))
 		{
-			list.Add(SingletonMonoBehaviour<GameSystem>.Instance.field.GemManager.fieldBlocks[num, num2]);
-			num += num3;
-			num2 += num4;
+			list.Add(SingletonMonoBehaviour<GameSystem>.Instance.field.GemManager.fieldBlocks[x, y]);
+			x += dx;
+			y += dy;
 		}
 		return list;
 	}
