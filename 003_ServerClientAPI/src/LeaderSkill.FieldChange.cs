@@ -127,13 +127,13 @@ public class FieldChange : LeaderSkill
 		BlockMarker blockMarker = SingletonMonoBehaviour<GameSystem>.Instance.enemy_manager.blockMarker;
 		int px = 0;
 		int py = 0;
-		int num = 0;
+		int index = 0;
 		ELEMENT elem = ELEMENT.ANY;
 		// Clears every recorded position, not only the one in param, then empties the list so the
 		// next trigger starts fresh.
 		for (int i = 0; i < posXY.Count; i++)
 		{
-			unpackParam(posXY[i], ref px, ref py, ref elem, ref num);
+			unpackParam(posXY[i], ref px, ref py, ref elem, ref index);
 			blockMarker.RemoveMarkerPos(px, py);
 		}
 		posXY.Clear();
@@ -142,10 +142,10 @@ public class FieldChange : LeaderSkill
 	public void FieldChangeSkill()
 	{
 		// Event delays, scaled by the current time multiplier. At 0.5 they become 30 and 60.
-		int param = 60;
-		int num = 120;
-		param = (int)((float)param * SingletonMonoBehaviour<TimeScaleController>.Instance.getMulTime());
-		num = (int)((float)num * SingletonMonoBehaviour<TimeScaleController>.Instance.getMulTime());
+		int eventDelay = 60;
+		int trailingDelay = 120;
+		eventDelay = (int)((float)eventDelay * SingletonMonoBehaviour<TimeScaleController>.Instance.getMulTime());
+		trailingDelay = (int)((float)trailingDelay * SingletonMonoBehaviour<TimeScaleController>.Instance.getMulTime());
 		GameFieldObject field = SingletonMonoBehaviour<GameSystem>.Instance.field;
 		switch (base.skillData.type)
 		{
@@ -154,13 +154,13 @@ public class FieldChange : LeaderSkill
 			{
 				CutIn(base.skillData.slotID, base.skillData.element, base.skillData.chF, base.skillData.name_cutin, base.skillData.info_cutin, base.skillData.diverID);
 				field.GemManager.RandomPosStatusStart();
-				for (int num2 = 0; num2 < base.skillData.ch_num; num2++)
+				for (int i = 0; i < base.skillData.ch_num; i++)
 				{
 					// Picking can fail when no idle gem of that colour is left, so fewer than
 					// ch_num events may be queued.
 					if (field.GemManager.RandomPosStatusElem(ref mPx, ref mPy, BlockObject.BLOCK_STATUS.BLOCK_IDLE, base.skillData.elems[1], null))
 					{
-						field.SetEvent(delegate_addBlock, packedParam(mPx, mPy, base.skillData.elems[1], mIndex), param);
+						field.SetEvent(delegate_addBlock, packedParam(mPx, mPy, base.skillData.elems[1], mIndex), eventDelay);
 					}
 				}
 			}
@@ -169,21 +169,21 @@ public class FieldChange : LeaderSkill
 			if ((mIndex = checkElementNum(base.skillData.elems[0], base.skillData.num)) >= 0)
 			{
 				CutIn(base.skillData.slotID, base.skillData.element, base.skillData.chF, base.skillData.name_cutin, base.skillData.info_cutin, base.skillData.diverID);
-				int num3 = 0;
+				int changedCount = 0;
 				field.GemManager.RandomPosStatusStart();
 				for (int i = 0; i < base.skillData.ch_num; i++)
 				{
 					if (field.GemManager.RandomPosStatusElem(ref mPx, ref mPy, BlockObject.BLOCK_STATUS.BLOCK_IDLE, base.skillData.elems[1], null))
 					{
-						field.SetEvent(delegate_changeBlock, packedParam(mPx, mPy, base.skillData.elems[2], 0), param);
-						num3++;
+						field.SetEvent(delegate_changeBlock, packedParam(mPx, mPy, base.skillData.elems[2], 0), eventDelay);
+						changedCount++;
 					}
 				}
 				// The extra empty event adds a trailing wait only when at least one gem was
 				// recoloured.
-				if (num3 > 0)
+				if (changedCount > 0)
 				{
-					field.SetEvent(null, 0, num);
+					field.SetEvent(null, 0, trailingDelay);
 				}
 			}
 			break;
@@ -191,23 +191,23 @@ public class FieldChange : LeaderSkill
 			if ((mIndex = checkElementNum(base.skillData.elems[0], base.skillData.num)) >= 0)
 			{
 				CutIn(base.skillData.slotID, base.skillData.element, base.skillData.chF, base.skillData.name_cutin, base.skillData.info_cutin, base.skillData.diverID);
-				field.SetEvent(delegate_skillUp, base.skillData.ch_num, param);
+				field.SetEvent(delegate_skillUp, base.skillData.ch_num, eventDelay);
 			}
 			break;
 		case LeaderSkill.LeaderSkillType.UNLOCK:
 			if ((mIndex = checkElementNum(base.skillData.elems[0], base.skillData.num)) >= 0)
 			{
 				CutIn(base.skillData.slotID, base.skillData.element, base.skillData.chF, base.skillData.name_cutin, base.skillData.info_cutin, base.skillData.diverID);
-				field.SetEvent(delegate_unlock, base.skillData.ch_num, param);
+				field.SetEvent(delegate_unlock, base.skillData.ch_num, eventDelay);
 			}
 			break;
 		case LeaderSkill.LeaderSkillType.CLEAR_LOCK:
 		{
-			int num4 = checkPositionLock(base.skillData.element);
-			if (0 < num4)
+			int lockedCount = checkPositionLock(base.skillData.element);
+			if (0 < lockedCount)
 			{
 				CutIn(base.skillData.slotID, base.skillData.element, base.skillData.chF, base.skillData.name_cutin, base.skillData.info_cutin, base.skillData.diverID);
-				field.SetEvent(delegate_clearPosLock, base.skillData.ch_num, param);
+				field.SetEvent(delegate_clearPosLock, base.skillData.ch_num, eventDelay);
 			}
 			break;
 		}
