@@ -513,25 +513,25 @@ public class LeaderSkill
 		for (int j = 0; j < diver_manager.GetDiverNum(); j++)
 		{
 			DiverObject diverObject = diver_manager.Diver(j);
-			float num = RateUpSkill.LifeRate(diverObject.Element, diverObject.ElementSub, diverObject.DiverType, diverObject);
-			float num2 = diverObject.Hitpoint;
+			float lifeRate = RateUpSkill.LifeRate(diverObject.Element, diverObject.ElementSub, diverObject.DiverType, diverObject);
+			float life = diverObject.Hitpoint;
 			// The fixed-value life bonus returns the new base life. A result of 0 or less leaves
 			// the life as it was.
-			int num3 = SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.Invoke((DiverStatusUp_FixedValue_Life s) => s.targetDiverIndex == diverObject.Index, (int)num2);
-			if (num3 > 0)
+			int fixedLife = SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.Invoke((DiverStatusUp_FixedValue_Life s) => s.targetDiverIndex == diverObject.Index, (int)life);
+			if (fixedLife > 0)
 			{
-				num2 = num3;
+				life = fixedLife;
 			}
 			// The percentage bonus works on the result of the fixed bonus, so the order of these
 			// two calls changes the outcome.
-			int num4 = SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.Invoke((DiverStatusUp_PercentageValue_Life s) => s.targetDiverIndex == diverObject.Index, (int)num2);
-			if (num4 > 0)
+			int percentLife = SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.Invoke((DiverStatusUp_PercentageValue_Life s) => s.targetDiverIndex == diverObject.Index, (int)life);
+			if (percentLife > 0)
 			{
-				num2 = num4;
+				life = percentLife;
 			}
 			// Leader-skill life rate is applied last. Example: 1000 life, fixed bonus 1200,
 			// percentage bonus 1320, rate 1.5 gives 1980.
-			diverObject.Hitpoint = num2 * num;
+			diverObject.Hitpoint = life * lifeRate;
 			// Each diver's life is truncated before adding, so fractions never add up across the
 			// party, e.g. 1980.6 adds 1980.
 			diver_manager.MaxHitpoint += (int)diverObject.Hitpoint;
