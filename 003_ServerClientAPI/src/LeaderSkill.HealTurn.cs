@@ -30,8 +30,8 @@ public class HealTurn : LeaderSkill
 
 	private IEnumerator WaitAndHeal()
 	{
-		// Heals after a half-second wait. This literal matches WaitTime but does not use it.
-		yield return new WaitForSeconds(0.5f);
+		// Heals after a half-second wait.
+		yield return new WaitForSeconds(WaitTime);
 		if (this.param != null)
 		{
 			// "self" heals by the rate of this diver's base heal, truncated to an int. "fixed"
