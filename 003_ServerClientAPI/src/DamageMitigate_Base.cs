@@ -41,8 +41,8 @@ public class DamageMitigate_Base : OverDiveSkillData
         {
             // Range(0,100) yields 0 to 99, so skill_rate 30 triggers 30% of the time and 100
             // always triggers.
-            int num = UnityEngine.Random.Range(0, 100);
-            if (num < this.skill_rate)
+            int activeRate = UnityEngine.Random.Range(0, 100);
+            if (activeRate < this.skill_rate)
             {
                 // Returns the reduction amount; 0 means no reduction.
                 result = this.skill_parameter;

@@ -37,9 +37,9 @@ public class DirectAttack_FixedValue_Base : OverDiveSkillData, IOverDiveSkillFor
 	public override OverDiveSkillData Clone(int diverIndex)
 	{
 		// Each clone is bound to the diver it was cloned for.
-		DirectAttack_FixedValue_Base self_ = base.Clone(diverIndex) as DirectAttack_FixedValue_Base;
-		self_.targetDiverIndex = diverIndex;
-		return self_;
+		DirectAttack_FixedValue_Base clone = base.Clone(diverIndex) as DirectAttack_FixedValue_Base;
+		clone.targetDiverIndex = diverIndex;
+		return clone;
 	}
 
 	public override void Overlap(OverDiveSkillData overlap)
@@ -53,24 +53,24 @@ public class DirectAttack_FixedValue_Base : OverDiveSkillData, IOverDiveSkillFor
 	{
 		// Range(0, 100) yields 0 to 99, so a skill_rate of 30 fires on 30 of 100 rolls and 100
 		// always fires.
-		int num = UnityEngine.Random.Range(0, 100);
-		if (num < this.skill_rate)
+		int activeRate = UnityEngine.Random.Range(0, 100);
+		if (activeRate < this.skill_rate)
 		{
 			// Each diver gets a block of five sort slots, e.g. diver 2 uses sorts 11, 12 and 13,
 			// so divers play in order.
-			int num2 = this.targetDiverIndex * 5;
+			int sortBase = this.targetDiverIndex * 5;
 			// The leading one-second wait is only queued when param is 0.
 			if (param == 0)
 			{
-				OverDiveSkillEffectData effect_data1_ = OverDiveSkillEffectData.Wait(this.skill_action, 1f, 1 + num2);
-				SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.RegisterOverDiveSkillEffect(effect_data1_);
+				OverDiveSkillEffectData waitBefore = OverDiveSkillEffectData.Wait(this.skill_action, 1f, 1 + sortBase);
+				SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.RegisterOverDiveSkillEffect(waitBefore);
 			}
 			DiverObject diver = SingletonMonoBehaviour<GameFieldDiverManager>.Instance.diver_manager.Diver(this.targetDiverIndex);
-			OverDiveSkillEffectData effect_data2_ = new OverDiveSkillEffectData(this.skill_action, this.InvokeEffect(diver), -1);
-			effect_data2_.sort = 2 + num2;
-			SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.RegisterOverDiveSkillEffect(effect_data2_);
-			OverDiveSkillEffectData effect_data3_ = OverDiveSkillEffectData.Wait(this.skill_action, 0.6f, 3 + num2);
-			SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.RegisterOverDiveSkillEffect(effect_data3_);
+			OverDiveSkillEffectData effect = new OverDiveSkillEffectData(this.skill_action, this.InvokeEffect(diver), -1);
+			effect.sort = 2 + sortBase;
+			SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.RegisterOverDiveSkillEffect(effect);
+			OverDiveSkillEffectData waitAfter = OverDiveSkillEffectData.Wait(this.skill_action, 0.6f, 3 + sortBase);
+			SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.RegisterOverDiveSkillEffect(waitAfter);
 		}
 		return 1;
 	}

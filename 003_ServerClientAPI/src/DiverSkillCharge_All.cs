@@ -8,20 +8,20 @@ public class DiverSkillCharge_All : DiverSkillCharge_Base
 	public override void Invoke()
 	{
 		// One roll decides for the whole team, so either every diver is charged or none is.
-		int num = UnityEngine.Random.Range(0, 100);
-		if (num < this.skill_rate)
+		int activeRate = UnityEngine.Random.Range(0, 100);
+		if (activeRate < this.skill_rate)
 		{
 			List<DiverObject> divers = SingletonMonoBehaviour<GameFieldDiverManager>.Instance.diver_manager.GetDivers();
 			foreach (DiverObject diver in divers)
 			{
-				OverDiveSkillEffectData effect_data_ = new OverDiveSkillEffectData(OverDiveSkillTiming.GameStart, this.InvokeEffect(diver), -1);
+				OverDiveSkillEffectData effect = new OverDiveSkillEffectData(OverDiveSkillTiming.GameStart, this.InvokeEffect(diver), -1);
 				// All divers share sort 5, and the two-second wait at sort 6 follows once their
 				// charges are queued.
-				effect_data_.sort = 5;
-				SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.RegisterOverDiveSkillEffect(effect_data_);
+				effect.sort = 5;
+				SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.RegisterOverDiveSkillEffect(effect);
 			}
-			OverDiveSkillEffectData effect_data2_ = OverDiveSkillEffectData.Wait(OverDiveSkillTiming.GameStart, 2f, 6);
-			SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.RegisterOverDiveSkillEffect(effect_data2_);
+			OverDiveSkillEffectData wait = OverDiveSkillEffectData.Wait(OverDiveSkillTiming.GameStart, 2f, 6);
+			SingletonMonoBehaviour<GameFieldOverDiveSkillManager>.Instance.RegisterOverDiveSkillEffect(wait);
 		}
 	}
 

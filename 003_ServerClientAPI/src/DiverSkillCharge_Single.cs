@@ -23,17 +23,17 @@ public class DiverSkillCharge_Single : DiverSkillCharge_Base, IOverDiveSkillForD
 
 	public override OverDiveSkillData Clone(int diverIndex)
 	{
-		DiverSkillCharge_Single self_ = base.Clone(diverIndex) as DiverSkillCharge_Single;
-		self_.targetDiverIndex = diverIndex;
-		return self_;
+		DiverSkillCharge_Single clone = base.Clone(diverIndex) as DiverSkillCharge_Single;
+		clone.targetDiverIndex = diverIndex;
+		return clone;
 	}
 
 	public override void Invoke()
 	{
-		int num = UnityEngine.Random.Range(0, 100);
+		int activeRate = UnityEngine.Random.Range(0, 100);
 		// It also needs EnemyWaveCountDisp above zero, so it never fires before the first
 		// displayed wave.
-		if (num < this.skill_rate && SingletonMonoBehaviour<EnemyManager>.Instance.EnemyWaveCountDisp > 0)
+		if (activeRate < this.skill_rate && SingletonMonoBehaviour<EnemyManager>.Instance.EnemyWaveCountDisp > 0)
 		{
 			DiverObject diverObject = SingletonMonoBehaviour<GameFieldDiverManager>.Instance.diver_manager.Diver(this.targetDiverIndex);
 			// Applied at once, not through the queued effect list that the team-wide charge uses.
