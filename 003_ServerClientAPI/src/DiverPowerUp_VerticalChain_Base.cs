@@ -8,10 +8,10 @@ public class DiverPowerUp_VerticalChain_Base : DiverPowerUp_Base
 	{
 		List<BlockObject> selectedBlocks = SingletonMonoBehaviour<GameSystem>.Instance.field.selectedBlocks;
 		// The column needs eight selected blocks, or seven once the goddess skill has run.
-		int num = (!SingletonMonoBehaviour<GameSystem>.Instance.field.GoddessSkillExecuted) ? 8 : 7;
-		for (int i = 0; i <= 6; i++)
+		int needBlocks = (!SingletonMonoBehaviour<GameSystem>.Instance.field.GoddessSkillExecuted) ? 8 : 7;
+		for (int i = 0; i < global.FIELD_W; i++)
 		{
-			if (selectedBlocks.Count((BlockObject block) => block.position.x == i) >= num)
+			if (selectedBlocks.Count((BlockObject block) => block.position.x == i) >= needBlocks)
 			{
 				return true;
 			}

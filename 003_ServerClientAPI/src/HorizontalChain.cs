@@ -19,8 +19,8 @@ public class HorizontalChain : ComboRate
 		FieldCombo(skillData,
 		(selectedBlocks) => 
 		{
-			for (int y = 0; y <= 7; y++) {
-				if (selectedBlocks.Count(block => block.position.y == y) == 7) { // 横列にブロックが7つ消されていたら
+			for (int y = 0; y < global.FIELD_H1; y++) {
+				if (selectedBlocks.Count(block => block.position.y == y) == global.FIELD_W) { // 横列にブロックが7つ消されていたら
 					return true;
 				}
 			}

@@ -15,7 +15,7 @@ public class VerticalChain : ComboRate
 		FieldCombo(skillData,
 		(selectedBlocks) => 
 		{
-			for (int x = 0; x <= 6; x++) {
+			for (int x = 0; x < global.FIELD_W; x++) {
 				// After the goddess skill one fewer block is needed, 7 instead of 8.
 				int needBlocks = SingletonMonoBehaviour<GameSystem>.Instance.field.GoddessSkillExecuted ? 7 : 8;
 				if (selectedBlocks.Count(block => block.position.x == x) >= needBlocks) { // 縦列にブロックが8つ消されていたら ただしリーダースキルで出したらわちゃわちゃするので一個少ない7個
