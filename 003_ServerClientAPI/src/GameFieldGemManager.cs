@@ -71,14 +71,14 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	{
 		// The grid is 7 columns by 9 rows. Row 8 is the spawn row above the visible board, so most
 		// scans stop at y<8.
-		fieldBlocks = new BlockObject[7,9];
+		fieldBlocks = new BlockObject[global.FIELD_W,global.FIELD_H2];
 
-		for(int i = 0; i < 7; i++)
+		for(int i = 0; i < global.FIELD_W; i++)
 		{
 			bottomBlockStatus.Add(BlockObject.BLOCK_STATUS.ZERO);
 		}
-		for(int iy = 0; iy < 9; iy++)
-		for(int ix = 0; ix < 7; ix++)
+		for(int iy = 0; iy < global.FIELD_H2; iy++)
+		for(int ix = 0; ix < global.FIELD_W; ix++)
 		{
 			fieldBlocks[ix,iy] = new BlockObject();
 			fieldBlocks[ix,iy].Init(new Vector2(ix,iy));
@@ -134,15 +134,15 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	{
 		short[,] fieldData = SingletonMonoBehaviour<GameSystem>.Instance.mapData.Info.fieldData;
 
-		for(int x = 0; x < 7 ;x++)
-		for(int y = 0; y < 9; y++)
+		for(int x = 0; x < global.FIELD_W ;x++)
+		for(int y = 0; y < global.FIELD_H2; y++)
 		{
 			fieldBlocks[x,y].setStatus(BlockObject.BLOCK_STATUS.BLOCK_NONE);
 			fieldBlocks[x,y].setElement(ELEMENT.NONE);
 		}
 
-		for(int x = 0; x < 7 ;x++)
-		for(int y = 0; y < 9; y++)
+		for(int x = 0; x < global.FIELD_W ;x++)
+		for(int y = 0; y < global.FIELD_H2; y++)
 		{
 			// The map data is stored row-major with its top row first, so row 8-y flips it onto
 			// this grid, where y=0 is the bottom.
@@ -282,7 +282,7 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 		gemRate.SetDefinitelyShowGem (Gems);
 
 		// 最下部は色を切り替え
-		for (int i = 0; i < 7; i++)
+		for (int i = 0; i < global.FIELD_W; i++)
 		{
 			BlockObject block = fieldBlocks [i, 8];
 			if (block.IsBlock() && block.IsNormal())
@@ -299,7 +299,7 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 		if(element == ELEMENT.MULTI) {
 			// A multi gem created below the spawn row is already falling, so it gets the drop
 			// effect at its start position.
-			bool fall = (GridY < 8);
+			bool fall = (GridY < global.FIELD_H1);
 			if(fall){//出現と同時に落ちる場合
 				Vector3 start = SingletonMonoBehaviour<GameFieldParam>.Instance.getGridScreenToWorldPoint(GridX, GridY);
 				SingletonMonoBehaviour<GameFieldEffectManager>.Instance.CreateEffect(GameFieldEffectManager.EFFECT_ID.RAINBOW_DROP, start, ELEMENT.WHITE);
@@ -437,8 +437,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	///////////////////////////////////////////////////////
 	void UpdateBlockList()
 	{
-		for(int iy = 0;iy < 9;iy++)
-		for(int ix = 0;ix < 7;ix++)
+		for(int iy = 0;iy < global.FIELD_H2;iy++)
+		for(int ix = 0;ix < global.FIELD_W;ix++)
 			fieldBlocks[ix,iy].Clear(BlockObject.BLOCK_STATUS.BLOCK_SELECTED);
 		
 		foreach(BlockObject block in SingletonMonoBehaviour<GameSystem>.Instance.field.selList)
@@ -490,7 +490,7 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 
 		Vector2 localp = param.getLocalPosition(x,y) + distance / 2.0f;
 		block.MoveEffect (localp);
-		bool fall = (y < 8);
+		bool fall = (y < global.FIELD_H1);
 		block.ActiveEffect (fall);
 	}
 	
@@ -597,7 +597,7 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	bool isMVBlock_ReservedLine(int x,int sy)	// 移動スペースの検索
 	{
 		// 未来の添え字から探索
-		for(int y = sy;y < 9; y++)
+		for(int y = sy;y < global.FIELD_H2; y++)
 		{
 			if(fieldBlocks[x,y].getReserved() != null)	return true;
 			if(isMvBlock_Move(x,y) == true)				return true;
@@ -616,8 +616,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	///////////////////////////////////////////////////////
 	public void CheckMoveBlock()
 	{
-		int width = 7;
-		int height = 9;
+		int width = global.FIELD_W;
+		int height = global.FIELD_H2;
 		
 		//    画面内                     
 		// 0,1,2,3,4,5,6 - 7,8,「ブロック移動処理範囲」  0 「盤面から舞台の落とし処理範囲」
@@ -779,7 +779,7 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	///////////////////////////////////////////////////////
 	public void CheckItemBlock()
 	{
-		for(int x = 0;x < 7; x++)
+		for(int x = 0;x < global.FIELD_W; x++)
 		{
 			// The bottom two rows count as the battle area in goddess mode, and otherwise only the
 			// bottom row does.
@@ -810,8 +810,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	{
 		bool bRes = false;
 
-		for(int x = 0; x < 7; x++)
-		for(int y = 0; y < 9; y++)
+		for(int x = 0; x < global.FIELD_W; x++)
+		for(int y = 0; y < global.FIELD_H2; y++)
 		{
 			BlockObject block = fieldBlocks[x,y].getReserved();
 			if (block != null)
@@ -830,8 +830,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 		GameFieldParam param = SingletonMonoBehaviour<GameFieldParam>.Instance;
 		bool bRes = false;
 		
-		for(int x = 0; x < 7; x++)
-		for(int y = 0; y < 9; y++)
+		for(int x = 0; x < global.FIELD_W; x++)
+		for(int y = 0; y < global.FIELD_H2; y++)
 		{
 			BlockObject block = fieldBlocks[x,y];
 			if(block.Test(BlockObject.BLOCK_STATUS.BLOCK_MOVE))
@@ -882,7 +882,7 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 		
 		int y = 8;
 		
-		for(int x = 0; x < 7; x++)
+		for(int x = 0; x < global.FIELD_W; x++)
 		{
 			if(fieldBlocks[x,y].Equal(BlockObject.BLOCK_STATUS.BLOCK_NONE))
 			{
@@ -915,7 +915,7 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	///////////////////////////////////////////////////////
 	bool CheckSame(int x,int y,ELEMENT elem)
 	{
-		if(x < 0 || x > 6 || y < 0 || y >= 8)
+		if(x < 0 || x >= global.FIELD_W || y < 0 || y >= global.FIELD_H1)
 			return false;
 		
 		if(fieldBlocks[x,y].getElement() != elem) {
@@ -995,8 +995,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	///////////////////////////////////////////////////////
 	public void ClearFindFlag()
 	{
-		for(int y = 0; y < 9;y++)
-		for(int x = 0; x < 7;x++)
+		for(int y = 0; y < global.FIELD_H2;y++)
+		for(int x = 0; x < global.FIELD_W;x++)
 		{
 			fieldBlocks[x,y].findFlag = -1;
 		}
@@ -1004,7 +1004,7 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	///////////////////////////////////////////////////////
 	bool CheckSelectEnable(int x,int y)
 	{
-		if(x < 0 || x > 6 || y < 0 || y >= 8)
+		if(x < 0 || x >= global.FIELD_W || y < 0 || y >= global.FIELD_H1)
 			return false;
 
 		if(!fieldBlocks[x,y].Test(BlockObject.BLOCK_STATUS.BLOCK_IDLE))
@@ -1052,8 +1052,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 
 		List<int> tmpList = new List<int>();
 	
-		for(int y = 0; y < 8; y++)
-		for(int x = 0; x < 7; x++)
+		for(int y = 0; y < global.FIELD_H1; y++)
+		for(int x = 0; x < global.FIELD_W; x++)
 		{
 			if(fieldBlocks[x,y].findFlag == -1)
 			{
@@ -1074,7 +1074,7 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	///////////////////////////////////////////////////////
 	public bool ChangeBlock(int x,int y,ELEMENT elem, bool is_ignore_elem = false)
 	{
-		if(x < 0 || x > 6 || y < 0 || y >= 8)
+		if(x < 0 || x >= global.FIELD_W || y < 0 || y >= global.FIELD_H1)
 			return false;
 		
 		if (!is_ignore_elem && fieldBlocks [x, y].getElement () == elem)
@@ -1096,7 +1096,7 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	// 宝石の色のみ変更する（エフェクト変更なし）
 	public bool ChangeBlockElementOnly(int x,int y,ELEMENT elem)
 	{
-		if(x < 0 || x > 6)
+		if(x < 0 || x >= global.FIELD_W)
 			return false;
 		
 		BlockObject block = fieldBlocks[x,y];
@@ -1134,7 +1134,7 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 		int x = GridX;
 		int y = GridY;
 		
-		if(x < 0 || x > 6 || y < 0 || y >= 8)
+		if(x < 0 || x >= global.FIELD_W || y < 0 || y >= global.FIELD_H1)
 			return false;
 		
 		if (fieldBlocks [x, y].getElement () == elem)
@@ -1158,8 +1158,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	{
 		// なるべく同色の1つ隣を選びたい。
 		int ox = UnityEngine.Random.Range (0, 6);
-		for (int y = 0; y < 8; y++) {
-			for(int x=0; x<7 ; x++) {
+		for (int y = 0; y < global.FIELD_H1; y++) {
+			for(int x=0; x<global.FIELD_W ; x++) {
 				int ix = (ox + x) % 7;
 				if (fieldBlocks [ix, y].findFlag == 2) {
 					if (ChangeBlock (ix - 1, y, fieldBlocks [ix, y].getElement (), false))
@@ -1211,8 +1211,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 		BlockObject.BLOCK_STATUS invalid = BlockObject.BLOCK_STATUS.BLOCK_NOBLOCK;
 
 		// ブロック状態更新エフェクト
-		for(int x = 0; x < 7; x++)
-		for(int y = 0; y < 8; y++)
+		for(int x = 0; x < global.FIELD_W; x++)
+		for(int y = 0; y < global.FIELD_H1; y++)
 		{
 			BlockObject block = fieldBlocks[x,y];
 			if(block.Test(BlockObject.BLOCK_STATUS.BLOCK_IDLE) == true)
@@ -1262,8 +1262,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
  		// every cell that cannot join the current colour is shaded.
  		if(field.selList.Count <= 0 || field.GameStatus != GameFieldObject.GAME_STATUS.INPUT)
 		{
-			for(int i = 0; i < 8; i++)
-				for(int j = 0; j < 7; j++)
+			for(int i = 0; i < global.FIELD_H1; i++)
+				for(int j = 0; j < global.FIELD_W; j++)
 			{
 				fieldBlocks[j,i].Clear(BlockObject.FIELD_STATUS.MARKED);
 			}
@@ -1274,8 +1274,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 			BlockObject srcBlock = field.selList[field.selList.Count-1];
 
 			if (field.MultiTestOnly()) {
-				for (int i = 0; i < 8; i++)
-					for (int j = 0; j < 7; j++) 
+				for (int i = 0; i < global.FIELD_H1; i++)
+					for (int j = 0; j < global.FIELD_W; j++) 
 				{
 					if (fieldBlocks [j, i].getElement () != ELEMENT.MULTI && !fieldBlocks [j, i].Test (invalid)) {
 						fieldBlocks [j, i].Set (BlockObject.FIELD_STATUS.MARKED);
@@ -1283,8 +1283,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 						fieldBlocks [j, i].Clear (BlockObject.FIELD_STATUS.MARKED);
 				}
 			} else {
-				for (int i = 0; i < 8; i++)
-					for (int j = 0; j < 7; j++)
+				for (int i = 0; i < global.FIELD_H1; i++)
+					for (int j = 0; j < global.FIELD_W; j++)
 				{
 					if (ElementUtil.Equal (srcBlock.getElement (), fieldBlocks [j, i].getElement ()) || fieldBlocks[j,i].Test(invalid))
 						fieldBlocks [j, i].Clear (BlockObject.FIELD_STATUS.MARKED);
@@ -1311,8 +1311,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 			break;
 		}
 		if (checkBlack) {
-			for (int i = 0; i < 8; i++)
-				for (int j = 0; j < 7; j++) {
+			for (int i = 0; i < global.FIELD_H1; i++)
+				for (int j = 0; j < global.FIELD_W; j++) {
 					fieldBlocks [j, i].Set (BlockObject.FIELD_STATUS.MARKED);
 				}
 		}
@@ -1320,9 +1320,9 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 		//5b出現フラグ
 		if( SingletonMonoBehaviour<GameSystem>.Instance.InGameEvent && field.GameStatus == GameFieldObject.GAME_STATUS.INPUT)
 		{
-			for(int i = 0; i < 8;i++)
+			for(int i = 0; i < global.FIELD_H1;i++)
 			{
-				for(int j = 0; j < 7;j++)
+				for(int j = 0; j < global.FIELD_W;j++)
 				{
 					fieldBlocks[j,i].Set(BlockObject.FIELD_STATUS.MARKED);
 				}
@@ -1343,8 +1343,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 			{
 				calc_aspect_gem = current_aspect_gem;
 				
-				for(int x = 0; x < 7; x++)
-				for(int y = 0; y < 8; y++)
+				for(int x = 0; x < global.FIELD_W; x++)
+				for(int y = 0; y < global.FIELD_H1; y++)
 				{
 					BlockObject block = fieldBlocks[x,y];
 					
@@ -1401,8 +1401,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 			}
 		}
 
-		for(int x = 0; x < 7; x++)
-		for(int y = 0; y < 8; y++)
+		for(int x = 0; x < global.FIELD_W; x++)
+		for(int y = 0; y < global.FIELD_H1; y++)
 		{
 			BlockObject block = fieldBlocks[x,y];
 			
@@ -1437,8 +1437,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	{
 		ClearFindFlag();
 	
-		int width = 7;
-		int height = 9;
+		int width = global.FIELD_W;
+		int height = global.FIELD_H2;
 		int startX = UnityEngine.Random.Range(0, width - 1);
 		for (int j = 0; j < height - 1; j++)
 		for(int i = 0; i < width; i++)
@@ -1461,8 +1461,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	///////////////////////////////////////////////////////
 	public void AllDeleteFieldBlock()
 	{
-		for(int y = 0; y < 9; y++)
-		for(int x = 0; x < 7; x++)
+		for(int y = 0; y < global.FIELD_H2; y++)
+		for(int x = 0; x < global.FIELD_W; x++)
 		{
 			fieldBlocks[x,y].Release();
 		}
@@ -1470,8 +1470,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	///////////////////////////////////////////////////////
 	public bool RandomPosStatus(ref int px,ref int py,BlockObject.BLOCK_STATUS status)
 	{
-		int width = 7;
-		int height = 9;
+		int width = global.FIELD_W;
+		int height = global.FIELD_H2;
 		// Picks a random start. It then scans all 7x8 visible cells once, wrapping around, so
 		// every cell is checked from an offset.
 		int startX = UnityEngine.Random.Range(0, width - 1);
@@ -1492,8 +1492,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	///////////////////////////////////////////////////////
 	public bool RandomPosStatusNoOverlap(ref int px,ref int py,BlockObject.BLOCK_STATUS status)
 	{
-		int width = 7;
-		int height = 9;
+		int width = global.FIELD_W;
+		int height = global.FIELD_H2;
 		int startX = UnityEngine.Random.Range(0, width - 1);
 		int startY = UnityEngine.Random.Range(0, height - 2);
 
@@ -1516,8 +1516,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 
 	public bool RandomPosStatusElemNoOverlap(ref int px,ref int py,BlockObject.BLOCK_STATUS status,ELEMENT elem,bool is_ignore_multi = false)
 	{
-		int width = 7;
-		int height = 9;
+		int width = global.FIELD_W;
+		int height = global.FIELD_H2;
 		int startX = UnityEngine.Random.Range(0, width - 1);
 		int startY = UnityEngine.Random.Range(0, height - 2);
 		
@@ -1541,8 +1541,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 
 	public bool RandomPosStatusElemNoOverlap(ref int px,ref int py,BlockObject.BLOCK_STATUS status,List<ELEMENT> elems)
 	{
-		int width = 7;
-		int height = 9;
+		int width = global.FIELD_W;
+		int height = global.FIELD_H2;
 		int startX = UnityEngine.Random.Range(0, width - 1);
 		int startY = UnityEngine.Random.Range(0, height - 2);
 		
@@ -1573,8 +1573,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	///////////////////////////////////////////////////////
 	public bool RandomPosStatusElem(ref int px,ref int py,BlockObject.BLOCK_STATUS status,ELEMENT elem,System.Func<BlockObject,bool> predicate = null)
 	{
-		int width = 7;
-		int height = 9;
+		int width = global.FIELD_W;
+		int height = global.FIELD_H2;
 		int startX = UnityEngine.Random.Range(0, width - 1);
 		int startY = UnityEngine.Random.Range(0, height - 2);
 
@@ -1611,8 +1611,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	///////////////////////////////////////////////////////
 	public bool RandomPosElem(ref int px,ref int py,ELEMENT elem)
 	{
-		int width = 7;
-		int height = 9;
+		int width = global.FIELD_W;
+		int height = global.FIELD_H2;
 		int startX = UnityEngine.Random.Range(0, width - 1);// Random.Range(0,6) 0 - 5 の ランダムウェイト
 		int startY = UnityEngine.Random.Range(0, height - 2);
 		
@@ -1651,8 +1651,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	
 	public List<BlockObject> GetBlockList(BlockObject.BLOCK_STATUS status,ELEMENT elem)
 	{
-		int width = 7;
-		int height = 9;
+		int width = global.FIELD_W;
+		int height = global.FIELD_H2;
 
 		List<BlockObject> list = new List<BlockObject> ();
 
@@ -1673,8 +1673,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	///////////////////////////////////////////////////////
 	public bool FindBlock(ref int px,ref int py,int uid)
 	{
-		int width = 7;
-		int height = 9;
+		int width = global.FIELD_W;
+		int height = global.FIELD_H2;
 		
 		for(int j = 0; j < height-1; j++)
 		{
@@ -1694,7 +1694,7 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	public void BreakGem(int x, int y, bool isPlayBreakEffect= true)
 	{
 		// Coordinates outside the grid are ignored.
-		if (x < 0 || x >=7 || y < 0 || y >= 9) {
+		if (x < 0 || x >= global.FIELD_W || y < 0 || y >= global.FIELD_H2) {
 			return;
 		}
 
@@ -1858,7 +1858,7 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 		// Picks up to num random normal gems in rows 1 to 7 that are not already power gems and
 		// not marked by findFlag 0. ELEMENT.ANY matches every colour.
 		return fieldBlocks.Cast<BlockObject>().Where(x=>x.IsBlock() && x.IsNormal()) //有宝石
-			.Where(x=>x.GetY() < 8 && x.GetY() > 0 && x.findFlag != 0 && x.powerGem == 0 )			//指定属性アンロック
+			.Where(x=>x.GetY() < global.FIELD_H1 && x.GetY() > 0 && x.findFlag != 0 && x.powerGem == 0 )			//指定属性アンロック
 			.Where(x=>elemList.Any(y => y == ELEMENT.ANY ||y == x.getElement()))	//指定属性
 			.OrderBy(x=>System.Guid.NewGuid())	//順番をランダムに
 			.Take(num)
@@ -1922,8 +1922,8 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 	
 	public BlockObject GetBlockObjectWithUID(int uid)
 	{
-		for(int iy = 0;iy < 9;iy++)
-		for(int ix = 0;ix < 7;ix++)
+		for(int iy = 0;iy < global.FIELD_H2;iy++)
+		for(int ix = 0;ix < global.FIELD_W;ix++)
 		{
 			var block = fieldBlocks[ix,iy];
 			if(block.uid == uid) {
