@@ -325,8 +325,8 @@ public partial class PlayData {
 		RESUME_INFO.BLOCK_INFO = new List<_BLOCK_INFO>();
 		// Writes exactly 63 entries, row by row. RestoreData reads them back as x + y * 7, so the
 		// loop order and the 7 x 9 size must match on both sides.
-		for(int y=0; y<9; y++) {
-			for(int x=0; x<7; x++) {
+		for(int y=0; y<global.FIELD_H2; y++) {
+			for(int x=0; x<global.FIELD_W; x++) {
 				BlockObject bo = go.GemManager.fieldBlocks[x, y];
 				_BLOCK_INFO block = new _BLOCK_INFO();
 				block.element		= bo.element;
@@ -573,14 +573,14 @@ public partial class PlayData {
 
 		//BLOCK
 		{
-			for(int y=0; y<9; y++) {
-				for(int x=0; x<7; x++) {
+			for(int y=0; y<global.FIELD_H2; y++) {
+				for(int x=0; x<global.FIELD_W; x++) {
 					BlockObject bo = go.GemManager.fieldBlocks[x, y];
 					// The flat list is indexed x + y * 7 because the write loop walks rows (y)
 					// outside and columns (x) inside. For example, x = 3, y = 2 gives index 17.
 					// Both loops must keep the same 7 x 9 order, or blocks land on the wrong
 					// cells.
-					_BLOCK_INFO block = RESUME_INFO.BLOCK_INFO[x + y * 7];
+					_BLOCK_INFO block = RESUME_INFO.BLOCK_INFO[x + y * global.FIELD_W];
 					if(ElementUtil.IsLessMulti(block.element)) {
 						// Only elements that pass IsLessMulti get their block object rebuilt. The
 						// percent flag is true when specialPow is above 0, for example 5 gives
@@ -623,8 +623,8 @@ public partial class PlayData {
 		}
 		em.blockMarker.Restore();
 		
-		for(int y=0; y<9; y++) {
-			for(int x=0; x<7; x++) {
+		for(int y=0; y<global.FIELD_H2; y++) {
+			for(int x=0; x<global.FIELD_W; x++) {
 				BlockObject bo = go.GemManager.fieldBlocks[x, y];
 
 				// Must run after the block fields above are restored, because it reads hit_count
