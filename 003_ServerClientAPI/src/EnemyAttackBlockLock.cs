@@ -50,9 +50,9 @@ public class EnemyAttackBlockLock : EnemyAttack
 		//攻撃ブロックを見つける
 		List<BlockObject> blocks = new List<BlockObject>();
 		// Scans a fixed 7 x 9 grid.
-		for (int y = 0; y < 9; ++y)
+		for (int y = 0; y < GameFieldParam.PUZZLE_GRID_MAX_Y; ++y)
 		{
-			for (int x = 0; x < 7; ++x)
+			for (int x = 0; x < GameFieldParam.PUZZLE_GRID_MAX_X; ++x)
 			{
 				if (IsAttackBlock(x, y))
 				{

@@ -68,9 +68,9 @@ public class EnemyAttackBreak : EnemyAttack
 		case 0 :	// 全色
 		default :
 			// The board size is fixed here at 7 columns by 9 rows.
-			for ( int y = 0 ; y < 9 ; y++ )
+			for ( int y = 0 ; y < global.FIELD_H2 ; y++ )
 			{
-				for ( int x = 0 ; x < 7 ; x++ )
+				for ( int x = 0 ; x < global.FIELD_W ; x++ )
 				{
 					if ( !field.GemManager.fieldBlocks[ x, y ].Test( BlockObject.BLOCK_STATUS.BLOCK_NOBLOCK ) )
 					{	// Gemの状態を解除

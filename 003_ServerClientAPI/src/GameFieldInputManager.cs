@@ -71,9 +71,9 @@ public class GameFieldInputManager : SingletonMonoBehaviour<GameFieldInputManage
 				float px = x;
 				float py = y;
 				int validLine = SingletonMonoBehaviour<GameSystem>.Instance.field.GetValidBottomIndex();
-				int maxLine = 8;
+				int maxLine = global.FIELD_H1;
 				// The field is 7 columns wide and 8 rows high in cell units.
-				if (px >= 0 && px < 7 && py >= validLine && py < maxLine)
+				if (px >= 0 && px < global.FIELD_W && py >= validLine && py < maxLine)
 				{
 					this.Down();
 				}

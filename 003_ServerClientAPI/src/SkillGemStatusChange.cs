@@ -51,8 +51,8 @@ public class SkillGemStatusChange : Skill
         {
             b_Active = false;
             GameFieldObject field = SingletonMonoBehaviour<GameSystem>.Instance.field;
-            int width = 7;
-            int height = 9;
+            int width = FIELD_W;
+            int height = FIELD_H2;
             if (ElementUtil.IsNone(this.elemSrc))
             {
                 // y stops at height - 1, so with height 9 only rows 0 to 7 are visited.

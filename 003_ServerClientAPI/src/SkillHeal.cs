@@ -112,8 +112,8 @@ public class SkillHeal : Skill
             }
 
             GameFieldObject field = SingletonMonoBehaviour<GameSystem>.Instance.field;
-            int width = 7;
-            int height = 9;
+            int width = FIELD_W;
+            int height = FIELD_H2;
             for (int y = 0; y < height - 1; y++)
             {
                 for (int x = 0; x < width; x++)

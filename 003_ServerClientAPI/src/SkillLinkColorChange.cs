@@ -154,9 +154,9 @@ public class SkillLinkColorChange : Skill
             int py = (int)posXY.y;
             // Bounds are inclusive: px 0 to 6 and py 0 to 7 give 7 columns by 8 rows, the same
             // area the other skills scan.
-            int width = 6;
-            int height = 7;
-            if ((px >= 0) && (px <= width) && (py >= 0) && (py <= height))
+            int maxX = FIELD_W - 1;
+            int maxY = FIELD_H1 - 1;
+            if ((px >= 0) && (px <= maxX) && (py >= 0) && (py <= maxY))
             {
                 BlockObject block = getBlock(px, py);
                 if (block.IsBlock())
@@ -209,9 +209,9 @@ public class SkillLinkColorChange : Skill
             int px = (int)posXY.x;
             int py = (int)posXY.y;
             GameFieldObject field = SingletonMonoBehaviour<GameSystem>.Instance.field;
-            int width = 6;
-            int height = 7;
-            if ((px >= 0) && (px <= width) && (py >= 0) && (py <= height))
+            int maxX = FIELD_W - 1;
+            int maxY = FIELD_H1 - 1;
+            if ((px >= 0) && (px <= maxX) && (py >= 0) && (py <= maxY))
             {
                 ELEMENT elem = field.GemManager.fieldBlocks[px, py].getElement();
                 if (elem != elem_dst)
