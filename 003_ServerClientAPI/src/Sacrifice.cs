@@ -7,16 +7,12 @@ public class Sacrifice : RateUpSkill
 {
     protected override float LifeRate(DiverObject.DIVER_TYPE type, DiverObject diver)
     {
-        float num = 1f;
         // Percent to factor, floored at 1%, so life never drops to 0; for example, 50 gives 0.5.
-        num *= Mathf.Max(0.01f, skillData.greater_rate / 100f);
-        return num;
+        return Mathf.Max(0.01f, skillData.greater_rate / 100f);
     }
 
     protected override float AtkRate(DiverObject.DIVER_TYPE type, DiverObject diver)
     {
-        float num = 1f;
-        num *= skillData.rate;
-        return num;
+        return skillData.rate;
     }
 }
