@@ -93,13 +93,13 @@ public class ElementRate : RateUpSkill
     /// </summary>
     private float BaseElementRate(ELEMENT elem, ELEMENT elemSub)
     {
-        var num = 1f;
+        var rate = 1f;
         if (skillData.elems.Contains(elem) || skillData.elems.Contains(elemSub) || skillData.elems.Contains(ELEMENT.ANY))
         {
-            num *= skillData.rate;
+            rate *= skillData.rate;
         }
 
-        return num;
+        return rate;
     }
 
     /// <summary>
@@ -108,13 +108,13 @@ public class ElementRate : RateUpSkill
     /// </summary>
     private float BaseElementRate(ELEMENT elem)
     {
-        var num = 1f;
+        var rate = 1f;
         if (skillData.elems[0] == elem || skillData.elems[0] == ELEMENT.ANY)
         {
-            num *= skillData.rate;
+            rate *= skillData.rate;
         }
 
-        return num;
+        return rate;
     }
 
     /// <summary>
@@ -167,9 +167,9 @@ public class ElementRate : RateUpSkill
         // After sorting, equal elements sit next to each other, so one adjacent comparison finds
         // any duplicate.
         list.Sort();
-        for (int num = 0; num < list.Count() - 1; num++)
+        for (int i = 0; i < list.Count() - 1; i++)
         {
-            if (list[num] == list[num + 1])
+            if (list[i] == list[i + 1])
             {
                 return;
             }

@@ -6,18 +6,18 @@ public class ScoreSpRate : LeaderSkill
 
 	public float ScoreRate()
 	{
-		float num = 1f;
+		float rate = 1f;
 		LeaderSkill.LeaderSkillType type = base.skillData.type;
 		if (type != LeaderSkill.LeaderSkillType.SCORE_R)
 		{
-			return num;
+			return rate;
 		}
 		// ch_num 1 applies the rate on every stage, and ch_num 0 only when the special stage type
 		// is 3. Otherwise the rate is 1.
 		if ((base.skillData.ch_num == 0 && SingletonMonoBehaviour<GlobalParamObject>.Instance.SpecialStageType == 3) || base.skillData.ch_num == 1)
 		{
-			num *= base.skillData.rate;
+			rate *= base.skillData.rate;
 		}
-		return num;
+		return rate;
 	}
 }

@@ -10,47 +10,47 @@ public abstract class RateUpSkill : LeaderSkill
     /// </summary>
     public static float LifeRate(ELEMENT elem, ELEMENT subElem, DiverObject.DIVER_TYPE type, DiverObject diver = null)
     {
-        float num = 1f;
+        float rate = 1f;
         foreach (LeaderSkill skill in Skills)
         {
             RateUpSkill rateUpSkill = skill as RateUpSkill;
             if (rateUpSkill != null)
             {
-                num *= rateUpSkill.LifeRate(elem, subElem, diver) * rateUpSkill.LifeRate(type, diver);
+                rate *= rateUpSkill.LifeRate(elem, subElem, diver) * rateUpSkill.LifeRate(type, diver);
             }
         }
 
-        return num;
+        return rate;
     }
 
     public static float HealRate(ELEMENT elem, ELEMENT subElem, DiverObject.DIVER_TYPE type, DiverObject diver = null)
     {
-        float num = 1f;
+        float rate = 1f;
         foreach (LeaderSkill skill in Skills)
         {
             RateUpSkill rateUpSkill = skill as RateUpSkill;
             if (rateUpSkill != null)
             {
-                num *= rateUpSkill.HealRate(elem, subElem, diver) * rateUpSkill.HealRate(type, diver);
+                rate *= rateUpSkill.HealRate(elem, subElem, diver) * rateUpSkill.HealRate(type, diver);
             }
         }
 
-        return num;
+        return rate;
     }
 
     public static float AtkRate(ELEMENT elem, DiverObject.DIVER_TYPE type, DiverObject diver = null)
     {
-        float num = 1f;
+        float rate = 1f;
         foreach (LeaderSkill skill in Skills)
         {
             RateUpSkill rateUpSkill = skill as RateUpSkill;
             if (rateUpSkill != null)
             {
-                num *= rateUpSkill.AtkRate(elem, diver) * rateUpSkill.AtkRate(type, diver);
+                rate *= rateUpSkill.AtkRate(elem, diver) * rateUpSkill.AtkRate(type, diver);
             }
         }
 
-        return num;
+        return rate;
     }
 
     protected virtual float LifeRate(ELEMENT elem, ELEMENT elemSub, DiverObject diver = null)

@@ -40,12 +40,12 @@ public class TypeRate : RateUpSkill
 
     protected float BaseTypeRate(DiverObject.DIVER_TYPE type)
     {
-        var num = 1f;
+        var rate = 1f;
         if (skillData.types.Contains(type))
         {
-            num *= skillData.rate;
+            rate *= skillData.rate;
         }
 
-        return num;
+        return rate;
     }
 }
