@@ -199,18 +199,18 @@ public class SkillDrainHp : Skill
     /// <returns></returns>
     private int calcDamage()
     {
-        int iAns = 0;
+        int damage = 0;
         if (sTypeDmg.Contains("fixed"))
         {
-            iAns = iDamage;
+            damage = iDamage;
         }
         else
         {
             // Percent damage: attack power 1200 with iDamage 50 gives (int)(1200 * 0.5) = 600.
-            iAns = (int)(SingletonMonoBehaviour<GameFieldObject>.Instance.damageManager.CalcAttackPower(this.Index) * (iDamage * 1.0f * 0.01f));
+            damage = (int)(SingletonMonoBehaviour<GameFieldObject>.Instance.damageManager.CalcAttackPower(this.Index) * (iDamage * 1.0f * 0.01f));
         }
 
-        return iAns;
+        return damage;
     }
 
     /// <summary>
@@ -219,18 +219,18 @@ public class SkillDrainHp : Skill
     /// <returns></returns>
     private int calcDrain(int heal)
     {
-        int iAns = 0;
+        int drain = 0;
         if (sTypeHeal.Contains("fixed"))
         {
-            iAns = heal;
+            drain = heal;
         }
         else
         {
             // Percent heal uses the total damage dealt: heal 20 with totalDmg 600 gives 120.
-            iAns = (int)(heal *  (totalDmg * 0.01f));
+            drain = (int)(heal *  (totalDmg * 0.01f));
         }
 
-        return iAns;
+        return drain;
     }
 
     /// <summary>

@@ -81,9 +81,9 @@ public class SkillExplosivePower : Skill, ISkillCancel
                         // matches buffs its divers.
                         if (aTarget.Contains(tStr))
                         {
-                            for (int num=0; num<diverManager.GetDiverNum(); num++)
+                            for (int i=0; i<diverManager.GetDiverNum(); i++)
                             {
-                                DiverObject d = diverManager.Diver(num);
+                                DiverObject d = diverManager.Diver(i);
                                 if (index == (int)d.Element)
                                 {
                                     this.SetBuffToDiver(d);
@@ -107,25 +107,25 @@ public class SkillExplosivePower : Skill, ISkillCancel
     {
         int nowHitpoint = SingletonMonoBehaviour<GameFieldDiverManager>.Instance.diver_manager.Hitpoint;
         int maxHitPoint = SingletonMonoBehaviour<GameFieldDiverManager>.Instance.diver_manager.MaxHitpoint;
-        int iAns = 0;
+        int damage = 0;
         if (type.Contains("percent")) {
             //HPの割合の場合
-            iAns = iDamage > 99 ? (int)(maxHitPoint * 0.99) : (int)(maxHitPoint * (iDamage * 0.01));
+            damage = iDamage > 99 ? (int)(maxHitPoint * 0.99) : (int)(maxHitPoint * (iDamage * 0.01));
             //固定ダメージ時にHPが削りきれない設定だった時用
-            if (iAns >= nowHitpoint) {
+            if (damage >= nowHitpoint) {
                 // If the cost is at least current HP, it is lowered so that 1 HP is left.
-                iAns = nowHitpoint - 1;
+                damage = nowHitpoint - 1;
             }
         }
         else if (type.Contains("fixed")) {
             //ダメージ固定値が指定されている場合
-            iAns = iDamage >= nowHitpoint  ? (nowHitpoint - 1) : iDamage;
+            damage = iDamage >= nowHitpoint  ? (nowHitpoint - 1) : iDamage;
         }
         else {
             //なんにも指定がなければHPが1残るまで
-            iAns = nowHitpoint - 1;
+            damage = nowHitpoint - 1;
         }
-        return iAns;
+        return damage;
     } 
 
     /// <summary>
