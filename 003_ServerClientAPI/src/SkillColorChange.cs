@@ -123,20 +123,20 @@ public class SkillColorChange : Skill
 				// element.
 				for(int j=0;j<(h-1);j++)
 				{
-					for(int hoge=0;hoge<w;hoge++)
+					for(int x=0;x<w;x++)
 					{
-						BlockObject b = field.GemManager.fieldBlocks[hoge, j];
+						BlockObject b = field.GemManager.fieldBlocks[x, j];
 						ELEMENT elemBefore = elemsSrc[Mathf.Min(elemsSrc.Count-1,i)];
 						ELEMENT elemAfter = elemsDst[Mathf.Min(elemsDst.Count-1,i)];
 
 						if( b.Test(BlockObject.BLOCK_STATUS.BLOCK_ITEM) )
 						{
-							ChangeItemBlock( hoge , j , elemBefore , elemAfter );
+							ChangeItemBlock( x , j , elemBefore , elemAfter );
 						}
 						else if( b.getElement() == elemBefore )
 						{
-							field.LookBlock(hoge, j);
-							if( field.GemManager.ChangeBlockElementOnly( hoge, j, elemAfter ) )
+							field.LookBlock(x, j);
+							if( field.GemManager.ChangeBlockElementOnly( x, j, elemAfter ) )
 								bChangedColor = true;
 						}
 					}

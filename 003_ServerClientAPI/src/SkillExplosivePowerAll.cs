@@ -51,9 +51,9 @@ public class SkillExplosivePowerAll : Skill , ISkillCancel
             //増加バフ
             if (0 < this.remainTurn)
             {
-                for (int num = 0; num < diverManager.GetDiverNum(); num++)
+                for (int i = 0; i < diverManager.GetDiverNum(); i++)
                 {
-                    DiverObject d = diverManager.Diver(num);
+                    DiverObject d = diverManager.Diver(i);
                     this.SetBuffToDiver(d);
                 }
             }
