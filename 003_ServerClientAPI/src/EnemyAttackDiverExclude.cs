@@ -29,31 +29,31 @@ public class EnemyAttackDiverExclude : EnemyAttack
 		this.ignoreNotApplicableDiver = false;
 		if (param_str != null)
 		{
-			string text = StringParser.Parse(param_str, "type");
-			if (text != null)
+			string typeText = StringParser.Parse(param_str, "type");
+			if (typeText != null)
 			{
-				this.targetDiverType = StringParser.String2DiverType(text, DiverObject.DIVER_TYPE.NONE);
+				this.targetDiverType = StringParser.String2DiverType(typeText, DiverObject.DIVER_TYPE.NONE);
 			}
-            string text2 = StringParser.Parse(param_str, "race_type");
-            if (text2 != null)
+            string raceTypeText = StringParser.Parse(param_str, "race_type");
+            if (raceTypeText != null)
             {
-                this.targetRaceType = StringParser.String2Int(text2);
+                this.targetRaceType = StringParser.String2Int(raceTypeText);
             }
-            string text3 = StringParser.Parse(param_str, "tgt_count");
-			if (text3 != null)
+            string countText = StringParser.Parse(param_str, "tgt_count");
+			if (countText != null)
 			{
 				int int_val;
-				if (int.TryParse(text3, out int_val))
+				if (int.TryParse(countText, out int_val))
 				{
 					this.targetCount = int_val;
 				}
 			}
 		}
-		string text4 = StringParser.Parse(param_str, "ignoreNotApplicableDiver");
-		if (text4 != null)
+		string ignoreText = StringParser.Parse(param_str, "ignoreNotApplicableDiver");
+		if (ignoreText != null)
 		{
 			// When TryParse fails, ignoreNotApplicableDiver is set to false.
-			bool.TryParse(text4, out this.ignoreNotApplicableDiver);
+			bool.TryParse(ignoreText, out this.ignoreNotApplicableDiver);
 		}
 		this.targetElement = elem;
 	}
