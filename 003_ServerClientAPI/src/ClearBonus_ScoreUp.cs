@@ -28,16 +28,16 @@ public class ClearBonus_ScoreUp : OverDiveSkillData
     {
         Dictionary<GameFieldPuzzleScoreManager.SCORE_TYPE, long> puzzleScore = SingletonMonoBehaviour<GameFieldPuzzleScoreManager>.Instance.GetPuzzleScore;
         Dictionary<GameFieldPuzzleScoreManager.SCORE_BONUS_TYPE, long> puzzleScoreBonus = SingletonMonoBehaviour<GameFieldPuzzleScoreManager>.Instance.GetPuzzleScoreBonus;
-        long num = puzzleScore.Select(delegate (KeyValuePair<GameFieldPuzzleScoreManager.SCORE_TYPE, long> d)
+        long totalScore = puzzleScore.Select(delegate (KeyValuePair<GameFieldPuzzleScoreManager.SCORE_TYPE, long> d)
         {
             return d.Value;
         }).Sum() + puzzleScoreBonus.Select(delegate (KeyValuePair<GameFieldPuzzleScoreManager.SCORE_BONUS_TYPE, long> d)
         {
             return d.Value;
         }).Sum();
-        float num2 = (float)num * ((float)base.skill_parameter / 100f);
+        float bonus = (float)totalScore * ((float)base.skill_parameter / 100f);
         // Assigned, not added, so repeated calls do not compound, though the sum includes the
         // previous bonus.
-        puzzleScoreBonus[GameFieldPuzzleScoreManager.SCORE_BONUS_TYPE.OVER_DIVE_SKILL_BONUS] = (long)num2;
+        puzzleScoreBonus[GameFieldPuzzleScoreManager.SCORE_BONUS_TYPE.OVER_DIVE_SKILL_BONUS] = (long)bonus;
     }
 }
