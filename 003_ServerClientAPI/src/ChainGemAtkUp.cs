@@ -24,16 +24,16 @@ public class ChainGemAtkUp : ComboRate {
 	/// </summary>
 	public override void Combo()
 	{
-		bool judg = true;
+		bool allReady = true;
 		foreach (var cp in skillData.cp) {
 			if (cp.ready == false) {
-				judg = false;
+				allReady = false;
 				break;
 			}
 		}
 		
-		// With no charge points, judg stays true and the skill fires every time.
-		if(judg == true){
+		// With no charge points, allReady stays true and the skill fires every time.
+		if(allReady == true){
 			var comboInfo = new ComboInfo();
 			comboInfo.skillPow = skillData.rate;
 			comboInfo.slotID = skillData.slotID;	//スキル一回しか処理していないので、どのスキルか特定するためにslotIDを渡す。
