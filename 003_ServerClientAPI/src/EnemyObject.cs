@@ -456,8 +456,7 @@ public class EnemyObject : MonoBehaviour {
 			 .Where(x => CheckCondition(x.value))
 			 .FirstOrDefault();
 
-		int ret = trueCondition != null ? trueCondition.index : -1;
-		return ret;
+		return trueCondition != null ? trueCondition.index : -1;
 	}
 
 	bool CheckCondition(string condition) {
@@ -467,8 +466,7 @@ public class EnemyObject : MonoBehaviour {
 		string[] paramStr = condition.Split(new char[] { '_' });
 		string mainStr = paramStr[0];
 		if (ConditionsAction.ContainsKey(mainStr)) {
-			bool ret = ConditionsAction[mainStr](paramStr.ToList());
-			return ret;
+			return ConditionsAction[mainStr](paramStr.ToList());
 		}
 		// An unknown key counts as true, so a misspelled key always matches.
 		return true;

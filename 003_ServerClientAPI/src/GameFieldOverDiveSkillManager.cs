@@ -239,7 +239,6 @@ public class GameFieldOverDiveSkillManager : GameFieldManager<GameFieldOverDiveS
 	public string GetPopupText()
 	{
 		// Aggregate throws when the list is empty, so this expects at least one registered skill.
-		var str = overDiveSkillList.OrderBy(s => s.id).Select(s => "・" + s.ToString(0) + "\n").Aggregate((s1, s2) => s1 + s2);
-		return str;
+		return overDiveSkillList.OrderBy(s => s.id).Select(s => "・" + s.ToString(0) + "\n").Aggregate((s1, s2) => s1 + s2);
 	}
 }
