@@ -35,8 +35,7 @@ public class GenerateChainGem_FixedValue : OverDiveSkillData
 		int activeRate = UnityEngine.Random.Range(0,100);
 		if (activeRate < skill_rate)
 		{
-			int cleanParam = param + skill_parameter;
-			return cleanParam;
+			return param + skill_parameter;
 		}
 
 		// On a failed roll this returns 0 rather than param.

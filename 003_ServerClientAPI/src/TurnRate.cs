@@ -19,7 +19,6 @@ public class TurnRate : RateUpSkill
     private float GetRateByTurn()
     {
         int num = SingletonMonoBehaviour<GameSystem>.Instance.playScore.GetTurn() % (skillData.num + 1);
-        float result = (float)num * skillData.rate + 1f;
-        return result;
+        return (float)num * skillData.rate + 1f;
     }
 }
