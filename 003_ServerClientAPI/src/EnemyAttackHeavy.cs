@@ -141,7 +141,7 @@ public class EnemyAttackHeavy : EnemyAttack {
         // 目の前で捕まえたので、次のターンで落とす
         for (int i = 0; i < heavyList.Count; i++)
         {
-            HeavyObject info = (HeavyObject)heavyList[i];
+            HeavyObject info = heavyList[i];
 		
 			// The block is looked up by uid because it may have moved since it was placed.
 			if (info != null &&  field.GemManager.FindBlock(ref px,ref py,heavyList[i].uid )) {
@@ -171,7 +171,7 @@ public class EnemyAttackHeavy : EnemyAttack {
         // 乗っているエネミーを探す
         for (int i = 0; i < heavyList.Count; i++)
         {
-            HeavyObject info = (HeavyObject)heavyList[i];
+            HeavyObject info = heavyList[i];
             // uidが一致しているかのチェック
             if (param != info.uid)
                 continue;

@@ -441,7 +441,7 @@ public class GameFieldDamageManager : GameFieldManager<GameFieldDamageManager>
 	{
 		if (SaveData.Data.setGoddess == 0) return ELEMENT.NONE;
 
-		switch (SingletonMonoBehaviour<RootController>.Instance.goddessData.GoddessDataSets[(int)SaveData.Data.setGoddess].attribution)
+		switch (SingletonMonoBehaviour<RootController>.Instance.goddessData.GoddessDataSets[SaveData.Data.setGoddess].attribution)
 		{
 			case 1: return ELEMENT.WHITE;
 			case 2: return ELEMENT.RED;

@@ -106,7 +106,7 @@ public class GoddessSkill
 	private static GoddessesData.GoddessData currentGoddess()
 	{
 		Dictionary<int, GoddessesData.GoddessData> sets = SingletonMonoBehaviour<RootController>.Instance.goddessData.GoddessDataSets;
-		return sets[(SaveData.Data.setGoddess == 0) ? 99 : (int)SaveData.Data.setGoddess];
+		return sets[(SaveData.Data.setGoddess == 0) ? 99 : SaveData.Data.setGoddess];
 	}
 
 	//---------------------

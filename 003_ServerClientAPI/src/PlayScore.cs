@@ -401,7 +401,7 @@ public class PlayScore
 		WAVE_INFO waveInfo = getWave();
 		if( waveInfo != null )
 		{
-			if( (int)AttackType == (int)ATTACK_TYPE.NORMAL )
+			if( AttackType == ATTACK_TYPE.NORMAL )
 			{
 				waveInfo.dmg += dmg;
 				CheckedLong dmg2 = (long)waveInfo.now_dmg + now_dmg;

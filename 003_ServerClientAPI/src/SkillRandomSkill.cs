@@ -113,8 +113,8 @@ public class SkillRandomSkill : Skill
             // スキルに操作するパラメータを、スキルパラメータの書き方に従ってここに記述する
             foreach ( var elm in param ) {
                 switch ( elm.Key ) {
-                case "id"       : overwrittenParam.id       = (int)StringParser.String2Int( elm.Value );        break;
-                case "rate"     : overwrittenParam.rate     = (int)StringParser.String2Int( elm.Value );        break;
+                case "id"       : overwrittenParam.id       = StringParser.String2Int( elm.Value );        break;
+                case "rate"     : overwrittenParam.rate     = StringParser.String2Int( elm.Value );        break;
                 case "color"    : overwrittenParam.color    = (int)StringParser.String2Element(elm.Value, (ELEMENT)ElementID); break;
                 }
             }

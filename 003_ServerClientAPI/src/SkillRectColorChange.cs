@@ -128,7 +128,7 @@ public class SkillRectColorChange : Skill
 							{
 								// Bonus from the part of the rate above 1, floored. For example, a
 								// rate of 2.5 with dmgRateCombo 0.5 gives 3.
-								int rate		= (int)Mathf.FloorToInt(Mathf.Max(0.0f, multiRate-1.0f) / SingletonMonoBehaviour<RootController>.Instance.gameSystemData.AttackData.dmgRateCombo);
+								int rate		= Mathf.FloorToInt(Mathf.Max(0.0f, multiRate-1.0f) / SingletonMonoBehaviour<RootController>.Instance.gameSystemData.AttackData.dmgRateCombo);
 								field.GemManager.fieldBlocks[cx, cy].specialPow	= rate;
 							}
 						}
