@@ -32,7 +32,7 @@ public class DamageGuard : RateUpSkill
 					// ダイバーの体力割合
 					var dvrHP = SingletonMonoBehaviour<GameFieldDiverManager>.Instance.diver_manager;
 					// The health share is compared as a fraction of 0 to 1 with the thresholds.
-					var dvrGauge = (float)dvrHP.Hitpoint / (float)dvrHP.MaxHitpoint;
+					var dvrGauge = (float)dvrHP.Hitpoint / dvrHP.MaxHitpoint;
 					
 					bool active = false;
 					// 条件を満たしたら発動

@@ -118,7 +118,7 @@ public class EnemyObject : MonoBehaviour {
 
 	public float GetHitpointRate()
 	{
-		return (float)Hitpoint / (float)MaxHitpoint;
+		return (float)Hitpoint / MaxHitpoint;
 	}
 
 	/// <summary>
@@ -534,7 +534,7 @@ public class EnemyObject : MonoBehaviour {
 		int tgtHp = int.Parse(param[1]);
 		var manager = SingletonMonoBehaviour<GameFieldDiverManager>.Instance.diver_manager;
 
-		int diverHpPercent = (int)(((float)manager.Hitpoint / (float)manager.MaxHitpoint) * 100);
+		int diverHpPercent = (int)(((float)manager.Hitpoint / manager.MaxHitpoint) * 100);
 
 		if (diverHpPercent <= tgtHp) {
 			return true;
@@ -546,7 +546,7 @@ public class EnemyObject : MonoBehaviour {
 		int tgtHp=int.Parse(param[1]);
 		var manager = SingletonMonoBehaviour<GameFieldDiverManager>.Instance.diver_manager;
 		
-		int diverHpPercent = (int)(((float)manager.Hitpoint / (float)manager.MaxHitpoint) * 100);
+		int diverHpPercent = (int)(((float)manager.Hitpoint / manager.MaxHitpoint) * 100);
 		
 		if (diverHpPercent >= tgtHp) {
 			return true;

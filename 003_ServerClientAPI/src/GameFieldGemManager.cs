@@ -1336,7 +1336,7 @@ public class GameFieldGemManager : GameFieldManager<GameFieldGemManager>
 
 		// 画面サイズ更新
 		if(!RootViewController.LockAspect){
-			float current_aspect_gem =((float)Screen.height / (float)RootViewController.screenHeight);
+			float current_aspect_gem =((float)Screen.height / RootViewController.screenHeight);
 			
 			// 画面のサイズが変わっていたら更新する
 			if(calc_aspect_gem != current_aspect_gem)

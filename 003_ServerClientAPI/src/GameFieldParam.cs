@@ -116,7 +116,7 @@ public class GameFieldParam : SingletonMonoBehaviour<GameFieldParam> {
 			if( RootViewController.LockAspect2x3 ){
 				// Widens the board offset by half the extra width a 2:3-locked view gains; 630 is
 				// seven 90-unit cells, so the board stays centered before scaling by rate.
-				float f = Screen.width * ( (float)RootViewController.screenHeight / (float)Screen.height );
+				float f = Screen.width * ( (float)RootViewController.screenHeight / Screen.height );
 				float mg = ( f - Screen.width )/2;
 				offset_x = ((Screen.width - 630) / 2 + mg) * rate;
 			}else{

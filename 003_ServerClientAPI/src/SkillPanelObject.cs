@@ -242,7 +242,7 @@ public class SkillPanelObject : MonoBehaviour
 			UISprite temp = obj.GetComponent<UISprite>();
 			if(temp!=null){
 				// Example: gaugeNow 3 and gaugeMax 5 give fill 0.6 and the text "あと2ターン".
-				temp.fillAmount = (float)(gaugeNow)/(float)(gaugeMax);
+				temp.fillAmount = (float)(gaugeNow)/gaugeMax;
 			}
 
 			bFirst = true;
@@ -406,7 +406,7 @@ public class SkillPanelObject : MonoBehaviour
 			obj = gameObject.transform.Find("ds_confimation/skill/cost/zc_costguage").gameObject;
 			UISprite temp = obj.GetComponent<UISprite>();
 			if(temp!=null){
-				temp.fillAmount =(float)(gaugeNow)/(float)(gaugeMax);
+				temp.fillAmount =(float)(gaugeNow)/gaugeMax;
 			}
 
 			bFirst = true;

@@ -301,7 +301,7 @@ namespace PuzzleScore
    this.clearTurn = SingletonMonoBehaviour<GameFieldObject>.Instance.enemy_manager.EnemyTotalTurn;
    // Rate falls linearly with turns: with clear turn 18, 3 wave sets and 8 turns taken it is
    // (18-8)/(18-3) about 0.67; equal values would divide by zero.
-   float scoreRate = this.score_bonus_clear_turn_rate * ((float)(this.score_bonus_clear_turn - clearTurn)/(float)(this.score_bonus_clear_turn - MapSets));
+   float scoreRate = this.score_bonus_clear_turn_rate * ((float)(this.score_bonus_clear_turn - clearTurn)/(this.score_bonus_clear_turn - MapSets));
    
    CheckedLong rawScore = CheckedLong.Zero;
    
@@ -331,7 +331,7 @@ namespace PuzzleScore
    // 600/1000 at 1.0 gives 0.6.
    if(this.clearHP < MaxHP)
    {
-    scoreRate = (float)this.clearHP / (float)MaxHP * this.score_bonus_hp_rate;
+    scoreRate = (float)this.clearHP / MaxHP * this.score_bonus_hp_rate;
    }
    
    CheckedLong rawScore = CheckedLong.Zero;
