@@ -29,9 +29,9 @@ public class EnemyHideDispController : MonoBehaviour {
 		// Spins around Y; with rotateNum 5 that is 1800 degrees over one second.
 		rA.to = rB.to = Vector3.up * rotateNum * 360;
 
-		int num = hide ? 0 : 1;
-		TweenAlpha.Begin(baseElementIcon,1f,num);
-		TweenAlpha.Begin(hideElementIcon,1f,1-num);
+		int baseAlpha = hide ? 0 : 1;
+		TweenAlpha.Begin(baseElementIcon,1f,baseAlpha);
+		TweenAlpha.Begin(hideElementIcon,1f,1-baseAlpha);
 	}
 
 	public void SetVisibleForce(bool hide)
@@ -40,8 +40,8 @@ public class EnemyHideDispController : MonoBehaviour {
 		// animated calls compare against.
 		this.hide = hide;
 		
-		int num = hide ? 0 : 1;
-		baseElementIcon.GetComponent<UISprite>().alpha = num;
-		hideElementIcon.GetComponent<UISprite>().alpha = 1-num;
+		int baseAlpha = hide ? 0 : 1;
+		baseElementIcon.GetComponent<UISprite>().alpha = baseAlpha;
+		hideElementIcon.GetComponent<UISprite>().alpha = 1-baseAlpha;
 	}
 }
