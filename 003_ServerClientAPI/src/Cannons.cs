@@ -98,17 +98,17 @@ public class Cannons
 			// restarts its pattern each time the wave is set up.
 			cannon.data.blockIndex = 0;
 			GameObject original = Resources.Load("INGame/Gem_Cannon") as GameObject;
-			GameObject gameObject = NGUITools.AddChild(SingletonMonoBehaviour<GameSystem>.Instance.Panel_BottomLeft, original);
+			GameObject cannonObject = NGUITools.AddChild(SingletonMonoBehaviour<GameSystem>.Instance.Panel_BottomLeft, original);
 			Vector2 localPosition = SingletonMonoBehaviour<GameFieldParam>.Instance.getLocalPosition(cannon.data.posX, cannon.data.posY);
-			gameObject.transform.localPosition = (Vector3)localPosition;
-			MenuUtil.SetLayer(gameObject, original);
-			gameObject.transform.Find("in").gameObject.SetActive(true);
+			cannonObject.transform.localPosition = (Vector3)localPosition;
+			MenuUtil.SetLayer(cannonObject, original);
+			cannonObject.transform.Find("in").gameObject.SetActive(true);
 			if (!seAppear)
 			{
 				SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("ene_heavy_appear", true);
 				seAppear = true;
 			}
-			cannon.go = gameObject;
+			cannon.go = cannonObject;
 			// Clears any attack marker and the gem on the cannon's cell before the cell becomes a
 			// cannon block, so it holds no gem.
 			SingletonMonoBehaviour<GameSystem>.Instance.enemy_atk_manager.ClearEnemyAttackBlock(cannon.data.posX, cannon.data.posY, null);
@@ -181,11 +181,11 @@ public class Cannons
 		foreach (Cannons.Cannon current in cannons)
 		{
 			GameObject original = Resources.Load("INGame/Gem_Cannon") as GameObject;
-			GameObject gameObject = NGUITools.AddChild(SingletonMonoBehaviour<GameSystem>.Instance.Panel_BottomLeft, original);
+			GameObject cannonObject = NGUITools.AddChild(SingletonMonoBehaviour<GameSystem>.Instance.Panel_BottomLeft, original);
 			Vector2 localPosition = SingletonMonoBehaviour<GameFieldParam>.Instance.getLocalPosition(current.data.posX, current.data.posY);
-			gameObject.transform.localPosition = (Vector3)localPosition;
-			MenuUtil.SetLayer(gameObject, original);
-			current.go = gameObject;
+			cannonObject.transform.localPosition = (Vector3)localPosition;
+			MenuUtil.SetLayer(cannonObject, original);
+			current.go = cannonObject;
 			blockInit(current, true);
 		}
 	}
@@ -326,10 +326,10 @@ public class Cannons
 						}
 					};
 				}
-				int num;
-				if (changeParamKinds.TryGetValue(changeParam, out num))
+				int kind;
+				if (changeParamKinds.TryGetValue(changeParam, out kind))
 				{
-					switch (num)
+					switch (kind)
 					{
 					case 0:
 						strokeTargets.Add(targets[i]);
@@ -481,17 +481,17 @@ public class Cannons
 	private List<BlockObject> getTargets(Cannons.Cannon cannon)
 	{
 		List<BlockObject> list = new List<BlockObject>();
-		int num = cannon.data.posX;
-		int num2 = cannon.data.posY;
-		int num3 = getNextX(cannon.data.blocks[cannon.data.blockIndex].rotate);
-		int num4 = getNextY(cannon.data.blocks[cannon.data.blockIndex].rotate);
-		num += num3;
-		num2 += num4;
-		while ((num3 != 0 || num4 != 0) && isRange(num, num2))
+		int x = cannon.data.posX;
+		int y = cannon.data.posY;
+		int dx = getNextX(cannon.data.blocks[cannon.data.blockIndex].rotate);
+		int dy = getNextY(cannon.data.blocks[cannon.data.blockIndex].rotate);
+		x += dx;
+		y += dy;
+		while ((dx != 0 || dy != 0) && isRange(x, y))
 		{
-			list.Add(SingletonMonoBehaviour<GameSystem>.Instance.field.GemManager.fieldBlocks[num, num2]);
-			num += num3;
-			num2 += num4;
+			list.Add(SingletonMonoBehaviour<GameSystem>.Instance.field.GemManager.fieldBlocks[x, y]);
+			x += dx;
+			y += dy;
 		}
 		return list;
 	}

@@ -118,7 +118,7 @@ public class EnemyObject : MonoBehaviour {
 
 	public float GetHitpointRate()
 	{
-		return (float)Hitpoint / (float)MaxHitpoint;
+		return (float)Hitpoint / MaxHitpoint;
 	}
 
 	/// <summary>
@@ -456,8 +456,7 @@ public class EnemyObject : MonoBehaviour {
 			 .Where(x => CheckCondition(x.value))
 			 .FirstOrDefault();
 
-		int ret = trueCondition != null ? trueCondition.index : -1;
-		return ret;
+		return trueCondition != null ? trueCondition.index : -1;
 	}
 
 	bool CheckCondition(string condition) {
@@ -467,8 +466,7 @@ public class EnemyObject : MonoBehaviour {
 		string[] paramStr = condition.Split(new char[] { '_' });
 		string mainStr = paramStr[0];
 		if (ConditionsAction.ContainsKey(mainStr)) {
-			bool ret = ConditionsAction[mainStr](paramStr.ToList());
-			return ret;
+			return ConditionsAction[mainStr](paramStr.ToList());
 		}
 		// An unknown key counts as true, so a misspelled key always matches.
 		return true;
@@ -536,7 +534,7 @@ public class EnemyObject : MonoBehaviour {
 		int tgtHp = int.Parse(param[1]);
 		var manager = SingletonMonoBehaviour<GameFieldDiverManager>.Instance.diver_manager;
 
-		int diverHpPercent = (int)(((float)manager.Hitpoint / (float)manager.MaxHitpoint) * 100);
+		int diverHpPercent = (int)(((float)manager.Hitpoint / manager.MaxHitpoint) * 100);
 
 		if (diverHpPercent <= tgtHp) {
 			return true;
@@ -548,7 +546,7 @@ public class EnemyObject : MonoBehaviour {
 		int tgtHp=int.Parse(param[1]);
 		var manager = SingletonMonoBehaviour<GameFieldDiverManager>.Instance.diver_manager;
 		
-		int diverHpPercent = (int)(((float)manager.Hitpoint / (float)manager.MaxHitpoint) * 100);
+		int diverHpPercent = (int)(((float)manager.Hitpoint / manager.MaxHitpoint) * 100);
 		
 		if (diverHpPercent >= tgtHp) {
 			return true;
