@@ -73,14 +73,7 @@ public class RandomSkill : GoddessSkill {
 		SetSkillData(currentSkill);
 
 		//	発動タイミング取得
-		if( currentSkill.skill.IsSkillDiverAfter() ) {
-			skillActivateOrder = ACTIVATE_ORDER.DIVER_AFTER;
-			currentSkill.OnActivate = currentSkill.skill.ActivateDiverAfter;
-		}
-		else {
-			skillActivateOrder = ACTIVATE_ORDER.ENEMY_AFTER;
-			currentSkill.OnActivate = currentSkill.skill.ActivateEnemyAfter;
-		}
+		SetActivate(currentSkill);
 
 		// The chosen sub-skill stays active for this many goddess turns.
 		currentSkill.reminingTurn = SingletonMonoBehaviour<GameSystem>.Instance.field.GetGoddessTurn();
