@@ -260,15 +260,21 @@ public class TitleTests
 	{
 		MenuTests.ReachHome();
 		int before = TestGame.Server.Requests.Count;
+		SendTransferPassword("pw88");
+		Assert.True(EngineHost.RunUntil(() => Labels("input_txt").Contains("TC1234"), 600), "no transfer code shown");
+		Assert.Contains(TestGame.Server.Requests.Skip(before), r => r.Path.StartsWith("/user/transfer/update/password/") && r.Path.EndsWith("/pw88"));
+	}
+
+	// Opens the menu's transfer screen and sends the typed password.
+	static void SendTransferPassword(string password)
+	{
 		Assert.True(Scenes.Tap("btn_menu"));
 		Assert.True(EngineHost.RunUntil(() => !Menu.MenuSubRoot.IsMoveMenu(), 300));
 		Assert.True(Scenes.Tap("menu_option_list(Clone)#9"));
 		Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<MenuDataTransferRoot>() != null && !Menu.MenuSubRoot.IsMoveMenu(), 300), "no transfer screen");
 		EngineHost.Frame();
-		Type("input/input_txt", "pw88");
+		Type("input/input_txt", password);
 		Assert.True(Scenes.Tap("pos/btn_ok"));
-		Assert.True(EngineHost.RunUntil(() => Labels("input_txt").Contains("TC1234"), 600), "no transfer code shown");
-		Assert.Contains(TestGame.Server.Requests.Skip(before), r => r.Path.StartsWith("/user/transfer/update/password/") && r.Path.EndsWith("/pw88"));
 	}
 
 	// A code that the server fails to issue shows the network error on the menu's transfer screen,
@@ -278,13 +284,7 @@ public class TitleTests
 	{
 		MenuTests.ReachHome();
 		TestGame.SetReply("user/transfer/update/password", "{\"RESULT\": -1}");
-		Assert.True(Scenes.Tap("btn_menu"));
-		Assert.True(EngineHost.RunUntil(() => !Menu.MenuSubRoot.IsMoveMenu(), 300));
-		Assert.True(Scenes.Tap("menu_option_list(Clone)#9"));
-		Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<MenuDataTransferRoot>() != null && !Menu.MenuSubRoot.IsMoveMenu(), 300), "no transfer screen");
-		EngineHost.Frame();
-		Type("input/input_txt", "pw88");
-		Assert.True(Scenes.Tap("pos/btn_ok"));
+		SendTransferPassword("pw88");
 		Assert.True(EngineHost.RunUntil(() => Label("txt") == Message("dt_error_net"), 600), "no error popup");
 		Assert.Null(GameObject.Find("option_transfer_popup(Clone)"));
 	}
