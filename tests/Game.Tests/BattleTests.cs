@@ -120,6 +120,21 @@ public class BattleTests
 		Assert.Equal(880L, resumed.enemy_manager.enemy_list[0].Hitpoint);
 	}
 
+	// A random box whose parameters give no turn count lasts three turns, the attack's own default.
+	[Fact]
+	public void RandomBoxWithNoTurnCountLastsThreeTurns()
+	{
+		GameFieldObject field = StartAtInput();
+		EnemyAttackManager attacks = field.enemy_atk_manager;
+		int guid = field.enemy_manager.enemy_list[0].GUID;
+		int box = attacks.AttackID("randomBox");
+		attacks.SetEnemyAttackStart(box, 0, "[rbox_target:bomb]", ELEMENT.NONE, guid);
+		attacks.SetEnemyAttack(6, 7, box, guid);
+		attacks.SetEnemyAttackEnd(box);
+
+		Assert.Equal(3, Assert.Single(((EnemyAttackRandomBox)attacks.eatkLists[box]).randomBoxList).count);
+	}
+
 	// An enemy's extra turn with no count set (0) is one more phase of that enemy's own; the
 	// player's input comes back after it.
 	[Fact]
