@@ -417,13 +417,13 @@ public class MenuSystem : SingletonMonoBehaviour<MenuSystem>
 		else if( time < 0.2f )
 		{
 			// 判定
-			if( ( 0 <  dir && !flag ) ||
-			   ( dir < 0 &&  flag ) )
+			if( ( 0 <  dir &&  flag ) ||
+			   ( dir < 0 && !flag ) )
 			{
 				flag = !flag;
 			}
 		}
-		else if( optionFlickObj != null )
+		else if( obj != null )
 		{
 			UISprite sprite = obj.transform.Find( "switch/switch_move" ).GetComponent<UISprite>();
 			if( sprite )
@@ -433,11 +433,11 @@ public class MenuSystem : SingletonMonoBehaviour<MenuSystem>
 				// ★移動量大判定
 				if( x < 0f )
 				{
-					flag = false;
+					flag = true;
 				}
 				else if( 0f < x )
 				{
-					flag = true;
+					flag = false;
 				}
 			}
 		}
@@ -485,7 +485,7 @@ public class MenuSystem : SingletonMonoBehaviour<MenuSystem>
 				bool flag = SaveData.TestFlag( SaveData.SYSTEM_FLAG.HIDE_ATB );
 
 				// The knob follows the drag offset from its resting side.
-				float newPos = ( flag ? c_halfDist : -c_halfDist );
+				float newPos = ( flag ? -c_halfDist : c_halfDist );
 				newPos += flickObj.GetDir();
 				newPos = Mathf.Clamp( newPos, -c_halfDist, c_halfDist );
 

@@ -162,7 +162,8 @@ public class OptionTests
 	}
 
 	// The option menu's help row opens the config's page; the options screen keeps a volume and the
-	// ATB switch in the saved data; the transfer row opens its screen.
+	// ATB switch in the saved data (a tap, a flick toward the other side, the knob dragged slowly
+	// from where it shows and left on a side); the transfer row opens its screen.
 	[Fact]
 	public void TheOptionMenuOpensItsPagesAndSavesTheOptions()
 	{
@@ -176,6 +177,23 @@ public class OptionTests
 		Assert.NotNull(Live<MenuOption>());
 		Live<MenuOption>().transform.Find("option_parts/music/volume_slider/Slider").GetComponent<UISlider>().value = 0.25f;
 		Tap("atb/switch");
+		GameObject atb = Live<MenuOption>().transform.Find("option_parts/atb/switch").gameObject;
+		Transform knob = atb.transform.Find("switch_move");
+		Assert.Equal(-52f, knob.localPosition.x);
+		UICamera.Notify(atb, "OnPress", true);
+		UICamera.Notify(atb, "OnDrag", new Vector2(60f, 0f));
+		EngineHost.RunUntil(() => false, 3);
+		UICamera.Notify(atb, "OnPress", false);
+		Assert.False(SaveData.TestFlag(SaveData.SYSTEM_FLAG.HIDE_ATB));
+		Assert.Equal(52f, knob.localPosition.x);
+		UICamera.Notify(atb, "OnPress", true);
+		UICamera.Notify(atb, "OnDrag", new Vector2(-10f, 0f));
+		EngineHost.RunUntil(() => false, 1);
+		Assert.Equal(42f, knob.localPosition.x);
+		UICamera.Notify(atb, "OnDrag", new Vector2(-90f, 0f));
+		EngineHost.RunUntil(() => false, 20);
+		UICamera.Notify(atb, "OnPress", false);
+		Assert.Equal(-52f, knob.localPosition.x);
 		Tap("btn_back");
 		SaveData.Load();
 
