@@ -6,7 +6,7 @@ using UnityEngine;
 [RequireComponent(typeof(UIButton))]
 public class ButtonLongTap : MonoBehaviour {
 	//長押し判定時間(秒)
-	private const float tapTime = 0.01f;
+	private const float tapTime = 0.5f;
 	//ボタン
 	private UIButton button;
 	//独自拡張ボタンオブジェクト
@@ -52,8 +52,7 @@ public class ButtonLongTap : MonoBehaviour {
         // タッチ判定時間を経過していたら強制タッチ
         if (elapsedTime >= tapTime)
         {
-			// Counts only a touch held on this button; with a threshold of 0.01 s this
-			// fires on nearly every frame while touched.
+			// Counts only a touch held on this button; while it is held this fires every 0.5 s.
 			foreach(var onClick in button.onClick){
 				onClick.Execute();
 			}

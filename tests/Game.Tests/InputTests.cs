@@ -37,4 +37,23 @@ public class InputTests
 		// Attack 100, 10% more for each gem past the first, on the stage's enemy of 1000.
 		Assert.Equal(880L, field.enemy_manager.enemy_list[0].Hitpoint);
 	}
+
+	// A long-tap button held for a short tap adds no click of its own; held half a second, it
+	// clicks once.
+	[Fact]
+	public void ALongTapButtonClicksOnlyWhenHeld()
+	{
+		TestGame.Reset();
+		var go = new GameObject("btn_plus");
+		int clicks = 0;
+		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(() => clicks++));
+		go.AddComponent<ButtonLongTap>();
+		EngineHost.TouchCount = 1;
+		UICamera.Notify(go, "OnPress", true);
+
+		EngineHost.RunUntil(() => false, 3);
+		Assert.Equal(0, clicks);
+		EngineHost.RunUntil(() => false, 28);
+		Assert.Equal(1, clicks);
+	}
 }
