@@ -14,6 +14,9 @@ public enum RankingType
 	ELEMENT,
 	SPEED,
 	TREASURE,
-	SCORE,
-	POINT,
+	/// <summary>
+	/// An event's score and point rankings, sent as the ranking detail and search requests send them.
+	/// </summary>
+	SCORE = 1,
+	POINT = 2,
 }

@@ -21,7 +21,7 @@ public class SpecialListChallenge : MonoBehaviour
 	public void OnClickBody()
 	{
 		// All three handlers store the stage id and set the reward tab to 1 before changing menu.
-		// Only the reward button opens the quest screen instead of the challenge reward screen.
+		// Only the list button opens the quest screen instead of the challenge reward screen.
 		GlobalParamObject gp = SingletonMonoBehaviour<GlobalParamObject>.Instance;
 		gp.EventStageID = gradeData.stage_id;
 		gp.RewardTab = 1;
@@ -39,7 +39,7 @@ public class SpecialListChallenge : MonoBehaviour
 		gp.RewardTab = 1;
 		
 		MenuSubRoot root = Menu.MenuSubRoot;
-		root.ChangeMenu(MenuItem.MENU_ID_SPECIAL_QUEST, false, 20);
+		root.ChangeMenu(MenuItem.MENU_ID_SPECIAL_CHALLENGE_REWARD, false, 20);
 
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
 	}
@@ -51,7 +51,7 @@ public class SpecialListChallenge : MonoBehaviour
 		gp.RewardTab = 1;
 		
 		MenuSubRoot root = Menu.MenuSubRoot;
-		root.ChangeMenu(MenuItem.MENU_ID_SPECIAL_CHALLENGE_REWARD, false, 20);
+		root.ChangeMenu(MenuItem.MENU_ID_SPECIAL_QUEST, false, 20);
 
 		SingletonMonoBehaviour<SoundManager>.Instance.PlaySE_ButtonSysOK();
 

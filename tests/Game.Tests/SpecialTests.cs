@@ -27,13 +27,13 @@ public class SpecialTests
 		return TestGame.Server.Requests.Skip(before).Any(r => r.Path.StartsWith(path) && r.Path.EndsWith(end));
 	}
 
-	// Home's special button, the term quests, an event and its level list.
-	static void OpenTermLevels()
+	// Home's special button, the term (or the challenge) quests, an event and its level list.
+	static void OpenTermLevels(string quests = "btn_quest_term")
 	{
 		MenuTests.ReachHome();
 		Assert.True(Scenes.Tap("btn_special"));
 		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<MenuSpecialTop>() != null && Settled(), 300), "no special top");
-		Assert.True(Scenes.Tap("btn_quest_term"));
+		Assert.True(Scenes.Tap(quests));
 		Assert.True(EngineHost.RunUntil(() => Live("masterListObj(Clone)") && Settled(), 300), "no term event listed");
 		Assert.True(Scenes.Tap("masterListObj(Clone)"));
 		Assert.True(EngineHost.RunUntil(() => Live("levelListObj(Clone)") && Settled(), 300), "no level listed");
@@ -139,10 +139,28 @@ public class SpecialTests
 
 		Assert.True(Scenes.Tap("_rewardButtonObj"));
 		Assert.True(EngineHost.RunUntil(() => Made<RankingRewardWindow>() != null && Settled(), 300), "no ranking rewards");
-		Assert.True(Sent(before, "/game/specialstage/reward/ranking/"));
+		Assert.True(Sent(before, "/game/specialstage/reward/ranking/", "/11/2"));
 		// The first place, the second to tenth, and the reward for taking part.
 		Assert.Equal(3, UnityEngine.Object.FindObjectsOfType(typeof(RankingRewardItem)).Length);
 		Assert.True(EngineHost.RunUntil(Settled, 300));
+	}
+
+	// The challenge ranking's challenge: its reward button opens its rewards, and its list button
+	// the event's quests.
+	[Fact]
+	public void AChallengesRewardButtonOpensItsRewardsAndItsListButtonTheQuests()
+	{
+		OpenTermLevels("btn_quest_challenge");
+		Assert.True(Scenes.Tap("m_pointRankingButton"));
+		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<SpecialListChallenge>() != null && Settled(), 300), "no challenge ranking");
+		int before = TestGame.Server.Requests.Count;
+
+		Assert.True(Scenes.Tap("btn_challenge_reward"));
+		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<RankingReward>() != null && Settled(), 300), "no challenge rewards");
+		Assert.True(Sent(before, "/game/specialstage/reward/challenge/", "/11/101/1001"));
+		Assert.Null(UnityEngine.Object.FindObjectOfType<MenuSpecialRoot>());
+		Assert.True(Scenes.Tap("btn_challenge_list"));
+		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<MenuSpecialRoot>() != null && Settled(), 300), "no quests");
 	}
 
 	[Fact]
